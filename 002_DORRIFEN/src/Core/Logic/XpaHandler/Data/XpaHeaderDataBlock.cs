@@ -1,0 +1,50 @@
+using System;
+using Core.Logic.FlowExec;
+using galvitix.econ.Core.Entity;
+using galvitix.econ.Core.Utilities;
+
+namespace Core.Logic.XPAHandler.Data
+{
+    /// <summary>
+    ///     Information block at the top which describes the programmer's version
+    /// </summary>
+    public class XpaHeaderDataBlock : ConcreteDataBlock
+    {
+        public XpaHeaderDataBlock()
+        {
+            Tag = 59475u;
+        }
+
+        public XpaHeaderDataBlock(byte[] aRawData)
+        {
+            GetHeaderData(aRawData);
+            // Only the low byte of the programmer type is read, but 4 bytes are reserved for it,
+            // so the version fields begin at offset 20.
+            Programmertype = (ProgrammerType)(byte) BitConverter.ToChar(aRawData, 16);
+            var dataStartOffset = 20;
+            Major = BitConverter.ToUInt32(aRawData, dataStartOffset);
+            dataStartOffset += 4;
+            Minor = BitConverter.ToUInt32(aRawData, dataStartOffset);
+            dataStartOffset += 4;
+            Release = BitConverter.ToUInt32(aRawData, dataStartOffset);
+            dataStartOffset += 4;
+            // The access level is read as one byte even though GetData writes it as a 4-byte
+            // value.
+            AccessLevel = (byte) BitConverter.ToChar(aRawData, dataStartOffset);
+        }
+
+        public ProgrammerType Programmertype { get; set; }
+        public uint Major { get; set; }
+        public uint Minor { get; set; }
+        public uint Release { get; set; }
+        public byte AccessLevel { get; set; }
+
+        public override byte[] GetData()
+        {
+            // The write order must match the reads in the constructor: type, Major, Minor,
+            // Release, access level, each 4 bytes.
+            return ByteArrayExtension.Combine(BitConverter.GetBytes((uint) Programmertype), BitConverter.GetBytes(Major),
+                BitConverter.GetBytes(Minor), BitConverter.GetBytes(Release), BitConverter.GetBytes((uint) AccessLevel));
+        }
+    }
+}

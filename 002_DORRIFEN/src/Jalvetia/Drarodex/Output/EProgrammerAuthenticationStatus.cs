@@ -1,0 +1,17 @@
+namespace Jalvetia.Drarodex.Output
+{
+	/// <summary>
+	/// Undefined is 0 and not ready is 1. Authenticated is 4 and failed is 5; waiting for user
+	/// entry is 6 despite its place in the flow.
+	/// </summary>
+	public enum EProgrammerAuthenticationStatus : uint
+	{
+		EE_PROGRAMMER_AUTHENTICATION_STATUS_UNDEFINED,
+		EE_PROGRAMMER_AUTHENTICATION_STATUS_NOT_READY,
+		EE_PROGRAMMER_AUTHENTICATION_STATUS_READY_FOR_AUTHENTICATION,
+		EE_PROGRAMMER_AUTHENTICATION_STATUS_CHALLENGE_READY,
+		EE_PROGRAMMER_AUTHENTICATION_STATUS_AUTHENTICATED,
+		EE_PROGRAMMER_AUTHENTICATION_STATUS_AUTHENTICATION_FAILED,
+		EE_PROGRAMMER_AUTHENTICATION_STATUS_WAIT_FOR_USER_ENTRY
+	}
+}

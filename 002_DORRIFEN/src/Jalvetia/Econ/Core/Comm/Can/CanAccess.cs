@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using CCL.SocketCAN;
+using Jalvetia.Econ.Core.Comm.Monitors;
+using System;
+using Jalvetia.Econ.Core.DataModel;
+using Jalvetia.Econ.Core.Logic;
+using Jalvetia.Econ.Core.Logic.Measure;
+
+namespace Jalvetia.Econ.Core.Comm.Can
+{
+  /// <summary>
+  /// Carries a readable error text for status failures on the CAN link.
+  /// </summary>
+  public delegate void CanAccessStatusErrorEvent(String aMessage);
+
+  public delegate void ErrorFilesLoadingEvent(List<FilePreloadContent> aErrorFileList);
+}

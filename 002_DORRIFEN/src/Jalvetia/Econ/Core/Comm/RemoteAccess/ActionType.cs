@@ -1,0 +1,20 @@
+namespace Jalvetia.Econ.Core.Comm.RemoteAccess
+{
+    /// <summary>
+    /// Kind of change recorded for a remote access action.
+    /// </summary>
+    public enum ActionType
+    {
+        empty,
+        paramChanged,
+        fileWritten,
+        fileDeleted,
+        bulkParamChanged,
+        binDataWritten,
+        byteArrayWritten,
+        DirDeleted,
+        DirectoryCheck,
+        FileCheck,
+        DirectoryMake
+    }
+}

@@ -1,0 +1,14 @@
+namespace Jalvetia.Econ.Core.DataModel
+{
+    internal enum EnumStyle
+    {
+        /// <summary>
+        /// Undefined is 0; the remaining members count up implicitly from 1.
+        /// </summary>
+        Undefined = 0,
+        EnumeratorGuid,
+        AutoCounted,
+        AutoBitSet,
+        Discrete
+    }
+}
