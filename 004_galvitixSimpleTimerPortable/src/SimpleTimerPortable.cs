@@ -35,8 +35,11 @@ namespace galvitix.SimpleTimerPortable
       _Tuple = (Tuple<TimerCallback, object>)sync;
       while (!(IsCancellationRequested || _Disposed))
       {
-        if (_Tuple != null)
-          Task.Run(() => { Invoke(); });
+        // The tuple is taken before the task starts, since a period of zero clears the field
+        // below before the task may run.
+        var tuple = _Tuple;
+        if (tuple != null)
+          Task.Run(() => { Invoke(tuple); });
 
         // A period of zero runs the callback once.
         if (Period == 0)
@@ -67,10 +70,9 @@ namespace galvitix.SimpleTimerPortable
       }
     }
 
-    void Invoke()
+    void Invoke(Tuple<TimerCallback, object> tuple)
     {
-      // A local copy lets Dispose clear the field while this call still holds the tuple.
-      var tuple = _Tuple;
+      // The caller's copy lets Dispose clear the field while this call still holds the tuple.
       tuple?.Item1?.Invoke(this, tuple.Item2);
     }
     Tuple<TimerCallback, object> _Tuple;
