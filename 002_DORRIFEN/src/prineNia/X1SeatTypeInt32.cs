@@ -1,12 +1,6 @@
 using System.Xml.Serialization;
-using x1RefLib.Exceptions;
-using Jalvetia.Econ.Constants;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Utils;
-using Jalvetia.Econ.Enums;
-using Jalvetia.Lib.X1.Bounca.ViewModels.DataModel;
 using jalvetia.x1metav00;
-using Jalvetia.Econ.ViewModels.DataModel;
 
 namespace prineNia
 {

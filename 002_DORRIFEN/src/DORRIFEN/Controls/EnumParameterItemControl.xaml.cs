@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Jalvetia.Econ.Core.DataModel;
 using DORRIFEN.Controls.Interface;
-using DORRIFEN.Logic.Parameter;
 using DORRIFEN.ViewModels.Parameter;
 
 namespace DORRIFEN.Controls

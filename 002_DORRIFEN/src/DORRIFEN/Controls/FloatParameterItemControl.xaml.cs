@@ -11,7 +11,6 @@ using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Extensions.Parameter;
 using Jalvetia.econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
-using EconResource;
 using System.Collections.Generic;
 
 namespace DORRIFEN.Controls

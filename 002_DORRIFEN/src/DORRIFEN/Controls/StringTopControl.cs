@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using DORRIFEN.Constants;
 using DORRIFEN.Controls.Commands;
 using DORRIFEN.Controls.Interface;
 using DORRIFEN.DataTypes;

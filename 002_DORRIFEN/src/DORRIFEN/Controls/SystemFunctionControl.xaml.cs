@@ -10,7 +10,6 @@ using jalvetia.x1menutree.v00;
 using jalvetia.systemfunctions;
 using DORRIFEN.Controls.Interface;
 using DORRIFEN.Logic;
-using DORRIFEN.Logic.SystemFunction;
 
 namespace DORRIFEN.Controls
 {

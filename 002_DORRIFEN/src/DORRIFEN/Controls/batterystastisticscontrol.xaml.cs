@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using DORRIFEN.Logic;
 using System.Windows.Threading;
-using jalvetia_ex1_sbs_master_statistic;
 using jalvetia_ex1_bbc_battery_statistic;
 
 namespace DORRIFEN.Controls

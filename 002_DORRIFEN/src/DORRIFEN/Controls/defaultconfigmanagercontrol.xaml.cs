@@ -1,4 +1,3 @@
-using Jalvetia.Econ.Core.Entities;
 using DORRIFEN.Logic;
 using System;
 using System.Windows;

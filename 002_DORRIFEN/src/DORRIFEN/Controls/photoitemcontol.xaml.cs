@@ -10,8 +10,6 @@ using DORRIFEN.Logic;
 using System.Windows.Threading;
 using jalvetia.x1menutree.v00;
 using Jalvetia.Econ.Core.Logic;
-using Microsoft.AppCenter.Analytics;
-using EconResource.resources.localization;
 
 namespace DORRIFEN.Controls
 {

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
-using jalvetia.x1menutree.v07;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.DataModel.FeatureVisibility;
 using Jalvetia.Econ.Core.DataModel.SeatConfiguration;

@@ -9,7 +9,6 @@ namespace DORRIFEN.Dialogs
     using DORRIFEN.Logic;
     using DORRIFEN.ViewModels.Notification;
     using Views.Fullscreen.Settings;
-    using Views.WebUpdate;
     using Views.Fullscreen.Cloud;
 
     /// <summary>

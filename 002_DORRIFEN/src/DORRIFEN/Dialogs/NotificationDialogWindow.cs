@@ -4,7 +4,6 @@ namespace DORRIFEN.Dialogs
     using System.ComponentModel;
     using System.Windows;
     using System.Windows.Controls;
-    using Microsoft.Xaml.Behaviors;
     using Prism.Events;
     using Prism.Services.Dialogs;
 

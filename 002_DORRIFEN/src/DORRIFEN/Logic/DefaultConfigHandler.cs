@@ -1,6 +1,4 @@
-using Core.Log;
 using Jalvetia.Econ.Core.Comm.RemoteAccess.Client;
-using Jalvetia.Econ.Core.Comm.RemoteAccess.Exceptions;
 using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00;
 using Jalvetia.Econ.Core.Utilities.Logging;

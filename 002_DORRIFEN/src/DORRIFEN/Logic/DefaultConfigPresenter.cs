@@ -1,4 +1,3 @@
-using Core.Log;
 using DORRIFEN.Controls;
 using DORRIFEN.Data;
 using DORRIFEN.Dialogs;

@@ -13,7 +13,6 @@ using Jalvetia.Drarodex.Output;
 
 using DORRIFEN.Controls;
 using DORRIFEN.Data;
-using DORRIFEN.Properties;
 
 using jalvetia.ex1.logicalMaster.errorHandling;
 using jalvetia.x1meta;

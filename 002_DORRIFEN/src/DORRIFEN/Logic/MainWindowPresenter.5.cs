@@ -17,11 +17,8 @@ using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Logic.CloudClient;
 using Jalvetia.Econ.Core.Logic.MQTTProvider;
-using Jalvetia.Econ.Core.Logic.X1Man;
 using Jalvetia.Econ.Core.ModelsAndServices.Comm.RemoteAccess;
-using Jalvetia.Econ.Core.Ninject;
 using Jalvetia.Econ.Core.Utilities.Caching;
-using Jalvetia.Econ.Core.Utilities.Help;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using Jalvetia.Econ.Resource.Localization;
 using jalvetia.x1menutree.v00;
@@ -34,14 +31,10 @@ using DORRIFEN.Data;
 using DORRIFEN.Dialogs;
 using DORRIFEN.Logic.CloudService;
 using DORRIFEN.Logic.Connector;
-using DORRIFEN.Logic.RemoteDisplay;
-using EconResource;
 using InTheHand.Net.Bluetooth;
 using InTheHand.Net.Sockets;
-using InTheHand.Windows.Forms;
 using MessageHandler;
 using MessageHandler.Interface;
-using Ninject;
 
 namespace DORRIFEN.Logic
 {

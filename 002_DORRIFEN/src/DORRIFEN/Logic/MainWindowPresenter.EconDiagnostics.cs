@@ -13,25 +13,16 @@ using System.Windows.Threading;
 
 using Core.Logic.ProgrammerAccess;
 
-using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 
 using MessageHandler;
 using MessageHandler.Interface;
 
-using NLog;
 
-using Jalvetia.Econ.Core.Comm.Protocol.CommunicationRouting;
-using Jalvetia.Econ.Core.Comm.Protocol.Data;
 using Jalvetia.Econ.Core.Comm.RemoteAccess;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.DataModel.Base;
-using Jalvetia.Econ.Core.DataModel.ExtensionModel.Parameter;
 using Jalvetia.Econ.Core.DataModel.FeatureVisibility;
-using Jalvetia.Econ.Core.Device;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
-using Jalvetia.Econ.Core.XPA;
 using Jalvetia.Econ.Resource.Localization;
 
 using Jalvetia.Drarodex.Output;
@@ -40,14 +31,11 @@ using DORRIFEN.Communication;
 using DORRIFEN.Data;
 using DORRIFEN.Dialogs;
 using DORRIFEN.Logic.Connector;
-using DORRIFEN.Logic.Service;
 using DORRIFEN.Logic.RightToRepairService;
 using DORRIFEN.Utilities;
-using DORRIFEN.View.ViewModel.Meta;
 
 using jalvetia.ex1.logicalMaster.errorHandling;
 using jalvetia.x1menutree.v00;
-using jalvetia.x1monitormodel.v00;
 
 using Exception = jalvetia.ex1.logicalMaster.errorHandling.Exception;
 using Version = DORRIFEN.Utilities.Version;

@@ -1,7 +1,5 @@
-using Core.Log;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
-using Jalvetia.Econ.Core.Utilities.Interface;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using System;
 

@@ -5,7 +5,6 @@ namespace DORRIFEN.Test
     using System.IO;
     using jalvetia.ex1.logicalMaster.errorHandling;
     using Jalvetia.Econ.Core.DataModel;
-    using Jalvetia.Econ.Core.Logic.XpaHandler;
     using Core.Logic.XPAHandler.Data;
     using Core.Logic.XPAHandler.Logic;
     using NUnit.Framework;

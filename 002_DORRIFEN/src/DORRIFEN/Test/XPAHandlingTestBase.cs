@@ -1,15 +1,9 @@
 using System.IO;
 using Jalvetia.Econ.Core.Logic;
-using Jalvetia.Econ.Infrastructure.Logging;
 using Jalvetia.Drarodex.Output;
 using MessageHandler;
 using MessageHandler.Interface;
 using NUnit.Framework;
-using Jalvetia.Econ.Core.Business;
-using Jalvetia.Econ.Core.Logic.Util;
-using Jalvetia.Econ.Core.TreeNodeContainer;
-using Jalvetia.Econ.Infrastructure.ApplicationSetting;
-using Jalvetia.Econ.Infrastructure.Commands.ApplicationCommands;
 
 namespace DORRIFEN.Test
 {

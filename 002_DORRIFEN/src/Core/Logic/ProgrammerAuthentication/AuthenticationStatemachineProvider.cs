@@ -1,5 +1,4 @@
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.Interfaces;
 using Jalvetia.Econ.Core.Utilities;
 
 using galvitix.econ.Core.Utilities;

@@ -1,5 +1,4 @@
 using Jalvetia.Drarodex.Output;
-using DORRIFEN.Enum;
 using Prism.Events;
 
 

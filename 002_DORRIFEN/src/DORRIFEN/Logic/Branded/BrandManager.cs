@@ -16,7 +16,6 @@ namespace DORRIFEN.Logic.Branded
     using DORRIFEN.DataTypes.Events;
     using DORRIFEN.DataTypes.Events.Branding;
     using DORRIFEN.Extensions.Events;
-    using DORRIFEN.Models.Branding;
     using Prism.Events;
 
     /// <summary>

@@ -5,7 +5,6 @@ namespace DORRIFEN.Logic.Branded
     using System.Diagnostics.CodeAnalysis;
     using Prism.Mvvm;
     using Jalvetia.Econ.Branding.Logic.Feature;
-    using Jalvetia.Econ.Cloud.Logic;
     using Jalvetia.Econ.Core.DataModel;
     using Jalvetia.Econ.Core.DataModel.FeatureVisibility;
     using Jalvetia.Econ.Core.Utilities.Logging;

@@ -6,7 +6,6 @@ namespace DORRIFEN.Logic.Branded
     using System.Windows;
     using Prism.Mvvm;
     using Jalvetia.Econ.Branding.Logic.Feature;
-    using Jalvetia.Econ.Cloud.Logic;
     using Jalvetia.Econ.Core.DataModel;
     using Jalvetia.Econ.Core.DataModel.FeatureVisibility;
     using Jalvetia.Econ.Core.Utilities.Logging;

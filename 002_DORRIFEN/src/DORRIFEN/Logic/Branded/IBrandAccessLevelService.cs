@@ -4,7 +4,6 @@ using Jalvetia.Econ.Cloud.Models;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Drarodex.Output;
 using jalvetia_ex1_branding_PB;
-using DORRIFEN.Models.Branding;
 
 namespace DORRIFEN.Logic.Branded
 {

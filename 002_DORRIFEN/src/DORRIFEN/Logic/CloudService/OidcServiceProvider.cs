@@ -7,7 +7,6 @@ using DORRIFEN.Utilities.Authenticode;
 using Jalvetia.Econ.Cloud;
 using Jalvetia.Econ.Cloud.DataTypes;
 using Jalvetia.Econ.Cloud.DataTypes.Enums;
-using Jalvetia.Econ.Cloud.Extensions;
 using Jalvetia.Econ.Cloud.Models.DataStorage;
 using Jalvetia.Econ.Cloud.Models.Response;
 using Jalvetia.Econ.Cloud.Services;

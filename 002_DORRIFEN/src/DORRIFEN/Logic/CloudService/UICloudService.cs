@@ -1,7 +1,6 @@
 using DORRIFEN.DataTypes.Enums.Cloud;
 using DORRIFEN.DataTypes.Enums.Dialogs;
 using DORRIFEN.DataTypes.Events.Cloud;
-using DORRIFEN.DataTypes.Interfaces.Cloud;
 using DORRIFEN.DataTypes.Interfaces.Composite;
 using System;
 using System.Diagnostics;
@@ -12,7 +11,6 @@ using DORRIFEN.Extensions.Events;
 using DORRIFEN.Views.Fullscreen.Cloud;
 using Jalvetia.Econ.Cloud;
 using Jalvetia.Econ.Cloud.DataTypes.Enums;
-using Jalvetia.Econ.Cloud.Extensions;
 using Jalvetia.Econ.Cloud.Models;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using Jalvetia.Econ.Resource.Localization;

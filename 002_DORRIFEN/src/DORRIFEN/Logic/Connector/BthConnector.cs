@@ -14,8 +14,6 @@ using DORRIFEN.Logic.Branded;
 using DORRIFEN.Logic.CloudService;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.DataModel.LogicalMaster;
-using Jalvetia.Econ.Core.DataModel.MappedIo;
-using Jalvetia.Econ.Core.DataModel.MetaModel;
 using Jalvetia.Econ.Core.Logic.XPAHandler.Data;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Caching;
@@ -28,7 +26,6 @@ using InTheHand.Net;
 using InTheHand.Net.Bluetooth;
 using InTheHand.Net.Sockets;
 using Prism.Events;
-using useful_filters;
 
 namespace DORRIFEN.Logic.Connector
 {

@@ -8,7 +8,6 @@ using DORRIFEN.Dialogs.ProgressDialog;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
-using Jalvetia.Econ.Core.Utilities.Versionhandling;
 using Jalvetia.Econ.Resource.Localization;
 using Ionic.Zip;
 

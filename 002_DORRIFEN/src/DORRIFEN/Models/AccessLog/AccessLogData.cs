@@ -2,18 +2,12 @@ namespace DORRIFEN.Models.AccessLog
 {
     using System;
     using System.Windows;
-    using DORRIFEN.Connectivity.EconDevice;
-    using DORRIFEN.Controls.DataModel.Interface;
     using DORRIFEN.Controls.DataModel.Text;
     using DORRIFEN.Data;
     using DORRIFEN.ViewModels;
     using Prism.Commands;
     using Prism.Events;
-    using Jalvetia.Econ.Core.DataModel.Interface;
-    using Jalvetia.Econ.Core.Interface;
     using Jalvetia.Econ.Core.Utilities;
-    using Jalvetia.Econ.Core.Interface.Constants;
-    using DORRIFEN.Connectivity.CloudServer;
 
     /// <summary>
     /// Row model for one access-log entry; it keeps a combined tooltip in step with the user fields

@@ -1,6 +1,5 @@
 namespace DORRIFEN.Models.Device
 {
-    using Controls.DataModel.Interface;
 
     /// <summary>
     /// Selection entry for one device. ItemIndex is its position in the list and DeviceGuid is its

@@ -3,18 +3,11 @@ namespace DORRIFEN.Models.ErrorLog
     using System.Collections.ObjectModel;
     using System.Windows;
     using DORRIFEN.ViewModels;
-    using DORRIFEN.Connectivity.EconDevice;
     using DORRIFEN.Controls.DataModel.Text;
     using DORRIFEN.Data;
     using Prism.Commands;
     using Prism.Events;
-    using Prism.Regions;
-    using Jalvetia.Econ.Core.DataModel.Interface;
-    using Jalvetia.Econ.Core.Interface.Constants;
-    using Controls.DataModel.Graphical;
-    using Jalvetia.Econ.Core.Interface;
     using Jalvetia.Econ.Core.Utilities;
-    using DORRIFEN.Connectivity.CloudServer;
 
     /// <summary>
     /// Holds the shared error-list model together with the commands of the error screen.

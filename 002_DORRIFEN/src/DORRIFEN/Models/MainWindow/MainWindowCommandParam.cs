@@ -1,7 +1,6 @@
 using System.Windows.Input;
 
 using DORRIFEN.Data;
-using DORRIFEN.Services.Interfaces;
 
 using Prism.Commands;
 

@@ -1,5 +1,4 @@
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00.Data;
 using Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00.Logic;
 using Jalvetia.Econ.Core.Logic.XPAHandler.Data;
 using Jalvetia.Drarodex.Output;

@@ -2,7 +2,6 @@ using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using GalviTix.CanOpen;
-using ch.jalvetia.econ.Annotations;
 using DORRIFEN.DataTypes.Enums;
 using DORRIFEN.Logic;
 using DORRIFEN.Logic.Branded;

@@ -1,6 +1,5 @@
 #region
 
-using Jalvetia.Econ.App.Infrastructure;
 using Core.Logic.WebUpdater;
 using System.Windows.Input;
 using DORRIFEN.Data;

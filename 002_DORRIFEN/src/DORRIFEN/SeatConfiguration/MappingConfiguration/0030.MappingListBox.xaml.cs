@@ -4,10 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.DataModel.SeatConfiguration;
-using Jalvetia.Econ.Core.DataModel.SeatConfiguration.MappingData;
 using Jalvetia.Econ.Core.DataModel.SeatConfiguration.MountingData;
-using Jalvetia.Econ.Core.DataModel.SeatConfiguration.TravelData;
-using Jalvetia.Econ.Infrastructure.Logging;
 
 namespace DORRIFEN.SeatConfiguration.MappingConfiguration
 {

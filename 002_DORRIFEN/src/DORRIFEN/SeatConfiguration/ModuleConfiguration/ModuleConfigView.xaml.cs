@@ -3,8 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using ch.jalvetia.econ.Resx;
-using ch.jalvetia.logicalmaster.configurationmanager;
-using jalvetia.econ.v00.Manager;
 using prineNia;
 using Jalvetia.Econ.Core.DataModel.MasterConfigurationManager;
 

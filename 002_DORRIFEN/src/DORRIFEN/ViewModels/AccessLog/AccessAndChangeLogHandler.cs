@@ -4,7 +4,6 @@ using DORRIFEN.DataTypes.Enums.Dialogs;
 using DORRIFEN.Logic;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using Jalvetia.Econ.Resource.Localization;
-using NLog;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -9,7 +9,6 @@ using jalvetia_ex1_bbc_battery_statistic;
 using DORRIFEN.Controls.DataModel.Text;
 using DORRIFEN.Data;
 using DORRIFEN.DataTypes.Enums.Dialogs;
-using DORRIFEN.DataTypes.Events.Controls;
 using DORRIFEN.Dialogs.Input;
 using DORRIFEN.Logic;
 using DORRIFEN.ViewModels.Main;

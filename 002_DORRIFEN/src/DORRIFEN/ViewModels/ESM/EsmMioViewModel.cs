@@ -16,18 +16,15 @@ using DORRIFEN.Controls;
 using DORRIFEN.DataTypes.Enums.Dialogs;
 using DORRIFEN.DataTypes.Events;
 using DORRIFEN.DataTypes.Events.Comm;
-using DORRIFEN.DataTypes.Events.Mio;
 using DORRIFEN.Dialogs;
 using DORRIFEN.Logic;
 using DORRIFEN.Logic.Branded;
 using DORRIFEN.Models.Settings;
-using DORRIFEN.ViewModels.ESM.Base;
 using DORRIFEN.ViewModels.Main;
 using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.DataModel.Mio;
 using Jalvetia.Econ.Core.Utilities;
-using DORRIFEN.Models.ESM;
 
 namespace DORRIFEN.ViewModels.ESM
 {

@@ -7,7 +7,6 @@ using System.Windows;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.DataModel.SeatConfiguration;
 using jalvetia.x1menutree.v00;
-using Prism.Ioc;
 
 namespace DORRIFEN.ViewModels.Features
 {

@@ -19,7 +19,6 @@ using DORRIFEN.Models.Monitoring;
 using Microsoft.Win32;
 using Prism.Commands;
 using DORRIFEN.Controls.SideMenu;
-using DORRIFEN.Views.Monitoring;
 using RelayCommand=DORRIFEN.Logic.RelayCommand;
 using MonitorModelEntry = Jalvetia.Econ.Core.DataModel.MonitorModelEntry;
 using MonitorModelParam = Jalvetia.Econ.Core.DataModel.MonitorModelParam;

@@ -1,10 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.Logic.Validation.Checker.Interfaces;
-using Jalvetia.Econ.Core.Logic.Validation.Interfaces;
-using Jalvetia.Econ.Core.Logic.Validation.Result;
-using DORRIFEN.Helpers;
-using DORRIFEN.Logic.Accessor;
 
 namespace DORRIFEN.ViewModels.Parameter
 {

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
-using Jalvetia.Econ.Core.Logic.ParameterHandling;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using Jalvetia.Econ.Resource.Localization;

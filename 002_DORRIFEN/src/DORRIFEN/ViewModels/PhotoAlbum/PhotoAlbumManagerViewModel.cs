@@ -10,7 +10,6 @@ using DORRIFEN.DataTypes.Enums.Dialogs;
 using DORRIFEN.Logic;
 using DORRIFEN.Dialogs;
 using DORRIFEN.Models.PhotoAlbum;
-using DORRIFEN.Views.PhotoAlbum;
 using Core.Logic.XPAHandler.Logic;
 
 namespace DORRIFEN.ViewModels.PhotoAlbum

@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading.Tasks;
 using belviVel;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.EconGeneralHelper;
 using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00;
 using Jalvetia.Econ.Core.Utilities.Logging;
@@ -17,7 +16,6 @@ using DORRIFEN.Logic;
 using ProtoBuf;
 using X1FlashWriterLib.Core;
 using jalvetia.x1menutree.v00;
-using X1FlashWriterLib.GobexDefinitions;
 using Convert = System.Convert;
 
 namespace DORRIFEN.ViewModels.WebUpdate

@@ -7,22 +7,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DORRIFEN.Controls;
-using DORRIFEN.ControlSystem;
 using DORRIFEN.DataTypes.Interfaces.Dialogs;
-using DORRIFEN.DataTypes.Interfaces.NestedShell;
-using DORRIFEN.DataTypes.Interfaces.X1N;
-using DORRIFEN.GlobalProperties;
-using DORRIFEN.Interfaces.BaseLevelMsg.Events;
-using DORRIFEN.Interfaces.BaseLevelMsg.Requests;
-using DORRIFEN.Interfaces.X1N.Events;
 using DORRIFEN.Logic;
 using DORRIFEN.Utilities;
 using DORRIFEN.ViewModels.Main;
-using DORRIFEN.Views.Controls;
-using DORRIFEN.Views.DetailedDisplay.X1;
-using DORRIFEN.Views.DialogsHolder;
-using DORRIFEN.Views.Login;
-using DORRIFEN.Views.X1;
 using Prism.Events;
 
 namespace DORRIFEN.Views.Main

@@ -1,7 +1,5 @@
 using System;
 using System.Text;
-using Core.Logic.FlowExec;
-using galvitix.econ.Core.Entity;
 using galvitix.econ.Core.Utilities;
 
 namespace Core.Logic.XPAHandler.Data

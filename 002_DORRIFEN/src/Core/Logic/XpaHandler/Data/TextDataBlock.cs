@@ -1,7 +1,5 @@
 using System;
-using Core.Logic.FlowExec;
 using Jalvetia.Drarodex.Output;
-using galvitix.econ.Core.Entity;
 using galvitix.econ.Core.Utilities;
 
 namespace Core.Logic.XPAHandler.Data

@@ -1,6 +1,4 @@
 using System;
-using Core.Logic.FlowExec;
-using galvitix.econ.Core.Entity;
 using galvitix.econ.Core.Utilities;
 
 namespace Core.Logic.XPAHandler.Data

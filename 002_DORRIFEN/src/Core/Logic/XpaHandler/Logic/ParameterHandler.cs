@@ -16,11 +16,8 @@ using Core.Logic;
 using Core.Logic.XPAHandler.Data;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
-using Jalvetia.Econ.Core.ViewModel.Monitor;
 using Jalvetia.Drarodex.Output;
-using NetTopo;
 using ProtoBuf;
-using x1io_net_topo_messages;
 using Exception = jalvetia.ex1.logicalMaster.errorHandling.Exception;
 using MonitorNode = jalvetia.monitortree.MonitorNode;
 

@@ -1,9 +1,7 @@
 using System;
 using Core.Logic.XPAHandler.Data;
-using DORRIFEN.Core.Logic.SeatConfiguration;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00;
-using Jalvetia.Econ.Core.Utility.XPACryptography;
 using System.Xml.Schema;
 using Jalvetia.Econ.Core.Comm;
 

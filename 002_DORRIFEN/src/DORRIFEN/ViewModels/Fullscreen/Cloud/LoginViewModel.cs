@@ -11,7 +11,6 @@ using Jalvetia.Econ.Cloud.Models.Request.Body;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using DORRIFEN.DataTypes.Enums.Dialogs;
-using DORRIFEN.DataTypes.Interfaces.Cloud;
 using DORRIFEN.DataTypes.Interfaces.Composite;
 using DORRIFEN.Extensions.Events;
 using DORRIFEN.Logic.CloudService;

@@ -1,4 +1,3 @@
-using Jalvetia.Drarodex.DataModel;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.Logic;
 using System;

@@ -1,5 +1,3 @@
-using Jalvetia.Drarodex.DataModel;
-using Jalvetia.Drarodex.Input;
 using Jalvetia.Drarodex.Output;
 using System.Linq;
 

@@ -1,9 +1,5 @@
 using System;
 using System.Linq;
-using Jalvetia.Protocols.CanOpen;
-using Jalvetia.Protocols.TCP_UART;
-using Jalvetia.Protocols.PL301;
-using Jalvetia.Protocols.FirmwareUpgrade;
 using Jalvetia.Drarodex.Output;
 
 namespace Jalvetia.Econ.Core.DataModel

@@ -1,4 +1,3 @@
-using Jalvetia.Drarodex.Input;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.Logic;
 

@@ -1,4 +1,3 @@
-using Jalvetia.Econ.Helper;
 using jalvetia.x1menutree.v00;
 using jalvetia.x1meta;
 

@@ -9,7 +9,6 @@ using Jalvetia.Econ.Core.Utilities;
 using galvitix.econ.Core.Utilities;
 using prineNia;
 using belviVel;
-using Jalvetia.Gobex;
 using jalvetia.x1metav00;
 using System;
 using System.Collections.Generic;

@@ -4,11 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.Gui;
 
-using Jalvetia.Drarodex.Output.GUI.Util;
 
-using Jalvetia.Econ.Core.Logic.Interfaces;
 
 
 using System.Collections.Generic;

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using CCL.SocketCAN;
 using Jalvetia.Econ.Core.Comm.Monitors;
 using System;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
-using Jalvetia.Econ.Core.Logic.Measure;
 
 namespace Jalvetia.Econ.Core.Comm.Can
 {

@@ -1,9 +1,7 @@
 using System.IO;
 using System.Threading.Tasks;
 using Core.Logic.XPAHandler.Data;
-using Core.Logic.XPAHandler.Fabric;
 using GalviTix.CanOpen;
-using GalviTix.CanOpen.Configuration;
 using DORRIFEN.Core.Comm;
 
 namespace Jalvetia.Econ.Core.Comm.Can
@@ -15,8 +13,6 @@ namespace Jalvetia.Econ.Core.Comm.Can
     using Jalvetia.Econ.Core.Comm.Monitors;
     using Jalvetia.Econ.Core.DataModel;
     using Jalvetia.Econ.Core.Logic;
-    using Jalvetia.SCG.Core.Logging;
-    using DeviceManagerLib;
 
     public delegate void ParameterValuesEvent(ParameterValueDataContainer aParameterValueDataContainer);
 

@@ -1,5 +1,4 @@
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.DataModel.Parameters.Standard;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;

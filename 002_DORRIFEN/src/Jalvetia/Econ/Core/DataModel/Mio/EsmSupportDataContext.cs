@@ -6,8 +6,6 @@ using System.Collections.ObjectModel;
 
 using jalvetia.x1meta;
 using belviVel;
-using Jalvetia.Econ.Communication;
-using Jalvetia.Helpers.Common;
 
 namespace Jalvetia.Econ.Core.DataModel.Mio
 {

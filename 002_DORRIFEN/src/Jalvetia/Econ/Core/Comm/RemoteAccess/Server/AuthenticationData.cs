@@ -1,5 +1,3 @@
-using Jalvetia.Econ.Core.Authentication;
-using Jalvetia.Econ.Core.DataModel.FaultTolerance;
 
 namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Server
 {

@@ -7,7 +7,6 @@ using jalvetia.x1metav00;
 using System.IO;
 using Jalvetia.Econ.Core.Utilities;
 using ProtoBuf;
-using AbsLogging;
 using UtilitiesETS = Utilities.ExtendedTaskScheduler;
 using Jalvetia.Econ.Core.Logic.VM.Pb0;
 using jalvetia.x1menutree.v00;
