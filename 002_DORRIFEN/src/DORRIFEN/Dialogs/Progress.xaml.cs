@@ -3,6 +3,7 @@ using System;
 using System.Windows;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
+using DORRIFEN.Dialogs.ProgressDialog;
 
 namespace DORRIFEN.Dialogs
 {
@@ -34,7 +35,7 @@ namespace DORRIFEN.Dialogs
         #region Dependeny Properties
         public static readonly DependencyProperty ProgressTypeProperty = DependencyProperty.Register(
             "ProgressType", typeof (ProgressType), typeof (Progress), 
-            new PropertyMetadata(Dialogs.ProgressType.LinearHorizontal, ProgressTypePropertyChanged));
+            new PropertyMetadata(ProgressDialog.ProgressType.LinearHorizontal, ProgressTypePropertyChanged));
 
         #endregion
 
@@ -84,14 +85,14 @@ namespace DORRIFEN.Dialogs
             // The callback is registered only on Progress, so owner is always a Progress.
             var progress = (owner as Progress);
 
-            if ((ProgressType) e.NewValue == Dialogs.ProgressType.Circle)
+            if ((ProgressType) e.NewValue == ProgressDialog.ProgressType.Circle)
             {
                 progress.BarCircle.Visibility = Visibility.Visible;
                 progress.BarHorizontal.Visibility = Visibility.Collapsed;
             }
             else
             {
-                if ((ProgressType) e.NewValue == Dialogs.ProgressType.LinearHorizontal)
+                if ((ProgressType) e.NewValue == ProgressDialog.ProgressType.LinearHorizontal)
                 {
                     progress.BarHorizontal.Visibility = Visibility.Visible;
                     progress.BarCircle.Visibility = Visibility.Collapsed;

@@ -435,7 +435,7 @@ namespace DORRIFEN.Logic
             Clear();
             DisableAllTopButtons();
 
-            GetDataContext.ApplicationFunctionParams.DevicelistActivated = true;
+            GetDataContext.ApplicationFunctionParams.DeviceListActivated = true;
             _mainWindowDialog.DisplayInDetailScreen(container.Control);
         }
 
@@ -497,7 +497,7 @@ namespace DORRIFEN.Logic
         {
             GetDataContext.ApplicationFunctionParams.DefaultSetsActivated = true;
 
-            GetDataContext.ApplicationFunctionParams.ToolbarEnabled = false;
+            GetDataContext.ApplicationFunctionParams.ToolBarEnabled = false;
             // The toolbar stays disabled and DefaultSetsActivated stays set when this early return
             // is taken, because the reset at the end is not reached.
             if (_programmerStateMachineHandler == null)
@@ -553,7 +553,7 @@ namespace DORRIFEN.Logic
             }
 
             GetDataContext.ApplicationFunctionParams.DefaultSetsActivated = false;
-            GetDataContext.ApplicationFunctionParams.ToolbarEnabled = true;
+            GetDataContext.ApplicationFunctionParams.ToolBarEnabled = true;
             return result;
         }
 

@@ -60,7 +60,7 @@ namespace DORRIFEN.Logic
             // The toolbar stays disabled while the write runs and is enabled again at the end. An
             // exception from the awaited calls skips the reset.
             GetDataContext.ApplicationFunctionParams.DefaultSetsActivated = true;
-            GetDataContext.ApplicationFunctionParams.ToolbarEnabled = false;
+            GetDataContext.ApplicationFunctionParams.ToolBarEnabled = false;
 
             // configurable access for DM, HCB or a main application from version 1.74.17 on
             bool configurableRequired = LoMaIsDm() || LoMaIsHcb() ||
@@ -111,7 +111,7 @@ namespace DORRIFEN.Logic
             }
 
             GetDataContext.ApplicationFunctionParams.DefaultSetsActivated = false;
-            GetDataContext.ApplicationFunctionParams.ToolbarEnabled = true;
+            GetDataContext.ApplicationFunctionParams.ToolBarEnabled = true;
             return result;
         }
 
@@ -211,7 +211,7 @@ namespace DORRIFEN.Logic
             GetDataContext.ApplicationFunctionParams.SeatConfigActivated = false;
             GetDataContext.ApplicationFunctionParams.MioEsmActivated = false;
             GetDataContext.ApplicationFunctionParams.PhotoAlbumManagerActivated = false;
-            GetDataContext.ApplicationFunctionParams.DevicelistActivated = false;
+            GetDataContext.ApplicationFunctionParams.DeviceListActivated = false;
             GetDataContext.ApplicationFunctionParams.ErrorListActivated = false;
             GetDataContext.ApplicationFunctionParams.FirmwareUpdateActivated = false;
             GetDataContext.ApplicationFunctionParams.CloudOnlineActivated = false;
@@ -245,7 +245,7 @@ namespace DORRIFEN.Logic
             {
                 DisplayPhotoAlbumManager();
             }
-            else if (GetDataContext.ApplicationFunctionParams.DevicelistActivated)
+            else if (GetDataContext.ApplicationFunctionParams.DeviceListActivated)
             {
                 DisplayDeviceList();
             }

@@ -126,7 +126,7 @@ namespace DORRIFEN.Logic
                     EconEnvironment.EconMessage(MessageType.Critical, string.Format("MainWindowPresenter.DoDisconnect {0}", ex));
                 }
 
-                GetDataContext.ApplicationFunctionParams.BitRateText = String.Empty;
+                GetDataContext.ApplicationFunctionParams.BitrateText = String.Empty;
                 GetDataContext.ApplicationFunctionParams.RemotePingText = String.Empty;
                 GetDataContext.ApplicationFunctionParams.RemoteSendBitrateText = String.Empty;
                 GetDataContext.ApplicationFunctionParams.RemoteReceiveBitrateText = String.Empty;

@@ -515,7 +515,7 @@ public partial class MainWindowPresenter
                             {
                                 GetDataContext.ApplicationFunctionParams.XPAFileInfo = string.Empty;
                                 string bitrate = data.BaudRate > 0 ? data.BaudRate.ToString() : "-";
-                                GetDataContext.ApplicationFunctionParams.BitRateText = AppResources.Txt_Bitrate + ": " + bitrate + " kbit/s";
+                                GetDataContext.ApplicationFunctionParams.BitrateText = AppResources.Txt_Bitrate + ": " + bitrate + " kbit/s";
                             }
 
                             // The dictionary is copied, so the menu provider holds its own
@@ -718,7 +718,7 @@ public partial class MainWindowPresenter
         GetDataContext.ApplicationFunctionParams.DeleteCacheEnabled = !_connected;
         // Application settings can be changed only while no data is loaded.
         GetDataContext.ApplicationFunctionParams.ApplicationSettingEnabled = !_dataLoaded;
-        GetDataContext.ApplicationFunctionParams.SetAcccessLevelEnabled = (_connected || _dataLoaded) && GetDataContext.ApplicationFunctionParams.EE_AL_CLOUD_Visibility != 0;
+        GetDataContext.ApplicationFunctionParams.SetAccessLevelEnabled = (_connected || _dataLoaded) && GetDataContext.ApplicationFunctionParams.EE_AL_CLOUD_Visibility != 0;
         GetDataContext.ApplicationFunctionParams.SetParameterEnabled = _connected || _dataLoaded;
         GetDataContext.ApplicationFunctionParams.SetClockEnabled = _connected;
         GetDataContext.ApplicationFunctionParams.DataLoaded = _dataLoaded;

@@ -116,7 +116,7 @@ namespace DORRIFEN.Logic
             GetDataContext.ApplicationFunctionParams.EE_AL_FACTORY_Visibility = Visibility.Hidden;
             GetDataContext.ApplicationFunctionParams.EE_AL_CLOUD_Visibility = Visibility.Visible;
 
-            GetDataContext.ApplicationFunctionParams.SetAcccessLevelEnabled = false;
+            GetDataContext.ApplicationFunctionParams.SetAccessLevelEnabled = false;
             // Start with no access level. The level is assigned only after login, and the factory
             // and developer menus stay hidden until then.
             ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_NOT_DEFINED;

@@ -1,0 +1,14 @@
+namespace DORRIFEN.DataTypes.Enums.Dialogs
+{
+    /// <summary>
+    /// Buttons shown by the notification dialog.
+    /// </summary>
+    public enum NotificationDialogButton
+    {
+        None,
+        Ok,
+        OkCancel,
+        YesNo,
+        YesNoCancel
+    }
+}

@@ -1,0 +1,58 @@
+namespace DORRIFEN.Dialogs.Input
+{
+    /// <summary>
+    /// Commands of the main window (older presenter).
+    /// </summary>
+    public enum MainWindowCommandTyps
+    {
+        DoNothing,
+        NotDefined,
+        ConnectCan,
+        ConnectBluetooth,
+        ConnectRemote,
+        LoadXpa,
+        SaveXpaAs,
+        SaveXpa,
+        XpaClone,
+        XPAFullClone,
+        ClockSettingTime,
+        XpaLanguages,
+        Devicelist,
+        TextExport,
+        ErrorList,
+        FirmwareUpdate,
+        Monitor,
+        Parameter,
+        ProgrammerStateNorm,
+        SeatConfig,
+        DeleteCache,
+        About,
+        WebUpdate,
+        PhotoAlbumManager,
+        BatteryStatistics,
+        Infrared,
+        Accesslevel_EE_AL_USER,
+        Accesslevel_EE_AL_SERVICE,
+        Accesslevel_EE_AL_DEALER,
+        Accesslevel_EE_AL_SUBSIDIARY,
+        Accesslevel_EE_AL_OEM,
+        Accesslevel_EE_AL_FACTORY,
+        Accesslevel_EE_AL_DEVELOPER,
+        Accesslevel_EE_AL_PROVIDER,
+        LoginToCloud,
+        FactoryDefault,
+        UploadChairConfiguration,
+        UploadErrorHistory,
+        DisplayCloudCredentials,
+        CloudOnline,
+        MioEsm,
+        Search,
+        Undo,
+        Redo,
+        CreatePatch,
+        AccessAndChangeLog,
+        RemoteDisplay,
+        DefaultSettings,
+        Chat
+    }
+}
