@@ -17,6 +17,7 @@ using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.support.ex1AccessLib.core.Comm.CommWorkers;
 using Ionic.Zip;
 using Prism.Events;
+using X1FlashWriterSimple;
 using DORRIFEN.Communication;
 using DORRIFEN.Data;
 using DORRIFEN.Logic.Branded;
@@ -118,7 +119,7 @@ namespace DORRIFEN.Logic.Connector
             // Only nodes in pre-operational or operational state can answer SDO requests. For any
             // other state the stack is stopped again, so the next attempt starts from a closed
             // driver.
-            if (nodeState != NodeState.PRE_OPERATIONAL && nodeState != NodeState.OPERATIONAL)
+            if (nodeState != NodeState.PreOperational && nodeState != NodeState.Operational)
             {
                 PortStack.StopCanOpenStack();
                 return false;
