@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using Jalvetia.Econ.Cloud.Models;
+using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
 
 namespace DORRIFEN.Converters.DateTimeConverter

@@ -4,6 +4,7 @@ using System.Linq;
 
 using Jalvetia.Econ.Cloud.Models;
 using Jalvetia.Econ.Cloud.Models.Response;
+using Jalvetia.Econ.Core.Utilities;
 
 using DORRIFEN.DataTypes.Interfaces.Composite;
 using DORRIFEN.Logic.CloudService;

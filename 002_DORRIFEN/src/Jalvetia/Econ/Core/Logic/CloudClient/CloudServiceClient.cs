@@ -152,7 +152,7 @@ namespace Jalvetia.Econ.Core.Logic.CloudClient
         /// Uploads the configuration as a hand-built multipart/form-data body. Credentials and the
         /// serial number travel in custom headers, not in form fields.
         /// </summary>
-        public override Task<bool> SendConfigurationFile(ChairConfiguration configData)
+        public override Task<bool> SendConfigurationFile(string apiUrl, ChairConfiguration configData)
         {
             bool ret = false;
             // The boundary only varies by the current millisecond (0 to 999). The configuration
@@ -205,7 +205,7 @@ namespace Jalvetia.Econ.Core.Logic.CloudClient
                             // MemoryStream.
                             writer.Close();
                             respJson =
-                                cloudClient.UploadData(CloudServiceClientBase._MainServiceUrl + "/uploadConfigFile",
+                                cloudClient.UploadData(apiUrl + "/uploadConfigFile",
                                 memStream.ToArray());
                         }
                         catch (Exception e)
@@ -382,6 +382,40 @@ namespace Jalvetia.Econ.Core.Logic.CloudClient
                 throw new Exception(e.Message);
             }
             return ret;
+        }
+
+        /// <summary>
+        /// Returns the new session's id.
+        /// </summary>
+        public async Task<string> CreateConnectionLogSessionAsync(ConnectionLogSessionCreate entry)
+        {
+            var response = await SendConnectionLogRequest<ConnectionLogSessionResponse>(entry, "/connectionLogSession");
+            return response?.SessionID;
+        }
+
+        public Task AddToConnectionLogSessionAsync(ConnectionLogSessionAdd entry)
+        {
+            return SendConnectionLogRequest<BaseResponse>(entry, "/connectionLogSessionAdd");
+        }
+
+        public Task EndConnectionLogSessionAsync(ConnectionLogSessionEnd entry)
+        {
+            return SendConnectionLogRequest<BaseResponse>(entry, "/connectionLogSessionEnd");
+        }
+
+        /// <summary>
+        /// Like the other calls, any status but the expected one throws with the server message.
+        /// </summary>
+        private async Task<T> SendConnectionLogRequest<T>(object request, string uri) where T : BaseResponse
+        {
+            byte[] respJson = await SendRequest(request, uri);
+            var response = new DataContractJsonSerializer(typeof(T)).ReadObject(new MemoryStream(respJson)) as T;
+            if (response != null && response.Status != ResponseCodes.AddConnectionLogEntrySuccess)
+            {
+                throw new Exception(response.Message);
+            }
+
+            return response;
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Jalvetia.Econ.Core.Logic.CloudClient
 
         public abstract Task<bool> TryRegisterNewDevice(Device aDeviceInfo);
 
-        public abstract Task<bool> SendConfigurationFile(ChairConfiguration configData);
+        public abstract Task<bool> SendConfigurationFile(string apiUrl, ChairConfiguration configData);
 
         public abstract Task<bool> SendErrorLog(ChairDiagnostics configData);
 

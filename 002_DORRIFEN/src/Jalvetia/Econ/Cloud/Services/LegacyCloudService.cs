@@ -1,0 +1,154 @@
+using System;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Threading.Tasks;
+using Jalvetia.Econ.Cloud.DataTypes.Enums;
+using Jalvetia.Econ.Cloud.Models.DataStorage;
+using Jalvetia.Econ.Cloud.Models.Request;
+using Jalvetia.Econ.Cloud.Models.Response;
+using Jalvetia.Econ.Core.Utilities.Logging;
+
+namespace Jalvetia.Econ.Cloud.Services
+{
+    /// <summary>
+    /// The cloud service reached with name and password over HTTP (JSON), and the offline users
+    /// kept through the users storage.
+    /// </summary>
+    public class LegacyCloudService : ICloudService
+    {
+        private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions(JsonSerializerDefaults.Web)
+        {
+            Converters = { new JsonStringEnumConverter() }
+        };
+
+        private readonly HttpClient _httpClient;
+        private readonly IUsersStorageWrapper _usersStorage;
+
+        /// <param name="baseAddress">The cloud's API address, a setting of the program.</param>
+        public LegacyCloudService(IUsersStorageWrapper usersStorage, string baseAddress = "http://127.0.0.1:5080/")
+        {
+            _usersStorage = usersStorage;
+            ApiUrl = baseAddress.EndsWith("/") ? baseAddress : baseAddress + "/";
+            _httpClient = new HttpClient { BaseAddress = new Uri(ApiUrl), Timeout = TimeSpan.FromSeconds(30) };
+        }
+
+        public string ApiUrl { get; }
+        public UserDetailsResponse CurrentUserDetails { get; set; }
+        public bool HasOfflineTime { get; private set; }
+
+        public async Task<bool> IsCloudHostServiceAccessibleAsync()
+        {
+            try
+            {
+                using (var response = await _httpClient.GetAsync("status"))
+                {
+                    return response.IsSuccessStatusCode;
+                }
+            }
+            catch (Exception ex)
+            {
+                EconLogger.Log.Debug($"Cloud not reachable: {ex.Message}");
+                return false;
+            }
+        }
+
+        public async Task<UserDetailsResponse> GetUserDetails(ICloudLogin cloudLogin)
+        {
+            var login = new { cloudLogin.Username, cloudLogin.Password };
+            var userDetails = await PostAsync<UserDetailsResponse>("user/login", login);
+            if (userDetails.StatusCode == ResponseStatusCode.Ok)
+            {
+                userDetails.LastOnlineLogin = DateTime.Now;
+                CurrentUserDetails = userDetails;
+            }
+
+            return userDetails;
+        }
+
+        public Task<CloudResponse> RegisterProgrammingDevice(ICloudLogin cloudLogin, RegisterProgrammingDeviceRequest request)
+        {
+            request.Username = cloudLogin.Username;
+            request.Password = cloudLogin.Password;
+            return PostAsync<CloudResponse>("programmingDevice/register", request);
+        }
+
+        /// <summary>
+        /// Logs a stored user in when the PIN matches his stored one. A storage that cannot be read
+        /// answers ServerStorageDeviceError.
+        /// </summary>
+        public UserDetailsResponse GetUserDetailsOffline(IOfflineLogin offlineLogin)
+        {
+            OfflineUserDetails user;
+            try
+            {
+                user = _usersStorage.FindUser(offlineLogin.Id);
+            }
+            catch (Exception ex)
+            {
+                EconLogger.Log.Error(ex, "Cannot read the stored cloud users");
+                return new UserDetailsResponse { StatusCode = ResponseStatusCode.ServerStorageDeviceError, Message = ex.Message };
+            }
+
+            if (user?.Details == null || !user.CheckPin(offlineLogin.Pin))
+            {
+                return new UserDetailsResponse { Id = offlineLogin.Id, StatusCode = ResponseStatusCode.InvalidCredentials };
+            }
+
+            user.Details.StatusCode = ResponseStatusCode.Ok;
+            CurrentUserDetails = user.Details;
+            return user.Details;
+        }
+
+        public void UpdateUserStorage(ICloudLogin cloudLogin, UserDetailsResponse userDetails)
+        {
+            StoreUser(cloudLogin.Id, userDetails, null);
+        }
+
+        public void UpdateUserStorage(IOfflineLogin offlineLogin, UserDetailsResponse userDetails)
+        {
+            StoreUser(offlineLogin.Id, userDetails, null);
+        }
+
+        public void UpdateOfflinePin(IOfflineLogin offlineLogin, UserDetailsResponse userDetails)
+        {
+            StoreUser(offlineLogin.Id, userDetails, user => user.SetPin(offlineLogin.Pin));
+        }
+
+        public void UpdateOfflineTime(IOfflineLogin offlineLogin, uint brandId)
+        {
+            var user = _usersStorage.FindUser(offlineLogin.Id);
+            HasOfflineTime = user != null && user.RemainingTime(brandId) > TimeSpan.Zero;
+        }
+
+        private void StoreUser(int userId, UserDetailsResponse userDetails, Action<OfflineUserDetails> change)
+        {
+            var user = _usersStorage.FindUser(userId) ?? new OfflineUserDetails { UserId = userId };
+            user.Details = userDetails;
+            change?.Invoke(user);
+            _usersStorage.SaveUser(user);
+        }
+
+        /// <summary>
+        /// Posts the body as JSON and reads the answer, whatever its HTTP status. No answer, or one
+        /// that is not a cloud response, gives Error.
+        /// </summary>
+        private async Task<T> PostAsync<T>(string path, object body) where T : CloudResponse, new()
+        {
+            try
+            {
+                using (var response = await _httpClient.PostAsync(path, JsonContent.Create(body, body.GetType(), options: JsonOptions)))
+                {
+                    var text = await response.Content.ReadAsStringAsync();
+                    return JsonSerializer.Deserialize<T>(text, JsonOptions) ?? throw new JsonException("Empty answer");
+                }
+            }
+            catch (Exception ex)
+            {
+                EconLogger.Log.Error(ex, $"Cloud request {path} failed");
+                return new T { StatusCode = ResponseStatusCode.Error, Message = ex.Message };
+            }
+        }
+    }
+}
