@@ -1,3 +1,4 @@
+using jalvetia_ex1_common_datatypes;
 using System.ComponentModel;
 using System.Xml.Serialization;
 namespace eldezo

@@ -1,3 +1,4 @@
+using jalvetia_ex1_common_datatypes;
 namespace eldezo
 {
 	using global::ProtoBuf;
