@@ -11,6 +11,7 @@ using DORRIFEN.DataTypes.Enums.Dialogs;
 using DORRIFEN.Dialogs;
 using DORRIFEN.Dialogs.ProgressDialog;
 using DORRIFEN.Logic.Branded;
+using Microsoft.Office.Interop.Excel;
 using Microsoft.Win32;
 using Prism.Services.Dialogs;
 using Jalvetia.Econ.Core.DataModel;

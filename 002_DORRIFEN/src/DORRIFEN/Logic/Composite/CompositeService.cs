@@ -2,6 +2,8 @@ using System;
 using DORRIFEN.DataTypes.Events.Notification;
 using DORRIFEN.DataTypes.Interfaces.Composite;
 using Prism.Events;
+using Prism.Ioc;
+using Prism.Regions;
 using System.Linq;
 using System.Windows.Controls;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DORRIFEN.DataTypes.Events.Notification;
 using DORRIFEN.DataTypes.Interfaces.Composite;
 using Prism.Commands;
+using Prism.Regions;
 
 
 namespace DORRIFEN.ViewModels.Fullscreen
