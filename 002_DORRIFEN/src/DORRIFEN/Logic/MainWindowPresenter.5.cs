@@ -33,6 +33,7 @@ using DORRIFEN.Logic.CloudService;
 using DORRIFEN.Logic.Connector;
 using InTheHand.Net.Bluetooth;
 using InTheHand.Net.Sockets;
+using InTheHand.Windows.Forms;
 using MessageHandler;
 using MessageHandler.Interface;
 

@@ -34,6 +34,7 @@ using DORRIFEN.ViewModels.Fullscreen.Settings;
 using DORRIFEN.Views.AccessLog;
 using InTheHand.Net.Bluetooth;
 using InTheHand.Net.Sockets;
+using InTheHand.Windows.Forms;
 using Prism.Services.Dialogs;
 using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.Drarodex.Output;
