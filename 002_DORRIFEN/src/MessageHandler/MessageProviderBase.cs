@@ -15,6 +15,8 @@ namespace MessageHandler
             messageReceiver_ = receiver;
         }
 
+        public static bool IsReceiverRegistered => messageReceiver_ != null;
+
         public static void SendMessage(MessageProvider messageProvider)
         {
             IReceiveMessage receiver = messageReceiver_;
