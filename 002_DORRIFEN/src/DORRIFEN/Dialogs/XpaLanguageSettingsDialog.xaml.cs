@@ -39,7 +39,7 @@ namespace DORRIFEN.Dialogs
 
                 // English and the current application language are always checked and shown
                 // disabled, so the user cannot deselect them.
-                var isCurrentLanguage = (lang == ELanguage.EE_LANGUAGE_ENGLISH || (lang == ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage));
+                var isCurrentLanguage = (lang == ELanguage.EE_LANGUAGE_ENGLISH || (lang == ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage));
                 var isChecked = isCurrentLanguage  || ApplicationStettingsProvider.ApplicationSettings.XpaLanguages.Contains(lang);
 
                 // The checkbox content keeps the raw language name so OkButtonClick can parse it

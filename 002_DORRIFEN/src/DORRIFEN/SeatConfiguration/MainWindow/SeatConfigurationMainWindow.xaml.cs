@@ -1410,7 +1410,7 @@ namespace DORRIFEN.SeatConfiguration.MainWindow
                 var groups = SystemSeatPresets.PresetGroups.Where(group => TB4Visibility == Visibility.Visible || !group.Name.Any(text => text?.Text != null && text.Text.IndexOf("TB4", StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
                 foreach (var group in groups)
                 {
-                    var text = GetText(group.Name, Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage));
+                    var text = GetText(group.Name, Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage));
                     MenuItem groupMenu = new MenuItem
                     {
                         Header = string.IsNullOrEmpty(text) ? "Group" : text
@@ -1419,8 +1419,8 @@ namespace DORRIFEN.SeatConfiguration.MainWindow
                     var presets = SystemSeatPresets.Presets.Where(preset => group.PresetsIdReferences.Contains(preset.Id)).ToList();
                     foreach (var preset in presets)
                     {
-                        var languageCode = ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage;
-                        var name = GetText(preset.Name, Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage));
+                        var languageCode = ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage;
+                        var name = GetText(preset.Name, Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage));
                         MenuItem menuItem = new MenuItem {Header = string.IsNullOrEmpty(name) ? $"{preset.Id} -Seat Preset" : name ?? ""};
                         menuItem.Click += (object sender, RoutedEventArgs args) =>
                         {
@@ -1442,8 +1442,8 @@ namespace DORRIFEN.SeatConfiguration.MainWindow
                     var filteredPresets = SystemSeatPresets.Presets.Where(preset => group.PresetsIdReferences.Contains(preset.Id) && preset.Config.actuators.Count <= maxNumberOfActuators).ToList();
                     foreach (var preset in filteredPresets)
                     {
-                        var languageCode = ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage;
-                        var name = GetText(preset.Name,Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage));
+                        var languageCode = ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage;
+                        var name = GetText(preset.Name,Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage));
                         var menuItem = new MenuItem {Header = string.IsNullOrEmpty(name) ? $"{preset.Id} -{"Seat Preset"}" : name ?? ""};
                         menuItem.Click += (object sender, RoutedEventArgs args) =>
                         {
@@ -1463,8 +1463,8 @@ namespace DORRIFEN.SeatConfiguration.MainWindow
                 var filteredPresets = SystemSeatPresets.Presets.Where(preset => preset.Config.actuators.Count <= maxNumberOfActuators).ToList();
                 foreach (var preset in filteredPresets)
                 {
-                    var languageCode =  ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage;
-                    var name = GetText(preset.Name,Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage));
+                    var languageCode =  ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage;
+                    var name = GetText(preset.Name,Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage));
                     var menuItem = new MenuItem {Header = string.IsNullOrEmpty(name) ? $"{preset.Id} -{"Seat Preset"}" : name};
                     menuItem.Click += (object sender, RoutedEventArgs args) =>
                     {
@@ -1478,8 +1478,8 @@ namespace DORRIFEN.SeatConfiguration.MainWindow
                 }
                 foreach (var preset in SystemSeatPresets.Presets)
                 {
-                    var languageCode =  ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage;
-                    var name = GetText(preset.Name, Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage));
+                    var languageCode =  ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage;
+                    var name = GetText(preset.Name, Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage));
                     var menuItem = new MenuItem {Header = string.IsNullOrEmpty(name) ? $"{preset.Id} -{"Seat Preset"}" : name };
                     menuItem.Click += (object sender, RoutedEventArgs args) =>
                     {
@@ -1595,11 +1595,11 @@ namespace DORRIFEN.SeatConfiguration.MainWindow
             string groupName = null;
             if (preset != null)
             {
-                presetName = GetText(preset.Name,Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage));
+                presetName = GetText(preset.Name,Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage));
                 var group = SystemSeatPresets.PresetGroups?.Where(g => TB4Visibility == Visibility.Visible || !g.Name.Any(text => text?.Text != null && text.Text.IndexOf("TB4", StringComparison.OrdinalIgnoreCase) >= 0)).ToList()
                     .FirstOrDefault(g => g.PresetsIdReferences.Any(guid => guid == preset.Id));
                 if (group != null)
-                    groupName = GetText(group.Name, Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanuguage));
+                    groupName = GetText(group.Name, Jalvetia.Econ.Core.Logic.ProtoApplicationContext.GetLanguageCode(ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage));
             }
             
 

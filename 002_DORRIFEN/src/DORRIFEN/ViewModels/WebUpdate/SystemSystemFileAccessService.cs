@@ -8,6 +8,7 @@ using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00;
 using Jalvetia.Econ.Core.Utilities.Logging;
+using galvitix.econ.Core.Utilities;
 using Jalvetia.Econ.Infrastructure.Controls.Popup;
 using Jalvetia.Econ.Resource.Localization;
 using DORRIFEN.DataTypes.Enums.Dialogs;

@@ -3,6 +3,7 @@ using System.IO;
 using Core.Logic.XPAHandler.Data;
 using Core.Logic.XpaHandler;
 using Jalvetia.Econ.Core.Utilities;
+using galvitix.econ.Core.Utilities;
 
 namespace Core.Logic.XPAHandler.Logic
 {

@@ -3,6 +3,7 @@ namespace Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00
     using System;
     using System.IO;
 
+    using galvitix.econ.Core.Utilities;
     using Jalvetia.Econ.Core.Utilities;
 
     public static class LoadProtoBufFile

@@ -6,6 +6,7 @@ using jalvetia.x1meta;
 using jalvetia.x1metav00;
 using System.IO;
 using Jalvetia.Econ.Core.Utilities;
+using galvitix.econ.Core.Utilities;
 using ProtoBuf;
 using UtilitiesETS = Utilities.ExtendedTaskScheduler;
 using Jalvetia.Econ.Core.Logic.VM.Pb0;
