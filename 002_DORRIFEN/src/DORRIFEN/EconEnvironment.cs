@@ -99,9 +99,11 @@ namespace DORRIFEN
 
         public static int GetProgrammerReleaseVersion => Math.Max(ProgrammerVersion.Build, 0);
 
-        /// <summary>Major.Minor.Release.Build of this program.</summary>
-        public static string GetVersionsInfo =>
-            $"{GetProgrammerMajorVersion}.{GetProgrammerMinorVersion}.{GetProgrammerReleaseVersion}.{Math.Max(ProgrammerVersion.Revision, 0)}";
+        /// <summary>
+        /// Major.Minor.Release-Revision of this program. Readers of the XPA header take the text
+        /// before the '-' as the release.
+        /// </summary>
+        public static string GetVersionsInfo => GetVersionsInfoSimple + "-" + VersionInfo.SvnRevision + VersionInfo.TestVersionFlagStr;
 
         /// <summary>Major.Minor.Release of this program.</summary>
         public static string GetVersionsInfoSimple =>
@@ -109,8 +111,8 @@ namespace DORRIFEN
 
         public static string GetApplicationInfo => "DORRIFEN " + GetVersionsInfo;
 
-        /// <summary>A build with a build number other than 0 is a test version.</summary>
-        public static bool IsTestVersion => ProgrammerVersion.Revision > 0;
+        /// <summary>The build marks a test version in VersionInfo.</summary>
+        public static bool IsTestVersion => VersionInfo.TestVersionFlag != "0";
 
         /// <summary>The generic build is the one that is not made for an OEM.</summary>
         public static bool IsGeneric => !EconConditional.IsOemMode;

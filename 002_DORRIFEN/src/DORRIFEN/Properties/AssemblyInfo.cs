@@ -1,0 +1,5 @@
+using System.Reflection;
+
+// The program's version (Major.Minor.Release), read by EconEnvironment.
+[assembly: AssemblyVersion("1.0.0.0")]
+[assembly: AssemblyFileVersion("1.0.0.0")]
