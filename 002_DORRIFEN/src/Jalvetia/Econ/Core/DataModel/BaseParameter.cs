@@ -8,7 +8,7 @@ namespace Jalvetia.Econ.Core.DataModel
     /// <summary>
     /// Base class for a parameter
     /// </summary>
-    public abstract class BaseParameter : EntityBase
+    public abstract partial class BaseParameter : EntityBase
     {
         #region Fields
 

@@ -61,13 +61,21 @@ namespace Jalvetia.Econ.Core.DataModel
         /// <summary>
         /// Text of the guid in the current language; without a text store the guid in hex
         /// </summary>
-        internal string GetText(uint textGuid)
+        public string GetText(uint textGuid)
         {
             if (TextContainer != null)
             {
                 return TextContainer.GetTextFromDictionary(textGuid);
             }
             return GetType().Name + "?_G:0x" + textGuid.ToString("x8");
+        }
+
+        /// <summary>
+        /// Help text of the guid in the current language; null if the store has none
+        /// </summary>
+        public string GetHelpText(uint helpTextGuid)
+        {
+            return TextContainer != null ? TextContainer.GetHelpTextFromDictionary(helpTextGuid) : null;
         }
 
         public T AsType<T>() where T : EntityBase
