@@ -176,7 +176,7 @@ namespace DORRIFEN.ViewModels.Parameter
 
                     // Typed integers are snapped to the step grid and clamped between Minimum and
                     // Maximum before comparison.
-                    intValue = (int) ParamHelper.ComputeStepSizedValue(intValue, intP.Int32ParamTypeRef.StepSize, intP.Minimum, intP.Maximum, Float32Kind.SIGNED_INT);
+                    intValue = (int) ParamHelper.StepSized(intValue, intP.Int32ParamTypeRef.StepSize, intP.Minimum, intP.Maximum, Float32Kind.NoDecimals);
                     if (intP.ActualValue != intValue) {
                         intP.ActualValue = intValue;
                         intP.PendingWriteValue = intP.ActualValue;
@@ -222,14 +222,14 @@ namespace DORRIFEN.ViewModels.Parameter
                         roundedValue = parameter.Maximum;
                     }
                     else
-                        roundedValue = roundedValue.ComputeStepSizedValue(parameter.Float32ParamTypeRef.StepSize, parameter.Minimum, parameter.Maximum, parameter.Float32ParamTypeRef.Float32Kind);
+                        roundedValue = roundedValue.StepSized(parameter.Float32ParamTypeRef.StepSize, parameter.Minimum, parameter.Maximum, parameter.Float32ParamTypeRef.Float32Kind);
 
                     // Changes smaller than ZeroDelta (1e-6) are treated as no change, which avoids
                     // a write and notification storm from float noise.
                     if (Math.Abs(parameter.ActualValue - roundedValue) > ZeroDelta)
                     {
                         parameter.ActualValue = roundedValue;
-                        parameter.AdjustRange();
+                        parameter.CheckRange();
                         parameter.ScalePendingValue();
                         ParameterPatching.TryRemovePathValue(patched);
                         Parameter.ActualValue = patched.ActualValue;
@@ -297,7 +297,7 @@ namespace DORRIFEN.ViewModels.Parameter
                 if (Parameter is Float32Parameter floatParam) {
                     if (floatParam.ActualValue != value || !floatParam.StepSized()) {
                         floatParam.ActualValue = floatParam.GetStepSizedValue(value);
-                        floatParam.AdjustRange();
+                        floatParam.CheckRange();
                         floatParam.ScalePendingValue();
                         Modified = floatParam.ActualValue == floatParam.ConnectValue
                             ? ValueModifiedState.UnModified
@@ -433,7 +433,7 @@ namespace DORRIFEN.ViewModels.Parameter
             if (Parameter is Int32Parameter intParam && intParam.Int32ParamTypeRef != null) {
                 if (intParam.ActualValue != (int) actualValue) {
                     intParam.ActualValue = (int) actualValue;
-                    intParam.AdjustRange();
+                    intParam.CheckRange();
                     intParam.PendingWriteValue = intParam.ActualValue;
                     intParam.WasModified = true;
                     Parameter.WasModified = true;
@@ -456,7 +456,7 @@ namespace DORRIFEN.ViewModels.Parameter
                 // InvalidCastException.
                 if (Math.Abs(floatParam.ActualValue - (float) actualValue) > ZeroDelta) {
                     floatParam.ActualValue = (float) actualValue;
-                    floatParam.AdjustRange();
+                    floatParam.CheckRange();
                     floatParam.ScalePendingValue();
                     floatParam.WasModified = true;
                     Parameter.WasModified = true;
@@ -480,7 +480,7 @@ namespace DORRIFEN.ViewModels.Parameter
             if (Parameter is Float32Parameter floatParam && floatParam.Float32ParamTypeRef != null)
             {
                 // Stepping adds StepSize times the multiplier with no clamping to Minimum or
-                // Maximum here; any range limiting is left to AdjustRange.
+                // Maximum here; any range limiting is left to CheckRange.
                 var newActualValue = floatParam.ActualValue + (floatParam.Float32ParamTypeRef.StepSize * multiplier);
                 WriteActualValue(newActualValue);
             }

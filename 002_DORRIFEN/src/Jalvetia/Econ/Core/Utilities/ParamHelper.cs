@@ -7,7 +7,7 @@ namespace Jalvetia.econ.Core.Utilities
 {
     internal static class ParamHelper
     {
-        internal static void ScalePendingValue(Float32Parameter param)
+        internal static void ScalePendingValue(this Float32Parameter param)
         {
             float newValue = param.ActualValue;
 
@@ -24,7 +24,7 @@ namespace Jalvetia.econ.Core.Utilities
         /// <remarks>
         /// if its higher, it will assign the maximum value
         /// </remarks>
-        internal static void CheckRange(BaseParameter param)
+        internal static void CheckRange(this BaseParameter param)
         {
             switch (param.DataType)
             {
@@ -46,7 +46,7 @@ namespace Jalvetia.econ.Core.Utilities
         /// <remarks>
         /// if its higher, it will assign the maximum value
         /// </remarks>
-        internal static bool CheckRange(Float32Parameter param)
+        internal static bool CheckRange(this Float32Parameter param)
         {
             bool res = true;
 
@@ -130,7 +130,7 @@ namespace Jalvetia.econ.Core.Utilities
         /// <remarks>
         /// if its higher, it will assign the maximum value
         /// </remarks>
-        internal static bool CheckRange(Int32Parameter param)
+        internal static bool CheckRange(this Int32Parameter param)
         {
             bool res = true;
             // save paramValue to restore it later
@@ -144,21 +144,30 @@ namespace Jalvetia.econ.Core.Utilities
             // get ActualValue of the maxParRef and parse the value to int
             if (param.MaxParRefReal_1 != null)
             {
-                min = Math.Max(min, (param.MaxParRefReal_1 as Int32Parameter).ActualValue);
-                max = Math.Min(max, (param.MinParRefReal_1 as Int32Parameter).ActualValue);
+                max = Math.Min(max, (param.MaxParRefReal_1 as Int32Parameter).ActualValue);
+            }
+            if (param.MinParRefReal_1 != null)
+            {
+                min = Math.Max(min, (param.MinParRefReal_1 as Int32Parameter).ActualValue);
     
             }
             /// get Int32 ActualValue from the second referenced ActualParam
             if (param.MaxParRefReal_2 != null)
             {
-                min = Math.Max(min, (param.MaxParRefReal_2 as Int32Parameter).ActualValue);
-                max = Math.Min(max, (param.MinParRefReal_2 as Int32Parameter).ActualValue);
+                max = Math.Min(max, (param.MaxParRefReal_2 as Int32Parameter).ActualValue);
+            }
+            if (param.MinParRefReal_2 != null)
+            {
+                min = Math.Max(min, (param.MinParRefReal_2 as Int32Parameter).ActualValue);
             }
             /// get Int32 ActualValue from the third referenceparamter 
             if (param.MaxParRefReal_3 != null)
             {
-                min = Math.Max(min, (param.MaxParRefReal_3 as Int32Parameter).ActualValue);
-                max = Math.Min(max, (param.MinParRefReal_3 as Int32Parameter).ActualValue);
+                max = Math.Min(max, (param.MaxParRefReal_3 as Int32Parameter).ActualValue);
+            }
+            if (param.MinParRefReal_3 != null)
+            {
+                min = Math.Max(min, (param.MinParRefReal_3 as Int32Parameter).ActualValue);
             }
             // in ValueRange: write the new value back in the paremeter
             if(max<min)
@@ -169,7 +178,7 @@ namespace Jalvetia.econ.Core.Utilities
             return res;
         }
 
-        internal static void CheckRange(EnumParameter param)
+        internal static void CheckRange(this EnumParameter param)
         {
             if(!param.EnumParamTypeRef.EnumDispTypeRef.EnumeratorValues.Contains(param.ActualValue))
             {
@@ -186,7 +195,7 @@ namespace Jalvetia.econ.Core.Utilities
                         Convert.ToDouble(aValueText), (aParameter as Float32Parameter).Float32ParamTypeRef.Float32Kind);
         }
 
-        internal static float StepSized(float aValue, float aStepSize, float aMinValue, float aMaxValue, Float32Kind aFloat32Kind)
+        internal static float StepSized(this float aValue, float aStepSize, float aMinValue, float aMaxValue, Float32Kind aFloat32Kind)
         {
             float tempValue;
             decimal checkRemainder = new decimal((aValue - aMinValue) / aStepSize);
@@ -210,6 +219,42 @@ namespace Jalvetia.econ.Core.Utilities
                 tempValue = aMaxValue;
 
             return tempValue;
+        }
+
+        /// <summary>
+        /// The value put on the step grid of the parameter's current range (Minimum to Maximum)
+        /// </summary>
+        internal static int GetStepSizedValue(this Int32Parameter param, int aValue)
+        {
+            return (int)StepSized(aValue, param.Int32ParamTypeRef.StepSize, param.Minimum, param.Maximum, Float32Kind.NoDecimals);
+        }
+
+        internal static int GetStepSizedValue(this Int32Parameter param)
+        {
+            return param.GetStepSizedValue(param.ActualValue);
+        }
+
+        /// <summary>
+        /// True if the actual value lies on the step grid of the current range
+        /// </summary>
+        internal static bool StepSized(this Int32Parameter param)
+        {
+            return param.ActualValue == param.GetStepSizedValue();
+        }
+
+        internal static float GetStepSizedValue(this Float32Parameter param, float aValue)
+        {
+            return StepSized(aValue, param.Float32ParamTypeRef.StepSize, param.Minimum, param.Maximum, param.Float32ParamTypeRef.Float32Kind);
+        }
+
+        internal static float GetStepSizedValue(this Float32Parameter param)
+        {
+            return param.GetStepSizedValue(param.ActualValue);
+        }
+
+        internal static bool StepSized(this Float32Parameter param)
+        {
+            return param.ActualValue == param.GetStepSizedValue();
         }
 
         internal static string FormatText(string aValueText, BaseParameter aParameter)
