@@ -186,7 +186,7 @@ namespace Jalvetia.econ.Core.Utilities
             }
         }
        
-        internal static double ConvertToNumber(string aValueText, BaseParameter aParameter)
+        internal static double ConvertToNumber(this string aValueText, BaseParameter aParameter)
         {   
             if (aParameter is Int32Parameter)
                 return Convert.ToInt32(aValueText);
@@ -257,7 +257,7 @@ namespace Jalvetia.econ.Core.Utilities
             return param.ActualValue == param.GetStepSizedValue();
         }
 
-        internal static string FormatText(string aValueText, BaseParameter aParameter)
+        internal static string FormatText(this string aValueText, BaseParameter aParameter)
         {
             if (aParameter is Int32Parameter)
                 return string.Format("{0:0}", aValueText);
