@@ -734,8 +734,8 @@ namespace Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00
                 outpt.ReadAccessGroup = inco.access_rights;
                 outpt.WriteAccessGroup = inco.access_rights;
             } 
-            // When no access mode is given, the default is ReadWriteEtsAndSetting.
-            outpt.AccessMode = (Jalvetia.Drarodex.Output.EAccessMode) ((inco.access_modeSpecified)? inco.access_mode:((uint) Jalvetia.Drarodex.Output.EAccessMode.ReadWriteEtsAndSetting) );
+            // When no access mode is given, the default is EE_ACCESS_MODE_ALWAYS (0, the value of an unset field).
+            outpt.AccessMode = (Jalvetia.Drarodex.Output.EAccessMode) ((inco.access_modeSpecified)? inco.access_mode:((uint) Jalvetia.Drarodex.Output.EAccessMode.EE_ACCESS_MODE_ALWAYS) );
             if (inco.ref_fbt_guidSpecified)
             {
                 FunctionalBlockType fbtref = null;
