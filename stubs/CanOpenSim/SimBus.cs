@@ -46,7 +46,7 @@ namespace CanOpenSim
 
         /// <summary>
         /// Puts an X1 node on the bus (replacing one with the same id): the identity object, the Gobex,
-        /// file-transfer and flash-writer servers at their indexes (X1FlashWriterLib.Core.SdoIndexes).
+        /// file-transfer, flash-writer and programmer access servers at their indexes (X1FlashWriterLib.Core.SdoIndexes).
         /// </summary>
         public static SimNode AddX1Node(uint nodeId)
         {
@@ -54,6 +54,7 @@ namespace CanOpenSim
             node.Attach(SimNode.GobexSdoIndex, node.Gobex);
             node.Attach(SimNode.FileTransferSdoIndex, node.Files);
             node.Attach(SimNode.StartmanagerSdoIndex, node.FlashWriter);
+            node.Attach(SimNode.ProgrammerAccessSdoIndex, node.ProgrammerAccess);
             lock (Nodes)
             {
                 Nodes[nodeId] = node;
@@ -112,6 +113,7 @@ namespace CanOpenSim
             Gobex = new GobexServer();
             Files = new FileTransferServer();
             FlashWriter = new FlashWriterServer(this);
+            ProgrammerAccess = new ProgrammerAccessServer();
             SetIdentity(0, 0, 0, 0);
         }
 
@@ -127,6 +129,8 @@ namespace CanOpenSim
         public FileTransferServer Files { get; }
 
         public FlashWriterServer FlashWriter { get; }
+
+        public ProgrammerAccessServer ProgrammerAccess { get; }
 
         public void SetIdentity(uint vendor, uint product, uint revision, uint serial)
         {

@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using CanOpenSim;
+using DORRIFEN.Communication.CanAccess;
+using GalviTix.CanOpen;
+using NUnit.Framework;
+using X1FlashWriterSimple;
+
+namespace DORRIFEN.Tests.Comm
+{
+    /// <summary>
+    /// Device access over CAN on the simulated bus (CanDriverApi.CONN_SIM), through CanProxy and the flash writer.
+    /// </summary>
+    [TestFixture]
+    public class CanAccessTest
+    {
+        private SimNode _node;
+        private CanProxy _proxy;
+
+        [SetUp]
+        public void SetUp()
+        {
+            _node = SimBus.AddX1Node(2);
+            var handle = new ManualResetEvent(false);
+            PortStack.ConfigureNode(49, false, CanDriverApi.CONN_SIM, 0);
+            Assert.AreEqual(0, PortStack.OpenCanDriver(1000));
+            Assert.AreEqual(0, PortStack.StartCanOpenStack());
+            Assert.AreEqual(0, PortStack.RunCanOpenStack(handle));
+            Assert.IsTrue(CanJobDispatcher.Start(handle));
+            Assert.AreEqual(0, PortStack.OpenSdoSession(2, out var session));
+            CanJobDispatcher.AddSession(session);
+            _proxy = new CanProxy();
+            _proxy.Interface.SdoSession = session;
+        }
+
+        [TearDown]
+        public void TearDown()
+        {
+            _proxy.Dispose();
+            PortStack.StopCanOpenStack();
+            SimBus.Clear();
+        }
+
+        [Test]
+        public void WriteValueAndReadItBackByGuid()
+        {
+            _node.Gobex.SetValue(0x80CD0010, BitConverter.GetBytes(7u));
+            var done = new ManualResetEvent(false);
+            RunWorkerCompletedEventArgs result = null;
+            _proxy.Interface.WriteGobexValues(new Dictionary<uint, uint> { { 0x80CD0010, 1234 } }, null, (_, args) =>
+            {
+                result = args;
+                done.Set();
+            });
+
+            Assert.IsTrue(done.WaitOne(5000));
+            Assert.IsNull(result.Error);
+            Assert.AreEqual(true, result.Result);
+            var values = _proxy.Interface.GetGobexValues(new List<uint> { 0x80CD0010 }, null);
+            Assert.AreEqual(1234u, BitConverter.ToUInt32(values[0x80CD0010], 0));
+        }
+
+        [Test]
+        public void BulkReadOverSeveralRequests()
+        {
+            var guids = Enumerable.Range(0, 40).Select(i => 0x80CD1000u + (uint)i).ToList();
+            foreach (var guid in guids)
+            {
+                _node.Gobex.SetValue(guid, BitConverter.GetBytes(guid * 3));
+            }
+
+            var values = _proxy.Interface.GetGobexValues(guids.Concat(new[] { 0x80CD2000u }).ToList(), null);
+
+            Assert.AreEqual(40, values.Count);
+            foreach (var guid in guids)
+            {
+                Assert.AreEqual(guid * 3, BitConverter.ToUInt32(values[guid], 0));
+            }
+        }
+
+        [Test]
+        public void ReadDeviceFile()
+        {
+            var content = new byte[3000];
+            new Random(3).NextBytes(content);
+            _node.Files.AddFile("/meta/param.pb", content);
+
+            CollectionAssert.AreEqual(content, _proxy.Interface.DoReadFile("meta/param.pb", false).Result);
+            Assert.IsNull(_proxy.Interface.DoReadFile("meta/none.pb", false).Result);
+        }
+
+        [Test]
+        public void SwitchToProgrammingAndBackToNormal()
+        {
+            const uint SetStateConfigurable = 10, SetStateNormal = 3, Configurable = 1, Normal = 6;
+
+            SendProgrammerCommand(SetStateConfigurable);
+            Assert.AreEqual(Configurable, ReadProgrammerState());
+            SendProgrammerCommand(SetStateNormal);
+            Assert.AreEqual(Normal, ReadProgrammerState());
+        }
+
+        [Test]
+        public void FlashFirmwarePackageChangesVersion()
+        {
+            var package = new MemoryStream();
+            var descriptor = BitConverter.GetBytes((ushort)0xE860).Concat(BitConverter.GetBytes(0x00030201u)).ToArray();
+            WriteBlock(package, 0xE857, descriptor);
+            WriteBlock(package, 0xE860, Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray());
+            var file = Path.GetTempFileName();
+            File.WriteAllBytes(file, package.ToArray());
+            _proxy.Interface.ConnectionCleanup();
+            PortStack.StopCanOpenStack();
+            try
+            {
+                Assert.IsTrue(SimpleFlashWriter.DoUpdate(CanDriverApi.CONN_SIM, 0, file, new List<string> { "X1" }));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+
+            Assert.AreEqual(0x00030201u, BitConverter.ToUInt32(_node.Get(0x2FFD, 2), 0));
+            Assert.AreEqual(5000, _node.FlashWriter.GetBlock(0xE860).Length);
+        }
+
+        [Test]
+        public void SdoAbortBecomesSdoIoException()
+        {
+            _proxy.Interface.GobexSdoIndex = 0x2006;
+
+            var ex = Assert.Throws<JalvetiaSdoIoException>(() => _proxy.Interface.DoReadGobexString(0x81E20002));
+
+            Assert.AreEqual(0x06020000u, ex.Result);
+            Assert.AreEqual("Object does not exist in the object dictionary", ex.Message);
+        }
+
+        private void SendProgrammerCommand(uint command)
+        {
+            var done = new ManualResetEvent(false);
+            Exception error = null;
+            _proxy.Interface.DoSendProgrammerAccessSmCommand((_, args) =>
+            {
+                error = args.Error;
+                done.Set();
+            }, command);
+            Assert.IsTrue(done.WaitOne(5000));
+            Assert.IsNull(error);
+        }
+
+        private uint ReadProgrammerState()
+        {
+            var done = new ManualResetEvent(false);
+            object state = null;
+            _proxy.Interface.DoGetProgrammerAccessSmStatus((_, args) =>
+            {
+                state = args.Result;
+                done.Set();
+            });
+            Assert.IsTrue(done.WaitOne(5000));
+            return (uint)state;
+        }
+
+        private static void WriteBlock(Stream package, ushort tag, byte[] data)
+        {
+            package.Write(BitConverter.GetBytes(tag), 0, 2);
+            package.Write(BitConverter.GetBytes((uint)data.Length), 0, 4);
+            package.Write(data, 0, data.Length);
+        }
+    }
+}
