@@ -94,6 +94,18 @@ namespace DORRIFEN.Tests.Comm
         }
 
         [Test]
+        public void DeleteFileAndItsDirectory()
+        {
+            _node.Files.AddFile("/photos/a.jpg", new byte[] { 1 });
+
+            Assert.IsFalse(_proxy.Interface.RemoveDirectory("photos"));
+            Assert.IsTrue(_proxy.Interface.DeleteFile("photos/a.jpg"));
+            Assert.IsTrue(_proxy.Interface.RemoveDirectory("photos"));
+            Assert.IsNull(_node.Files.GetFile("photos/a.jpg"));
+            Assert.IsFalse(_node.Files.DirectoryExists("photos"));
+        }
+
+        [Test]
         public void SwitchToProgrammingAndBackToNormal()
         {
             const uint SetStateConfigurable = 10, SetStateNormal = 3, Configurable = 1, Normal = 6;

@@ -5,6 +5,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using GalviTix.CanOpen;
+using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.Comm;
 using X1FlashWriterLib.Core;
 
@@ -67,30 +68,7 @@ namespace DORRIFEN.Communication.CanAccess
         /// </summary>
         public Dictionary<uint, byte[]> GetGobexValues(List<uint> values, ProgressChangedEventHandler progress)
         {
-            var result = new Dictionary<uint, byte[]>();
-            var gobex = Gobex();
-            if (!gobex.Poll())
-            {
-                return result;
-            }
-
-            for (var start = 0; start < values.Count; start += MaxBulkCount)
-            {
-                gobex.BulkGuids = values.GetRange(start, Math.Min(MaxBulkCount, values.Count - start)).ToArray();
-                if (!gobex.ReadBulk())
-                {
-                    break;
-                }
-
-                for (var offset = 0; offset + 8 <= gobex.ExtData.Length; offset += 8)
-                {
-                    result[BitConverter.ToUInt32(gobex.ExtData, offset)] = gobex.ExtData.AsSpan(offset + 4, 4).ToArray();
-                }
-
-                progress?.Invoke(this, new ProgressChangedEventArgs((start + gobex.BulkGuids.Length) * 100 / values.Count, null));
-            }
-
-            return result;
+            return Exclusive(() => ReadBulk(values, progress));
         }
 
         /// <summary>
@@ -141,7 +119,7 @@ namespace DORRIFEN.Communication.CanAccess
         {
             var gobex = Gobex();
             gobex.Guid = guid;
-            return gobex.Poll() && gobex.Read() ? gobex.ExtData : null;
+            return Exclusive(() => gobex.Poll() && gobex.Read() ? gobex.ExtData : null);
         }
 
         public bool DoWriteGobexBinary(uint guid, byte[] data, ProgressChangedEventHandler progress)
@@ -149,7 +127,7 @@ namespace DORRIFEN.Communication.CanAccess
             var gobex = Gobex();
             gobex.Guid = guid;
             gobex.ExtData = data;
-            return gobex.Poll() && gobex.Write();
+            return Exclusive(() => gobex.Poll() && gobex.Write());
         }
 
         /// <summary>
@@ -157,7 +135,7 @@ namespace DORRIFEN.Communication.CanAccess
         /// </summary>
         public Task<byte[]> DoReadFile(string listPath, bool useCaching)
         {
-            return Task.Run(() =>
+            return Task.Run(() => Exclusive(() =>
             {
                 var command = new JalvetiaSdoFiletransferCommand(SdoSession, FileTransferSdoIndex)
                 {
@@ -181,7 +159,7 @@ namespace DORRIFEN.Communication.CanAccess
                 success = command.CloseFile() && success;
                 TransferProgress?.Invoke(this, 100);
                 return success ? command.FileContentData : null;
-            });
+            }));
         }
 
         /// <summary>
@@ -211,30 +189,81 @@ namespace DORRIFEN.Communication.CanAccess
             });
         }
 
+        public bool DeleteFile(string listPath)
+        {
+            return FileCommand(EFiletransferCommand.EE_FILETRANSFER_COMMAND_FILE_DELETE, listPath);
+        }
+
+        public bool RemoveDirectory(string aDirectory)
+        {
+            return FileCommand(EFiletransferCommand.EE_FILETRANSFER_COMMAND_REMOVE_DIRECTORY, aDirectory);
+        }
+
+        private Dictionary<uint, byte[]> ReadBulk(List<uint> values, ProgressChangedEventHandler progress)
+        {
+            var result = new Dictionary<uint, byte[]>();
+            var gobex = Gobex();
+            if (!gobex.Poll())
+            {
+                return result;
+            }
+
+            for (var start = 0; start < values.Count; start += MaxBulkCount)
+            {
+                gobex.BulkGuids = values.GetRange(start, Math.Min(MaxBulkCount, values.Count - start)).ToArray();
+                if (!gobex.ReadBulk())
+                {
+                    break;
+                }
+
+                for (var offset = 0; offset + 8 <= gobex.ExtData.Length; offset += 8)
+                {
+                    result[BitConverter.ToUInt32(gobex.ExtData, offset)] = gobex.ExtData.AsSpan(offset + 4, 4).ToArray();
+                }
+
+                progress?.Invoke(this, new ProgressChangedEventArgs((start + gobex.BulkGuids.Length) * 100 / values.Count, null));
+            }
+
+            return result;
+        }
+
+        private bool FileCommand(EFiletransferCommand command, string path)
+        {
+            var transfer = new JalvetiaSdoFiletransferCommand(SdoSession, FileTransferSdoIndex)
+            {
+                FilenameData = Encoding.UTF8.GetBytes(path.TrimEnd('\0') + '\0')
+            };
+            return Exclusive(() => transfer.PathCommand(command));
+        }
+
+        /// <summary>
+        /// Runs one SDO job at a time on the session.
+        /// </summary>
+        private T Exclusive<T>(Func<T> job)
+        {
+            CanMutex.Wait();
+            try
+            {
+                return job();
+            }
+            finally
+            {
+                CanMutex.Release();
+            }
+        }
+
         private JalvetiaSdoGobex Gobex()
         {
             return new JalvetiaSdoGobex(SdoSession, GobexSdoIndex);
         }
 
         /// <summary>
-        /// Runs the job in the background under <see cref="CanMutex"/>; its return value is the result,
-        /// an SDO abort the error of the completion.
+        /// Runs the job in the background; its return value is the result, an SDO abort the error of the completion.
         /// </summary>
         private void RunWorker(RunWorkerCompletedEventHandler completed, ProgressChangedEventHandler progress, Func<BackgroundWorker, object> job)
         {
             var worker = new BackgroundWorker { WorkerReportsProgress = true };
-            worker.DoWork += (sender, args) =>
-            {
-                CanMutex.Wait();
-                try
-                {
-                    args.Result = job(worker);
-                }
-                finally
-                {
-                    CanMutex.Release();
-                }
-            };
+            worker.DoWork += (sender, args) => args.Result = Exclusive(() => job(worker));
             if (progress != null)
             {
                 worker.ProgressChanged += progress;

@@ -130,6 +130,18 @@ namespace GalviTix.CanOpen
             return Transfer(HandleRequest(EFiletransferCommand.EE_FILETRANSFER_COMMAND_CLOSE)) != null;
         }
 
+        /// <summary>
+        /// Runs a command whose argument is the path in <see cref="FilenameData"/> (delete a file, make or
+        /// remove a directory); true when the node did it.
+        /// </summary>
+        public bool PathCommand(EFiletransferCommand command)
+        {
+            var request = new MemoryStream();
+            request.WriteByte((byte)command);
+            request.Write(FilenameData, 0, FilenameData.Length);
+            return Transfer(request) != null;
+        }
+
         private MemoryStream HandleRequest(EFiletransferCommand command)
         {
             var request = new MemoryStream();
