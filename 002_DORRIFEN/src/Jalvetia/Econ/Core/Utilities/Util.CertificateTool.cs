@@ -4,6 +4,7 @@ namespace Jalvetia.Econ.Core.Utilities
     using System.IO;
     using System.Net;
     using System.Net.Security;
+    using System.Net.Sockets;
     using System.Security.Cryptography.X509Certificates;
     using System.Text;
 
@@ -53,6 +54,27 @@ namespace Jalvetia.Econ.Core.Utilities
                 // Removing with -= leaves no callback here, so a handler set before this call is
                 // not restored.
                 ServicePointManager.ServerCertificateValidationCallback -= PinPublicKey;
+            }
+        }
+        /// <summary>
+        /// Checks the message broker against the web update server: the update server's
+        /// certificate must pass the system's TLS validation, and the broker host must present a
+        /// certificate with the same public key. Any failure returns false.
+        /// </summary>
+        internal static bool CheckMessageBrokerCertificate(Uri referenceUri, Uri brokerUri)
+        {
+            try
+            {
+                using (var client = new TcpClient(referenceUri.Host, referenceUri.Port))
+                using (var ssl = new SslStream(client.GetStream()))
+                {
+                    ssl.AuthenticateAsClient(referenceUri.Host);
+                    return VerifyPublicKey(brokerUri.ToString(), ssl.RemoteCertificate.Export(X509ContentType.Cert));
+                }
+            }
+            catch (Exception)
+            {
+                return false;
             }
         }
         /// <summary>

@@ -8,7 +8,7 @@ namespace Jalvetia.Econ.Core.Utilities
         /// <summary>
         /// Returns alias of host in uri using local name servers
         /// </summary>
-        internal static string GetAlias(Uri uri)
+        internal static string GetAlias(this Uri uri)
         {
             // No name servers given, so the client uses the ones configured on the machine, with
             // caching on.

@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
+using ProtoBuf;
+
+namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
+{
+    /// <summary>
+    /// Client end of a remote-access session: each request is sent through the MessageHandler
+    /// with the method's name as message type, and the remote party answers it.
+    /// </summary>
+    public class RemoteClient : IDisposable
+    {
+        private readonly ClientSettings clientSettings;
+        private readonly MessageHandler messageHandler;
+        private readonly Dictionary<string, byte[]> fileCache = new Dictionary<string, byte[]>();
+
+        public RemoteClient(ClientSettings clientSettings)
+        {
+            this.clientSettings = clientSettings;
+            messageHandler = new MessageHandler(clientSettings);
+            messageHandler.ChatMessageReceived += (sender, e) => ChatMessageReceived?.Invoke(this, e);
+            messageHandler.Command += (sender, e) => Command?.Invoke(this, e);
+            messageHandler.CommunicationFatalError += (sender, e) =>
+            {
+                CommunicationFatalError?.Invoke(this, e);
+                Disconnected?.Invoke(this, EventArgs.Empty);
+            };
+        }
+
+        public event EventHandler<string> ChatMessageReceived;
+
+        public event EventHandler<string> Command;
+
+        public event EventHandler<string> CommunicationFatalError;
+
+        public event EventHandler Disconnected;
+
+        /// <summary>
+        /// Id of the connection log session on the cloud, null when none was created.
+        /// </summary>
+        public string SessionId { get; set; }
+
+        public int ServerProtocolVersion { get; private set; }
+
+        public void OpenChannel(Uri uri, string channelName, string sharedSecret)
+        {
+            messageHandler.OpenChannel(uri, channelName, sharedSecret);
+        }
+
+        /// <summary>
+        /// Exchanges protocol versions; an empty reply means the remote party could not decrypt
+        /// the request.
+        /// </summary>
+        public Task<ConnectError> ConnectAsync()
+        {
+            return Task.Run(() =>
+            {
+                if (!messageHandler.SendMessage(BitConverter.GetBytes(clientSettings.ProtocolVersion), out var response, null, "Connect"))
+                    return ConnectError.ConnectFailed;
+                if (response.Length < 4)
+                    return ConnectError.WrongChannelOrKey;
+                ServerProtocolVersion = BitConverter.ToInt32(response, 0);
+                return ConnectError.Ok;
+            });
+        }
+
+        public AuthenticationResult Authenticate(UserInfo localUserInfo, out UserInfo remoteUserInfo)
+        {
+            remoteUserInfo = null;
+            var stream = new MemoryStream();
+            Serializer.Serialize(stream, localUserInfo);
+            if (!messageHandler.SendMessage(stream.ToArray(), out var response, null, nameof(Authenticate), clientSettings.AuthenticationResponseTimeout) || response.Length < 4)
+                return AuthenticationResult.failed;
+            remoteUserInfo = Serializer.Deserialize<UserInfo>(new MemoryStream(response, 4, response.Length - 4));
+            return (AuthenticationResult)BitConverter.ToInt32(response, 0);
+        }
+
+        /// <summary>
+        /// A GUID the remote party has no value for is returned with a null value.
+        /// </summary>
+        public Dictionary<uint, string> ReadGobexStringsBulk(List<uint> guids)
+        {
+            var request = new MemoryStream();
+            var writer = new BinaryWriter(request);
+            foreach (var guid in guids)
+                writer.Write(guid);
+            if (!messageHandler.SendMessage(request.ToArray(), out var response, null, nameof(ReadGobexStringsBulk), clientSettings.StringBulkResponseTimeout))
+                throw new TimeoutException("No response to " + nameof(ReadGobexStringsBulk));
+            var result = new Dictionary<uint, string>();
+            var reader = new BinaryReader(new MemoryStream(response));
+            while (reader.BaseStream.Position < reader.BaseStream.Length)
+            {
+                var guid = reader.ReadUInt32();
+                result[guid] = reader.ReadBoolean() ? reader.ReadString() : null;
+            }
+            return result;
+        }
+
+        public string ReadGobexString(uint guid)
+        {
+            return ReadGobexStringsBulk(new List<uint> { guid })[guid];
+        }
+
+        public byte[] ReadByteArrayFromSystem(uint guid)
+        {
+            if (!messageHandler.SendMessage(BitConverter.GetBytes(guid), out var response, null, nameof(ReadByteArrayFromSystem), clientSettings.ByteArrayResponseTimeout) || response.Length == 0)
+                return null;
+            return response;
+        }
+
+        public Task<bool> WriteByteArrayToSystem(uint guid, byte[] data)
+        {
+            return Task.Run(() =>
+            {
+                var request = new byte[4 + data.Length];
+                BitConverter.GetBytes(guid).CopyTo(request, 0);
+                data.CopyTo(request, 4);
+                return messageHandler.SendMessage(request, out var response, null, nameof(WriteByteArrayToSystem), clientSettings.ByteArrayResponseTimeout)
+                       && response.Length == 1 && response[0] == 1;
+            });
+        }
+
+        /// <summary>
+        /// With useCaching a file read before is taken from the cache until ClearFileCache.
+        /// </summary>
+        public Task<byte[]> ReadFileAsync(string path, EventHandler<int> progress, bool useCaching)
+        {
+            return Task.Run(() =>
+            {
+                lock (fileCache)
+                {
+                    if (useCaching && fileCache.TryGetValue(path, out var cached))
+                        return cached;
+                }
+                var stream = new MemoryStream();
+                Serializer.Serialize(stream, new FileData { fileName = path, useCaching = useCaching });
+                if (!messageHandler.SendMessage(stream.ToArray(), out var response, progress, nameof(ReadFileAsync), clientSettings.FileResponseTimeout) || response.Length == 0)
+                    return null;
+                var data = Serializer.Deserialize<FileData>(new MemoryStream(response)).data;
+                lock (fileCache)
+                {
+                    fileCache[path] = data;
+                }
+                return data;
+            });
+        }
+
+        public Task<bool> WriteFileAsync(string path, byte[] data, EventHandler<int> progress)
+        {
+            return Task.Run(() =>
+            {
+                lock (fileCache)
+                {
+                    fileCache.Remove(path);
+                }
+                var stream = new MemoryStream();
+                Serializer.Serialize(stream, new FileData { fileName = path, data = data, totalSize = data.Length });
+                return messageHandler.SendMessage(stream.ToArray(), out var response, progress, nameof(WriteFileAsync), clientSettings.FileResponseTimeout)
+                       && response.Length == 1 && response[0] == 1;
+            });
+        }
+
+        public void ClearFileCache()
+        {
+            lock (fileCache)
+            {
+                fileCache.Clear();
+            }
+        }
+
+        public void SendChatMessage(string message)
+        {
+            messageHandler.SendMessage(Encoding.UTF8.GetBytes(message), null, nameof(SendChatMessage));
+        }
+
+        public void SendLoadMetaFilesMessage()
+        {
+            messageHandler.SendMessage(new byte[0], null, nameof(SendLoadMetaFilesMessage));
+        }
+
+        public void SendMetaFilesLoadedMessage()
+        {
+            messageHandler.SendMessage(new byte[0], null, nameof(SendMetaFilesLoadedMessage));
+        }
+
+        /// <summary>
+        /// Tells the remote party the session ends, then closes the channel.
+        /// </summary>
+        public void CloseChannel()
+        {
+            try
+            {
+                messageHandler.SendDisconnect();
+                messageHandler.CloseChannel();
+            }
+            catch (Exception)
+            {
+                // never opened, or closed already after an error from the remote party
+            }
+        }
+
+        public void Dispose()
+        {
+            CloseChannel();
+        }
+    }
+}

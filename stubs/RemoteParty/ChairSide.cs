@@ -1,0 +1,154 @@
+// Stand-in for the remote party of a remote-access session: the chair-side end (a simulated X1)
+// that a support session reaches through the RabbitMQ broker. It listens on the channel, decrypts
+// each request, answers it from the value table and files its caller gives it, encrypts the reply,
+// and chats both ways. A request it cannot decrypt is answered with a wrongKey error.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using Jalvetia.Econ.Core.Comm.RemoteAccess;
+using Jalvetia.Econ.Core.Comm.RemoteAccess.Server;
+using ProtoBuf;
+using RabbitMQ.Client;
+using RabbitMQ.Client.Events;
+
+namespace RemoteParty
+{
+    public class ChairSide : IDisposable
+    {
+        public const int ProtocolVersion = 3;
+
+        private readonly IConnection connection;
+        private readonly IModel channel;
+        private readonly Encryption encryption;
+        private readonly string replyQueue;
+
+        public ChairSide(Uri brokerUri, string channelName, string sharedSecret)
+        {
+            encryption = new Encryption(sharedSecret, channelName);
+            replyQueue = channelName + CommunicationSettings.ReplyChannelSuffix;
+            connection = new ConnectionFactory { Uri = brokerUri }.CreateConnection();
+            channel = connection.CreateModel();
+            channel.QueueDeclare(channelName, false, false, true, null);
+            var consumer = new EventingBasicConsumer(channel);
+            consumer.Received += Received;
+            channel.BasicConsume(channelName, true, consumer);
+        }
+
+        public event EventHandler<string> ChatMessageReceived;
+
+        public UserInfo User { get; set; } = new UserInfo { UserId = "0", AccessLevel = "Service", Name = "Chair" };
+
+        /// <summary>
+        /// Parameter values by GUID: strings and byte arrays.
+        /// </summary>
+        public Dictionary<uint, string> Strings { get; } = new Dictionary<uint, string>();
+
+        public Dictionary<uint, byte[]> ByteArrays { get; } = new Dictionary<uint, byte[]>();
+
+        /// <summary>
+        /// Files of the chair by path, the error history among them.
+        /// </summary>
+        public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
+
+        public void SendChatMessage(string message)
+        {
+            Publish(replyQueue, MessageTypes.Chat, null, encryption.EncryptBytes(Encoding.UTF8.GetBytes(message)));
+        }
+
+        private void Received(object sender, BasicDeliverEventArgs ea)
+        {
+            var props = ea.BasicProperties;
+            if (props.ReplyTo == null)
+                return; // the client's disconnect notice
+            byte[] request;
+            try
+            {
+                request = encryption.DecryptBytes(ea.Body);
+            }
+            catch (CryptographicException)
+            {
+                Publish(props.ReplyTo, MessageTypes.Error, null, Encoding.UTF8.GetBytes(RemoteServerError.wrongKey.ToString()));
+                return;
+            }
+            Publish(props.ReplyTo, props.Type, props.CorrelationId, encryption.EncryptBytes(Answer(props.Type, request)));
+        }
+
+        private byte[] Answer(string type, byte[] request)
+        {
+            var output = new MemoryStream();
+            var writer = new BinaryWriter(output);
+            var reader = new BinaryReader(new MemoryStream(request));
+            lock (this)
+            {
+                switch (type)
+                {
+                    case "Connect":
+                        writer.Write(ProtocolVersion);
+                        break;
+                    case "Authenticate":
+                        writer.Write((int)AuthenticationResult.successful);
+                        writer.Flush();
+                        Serializer.Serialize(output, User);
+                        break;
+                    case "ReadGobexStringsBulk":
+                        while (reader.BaseStream.Position < request.Length)
+                        {
+                            var guid = reader.ReadUInt32();
+                            writer.Write(guid);
+                            writer.Write(Strings.TryGetValue(guid, out var value));
+                            if (value != null)
+                                writer.Write(value);
+                        }
+                        break;
+                    case "ReadByteArrayFromSystem":
+                        if (ByteArrays.TryGetValue(reader.ReadUInt32(), out var bytes))
+                            writer.Write(bytes);
+                        break;
+                    case "WriteByteArrayToSystem":
+                        ByteArrays[reader.ReadUInt32()] = reader.ReadBytes(request.Length - 4);
+                        writer.Write(true);
+                        break;
+                    case "ReadFileAsync":
+                        var wanted = Serializer.Deserialize<FileData>(new MemoryStream(request));
+                        if (Files.TryGetValue(wanted.fileName, out var file))
+                            Serializer.Serialize(output, new FileData { fileName = wanted.fileName, data = file, totalSize = file.Length });
+                        break;
+                    case "WriteFileAsync":
+                        var written = Serializer.Deserialize<FileData>(new MemoryStream(request));
+                        Files[written.fileName] = written.data;
+                        writer.Write(true);
+                        break;
+                    case "SendChatMessage":
+                        ChatMessageReceived?.Invoke(this, Encoding.UTF8.GetString(request));
+                        break;
+                    default:
+                        // pings echo the request; notices need no answer but an empty one
+                        writer.Write(request);
+                        break;
+                }
+            }
+            writer.Flush();
+            return output.ToArray();
+        }
+
+        private void Publish(string queue, string type, string correlationId, byte[] body)
+        {
+            lock (channel)
+            {
+                var props = channel.CreateBasicProperties();
+                props.Type = type;
+                if (correlationId != null)
+                    props.CorrelationId = correlationId;
+                channel.BasicPublish(string.Empty, queue, props, body);
+            }
+        }
+
+        public void Dispose()
+        {
+            channel.Close();
+            connection.Close();
+        }
+    }
+}

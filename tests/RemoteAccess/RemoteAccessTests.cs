@@ -1,0 +1,94 @@
+extern alias party;
+using System;
+using System.Text;
+using System.Threading;
+using ch.jalvetia.econ.Resx;
+using DORRIFEN.Data;
+using Jalvetia.Econ.Core.Comm.RemoteAccess;
+using Jalvetia.Econ.Core.Comm.RemoteAccess.Client;
+using NUnit.Framework;
+using RabbitMQ.Client;
+using ChairSide = party::RemoteParty.ChairSide;
+
+namespace DORRIFEN.Tests.RemoteAccess
+{
+    /// <summary>
+    /// A remote support session through the real broker (tests/rabbitmq.sh) to the stand-in remote party.
+    /// </summary>
+    [TestFixture]
+    public class RemoteAccessTests
+    {
+        private Uri broker;
+        private string channelName;
+
+        [SetUp]
+        public void SetUp()
+        {
+            CommunicationSettings.Uri_FunnyToad = "amqp://guest:guest@127.0.0.1:5672/";
+            broker = new Uri(CommunicationSettings.Uri_FunnyToad);
+            channelName = "test-" + Guid.NewGuid();
+            try
+            {
+                new ConnectionFactory { Uri = broker }.CreateConnection().Close();
+            }
+            catch (Exception ex)
+            {
+                if (Environment.GetEnvironmentVariable("CI") == "true")
+                    Assert.Fail("RabbitMQ broker not reachable: " + ex.Message);
+                Assert.Ignore("RabbitMQ broker not reachable (run tests/rabbitmq.sh): " + ex.Message);
+            }
+        }
+
+        [Test]
+        public void SessionReadsAndWritesValuesFilesAndChats()
+        {
+            using (var chair = new ChairSide(broker, channelName, "secret"))
+            using (var client = new RemoteClient(new RemoteClientSettings()))
+            {
+                chair.Strings[0x1234] = "X1-0042";
+                chair.Files["/ERRORS/SYSEXC01.XL"] = new byte[] { 1, 2, 3 };
+                string chairGot = null, clientGot = null;
+                var chatArrived = new ManualResetEventSlim();
+                chair.ChatMessageReceived += (s, e) => chairGot = e;
+                client.ChatMessageReceived += (s, e) => { clientGot = e; chatArrived.Set(); };
+
+                client.OpenChannel(broker, channelName, "secret");
+                Assert.AreEqual(ConnectError.Ok, client.ConnectAsync().Result);
+                Assert.AreEqual(ChairSide.ProtocolVersion, client.ServerProtocolVersion);
+                Assert.AreEqual(AuthenticationResult.successful, client.Authenticate(new UserInfo { UserId = "7", Name = "Tech" }, out var remoteUser));
+                Assert.AreEqual("Chair", remoteUser.Name);
+
+                var values = client.ReadGobexStringsBulk(new System.Collections.Generic.List<uint> { 0x1234, 0x9999 });
+                Assert.AreEqual("X1-0042", values[0x1234]);
+                Assert.IsNull(values[0x9999]);
+                Assert.IsTrue(client.WriteByteArrayToSystem(0x55, new byte[] { 9, 8 }).Result);
+                CollectionAssert.AreEqual(new byte[] { 9, 8 }, chair.ByteArrays[0x55]);
+                CollectionAssert.AreEqual(new byte[] { 1, 2, 3 }, client.ReadFileAsync("/ERRORS/SYSEXC01.XL", null, false).Result);
+
+                client.SendChatMessage("Hello chair");
+                Assert.AreEqual("Hello chair", chairGot);
+                chair.SendChatMessage("Hello support");
+                Assert.IsTrue(chatArrived.Wait(5000));
+                Assert.AreEqual("Hello support", clientGot);
+            }
+        }
+
+        [Test]
+        public void WrongSharedSecretIsReportedAndNothingDecrypts()
+        {
+            using (var chair = new ChairSide(broker, channelName, "secret"))
+            using (var client = new RemoteClient(new RemoteClientSettings()))
+            {
+                string chairGot = null, error = null;
+                chair.ChatMessageReceived += (s, e) => chairGot = e;
+                client.CommunicationFatalError += (s, e) => error = e;
+
+                client.OpenChannel(broker, channelName, "wrong secret");
+                Assert.AreEqual(ConnectError.WrongChannelOrKey, client.ConnectAsync().Result);
+                Assert.AreEqual(AppResources.Msg_WrongChannelOrKey, error);
+                client.SendChatMessage("Hello chair");
+                Assert.IsNull(chairGot);
+            }
+        }
+    }
+}
