@@ -52,6 +52,13 @@ namespace RemoteParty
         /// </summary>
         public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
 
+        public HashSet<string> Directories { get; } = new HashSet<string>();
+
+        /// <summary>
+        /// The programming state of the simulated X1.
+        /// </summary>
+        public int ProgrammerState { get; set; }
+
         public void SendChatMessage(string message)
         {
             Publish(replyQueue, MessageTypes.Chat, null, encryption.EncryptBytes(Encoding.UTF8.GetBytes(message)));
@@ -120,12 +127,37 @@ namespace RemoteParty
                         Files[written.fileName] = written.data;
                         writer.Write(true);
                         break;
+                    case "IsFileExisting":
+                        writer.Write(Files.ContainsKey(Encoding.UTF8.GetString(request)));
+                        break;
+                    case "DeleteFileAsync":
+                        writer.Write(Files.Remove(Encoding.UTF8.GetString(request)));
+                        break;
+                    case "SetSystemProgrammerState":
+                        ProgrammerState = reader.ReadInt32();
+                        writer.Write(true);
+                        break;
+                    case "GetSystemProgrammerState":
+                        writer.Write(ProgrammerState);
+                        break;
+                    case "IsDirectoryExisting":
+                        writer.Write(Directories.Contains(Encoding.UTF8.GetString(request)));
+                        break;
+                    case "MakeDirectory":
+                        writer.Write(Directories.Add(Encoding.UTF8.GetString(request)));
+                        break;
+                    case "RemoveDirectory":
+                        writer.Write(Directories.Remove(Encoding.UTF8.GetString(request)));
+                        break;
                     case "SendChatMessage":
                         ChatMessageReceived?.Invoke(this, Encoding.UTF8.GetString(request));
                         break;
-                    default:
-                        // pings echo the request; notices need no answer but an empty one
+                    case "Ping":
+                    case "PingTs":
                         writer.Write(request);
+                        break;
+                    default:
+                        // notices (meta files loading, loaded) get an empty reply
                         break;
                 }
             }

@@ -163,12 +163,82 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
             });
         }
 
+        public Task<bool> DeleteFileAsync(string path)
+        {
+            lock (fileCache)
+            {
+                fileCache.Remove(path);
+            }
+            return FileCommandAsync(path, nameof(DeleteFileAsync));
+        }
+
+        public Task<bool> IsFileExisting(string path)
+        {
+            return FileCommandAsync(path, nameof(IsFileExisting));
+        }
+
+        public Task<bool> IsDirectoryExisting(string path)
+        {
+            return FileCommandAsync(path, nameof(IsDirectoryExisting));
+        }
+
+        public Task<bool> MakeDirectory(string path)
+        {
+            return FileCommandAsync(path, nameof(MakeDirectory));
+        }
+
+        public Task<bool> RemoveDirectory(string path)
+        {
+            return FileCommandAsync(path, nameof(RemoveDirectory));
+        }
+
+        /// <summary>
+        /// Sends a path; the remote party answers one byte, 1 for success.
+        /// </summary>
+        private Task<bool> FileCommandAsync(string path, string command)
+        {
+            return Task.Run(() => messageHandler.SendMessage(Encoding.UTF8.GetBytes(path), out var response, null, command, clientSettings.FileResponseTimeout)
+                                  && response.Length == 1 && response[0] == 1);
+        }
+
         public void ClearFileCache()
         {
             lock (fileCache)
             {
                 fileCache.Clear();
             }
+        }
+
+        public bool SetSystemProgrammerState(uint state)
+        {
+            return messageHandler.SendMessage(BitConverter.GetBytes(state), out var response, null, nameof(SetSystemProgrammerState), clientSettings.GetProgStateResponseTimeout)
+                   && response.Length == 1 && response[0] == 1;
+        }
+
+        /// <summary>
+        /// Returns 0 when the remote party does not answer.
+        /// </summary>
+        public int GetSystemProgrammerState()
+        {
+            if (!messageHandler.SendMessage(new byte[0], out var response, null, nameof(GetSystemProgrammerState), clientSettings.GetProgStateResponseTimeout) || response.Length < 4)
+                return 0;
+            return BitConverter.ToInt32(response, 0);
+        }
+
+        /// <summary>
+        /// Times a ping round trip and grades it by the ClientSettings thresholds.
+        /// </summary>
+        public ConnectionQualityEventArgs CheckConnectionQuality()
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            var ok = messageHandler.SendMessage(Encoding.UTF8.GetBytes(messageHandler.PingMessage), out var response, null, messageHandler.PingMessage, clientSettings.PingResponseTimeout);
+            var ping = (int)watch.ElapsedMilliseconds;
+            var quality = !ok ? ConnectionQuality.Bad
+                : ping < ClientSettings.PingOk ? ConnectionQuality.Good
+                : ping < ClientSettings.PingSlow ? ConnectionQuality.Slow
+                : ping < ClientSettings.PingVerySlow ? ConnectionQuality.VerySlow
+                : ConnectionQuality.Bad;
+            return new ConnectionQualityEventArgs { Ping = ping, Quality = quality };
         }
 
         public void SendChatMessage(string message)
