@@ -47,6 +47,8 @@ namespace RemoteParty
 
         public Dictionary<uint, byte[]> ByteArrays { get; } = new Dictionary<uint, byte[]>();
 
+        public Dictionary<uint, byte[]> Monitors { get; } = new Dictionary<uint, byte[]>();
+
         /// <summary>
         /// Files of the chair by path, the error history among them.
         /// </summary>
@@ -92,7 +94,7 @@ namespace RemoteParty
                 switch (type)
                 {
                     case "Connect":
-                        writer.Write(ProtocolVersion);
+                        Serializer.Serialize(output, new RemoteSettings { ProtocolVersion = ProtocolVersion });
                         break;
                     case "Authenticate":
                         writer.Write((int)AuthenticationResult.successful);
@@ -126,6 +128,13 @@ namespace RemoteParty
                         var written = Serializer.Deserialize<FileData>(new MemoryStream(request));
                         Files[written.fileName] = written.data;
                         writer.Write(true);
+                        break;
+                    case "GetMonitorValues":
+                        var monitors = Serializer.Deserialize<MonitorDataBulk>(new MemoryStream(request));
+                        foreach (var monitor in monitors.MonitorData)
+                            monitor.Data = Monitors.TryGetValue(monitor.Guid, out var monitorValue) ? monitorValue : null;
+                        monitors.Ok = true;
+                        Serializer.Serialize(output, monitors);
                         break;
                     case "IsFileExisting":
                         writer.Write(Files.ContainsKey(Encoding.UTF8.GetString(request)));
@@ -183,4 +192,9 @@ namespace RemoteParty
             connection.Close();
         }
     }
+}
+
+// MonitorData.cs, shared with the program, imports the program's data model namespace.
+namespace Jalvetia.Econ.Core.DataModel
+{
 }

@@ -47,6 +47,7 @@ namespace DORRIFEN.Tests.RemoteAccess
             {
                 chair.Strings[0x1234] = "X1-0042";
                 chair.Files["/ERRORS/SYSEXC01.XL"] = new byte[] { 1, 2, 3 };
+                chair.Monitors[0x77] = new byte[] { 4, 5 };
                 string chairGot = null, clientGot = null;
                 var chatArrived = new ManualResetEventSlim();
                 chair.ChatMessageReceived += (s, e) => chairGot = e;
@@ -64,6 +65,9 @@ namespace DORRIFEN.Tests.RemoteAccess
                 Assert.IsTrue(client.WriteByteArrayToSystem(0x55, new byte[] { 9, 8 }).Result);
                 CollectionAssert.AreEqual(new byte[] { 9, 8 }, chair.ByteArrays[0x55]);
                 CollectionAssert.AreEqual(new byte[] { 1, 2, 3 }, client.ReadFileAsync("/ERRORS/SYSEXC01.XL", null, false).Result);
+                var monitorValue = new byte[2];
+                Assert.IsTrue(client.GetMonitorValue(0x77, monitorValue));
+                CollectionAssert.AreEqual(new byte[] { 4, 5 }, monitorValue);
 
                 client.SendChatMessage("Hello chair");
                 Assert.AreEqual("Hello chair", chairGot);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
+using Jalvetia.Econ.Core.Comm.Monitors;
 using ProtoBuf;
 
 namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
@@ -51,18 +52,18 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
         }
 
         /// <summary>
-        /// Exchanges protocol versions; an empty reply means the remote party could not decrypt
-        /// the request.
+        /// Exchanges the protocol versions; an empty reply means the remote party could not
+        /// decrypt the request.
         /// </summary>
         public Task<ConnectError> ConnectAsync()
         {
             return Task.Run(() =>
             {
-                if (!messageHandler.SendMessage(BitConverter.GetBytes(clientSettings.ProtocolVersion), out var response, null, "Connect"))
+                if (!messageHandler.SendMessage(Serialize(new RemoteSettings { ProtocolVersion = clientSettings.ProtocolVersion }), out var response, null, "Connect"))
                     return ConnectError.ConnectFailed;
-                if (response.Length < 4)
+                if (response.Length == 0)
                     return ConnectError.WrongChannelOrKey;
-                ServerProtocolVersion = BitConverter.ToInt32(response, 0);
+                ServerProtocolVersion = Serializer.Deserialize<RemoteSettings>(new MemoryStream(response)).ProtocolVersion;
                 return ConnectError.Ok;
             });
         }
@@ -70,9 +71,7 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
         public AuthenticationResult Authenticate(UserInfo localUserInfo, out UserInfo remoteUserInfo)
         {
             remoteUserInfo = null;
-            var stream = new MemoryStream();
-            Serializer.Serialize(stream, localUserInfo);
-            if (!messageHandler.SendMessage(stream.ToArray(), out var response, null, nameof(Authenticate), clientSettings.AuthenticationResponseTimeout) || response.Length < 4)
+            if (!messageHandler.SendMessage(Serialize(localUserInfo), out var response, null, nameof(Authenticate), clientSettings.AuthenticationResponseTimeout) || response.Length < 4)
                 return AuthenticationResult.failed;
             remoteUserInfo = Serializer.Deserialize<UserInfo>(new MemoryStream(response, 4, response.Length - 4));
             return (AuthenticationResult)BitConverter.ToInt32(response, 0);
@@ -135,9 +134,7 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
                     if (useCaching && fileCache.TryGetValue(path, out var cached))
                         return cached;
                 }
-                var stream = new MemoryStream();
-                Serializer.Serialize(stream, new FileData { fileName = path, useCaching = useCaching });
-                if (!messageHandler.SendMessage(stream.ToArray(), out var response, progress, nameof(ReadFileAsync), clientSettings.FileResponseTimeout) || response.Length == 0)
+                if (!messageHandler.SendMessage(Serialize(new FileData { fileName = path, useCaching = useCaching }), out var response, progress, nameof(ReadFileAsync), clientSettings.FileResponseTimeout) || response.Length == 0)
                     return null;
                 var data = Serializer.Deserialize<FileData>(new MemoryStream(response)).data;
                 lock (fileCache)
@@ -156,9 +153,7 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
                 {
                     fileCache.Remove(path);
                 }
-                var stream = new MemoryStream();
-                Serializer.Serialize(stream, new FileData { fileName = path, data = data, totalSize = data.Length });
-                return messageHandler.SendMessage(stream.ToArray(), out var response, progress, nameof(WriteFileAsync), clientSettings.FileResponseTimeout)
+                return messageHandler.SendMessage(Serialize(new FileData { fileName = path, data = data, totalSize = data.Length }), out var response, progress, nameof(WriteFileAsync), clientSettings.FileResponseTimeout)
                        && response.Length == 1 && response[0] == 1;
             });
         }
@@ -209,6 +204,34 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
             }
         }
 
+        /// <summary>
+        /// Fills each monitor's value buffer with the value the remote party reads.
+        /// </summary>
+        public Task<bool> GetMonitorValues(List<KeyValueObject> monitors)
+        {
+            return Task.Run(() =>
+            {
+                var request = new MonitorDataBulk();
+                foreach (var monitor in monitors)
+                    request.MonitorData.Add(new MonitorData { Guid = monitor.Key, DataSize = monitor.Value.Length });
+                if (!messageHandler.SendMessage(Serialize(request), out var response, null, nameof(GetMonitorValues), clientSettings.ByteArrayBulkResponseTimeout) || response.Length == 0)
+                    return false;
+                var reply = Serializer.Deserialize<MonitorDataBulk>(new MemoryStream(response));
+                foreach (var data in reply.MonitorData)
+                {
+                    var monitor = monitors.Find(m => m.Key == data.Guid);
+                    if (monitor != null && data.Data != null)
+                        Array.Copy(data.Data, monitor.Value, Math.Min(data.Data.Length, monitor.Value.Length));
+                }
+                return reply.Ok;
+            });
+        }
+
+        public bool GetMonitorValue(uint monitorGuid, byte[] value)
+        {
+            return GetMonitorValues(new List<KeyValueObject> { new KeyValueObject { Key = monitorGuid, Value = value } }).Result;
+        }
+
         public bool SetSystemProgrammerState(uint state)
         {
             return messageHandler.SendMessage(BitConverter.GetBytes(state), out var response, null, nameof(SetSystemProgrammerState), clientSettings.GetProgStateResponseTimeout)
@@ -254,6 +277,13 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
         public void SendMetaFilesLoadedMessage()
         {
             messageHandler.SendMessage(new byte[0], null, nameof(SendMetaFilesLoadedMessage));
+        }
+
+        private static byte[] Serialize<T>(T message)
+        {
+            var stream = new MemoryStream();
+            Serializer.Serialize(stream, message);
+            return stream.ToArray();
         }
 
         /// <summary>
