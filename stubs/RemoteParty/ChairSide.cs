@@ -38,6 +38,8 @@ namespace RemoteParty
 
         public event EventHandler<string> ChatMessageReceived;
 
+        public event EventHandler<FileData> MediaFileReceived;
+
         public UserInfo User { get; set; } = new UserInfo { UserId = "0", AccessLevel = "Service", Name = "Chair" };
 
         /// <summary>
@@ -157,6 +159,9 @@ namespace RemoteParty
                         break;
                     case "RemoveDirectory":
                         writer.Write(Directories.Remove(Encoding.UTF8.GetString(request)));
+                        break;
+                    case "SendMediaFile":
+                        MediaFileReceived?.Invoke(this, Serializer.Deserialize<FileData>(new MemoryStream(request)));
                         break;
                     case "SendChatMessage":
                         ChatMessageReceived?.Invoke(this, Encoding.UTF8.GetString(request));

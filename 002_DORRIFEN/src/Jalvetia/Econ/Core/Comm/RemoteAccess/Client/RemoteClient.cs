@@ -269,6 +269,20 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
             messageHandler.SendMessage(Encoding.UTF8.GetBytes(message), null, nameof(SendChatMessage));
         }
 
+        /// <summary>
+        /// Files in the chat need protocol version 3 on the remote side, like the meta file
+        /// notices.
+        /// </summary>
+        public bool IsMediaFileSupported()
+        {
+            return ServerProtocolVersion > 2;
+        }
+
+        public void SendMediaFile(string fileName, byte[] data, EventHandler<int> progress)
+        {
+            messageHandler.SendMessage(Serialize(new FileData { fileName = fileName, data = data, totalSize = data.Length }), progress, nameof(SendMediaFile), clientSettings.FileResponseTimeout);
+        }
+
         public void SendLoadMetaFilesMessage()
         {
             messageHandler.SendMessage(new byte[0], null, nameof(SendLoadMetaFilesMessage));
