@@ -1,0 +1,324 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
+using Jalvetia.Econ.Core.Comm.Monitors;
+using ProtoBuf;
+
+namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
+{
+    /// <summary>
+    /// Client end of a remote-access session: each request is sent through the MessageHandler
+    /// with the method's name as message type, and the remote party answers it.
+    /// </summary>
+    public class RemoteClient : IDisposable
+    {
+        private readonly ClientSettings clientSettings;
+        private readonly MessageHandler messageHandler;
+        private readonly Dictionary<string, byte[]> fileCache = new Dictionary<string, byte[]>();
+
+        public RemoteClient(ClientSettings clientSettings)
+        {
+            this.clientSettings = clientSettings;
+            messageHandler = new MessageHandler(clientSettings);
+            messageHandler.ChatMessageReceived += (sender, e) => ChatMessageReceived?.Invoke(this, e);
+            messageHandler.Command += (sender, e) => Command?.Invoke(this, e);
+            messageHandler.CommunicationFatalError += (sender, e) =>
+            {
+                CommunicationFatalError?.Invoke(this, e);
+                Disconnected?.Invoke(this, EventArgs.Empty);
+            };
+        }
+
+        public event EventHandler<string> ChatMessageReceived;
+
+        public event EventHandler<string> Command;
+
+        public event EventHandler<string> CommunicationFatalError;
+
+        public event EventHandler Disconnected;
+
+        /// <summary>
+        /// Id of the connection log session on the cloud, null when none was created.
+        /// </summary>
+        public string SessionId { get; set; }
+
+        public int ServerProtocolVersion { get; private set; }
+
+        public void OpenChannel(Uri uri, string channelName, string sharedSecret)
+        {
+            messageHandler.OpenChannel(uri, channelName, sharedSecret);
+        }
+
+        /// <summary>
+        /// Exchanges the protocol versions; an empty reply means the remote party could not
+        /// decrypt the request.
+        /// </summary>
+        public Task<ConnectError> ConnectAsync()
+        {
+            return Task.Run(() =>
+            {
+                if (!messageHandler.SendMessage(Serialize(new RemoteSettings { ProtocolVersion = clientSettings.ProtocolVersion }), out var response, null, "Connect"))
+                    return ConnectError.ConnectFailed;
+                if (response.Length == 0)
+                    return ConnectError.WrongChannelOrKey;
+                ServerProtocolVersion = Serializer.Deserialize<RemoteSettings>(new MemoryStream(response)).ProtocolVersion;
+                return ConnectError.Ok;
+            });
+        }
+
+        public AuthenticationResult Authenticate(UserInfo localUserInfo, out UserInfo remoteUserInfo)
+        {
+            remoteUserInfo = null;
+            if (!messageHandler.SendMessage(Serialize(localUserInfo), out var response, null, nameof(Authenticate), clientSettings.AuthenticationResponseTimeout) || response.Length < 4)
+                return AuthenticationResult.failed;
+            remoteUserInfo = Serializer.Deserialize<UserInfo>(new MemoryStream(response, 4, response.Length - 4));
+            return (AuthenticationResult)BitConverter.ToInt32(response, 0);
+        }
+
+        /// <summary>
+        /// A GUID the remote party has no value for is returned with a null value.
+        /// </summary>
+        public Dictionary<uint, string> ReadGobexStringsBulk(List<uint> guids)
+        {
+            var request = new MemoryStream();
+            var writer = new BinaryWriter(request);
+            foreach (var guid in guids)
+                writer.Write(guid);
+            if (!messageHandler.SendMessage(request.ToArray(), out var response, null, nameof(ReadGobexStringsBulk), clientSettings.StringBulkResponseTimeout))
+                throw new TimeoutException("No response to " + nameof(ReadGobexStringsBulk));
+            var result = new Dictionary<uint, string>();
+            var reader = new BinaryReader(new MemoryStream(response));
+            while (reader.BaseStream.Position < reader.BaseStream.Length)
+            {
+                var guid = reader.ReadUInt32();
+                result[guid] = reader.ReadBoolean() ? reader.ReadString() : null;
+            }
+            return result;
+        }
+
+        public string ReadGobexString(uint guid)
+        {
+            return ReadGobexStringsBulk(new List<uint> { guid })[guid];
+        }
+
+        public byte[] ReadByteArrayFromSystem(uint guid)
+        {
+            if (!messageHandler.SendMessage(BitConverter.GetBytes(guid), out var response, null, nameof(ReadByteArrayFromSystem), clientSettings.ByteArrayResponseTimeout) || response.Length == 0)
+                return null;
+            return response;
+        }
+
+        public Task<bool> WriteByteArrayToSystem(uint guid, byte[] data)
+        {
+            return Task.Run(() =>
+            {
+                var request = new byte[4 + data.Length];
+                BitConverter.GetBytes(guid).CopyTo(request, 0);
+                data.CopyTo(request, 4);
+                return messageHandler.SendMessage(request, out var response, null, nameof(WriteByteArrayToSystem), clientSettings.ByteArrayResponseTimeout)
+                       && response.Length == 1 && response[0] == 1;
+            });
+        }
+
+        /// <summary>
+        /// With useCaching a file read before is taken from the cache until ClearFileCache.
+        /// </summary>
+        public Task<byte[]> ReadFileAsync(string path, EventHandler<int> progress, bool useCaching)
+        {
+            return Task.Run(() =>
+            {
+                lock (fileCache)
+                {
+                    if (useCaching && fileCache.TryGetValue(path, out var cached))
+                        return cached;
+                }
+                if (!messageHandler.SendMessage(Serialize(new FileData { fileName = path, useCaching = useCaching }), out var response, progress, nameof(ReadFileAsync), clientSettings.FileResponseTimeout) || response.Length == 0)
+                    return null;
+                var data = Serializer.Deserialize<FileData>(new MemoryStream(response)).data;
+                lock (fileCache)
+                {
+                    fileCache[path] = data;
+                }
+                return data;
+            });
+        }
+
+        public Task<bool> WriteFileAsync(string path, byte[] data, EventHandler<int> progress)
+        {
+            return Task.Run(() =>
+            {
+                lock (fileCache)
+                {
+                    fileCache.Remove(path);
+                }
+                return messageHandler.SendMessage(Serialize(new FileData { fileName = path, data = data, totalSize = data.Length }), out var response, progress, nameof(WriteFileAsync), clientSettings.FileResponseTimeout)
+                       && response.Length == 1 && response[0] == 1;
+            });
+        }
+
+        public Task<bool> DeleteFileAsync(string path)
+        {
+            lock (fileCache)
+            {
+                fileCache.Remove(path);
+            }
+            return FileCommandAsync(path, nameof(DeleteFileAsync));
+        }
+
+        public Task<bool> IsFileExisting(string path)
+        {
+            return FileCommandAsync(path, nameof(IsFileExisting));
+        }
+
+        public Task<bool> IsDirectoryExisting(string path)
+        {
+            return FileCommandAsync(path, nameof(IsDirectoryExisting));
+        }
+
+        public Task<bool> MakeDirectory(string path)
+        {
+            return FileCommandAsync(path, nameof(MakeDirectory));
+        }
+
+        public Task<bool> RemoveDirectory(string path)
+        {
+            return FileCommandAsync(path, nameof(RemoveDirectory));
+        }
+
+        /// <summary>
+        /// Sends a path; the remote party answers one byte, 1 for success.
+        /// </summary>
+        private Task<bool> FileCommandAsync(string path, string command)
+        {
+            return Task.Run(() => messageHandler.SendMessage(Encoding.UTF8.GetBytes(path), out var response, null, command, clientSettings.FileResponseTimeout)
+                                  && response.Length == 1 && response[0] == 1);
+        }
+
+        public void ClearFileCache()
+        {
+            lock (fileCache)
+            {
+                fileCache.Clear();
+            }
+        }
+
+        /// <summary>
+        /// Fills each monitor's value buffer with the value the remote party reads.
+        /// </summary>
+        public Task<bool> GetMonitorValues(List<KeyValueObject> monitors)
+        {
+            return Task.Run(() =>
+            {
+                var request = new MonitorDataBulk();
+                foreach (var monitor in monitors)
+                    request.MonitorData.Add(new MonitorData { Guid = monitor.Key, DataSize = monitor.Value.Length });
+                if (!messageHandler.SendMessage(Serialize(request), out var response, null, nameof(GetMonitorValues), clientSettings.ByteArrayBulkResponseTimeout) || response.Length == 0)
+                    return false;
+                var reply = Serializer.Deserialize<MonitorDataBulk>(new MemoryStream(response));
+                foreach (var data in reply.MonitorData)
+                {
+                    var monitor = monitors.Find(m => m.Key == data.Guid);
+                    if (monitor != null && data.Data != null)
+                        Array.Copy(data.Data, monitor.Value, Math.Min(data.Data.Length, monitor.Value.Length));
+                }
+                return reply.Ok;
+            });
+        }
+
+        public bool GetMonitorValue(uint monitorGuid, byte[] value)
+        {
+            return GetMonitorValues(new List<KeyValueObject> { new KeyValueObject { Key = monitorGuid, Value = value } }).Result;
+        }
+
+        public bool SetSystemProgrammerState(uint state)
+        {
+            return messageHandler.SendMessage(BitConverter.GetBytes(state), out var response, null, nameof(SetSystemProgrammerState), clientSettings.GetProgStateResponseTimeout)
+                   && response.Length == 1 && response[0] == 1;
+        }
+
+        /// <summary>
+        /// Returns 0 when the remote party does not answer.
+        /// </summary>
+        public int GetSystemProgrammerState()
+        {
+            if (!messageHandler.SendMessage(new byte[0], out var response, null, nameof(GetSystemProgrammerState), clientSettings.GetProgStateResponseTimeout) || response.Length < 4)
+                return 0;
+            return BitConverter.ToInt32(response, 0);
+        }
+
+        /// <summary>
+        /// Times a ping round trip and grades it by the ClientSettings thresholds.
+        /// </summary>
+        public ConnectionQualityEventArgs CheckConnectionQuality()
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            var ok = messageHandler.SendMessage(Encoding.UTF8.GetBytes(messageHandler.PingMessage), out var response, null, messageHandler.PingMessage, clientSettings.PingResponseTimeout);
+            var ping = (int)watch.ElapsedMilliseconds;
+            var quality = !ok ? ConnectionQuality.Bad
+                : ping < ClientSettings.PingOk ? ConnectionQuality.Good
+                : ping < ClientSettings.PingSlow ? ConnectionQuality.Slow
+                : ping < ClientSettings.PingVerySlow ? ConnectionQuality.VerySlow
+                : ConnectionQuality.Bad;
+            return new ConnectionQualityEventArgs { Ping = ping, Quality = quality };
+        }
+
+        public void SendChatMessage(string message)
+        {
+            messageHandler.SendMessage(Encoding.UTF8.GetBytes(message), null, nameof(SendChatMessage));
+        }
+
+        /// <summary>
+        /// Files in the chat need protocol version 3 on the remote side, like the meta file
+        /// notices.
+        /// </summary>
+        public bool IsMediaFileSupported()
+        {
+            return ServerProtocolVersion > 2;
+        }
+
+        public void SendMediaFile(string fileName, byte[] data, EventHandler<int> progress)
+        {
+            messageHandler.SendMessage(Serialize(new FileData { fileName = fileName, data = data, totalSize = data.Length }), progress, nameof(SendMediaFile), clientSettings.FileResponseTimeout);
+        }
+
+        public void SendLoadMetaFilesMessage()
+        {
+            messageHandler.SendMessage(new byte[0], null, nameof(SendLoadMetaFilesMessage));
+        }
+
+        public void SendMetaFilesLoadedMessage()
+        {
+            messageHandler.SendMessage(new byte[0], null, nameof(SendMetaFilesLoadedMessage));
+        }
+
+        private static byte[] Serialize<T>(T message)
+        {
+            var stream = new MemoryStream();
+            Serializer.Serialize(stream, message);
+            return stream.ToArray();
+        }
+
+        /// <summary>
+        /// Tells the remote party the session ends, then closes the channel.
+        /// </summary>
+        public void CloseChannel()
+        {
+            try
+            {
+                messageHandler.SendDisconnect();
+                messageHandler.CloseChannel();
+            }
+            catch (Exception)
+            {
+                // never opened, or closed already after an error from the remote party
+            }
+        }
+
+        public void Dispose()
+        {
+            CloseChannel();
+        }
+    }
+}
