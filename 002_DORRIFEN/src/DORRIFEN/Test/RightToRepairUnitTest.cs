@@ -4,6 +4,7 @@ using Jalvetia.Drarodex.Output;
 using DORRIFEN.Logic;
 using System.Windows;
 using Jalvetia.Econ.Core.DataModel;
+using FeatureVisibility = Jalvetia.Econ.Core.DataModel.FeatureVisibility;
 using System.ComponentModel;
 
 namespace DORRIFEN.Test
@@ -66,7 +67,7 @@ namespace DORRIFEN.Test
             FeatureEnabledService service = FeatureEnabledService.Instance;
             // Set directly on the service so the result does not depend on the application
             // settings or on the level an earlier test left.
-            service.AccessLevel = EAccessLevel.kFirstTechnician;
+            service.AccessLevel = EAccessLevel.EE_AL_SERVICE;
 
             // Iterating every enum value, not just the dictionary keys, makes a newly added
             // FeatureType fail this test unless it is disabled for this level or added to the
@@ -114,7 +115,7 @@ namespace DORRIFEN.Test
                 };
 
             FeatureVisibilityService service = FeatureVisibilityService.Instance;
-            service.AccessLevel = EAccessLevel.kFirstTechnician;
+            service.AccessLevel = EAccessLevel.EE_AL_SERVICE;
 
             // Every enum value is checked, so a new FeatureType must be Collapsed at this level or
             // be added to the table.
@@ -156,7 +157,7 @@ namespace DORRIFEN.Test
                 };
 
             FeatureEnabledService service = FeatureEnabledService.Instance;
-            service.AccessLevel = EAccessLevel.kUser;
+            service.AccessLevel = EAccessLevel.EE_AL_USER;
 
             foreach (FeatureVisibility.FeatureType aType in System.Enum.GetValues(typeof(FeatureVisibility.FeatureType)))
             {
@@ -190,7 +191,7 @@ namespace DORRIFEN.Test
                 };
 
             FeatureVisibilityService service = FeatureVisibilityService.Instance;
-            service.AccessLevel = EAccessLevel.kUser;
+            service.AccessLevel = EAccessLevel.EE_AL_USER;
 
             foreach (FeatureVisibility.FeatureType aType in System.Enum.GetValues(typeof(FeatureVisibility.FeatureType)))
             {
@@ -250,7 +251,7 @@ namespace DORRIFEN.Test
                 };
 
             FeatureEnabledService service = FeatureEnabledService.Instance;
-            service.AccessLevel = EAccessLevel.kDealer;
+            service.AccessLevel = EAccessLevel.EE_AL_DEALER;
 
             foreach (FeatureVisibility.FeatureType aType in System.Enum.GetValues(typeof(FeatureVisibility.FeatureType)))
             {
@@ -311,7 +312,7 @@ namespace DORRIFEN.Test
                 };
 
             FeatureVisibilityService service = FeatureVisibilityService.Instance;
-            service.AccessLevel = EAccessLevel.kDealer;
+            service.AccessLevel = EAccessLevel.EE_AL_DEALER;
 
             foreach (FeatureVisibility.FeatureType aType in System.Enum.GetValues(typeof(FeatureVisibility.FeatureType)))
             {
@@ -336,7 +337,7 @@ namespace DORRIFEN.Test
             FeatureEnabledService service = FeatureEnabledService.Instance;
             // Setting the level through the settings provider checks that the service picks up the
             // change itself, without its own AccessLevel being assigned.
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kUser;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_USER;
 
             // Test enabled
             Assert.AreEqual(true, service[FeatureVisibility.FeatureType.kConfigureSystem]);
@@ -344,7 +345,7 @@ namespace DORRIFEN.Test
 
             // kCSSDiagnostics is chosen because it is on for the first technician but off for the
             // user, so this assert fails if the service kept the previous level.
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kFirstTechnician;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_SERVICE;
 
             // Test availability
             Assert.AreEqual(true, service[FeatureVisibility.FeatureType.kCSSDiagnostics]);
@@ -352,7 +353,7 @@ namespace DORRIFEN.Test
 
             // kWorkFlow is on only at the dealer level, so it proves the switch from first
             // technician took effect.
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kDealer;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_DEALER;
 
             // Test availability
             Assert.AreEqual(true, service[FeatureVisibility.FeatureType.kWorkFlow]);
@@ -369,19 +370,19 @@ namespace DORRIFEN.Test
             FeatureVisibilityService service = FeatureVisibilityService.Instance;
             // The same steps as the enabled test, run against the visibility service, so both
             // services are shown to follow the same setting.
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kUser;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_USER;
 
             // Test visibility
             Assert.AreEqual(Visibility.Visible, service[FeatureVisibility.FeatureType.kConfigureSystem]);
             Assert.AreEqual(Visibility.Collapsed, service[FeatureVisibility.FeatureType.kNoFeature]);
 
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kFirstTechnician;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_SERVICE;
 
             // Test visibility
             Assert.AreEqual(Visibility.Visible, service[FeatureVisibility.FeatureType.kCSSDiagnostics]);
             Assert.AreEqual(Visibility.Collapsed, service[FeatureVisibility.FeatureType.kNoFeature]);
 
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kDealer;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_DEALER;
             // Test visibility
             Assert.AreEqual(Visibility.Visible, service[FeatureVisibility.FeatureType.kWorkFlow]);
             Assert.AreEqual(Visibility.Collapsed, service[FeatureVisibility.FeatureType.kNoFeature]);
@@ -398,19 +399,19 @@ namespace DORRIFEN.Test
             // Same sequence as the settings-based test but assigning the service property
             // directly, which isolates the service's own level handling from the settings
             // provider.
-            service.AccessLevel = EAccessLevel.kUser;
+            service.AccessLevel = EAccessLevel.EE_AL_USER;
 
             // Test enabled
             Assert.AreEqual(true, service[FeatureVisibility.FeatureType.kConfigureSystem]);
             Assert.AreEqual(false, service[FeatureVisibility.FeatureType.kNoFeature]);
 
-            service.AccessLevel = EAccessLevel.kFirstTechnician;
+            service.AccessLevel = EAccessLevel.EE_AL_SERVICE;
 
             // Test availability
             Assert.AreEqual(true, service[FeatureVisibility.FeatureType.kCSSDiagnostics]);
             Assert.AreEqual(false, service[FeatureVisibility.FeatureType.kNoFeature]);
 
-            service.AccessLevel = EAccessLevel.kDealer;
+            service.AccessLevel = EAccessLevel.EE_AL_DEALER;
 
             // Test availability
             Assert.AreEqual(true, service[FeatureVisibility.FeatureType.kWorkFlow]);
@@ -425,19 +426,19 @@ namespace DORRIFEN.Test
         public void TestAccessLevelChangingVisibilityOverTestInterface()
         {
             FeatureVisibilityService service = FeatureVisibilityService.Instance;
-            service.AccessLevel = EAccessLevel.kUser;
+            service.AccessLevel = EAccessLevel.EE_AL_USER;
 
             // Test visibility
             Assert.AreEqual(Visibility.Visible, service[FeatureVisibility.FeatureType.kConfigureSystem]);
             Assert.AreEqual(Visibility.Collapsed, service[FeatureVisibility.FeatureType.kNoFeature]);
 
-            service.AccessLevel = EAccessLevel.kFirstTechnician;
+            service.AccessLevel = EAccessLevel.EE_AL_SERVICE;
 
             // Test visibility
             Assert.AreEqual(Visibility.Visible, service[FeatureVisibility.FeatureType.kCSSDiagnostics]);
             Assert.AreEqual(Visibility.Collapsed, service[FeatureVisibility.FeatureType.kNoFeature]);
 
-            service.AccessLevel = EAccessLevel.kDealer;
+            service.AccessLevel = EAccessLevel.EE_AL_DEALER;
             // Test visibility
             Assert.AreEqual(Visibility.Visible, service[FeatureVisibility.FeatureType.kWorkFlow]);
             Assert.AreEqual(Visibility.Collapsed, service[FeatureVisibility.FeatureType.kNoFeature]);
@@ -457,7 +458,7 @@ namespace DORRIFEN.Test
 
             // The level is changed through the application settings, not the service, so this also
             // checks that the service follows the settings and raises PropertyChanged for it.
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kDealer;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_DEALER;
         }
 
         /// <summary>
@@ -487,7 +488,7 @@ namespace DORRIFEN.Test
 
             // If the shared level is already kUser, a change may not be raised and the handler's
             // asserts then never run.
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kUser;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_USER;
         }
 
         private void HandlerBindingTestOnUser(object sender, PropertyChangedEventArgs args)
@@ -509,7 +510,7 @@ namespace DORRIFEN.Test
 
             // kCSSDiagnostics in the handler separates this level from the user level, where it is
             // Collapsed.
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kFirstTechnician;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_SERVICE;
         }
 
         private void HandlerBindingTestOnService(object sender, PropertyChangedEventArgs args)
@@ -531,7 +532,7 @@ namespace DORRIFEN.Test
             service.PropertyChanged -= HandlerBindingTestEnabledOnDealer;
             service.PropertyChanged += HandlerBindingTestEnabledOnDealer;
 
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kDealer;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_DEALER;
         }
 
         /// <summary>
@@ -555,7 +556,7 @@ namespace DORRIFEN.Test
             service.PropertyChanged -= HandlerBindingTestEnabledOnUser;
             service.PropertyChanged += HandlerBindingTestEnabledOnUser;
 
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kUser;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_USER;
         }
 
         private void HandlerBindingTestEnabledOnUser(object sender, PropertyChangedEventArgs args)
@@ -575,7 +576,7 @@ namespace DORRIFEN.Test
             service.PropertyChanged -= HandlerBindingTestEnabledOnService;
             service.PropertyChanged += HandlerBindingTestEnabledOnService;
 
-            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.kFirstTechnician;
+            ApplicationStettingsProvider.ApplicationSettings.AccessLevel = EAccessLevel.EE_AL_SERVICE;
         }
 
         private void HandlerBindingTestEnabledOnService(object sender, PropertyChangedEventArgs args)
@@ -594,7 +595,7 @@ namespace DORRIFEN.Test
             FeatureVisibilityService visibilityservice = FeatureVisibilityService.Instance;
             // Only the visibility service's level is set here; the enabled service's level is left
             // as is and checked separately below.
-            visibilityservice.AccessLevel = EAccessLevel.kUser;
+            visibilityservice.AccessLevel = EAccessLevel.EE_AL_USER;
 
             Assert.AreEqual(Visibility.Visible, visibilityservice[FeatureVisibility.FeatureType.kChangeDesignation]);
         }
@@ -608,7 +609,7 @@ namespace DORRIFEN.Test
             // Narrow check that kChangeDesignation stays enabled for the user level, which the
             // full user table also covers.
             FeatureEnabledService enabledservice = FeatureEnabledService.Instance;
-            enabledservice.AccessLevel = EAccessLevel.kUser;
+            enabledservice.AccessLevel = EAccessLevel.EE_AL_USER;
 
             Assert.AreEqual(true, enabledservice[FeatureVisibility.FeatureType.kChangeDesignation]);
         }

@@ -241,7 +241,7 @@ namespace DORRIFEN.Logic.Branded
                         // USER.
                         this.CurrentAccessLevel = this.DeviceRegistrationOk
                             ? cloudAccess.AccessLevel
-                            : Jalvetia.Drarodex.Output.EAccessLevel.USER;
+                            : Jalvetia.Drarodex.Output.EAccessLevel.EE_AL_USER;
 
                         this.BrandIsValid = true;
                         return;
@@ -347,12 +347,12 @@ namespace DORRIFEN.Logic.Branded
 
                 foreach (var pair in newAccessLevel)
                 {
-                    this._accessLevel.BrandedAccessLevel.AccessLevel.Add(pair.Key, Jalvetia.Drarodex.Output.EAccessLevel.USER);
+                    this._accessLevel.BrandedAccessLevel.AccessLevel.Add(pair.Key, Jalvetia.Drarodex.Output.EAccessLevel.EE_AL_USER);
                 }
 
                 foreach (var pair in newAccessLevelMaximal)
                 {
-                    this._accessLevel.BrandedAccessLevel.AccessLevelMaximal.Add(pair.Key, Jalvetia.Drarodex.Output.EAccessLevel.USER);
+                    this._accessLevel.BrandedAccessLevel.AccessLevelMaximal.Add(pair.Key, Jalvetia.Drarodex.Output.EAccessLevel.EE_AL_USER);
                 }
             }
             else
@@ -389,7 +389,7 @@ namespace DORRIFEN.Logic.Branded
             // out through IsValid.
             if (access != null && access.Any(userAccess => !userAccess.IsValid()))
             {
-                EconEnvironment.EconMessage(NotificationType.Warning, AppResources.Cloud_Domain_Invalid + Environment.NewLine +
+                EconEnvironment.EconMessage(MessageHandler.MessageType.Warning, AppResources.Cloud_Domain_Invalid + Environment.NewLine +
                                             string.Join(" / ", access.Where(userAccess => !userAccess.IsValid()).Select(userAccess => userAccess.DomainName)));
             }
         }
@@ -397,7 +397,7 @@ namespace DORRIFEN.Logic.Branded
         public SystemValidationResponse IsSystemValid(List<X1TopoDevice> x1Devices)
         {
             // From DEVELOPER maximum upward the process-specific system check is skipped.
-            return this.CurrentMaxAccessLevel < Jalvetia.Drarodex.Output.EAccessLevel.DEVELOPER
+            return this.CurrentMaxAccessLevel < Jalvetia.Drarodex.Output.EAccessLevel.EE_AL_DEVELOPER
                 ? this.CurrentProcess.IsSystemValid(x1Devices)
                 : SystemValidationResponse.Valid;
         }

@@ -24,7 +24,7 @@ namespace DORRIFEN.Logic.Branded
         /// Starts at USER with no brand until the first events arrive, so early lookups use the
         /// lowest level.
         /// </summary>
-        private EAccessLevel _accessLevel = EAccessLevel.USER;
+        private EAccessLevel _accessLevel = EAccessLevel.EE_AL_USER;
         private uint? _brandId;
         private readonly IFeatureVisibilityService _featureVisibilityService;
 

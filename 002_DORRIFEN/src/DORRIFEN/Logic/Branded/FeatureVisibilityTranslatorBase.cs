@@ -24,7 +24,7 @@ namespace DORRIFEN.Logic.Branded
         private readonly IEventAggregator _eventAggregator;
         protected readonly IFeatureVisibilityService _featureVisibilityService;
         private readonly ICloudFeatureVisibilityService _cloudFeatureVisibilityService;
-        protected EAccessLevel _accessLevel = EAccessLevel.USER;
+        protected EAccessLevel _accessLevel = EAccessLevel.EE_AL_USER;
         protected uint? _brandId;
 
 

@@ -1,4 +1,5 @@
 using Jalvetia.Econ.Core.DataModel;
+using FeatureVisibility = Jalvetia.Econ.Core.DataModel.FeatureVisibility;
 using Jalvetia.Drarodex.Output;
 using DORRIFEN.Data;
 
@@ -30,7 +31,7 @@ namespace DORRIFEN.Logic.RightToRepairService
                 var retVal = false;
                 if (ApplicationStettingsProvider.ApplicationSettings != null)
                 {
-                    var neededLevel = EAccessLevel.EAL_Invalid;
+                    var neededLevel = EAccessLevel.EE_AL_USER;
                     // A feature with no entry in the active table is always disabled, whatever the
                     // access level.
                     retVal = _Model != null && ActiveModel != null && ActiveModel.TryGetValue(feature, out neededLevel) &&

@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using Jalvetia.Econ.Core.DataModel;
+using FeatureVisibility = Jalvetia.Econ.Core.DataModel.FeatureVisibility;
 using Jalvetia.Drarodex.Output;
-using DORRIFEN.Data;
+using DORRIFEN.Models.Settings;
 
 namespace DORRIFEN.Logic.RightToRepairService
 {

@@ -1,5 +1,6 @@
 using System.Windows;
 using Jalvetia.Econ.Core.DataModel;
+using FeatureVisibility = Jalvetia.Econ.Core.DataModel.FeatureVisibility;
 using Jalvetia.Drarodex.Output;
 using DORRIFEN.Data;
 
@@ -31,7 +32,7 @@ namespace DORRIFEN.Logic.RightToRepairService
 
         private Visibility GetVisibility(FeatureVisibility.FeatureType feature)
         {
-            var neededLevel = EAccessLevel.EAL_Invalid;
+            var neededLevel = EAccessLevel.EE_AL_USER;
             var hasEntryForFeature = _Model != null && ActiveModel != null && ActiveModel.TryGetValue(feature, out neededLevel);
             // Collapsed rather than Hidden, so a feature that is denied takes up no layout space.
             var retVal = Visibility.Collapsed;
