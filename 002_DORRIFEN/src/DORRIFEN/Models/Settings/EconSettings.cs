@@ -177,7 +177,7 @@ namespace DORRIFEN.Models.Settings
         {
             get
             {
-                return this.CurrentLanguage == ELanguage.Eng;
+                return this.CurrentLanguage == ELanguage.EE_LANGUAGE_ENGLISH;
             }
         }
 
@@ -188,7 +188,7 @@ namespace DORRIFEN.Models.Settings
         {
             get
             {
-                return this.CurrentLanguage == ELanguage.Ger;
+                return this.CurrentLanguage == ELanguage.EE_LANGUAGE_DEUTSCH;
             }
         }
 
@@ -199,7 +199,7 @@ namespace DORRIFEN.Models.Settings
         {
             get
             {
-                return this.CurrentLanguage == ELanguage.Ital;
+                return this.CurrentLanguage == ELanguage.EE_LANGUAGE_ITALIANO;
             }
         }
 
@@ -210,7 +210,7 @@ namespace DORRIFEN.Models.Settings
         {
             get
             {
-                return this.CurrentLanguage == ELanguage.Fren;
+                return this.CurrentLanguage == ELanguage.EE_LANGUAGE_FRANCAIS;
             }
         }
 
@@ -221,7 +221,7 @@ namespace DORRIFEN.Models.Settings
         {
             get
             {
-                return this.CurrentLanguage == ELanguage.Span;
+                return this.CurrentLanguage == ELanguage.EE_LANGUAGE_ESPANOL;
             }
         }
 
