@@ -5,8 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using CanOpenSim;
+using Core.Logic.ProgrammerAccess;
 using DORRIFEN.Communication.CanAccess;
+using DORRIFEN.Logic;
 using GalviTix.CanOpen;
+using Jalvetia.Drarodex.Output;
+using Jalvetia.Econ.Core.DataModel;
 using NUnit.Framework;
 using X1FlashWriterSimple;
 
@@ -34,7 +38,7 @@ namespace DORRIFEN.Tests.Comm
             Assert.AreEqual(0, PortStack.OpenSdoSession(2, out var session));
             CanJobDispatcher.AddSession(session);
             _proxy = new CanProxy();
-            _proxy.Interface.SdoSession = session;
+            _proxy.Interface.LogicalMasterDev = new X1NetTopoDevice { Session = session };
         }
 
         [TearDown]
@@ -114,6 +118,50 @@ namespace DORRIFEN.Tests.Comm
             Assert.AreEqual(Configurable, ReadProgrammerState());
             SendProgrammerCommand(SetStateNormal);
             Assert.AreEqual(Normal, ReadProgrammerState());
+        }
+
+        [Test]
+        public void ProgrammerStateMachineEntersConfigurableAndNormal()
+        {
+            var handler = ProgrammerStateMachineHandler.CreateHandler(_proxy);
+            var states = new List<State>();
+            var configurableEntered = 0;
+            handler.OnStateChanged += info => states.Add(info.TriggeredState);
+            handler.ConfigurableEntryAction += (_, __) => configurableEntered++;
+            try
+            {
+                Assert.AreSame(handler, ProgrammerStateMachineHandler.GetInstance());
+                Assert.IsTrue(handler.DoChangeProgrammerStateAsync(EAccessMode.EE_ACCESS_MODE_CONFIGURABLE).Result);
+                Assert.AreEqual(State.Configurable, handler.GetActualProgrammerState());
+                handler.CallTriggerNormalModeBlocking();
+                Assert.AreEqual(State.Normal, handler.GetActualProgrammerState());
+                CollectionAssert.AreEqual(new[] { State.Configurable, State.Normal }, states);
+                Assert.AreEqual(1, configurableEntered);
+            }
+            finally
+            {
+                handler.Dispose();
+            }
+
+            Assert.IsNull(ProgrammerStateMachineHandler.GetInstance());
+            Assert.IsNull(handler.ProgrammersStateMachine);
+        }
+
+        [Test]
+        public void WriteFileIntoNewDirectory()
+        {
+            var device = _proxy.Interface.LogicalMasterDev;
+            var content = Enumerable.Range(0, 2500).Select(i => (byte)(i * 7)).ToArray();
+
+            Assert.IsFalse(_proxy.Interface.DoDirectoryExist("presets", device));
+            Assert.IsTrue(_proxy.Interface.DoMakeDirectory("presets", device));
+            Assert.IsTrue(_proxy.Interface.DoWriteFile("presets/SEATPRES.XSP", content, device));
+
+            Assert.IsTrue(_proxy.Interface.DoDirectoryExist("presets", device));
+            Assert.IsTrue(_proxy.Interface.DoFileExist("presets/SEATPRES.XSP", device));
+            Assert.IsFalse(_proxy.Interface.DoFileExist("presets", device));
+            CollectionAssert.AreEqual(content, _node.Files.GetFile("presets/SEATPRES.XSP"));
+            Assert.IsFalse(_proxy.Interface.DoWriteFile("none/a.xsp", content, device));
         }
 
         [Test]

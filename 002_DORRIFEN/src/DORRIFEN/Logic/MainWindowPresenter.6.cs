@@ -134,9 +134,9 @@ namespace DORRIFEN.Logic
 			
 			foreach (var netDevice in _netTopoDevs)
 			{
-				// Every node gets the same state: CANbus on a connection error, otherwise
-				// Unidentified.
-				netDevice.NodeState = stateInfo.TriggeredState == State.E_CONNECTED_ERROR ? NodeState.CANbus : NodeState.Unidentified;
+				// Every node gets the same state: Operational on a connection error, otherwise
+				// PreOperational.
+				netDevice.NodeState = stateInfo.TriggeredState == State.E_CONNECTED_ERROR ? NodeState.Operational : NodeState.PreOperational;
 			}
 
 			//Provide data for Indicator

@@ -4,18 +4,21 @@ using System.ComponentModel;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Core.Logic.ProgrammerAccess;
 using GalviTix.CanOpen;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.Comm;
+using Jalvetia.Econ.Core.DataModel;
 using X1FlashWriterLib.Core;
 
 namespace DORRIFEN.Communication.CanAccess
 {
     /// <summary>
     /// The device access of <see cref="CanProxy"/>: Gobex values, files and the programmer access state
-    /// machine of the logical master, over its SDO session.
+    /// machine of the logical master, over its SDO session. As <see cref="IDeviceAccess"/> it reads and sets
+    /// the programmer access state for the <see cref="DORRIFEN.Logic.ProgrammerStateMachineHandler"/>.
     /// </summary>
-    public class CanDeviceAccess : IBulkInterface, IDisposable
+    public class CanDeviceAccess : IBulkInterface, IDeviceAccess, IDisposable
     {
         private const int MaxBulkCount = 32;
         private const int MaxFileSize = 5688320;
@@ -32,16 +35,25 @@ namespace DORRIFEN.Communication.CanAccess
 
         public event EventHandler<int> TransferProgress;
 
+        public event EventHandler WrongResponse;
+
+        private event ReadParamDelegate ReadParameter;
+
         public SemaphoreSlim CanMutex { get; set; }
 
         public uint FileTransferSdoIndex { get; set; }
 
         public uint GobexSdoIndex { get; set; }
 
+        public X1NetTopoDevice LogicalMasterDev { get; set; }
+
         /// <summary>
         /// Session to the logical master; null when not connected.
         /// </summary>
-        public SdoSession SdoSession { get; set; }
+        public SdoSession SdoSession
+        {
+            get { return LogicalMasterDev?.Session; }
+        }
 
         /// <summary>
         /// Removes the session from the dispatcher and closes it.
@@ -49,7 +61,7 @@ namespace DORRIFEN.Communication.CanAccess
         public void ConnectionCleanup()
         {
             var session = SdoSession;
-            SdoSession = null;
+            LogicalMasterDev = null;
             if (session != null)
             {
                 CanJobDispatcher.RemoveSession(session);
@@ -189,6 +201,108 @@ namespace DORRIFEN.Communication.CanAccess
             });
         }
 
+        /// <summary>
+        /// Writes a file of the device (created or emptied first); true when all of it was written.
+        /// </summary>
+        public bool DoWriteFile(string listPath, byte[] xfwListData, X1NetTopoDevice device)
+        {
+            var command = FileTransfer(device, listPath);
+            command.ArgumentValue = 2;
+            command.FileContentData = xfwListData;
+            return Exclusive(() =>
+            {
+                if (!command.OpenFile())
+                {
+                    ErrorMessage?.Invoke(this, listPath);
+                    return false;
+                }
+
+                var success = command.WriteFileBySectorCmd();
+                success = command.CloseFile() && success;
+                TransferProgress?.Invoke(this, 100);
+                return success;
+            });
+        }
+
+        public void DoCancelFileTransfer(X1NetTopoDevice device)
+        {
+            var command = new JalvetiaSdoFiletransferCommand(device.Session, FileTransferSdoIndex);
+            Exclusive(() => command.CancelCmd());
+        }
+
+        public bool DoDirectoryExist(string listPath, X1NetTopoDevice device)
+        {
+            var command = FileTransfer(device, listPath);
+            return Exclusive(() => command.IsExistingCmd()) == 2;
+        }
+
+        public bool DoFileExist(string filePath, X1NetTopoDevice device)
+        {
+            var command = FileTransfer(device, filePath);
+            return Exclusive(() => command.IsExistingCmd()) == 1;
+        }
+
+        public bool DoMakeDirectory(string filePath, X1NetTopoDevice device)
+        {
+            var command = FileTransfer(device, filePath);
+            return Exclusive(() => command.PathCommand(EFiletransferCommand.EE_FILETRANSFER_COMMAND_MAKE_DIRECTORY));
+        }
+
+        /// <summary>
+        /// Sends a trigger to the programmer access state machine; 1 when sent, 0 when the device refused it.
+        /// </summary>
+        public uint SetParameterValue(uint parameter, uint parameterValue)
+        {
+            try
+            {
+                return Exclusive(() =>
+                {
+                    SdoSession.WriteUInt32(SdoIndexes.ProgrammerAccessSdoIndex, SdoIndexes.ProgrammerAccessCmdSubIndex, Timeout, parameterValue);
+                    return 1u;
+                });
+            }
+            catch (JalvetiaSdoIoException)
+            {
+                WrongResponse?.Invoke(this, EventArgs.Empty);
+                return 0;
+            }
+        }
+
+        /// <summary>
+        /// Reads the programmer access state and hands it to the read parameter handlers.
+        /// </summary>
+        public void GetParameterValue(uint parameter)
+        {
+            var status = new byte[4];
+            var session = SdoSession;
+            if (session == null)
+            {
+                return;
+            }
+
+            try
+            {
+                Exclusive(() => session.ReadBuffer(SdoIndexes.ProgrammerAccessSdoIndex, SdoIndexes.ProgrammerAccessStatusSubIndex, Timeout, status));
+            }
+            catch (JalvetiaSdoIoException)
+            {
+                WrongResponse?.Invoke(this, EventArgs.Empty);
+                return;
+            }
+
+            ReadParameter?.Invoke(this, new Int32Parameter { ActualValue = BitConverter.ToInt32(status, 0) });
+        }
+
+        public void SetReadParameterHandler(ReadParamDelegate handler)
+        {
+            ReadParameter += handler;
+        }
+
+        public void RemoveReadParameterHandler(ReadParamDelegate handler)
+        {
+            ReadParameter -= handler;
+        }
+
         public bool DeleteFile(string listPath)
         {
             return FileCommand(EFiletransferCommand.EE_FILETRANSFER_COMMAND_FILE_DELETE, listPath);
@@ -225,6 +339,14 @@ namespace DORRIFEN.Communication.CanAccess
             }
 
             return result;
+        }
+
+        private JalvetiaSdoFiletransferCommand FileTransfer(X1NetTopoDevice device, string path)
+        {
+            return new JalvetiaSdoFiletransferCommand(device.Session, FileTransferSdoIndex)
+            {
+                FilenameData = Encoding.UTF8.GetBytes(path.TrimEnd('\0') + '\0')
+            };
         }
 
         private bool FileCommand(EFiletransferCommand command, string path)

@@ -122,7 +122,7 @@ namespace DORRIFEN.ViewModels.DeviceList
         {
             // Only operational and pre-operational get plain names; any other NodeState shows as
             // "INVALID, " followed by its enum name.
-            string text = ((aDevice.NodeState != NodeState.NMT_OPERATIONAL) ? ((aDevice.NodeState != NodeState.NMT_PRE_OPERATIONAL) ? ("INVALID, " + System.Enum.GetName(typeof(NodeState), aDevice.NodeState)) : "Pre-Operational") : "Operational");
+            string text = ((aDevice.NodeState != NodeState.Operational) ? ((aDevice.NodeState != NodeState.PreOperational) ? ("INVALID, " + System.Enum.GetName(typeof(NodeState), aDevice.NodeState)) : "Pre-Operational") : "Operational");
             return text;
         }
 
@@ -130,7 +130,7 @@ namespace DORRIFEN.ViewModels.DeviceList
         {
             // Pre-operational is flagged in red; every other state, including operational, is
             // gray.
-            if (device.NodeState == NodeState.NMT_PRE_OPERATIONAL)
+            if (device.NodeState == NodeState.PreOperational)
             {
                 return new SolidColorBrush(Colors.Red);
             }

@@ -627,7 +627,7 @@ namespace DORRIFEN.ViewModels.Main
             {
                 // A disconnect request puts the nodes back to operational. Every other state marks
                 // them pre-operational while the programmer holds access.
-                item.NodeState = (stateInfo.TriggeredState == State.DisconnectRequest ? NodeState.operational : NodeState.preOperational);
+                item.NodeState = (stateInfo.TriggeredState == State.DisconnectRequest ? NodeState.Operational : NodeState.PreOperational);
             }
 
             CommandParam.ApplicationFunctionParams.ProgrammerStateInfo = stateInfo;

@@ -125,6 +125,43 @@ namespace GalviTix.CanOpen
             return true;
         }
 
+        /// <summary>
+        /// Writes <see cref="FileContentData"/> to the file opened for writing, sector by sector.
+        /// </summary>
+        public bool WriteFileBySectorCmd()
+        {
+            var content = FileContentData;
+            for (var offset = 0; offset < content.Length; offset += SectorSize)
+            {
+                var request = HandleRequest(EFiletransferCommand.EE_FILETRANSFER_COMMAND_WRITE);
+                request.Write(BitConverter.GetBytes((uint)offset), 0, 4);
+                request.Write(content, offset, Math.Min(SectorSize, content.Length - offset));
+                if (Transfer(request) == null)
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// What the path in <see cref="FilenameData"/> names: 1 a file, 2 a directory, 0 nothing or no answer.
+        /// </summary>
+        public byte IsExistingCmd()
+        {
+            var answer = Transfer(PathRequest(EFiletransferCommand.EE_FILETRANSFER_COMMAND_IS_EXISTING));
+            return answer != null && answer.Length > 0 ? answer[0] : (byte)0;
+        }
+
+        /// <summary>
+        /// Ends every transfer the node has open.
+        /// </summary>
+        public bool CancelCmd()
+        {
+            return Transfer(new MemoryStream(new[] { (byte)EFiletransferCommand.EE_FILETRANSFER_COMMAND_CANCEL })) != null;
+        }
+
         public bool CloseFile()
         {
             return Transfer(HandleRequest(EFiletransferCommand.EE_FILETRANSFER_COMMAND_CLOSE)) != null;
@@ -136,10 +173,15 @@ namespace GalviTix.CanOpen
         /// </summary>
         public bool PathCommand(EFiletransferCommand command)
         {
+            return Transfer(PathRequest(command)) != null;
+        }
+
+        private MemoryStream PathRequest(EFiletransferCommand command)
+        {
             var request = new MemoryStream();
             request.WriteByte((byte)command);
             request.Write(FilenameData, 0, FilenameData.Length);
-            return Transfer(request) != null;
+            return request;
         }
 
         private MemoryStream HandleRequest(EFiletransferCommand command)
