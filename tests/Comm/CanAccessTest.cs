@@ -148,6 +148,17 @@ namespace DORRIFEN.Tests.Comm
         }
 
         [Test]
+        public void WriteSeatConfigurationAndReadItBack()
+        {
+            _node.Gobex.SetValue(2160918590u, new byte[] { 0 });
+            var seatConfig = new byte[] { 8, 1, 18, 3, 65, 66, 67 };
+
+            Assert.AreEqual(true, RunToCompletion(done => _proxy.Interface.DoWriteSeatConfiguraition(done, null, new MemoryStream(seatConfig))));
+            CollectionAssert.AreEqual(seatConfig, (byte[])RunToCompletion(done => _proxy.Interface.DoReadSeatConfiguraition(done, null)));
+            Assert.IsNull(RunToCompletion(done => _proxy.Interface.MioMappingRead(done, null)));
+        }
+
+        [Test]
         public void WriteFileIntoNewDirectory()
         {
             var device = _proxy.Interface.LogicalMasterDev;
@@ -223,6 +234,20 @@ namespace DORRIFEN.Tests.Comm
             });
             Assert.IsTrue(done.WaitOne(5000));
             return (uint)state;
+        }
+
+        private static object RunToCompletion(Action<RunWorkerCompletedEventHandler> start)
+        {
+            var done = new ManualResetEvent(false);
+            RunWorkerCompletedEventArgs result = null;
+            start((_, args) =>
+            {
+                result = args;
+                done.Set();
+            });
+            Assert.IsTrue(done.WaitOne(5000));
+            Assert.IsNull(result.Error);
+            return result.Result;
         }
 
         private static void WriteBlock(Stream package, ushort tag, byte[] data)

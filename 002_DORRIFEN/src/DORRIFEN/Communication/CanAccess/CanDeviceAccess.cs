@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -23,6 +24,9 @@ namespace DORRIFEN.Communication.CanAccess
         private const int MaxBulkCount = 32;
         private const int MaxFileSize = 5688320;
         private const int Timeout = 4000;
+        private const uint SeatConfigGuid = 2160918590u;
+        private const uint MioConfigListGuid = 2160918598u;
+        private const uint BatterySoHSoCDataGuid = 2160918599u;
 
         public CanDeviceAccess()
         {
@@ -136,10 +140,7 @@ namespace DORRIFEN.Communication.CanAccess
 
         public bool DoWriteGobexBinary(uint guid, byte[] data, ProgressChangedEventHandler progress)
         {
-            var gobex = Gobex();
-            gobex.Guid = guid;
-            gobex.ExtData = data;
-            return Exclusive(() => gobex.Poll() && gobex.Write());
+            return Exclusive(() => WriteBinary(guid, data));
         }
 
         /// <summary>
@@ -303,6 +304,45 @@ namespace DORRIFEN.Communication.CanAccess
             ReadParameter -= handler;
         }
 
+        /// <summary>
+        /// Reads the seat configuration (protobuf bytes) in the background; the result is the bytes, or null.
+        /// </summary>
+        public void DoReadSeatConfiguraition(RunWorkerCompletedEventHandler onReadSeatConfiguraitionCompleted, ProgressChangedEventHandler seatLoadProgressCallback)
+        {
+            ReadBinaryInBackground(SeatConfigGuid, onReadSeatConfiguraitionCompleted, seatLoadProgressCallback);
+        }
+
+        public void MioMappingRead(RunWorkerCompletedEventHandler aReadMioMappingCompleted, ProgressChangedEventHandler aMioMappingReadProgressCallback)
+        {
+            ReadBinaryInBackground(MioConfigListGuid, aReadMioMappingCompleted, aMioMappingReadProgressCallback);
+        }
+
+        public void BatteryStatisticsRead(RunWorkerCompletedEventHandler aBatteryStatisticsCompleted, ProgressChangedEventHandler aBatteryStatisticsReadProgressCallback)
+        {
+            ReadBinaryInBackground(BatterySoHSoCDataGuid, aBatteryStatisticsCompleted, aBatteryStatisticsReadProgressCallback);
+        }
+
+        /// <summary>
+        /// Writes the encoded seat configuration in the background; the result is true when written.
+        /// </summary>
+        public void DoWriteSeatConfiguraition(RunWorkerCompletedEventHandler onWriteSeatConfiguraitionCompleted, ProgressChangedEventHandler seatWriteProgressCallback, MemoryStream data)
+        {
+            WriteBinaryInBackground(SeatConfigGuid, data, onWriteSeatConfiguraitionCompleted, seatWriteProgressCallback);
+        }
+
+        public void DoWriteMioMapping(RunWorkerCompletedEventHandler onWriteMIOMappingCompleted, ProgressChangedEventHandler mioWriteProgressCallback, MemoryStream data)
+        {
+            WriteBinaryInBackground(MioConfigListGuid, data, onWriteMIOMappingCompleted, mioWriteProgressCallback);
+        }
+
+        /// <summary>
+        /// Writes the encoded (reset) battery statistics in the background; the result is true when written.
+        /// </summary>
+        public void ResetBatteryStatistics(RunWorkerCompletedEventHandler onResetBatteryStatisticsCompleted, ProgressChangedEventHandler resetBatteryStatisticsProgressCallback, MemoryStream data)
+        {
+            WriteBinaryInBackground(BatterySoHSoCDataGuid, data, onResetBatteryStatisticsCompleted, resetBatteryStatisticsProgressCallback);
+        }
+
         public bool DeleteFile(string listPath)
         {
             return FileCommand(EFiletransferCommand.EE_FILETRANSFER_COMMAND_FILE_DELETE, listPath);
@@ -339,6 +379,35 @@ namespace DORRIFEN.Communication.CanAccess
             }
 
             return result;
+        }
+
+        private void ReadBinaryInBackground(uint guid, RunWorkerCompletedEventHandler completed, ProgressChangedEventHandler progress)
+        {
+            var gobex = Gobex();
+            gobex.Guid = guid;
+            RunWorker(completed, progress, worker => gobex.Poll() && gobex.Read() ? gobex.ExtData : null);
+        }
+
+        private void WriteBinaryInBackground(uint guid, MemoryStream data, RunWorkerCompletedEventHandler completed, ProgressChangedEventHandler progress)
+        {
+            var bytes = data.ToArray();
+            RunWorker(completed, progress, worker => WriteBinary(guid, bytes));
+        }
+
+        /// <summary>
+        /// Polls, then writes the value (the poll's answer takes the place of the data of the Gobex request).
+        /// </summary>
+        private bool WriteBinary(uint guid, byte[] data)
+        {
+            var gobex = Gobex();
+            if (!gobex.Poll())
+            {
+                return false;
+            }
+
+            gobex.Guid = guid;
+            gobex.ExtData = data;
+            return gobex.Write();
         }
 
         private JalvetiaSdoFiletransferCommand FileTransfer(X1NetTopoDevice device, string path)
