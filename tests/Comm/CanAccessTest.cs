@@ -5,8 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using CanOpenSim;
+using Core.Logic.ProgrammerAccess;
 using DORRIFEN.Communication.CanAccess;
+using DORRIFEN.Logic;
 using GalviTix.CanOpen;
+using Jalvetia.Drarodex.Output;
+using Jalvetia.Econ.Core.DataModel;
 using NUnit.Framework;
 using X1FlashWriterSimple;
 
@@ -34,7 +38,7 @@ namespace DORRIFEN.Tests.Comm
             Assert.AreEqual(0, PortStack.OpenSdoSession(2, out var session));
             CanJobDispatcher.AddSession(session);
             _proxy = new CanProxy();
-            _proxy.Interface.SdoSession = session;
+            _proxy.Interface.LogicalMasterDev = new X1NetTopoDevice { Session = session };
         }
 
         [TearDown]
@@ -117,6 +121,61 @@ namespace DORRIFEN.Tests.Comm
         }
 
         [Test]
+        public void ProgrammerStateMachineEntersConfigurableAndNormal()
+        {
+            var handler = ProgrammerStateMachineHandler.CreateHandler(_proxy);
+            var states = new List<State>();
+            var configurableEntered = 0;
+            handler.OnStateChanged += info => states.Add(info.TriggeredState);
+            handler.ConfigurableEntryAction += (_, __) => configurableEntered++;
+            try
+            {
+                Assert.AreSame(handler, ProgrammerStateMachineHandler.GetInstance());
+                Assert.IsTrue(handler.DoChangeProgrammerStateAsync(EAccessMode.EE_ACCESS_MODE_CONFIGURABLE).Result);
+                Assert.AreEqual(State.Configurable, handler.GetActualProgrammerState());
+                handler.CallTriggerNormalModeBlocking();
+                Assert.AreEqual(State.Normal, handler.GetActualProgrammerState());
+                CollectionAssert.AreEqual(new[] { State.Configurable, State.Normal }, states);
+                Assert.AreEqual(1, configurableEntered);
+            }
+            finally
+            {
+                handler.Dispose();
+            }
+
+            Assert.IsNull(ProgrammerStateMachineHandler.GetInstance());
+            Assert.IsNull(handler.ProgrammersStateMachine);
+        }
+
+        [Test]
+        public void WriteSeatConfigurationAndReadItBack()
+        {
+            _node.Gobex.SetValue(2160918590u, new byte[] { 0 });
+            var seatConfig = new byte[] { 8, 1, 18, 3, 65, 66, 67 };
+
+            Assert.AreEqual(true, RunToCompletion(done => _proxy.Interface.DoWriteSeatConfiguraition(done, null, new MemoryStream(seatConfig))));
+            CollectionAssert.AreEqual(seatConfig, (byte[])RunToCompletion(done => _proxy.Interface.DoReadSeatConfiguraition(done, null)));
+            Assert.IsNull(RunToCompletion(done => _proxy.Interface.MioMappingRead(done, null)));
+        }
+
+        [Test]
+        public void WriteFileIntoNewDirectory()
+        {
+            var device = _proxy.Interface.LogicalMasterDev;
+            var content = Enumerable.Range(0, 2500).Select(i => (byte)(i * 7)).ToArray();
+
+            Assert.IsFalse(_proxy.Interface.DoDirectoryExist("presets", device));
+            Assert.IsTrue(_proxy.Interface.DoMakeDirectory("presets", device));
+            Assert.IsTrue(_proxy.Interface.DoWriteFile("presets/SEATPRES.XSP", content, device));
+
+            Assert.IsTrue(_proxy.Interface.DoDirectoryExist("presets", device));
+            Assert.IsTrue(_proxy.Interface.DoFileExist("presets/SEATPRES.XSP", device));
+            Assert.IsFalse(_proxy.Interface.DoFileExist("presets", device));
+            CollectionAssert.AreEqual(content, _node.Files.GetFile("presets/SEATPRES.XSP"));
+            Assert.IsFalse(_proxy.Interface.DoWriteFile("none/a.xsp", content, device));
+        }
+
+        [Test]
         public void FlashFirmwarePackageChangesVersion()
         {
             var package = new MemoryStream();
@@ -175,6 +234,20 @@ namespace DORRIFEN.Tests.Comm
             });
             Assert.IsTrue(done.WaitOne(5000));
             return (uint)state;
+        }
+
+        private static object RunToCompletion(Action<RunWorkerCompletedEventHandler> start)
+        {
+            var done = new ManualResetEvent(false);
+            RunWorkerCompletedEventArgs result = null;
+            start((_, args) =>
+            {
+                result = args;
+                done.Set();
+            });
+            Assert.IsTrue(done.WaitOne(5000));
+            Assert.IsNull(result.Error);
+            return result.Result;
         }
 
         private static void WriteBlock(Stream package, ushort tag, byte[] data)
