@@ -4,6 +4,7 @@ namespace Prism
     using System.Windows;
     using Prism.Events;
     using Prism.Ioc;
+    using Prism.Mvvm;
     using Prism.Regions;
     using Prism.Services.Dialogs;
 
@@ -27,6 +28,7 @@ namespace Prism
             _containerExtension.RegisterSingleton(typeof(IRegionManager), typeof(RegionManager));
             _containerExtension.RegisterSingleton(typeof(IDialogService), typeof(DialogService));
             _containerExtension.Register(typeof(IDialogWindow), typeof(DialogWindow));
+            ViewModelLocationProvider.SetDefaultViewModelFactory(_containerExtension.Resolve);
             RegisterTypes(_containerExtension);
 
             var shell = CreateShell();

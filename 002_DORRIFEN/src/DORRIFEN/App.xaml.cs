@@ -1,11 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Windows;
+using DORRIFEN.DataTypes.Interfaces.Composite;
+using DORRIFEN.DataTypes.Interfaces.Dialogs;
+using DORRIFEN.Dialogs;
+using DORRIFEN.Logic.Composite;
+using DORRIFEN.Utilities.SingleInstance;
+using DORRIFEN.ViewModels.BaseDialog;
+using DORRIFEN.ViewModels.DisclaimerDialog;
+using DORRIFEN.ViewModels.Notification;
+using DORRIFEN.ViewModels.SplashScreen;
+using DORRIFEN.Views.BaseDialog;
+using DORRIFEN.Views.DisclaimerDialog;
+using Jalvetia.Econ.Core.Utilities.Caching;
+using MessageHandler;
+using Prism;
+using Prism.Events;
+using Prism.Ioc;
+using Prism.Services.Dialogs;
 
 namespace DORRIFEN
 {
     /// <summary>
-    /// The program's start.
+    /// The program's start: builds the container with the program's registrations and the dialogs,
+    /// and gives the program's classes their access to it.
     /// </summary>
-    public partial class App : Application
+    public partial class App : PrismApplication, ISingleInstanceApp
     {
+        /// <summary>
+        /// The old message bus: every message sent through MessageProviderBase reaches its subscribers.
+        /// </summary>
+        public static MessageDistributer GlobalMessageDistributer { get; } = CreateGlobalMessageDistributer();
+
+        public static string Title => EconEnvironment.GetApplicationInfo;
+
+        public static IEconCaching EconCaching => ResolveInstance<IEconCaching>();
+
+        public static IEventAggregator ResolveEventAggregator => ResolveInstance<IEventAggregator>();
+
+        public static IDialogService DialogService => ResolveInstance<IDialogService>();
+
+        /// <summary>
+        /// Resolves a type from the container of the running app; default when no app runs.
+        /// </summary>
+        public static T ResolveInstance<T>()
+        {
+            return Current is App app ? (T)app.Container.Resolve(typeof(T)) : default;
+        }
+
+        /// <summary>
+        /// Builds the view of the given type for the caller that shows it.
+        /// </summary>
+        public static UIElement ResolveInstance(object caller, Type type)
+        {
+            return Current is App app ? app.Container.Resolve(type) as UIElement : null;
+        }
+
+        /// <summary>
+        /// A later start of the program hands its command line here: its files open in this instance.
+        /// </summary>
+        public Task<bool> SignalExternalCommandLineArgs(IList<string> args)
+        {
+            MainWindow?.Activate();
+            return (MainWindow as IEconMainWindow)?.ProcessCommandLineArgs(args) ?? Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// A second start hands its command line to the first and ends. The splash screen shows
+        /// while the container and the shell are built; it must not become the main window.
+        /// </summary>
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            if (!SingleInstance.InitializeAsFirstInstance(this, "DORRIFEN", Environment.GetCommandLineArgs()))
+            {
+                Shutdown();
+                return;
+            }
+
+            var splashScreen = new EconSplashScreen { DataContext = new EconSplashScreenViewModel() };
+            MainWindow = null;
+            splashScreen.Show();
+            base.OnStartup(e);
+            splashScreen.Close();
+        }
+
+        protected override void OnExit(ExitEventArgs e)
+        {
+            SingleInstance.Cleanup();
+            base.OnExit(e);
+        }
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            AppRegistrations.RegisterTypes(containerRegistry);
+            containerRegistry.RegisterSingleton<ICompositeService, CompositeService>();
+
+            containerRegistry.RegisterDialog<NotificationDialog, NotificationDialogViewModel>("NotificationDialog");
+            containerRegistry.RegisterDialog<DisclaimerDialogView, DisclaimerDialogViewModel>("DisclaimerDialogView");
+            containerRegistry.RegisterDialog<BaseDialogView, BaseDialogViewModel>("BaseDialogView");
+            containerRegistry.RegisterDialogWindow<NotificationDialogWindow>("NotificationDialogWindow");
+        }
+
+        protected override Window CreateShell()
+        {
+            return null;
+        }
+
+        private static MessageDistributer CreateGlobalMessageDistributer()
+        {
+            var distributer = new MessageDistributer();
+            MessageProviderBase.RegisterMessageReceiver(distributer);
+            return distributer;
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Reflection;
+using DORRIFEN.DataTypes.Enums.Dialogs;
+using DORRIFEN.Dialogs;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using MessageHandler;
 
@@ -62,6 +64,36 @@ namespace DORRIFEN
             {
                 MessageProviderBase.SendMessage(new MessageProvider(type, text));
             }
+        }
+
+        /// <summary>
+        /// The program's notification service, set by the App once its container is built; while
+        /// it is null (no app, as in tests) messages are only logged.
+        /// </summary>
+        public static INotificationDialogService NotificationService { get; set; }
+
+        /// <summary>
+        /// Logs the message and, while the app runs, shows it to the user (a trace is only logged).
+        /// </summary>
+        public static void EconMessage(NotificationType type, string text)
+        {
+            switch (type)
+            {
+                case NotificationType.Error:
+                    EconLogger.Log.Error(text);
+                    break;
+                case NotificationType.Warning:
+                    EconLogger.Log.Warn(text);
+                    break;
+                case NotificationType.Trace:
+                    EconLogger.Log.Trace(text);
+                    return;
+                default:
+                    EconLogger.Log.Info(text);
+                    break;
+            }
+
+            NotificationService?.ShowNotificationDialog(type, text);
         }
 
         public static string EconLocalAppDataPath =>

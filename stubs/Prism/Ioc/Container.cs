@@ -22,6 +22,10 @@ namespace Prism.Ioc
         IContainerRegistry RegisterSingleton(Type from, Type to);
 
         IContainerRegistry RegisterInstance(Type type, object instance);
+
+        IContainerRegistry Register(Type type, Func<IContainerProvider, object> factoryMethod);
+
+        bool IsRegistered(Type type);
     }
 
     public interface IContainerExtension : IContainerProvider, IContainerRegistry
@@ -58,6 +62,14 @@ namespace Prism.Ioc
             _container.RegisterInstance(type, instance);
             return this;
         }
+
+        public IContainerRegistry Register(Type type, Func<IContainerProvider, object> factoryMethod)
+        {
+            _container.RegisterFactory(type, c => factoryMethod(this));
+            return this;
+        }
+
+        public bool IsRegistered(Type type) => _container.IsRegistered(type);
 
         public object Resolve(Type type) => _container.Resolve(type);
 

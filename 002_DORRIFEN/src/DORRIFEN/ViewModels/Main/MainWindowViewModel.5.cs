@@ -421,7 +421,7 @@ namespace DORRIFEN.ViewModels.Main
         /// twice. turnedOff means the link was lost, not ended by the user, so no normal-mode
         /// switch or session-end log happens in that case.
         /// </summary>
-        private void DoDisconnect(bool turnedOff)
+        private void DoDisconnect(bool turnedOff = false)
         {
             lock (DisconnectLock)
             {

@@ -90,7 +90,7 @@ namespace DORRIFEN.ViewModels.Main
 			if (!ApplicationStettingsProvider.ApplicationSettings.DisclaimerConfirmed)
 			{
 				EconLogger.Log.Trace("Showing disclaimer for remote connection...");
-				disclaimerConfirmed = _notificationDialogService.ShowDisclaimerDialog(allowSkip: true);
+				disclaimerConfirmed = _notificationDialogService.ShowDisclaimerDialog(confirmable: true);
 				if (disclaimerConfirmed)
 				{
 					ApplicationStettingsProvider.ApplicationSettings.DisclaimerConfirmed = true;

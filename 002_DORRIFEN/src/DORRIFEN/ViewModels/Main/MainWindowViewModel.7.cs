@@ -790,7 +790,7 @@ namespace DORRIFEN.ViewModels.Main
         private void DisplayWebUpdater()
         {
             _lastMenuScreen = MainWindowCommandType.WebUpdate;
-            CompositeService.ShowAsFullscreen<WebUpdateView>();
+            CompositeService.ShowAsFullscreen<WebUpdateView>("FullscreenRegion");
         }
 
         private void DisplayPhotoAlbumManager()

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
@@ -55,5 +57,7 @@ namespace DORRIFEN.DataTypes.Interfaces.Dialogs
         ///   Close application
         /// </summary>
         void Terminate();
+
+        Task<bool> ProcessCommandLineArgs(IList<string> args);
     }
 }

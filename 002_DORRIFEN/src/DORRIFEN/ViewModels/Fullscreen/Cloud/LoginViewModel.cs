@@ -14,7 +14,6 @@ using DORRIFEN.DataTypes.Enums.Dialogs;
 using DORRIFEN.DataTypes.Interfaces.Composite;
 using DORRIFEN.Extensions.Events;
 using DORRIFEN.Logic.CloudService;
-using DORRIFEN.ViewModels.Fullscreen.Composite;
 using DORRIFEN.Views.Fullscreen.Cloud;
 using Prism.Commands;
 using Prism.Events;

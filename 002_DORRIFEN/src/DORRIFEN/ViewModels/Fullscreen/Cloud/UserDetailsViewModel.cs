@@ -8,7 +8,6 @@ using Jalvetia.Econ.Core.Utilities;
 
 using DORRIFEN.DataTypes.Interfaces.Composite;
 using DORRIFEN.Logic.CloudService;
-using DORRIFEN.ViewModels.Fullscreen.Composite;
 
 namespace DORRIFEN.ViewModels.Fullscreen.Cloud
 {

@@ -1,0 +1,50 @@
+using System.Windows;
+using DORRIFEN.DataTypes.Interfaces.Composite;
+using DORRIFEN.Models.MainWindow;
+using DORRIFEN.ViewModels.Fullscreen;
+using DORRIFEN.ViewModels.Main;
+using Jalvetia.Econ.Cloud.Models.DataStorage;
+using Jalvetia.Econ.Cloud.Services;
+using Jalvetia.Econ.Cloud.Services.OidcClientService;
+using Jalvetia.Econ.Core.Logic.CloudClient;
+using Jalvetia.Econ.Core.Utilities.Caching;
+using Prism.Ioc;
+using Prism.Regions;
+
+namespace DORRIFEN
+{
+    /// <summary>
+    /// The program's services and view models in the container; the App adds the ones bound to WPF types, its views and dialogs.
+    /// </summary>
+    public static class AppRegistrations
+    {
+        public static void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            var usersStorage = new UsersStorageWrapper();
+            containerRegistry.RegisterInstance<IUsersStorageWrapper>(usersStorage);
+            containerRegistry.RegisterInstance<ICloudService>(new LegacyCloudService(usersStorage, CloudServiceClientBase.Url));
+            containerRegistry.RegisterInstance<IOidcClientService>(new StandInOidcClientService(usersStorage));
+
+            containerRegistry.RegisterSingleton<MainWindowCommandParam>();
+            containerRegistry.RegisterSingleton<IMainToolBarViewModel, MainToolBarViewModel>();
+            containerRegistry.RegisterSingleton<SearchPanelViewModel>();
+            containerRegistry.RegisterSingleton<IEconCaching, EconCaching>();
+
+            containerRegistry.Register<ParentFullscreenViewModel, ParentFullscreenViewModel>();
+            containerRegistry.Register(typeof(ICompositeParent), CurrentCompositeParent);
+        }
+
+        /// <summary>
+        /// The view model of the full-screen parent now shown, which the child views shown in it
+        /// get; a new one when no full-screen view is open.
+        /// </summary>
+        private static object CurrentCompositeParent(IContainerProvider container)
+        {
+            var regionManager = container.Resolve<IRegionManager>();
+            var parentView = regionManager.Regions.ContainsRegionWithName("FullscreenRegion")
+                ? regionManager.Regions["FullscreenRegion"].GetView("ParentView") as FrameworkElement
+                : null;
+            return parentView?.DataContext as ICompositeParent ?? container.Resolve<ParentFullscreenViewModel>();
+        }
+    }
+}
