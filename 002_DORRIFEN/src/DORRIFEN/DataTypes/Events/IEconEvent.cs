@@ -1,7 +1,7 @@
 namespace DORRIFEN.DataTypes.Events
 {
     /// <summary>
-    /// Marks the program's own events
+    /// Marks the program's own events of the event aggregator.
     /// </summary>
     public interface IEconEvent
     {
