@@ -1,0 +1,55 @@
+using Jalvetia.econ.Core.Utilities;
+using Jalvetia.Econ.Core.DataModel;
+using NUnit.Framework;
+
+namespace DORRIFEN.Tests.DataModel
+{
+    [TestFixture]
+    public class ParameterRuleTests
+    {
+        [Test]
+        public void FloatRangeCheckClampsToTheLimitOfAReference()
+        {
+            var limit = new Float32Parameter { Float32ParamTypeRef = new Float32ParameterType { AbsoluteMaximum = 100 }, ActualValue = 60 };
+            var speed = new Float32Parameter { Float32ParamTypeRef = new Float32ParameterType { AbsoluteMinimum = 0, AbsoluteMaximum = 100 }, MaxParRefReal_1 = limit, ActualValue = 80 };
+
+            Assert.IsTrue(speed.CheckRange());
+            Assert.AreEqual(60f, speed.ActualValue);
+        }
+
+        [Test]
+        public void IntRangeCheckUsesMinAndMaxReferences()
+        {
+            var type = new Int32ParameterType { AbsoluteMinimum = 0, AbsoluteMaximum = 1000 };
+            var upper = new Int32Parameter { Int32ParamTypeRef = type, ActualValue = 250 };
+            var lower = new Int32Parameter { Int32ParamTypeRef = type, ActualValue = 20 };
+            var value = new Int32Parameter { Int32ParamTypeRef = type, MaxParRefReal_1 = upper, MinParRefReal_1 = lower, ActualValue = 5 };
+
+            Assert.IsTrue(value.CheckRange());
+            Assert.AreEqual(20, value.ActualValue);
+            value.ActualValue = 300;
+            value.CheckRange();
+            Assert.AreEqual(250, value.ActualValue);
+        }
+
+        [Test]
+        public void FloatStepSizingSnapsToTheGrid()
+        {
+            var param = new Float32Parameter { Float32ParamTypeRef = new Float32ParameterType { AbsoluteMinimum = 1, AbsoluteMaximum = 10, StepSize = 0.5f, Float32Kind = Float32Kind.OneDecimal } };
+
+            Assert.AreEqual(3.5f, param.GetStepSizedValue(3.6f));
+            param.ActualValue = 3.6f;
+            Assert.IsFalse(param.StepSized());
+        }
+
+        [Test]
+        public void IntStepSizingSnapsFromTheMinimum()
+        {
+            var param = new Int32Parameter { Int32ParamTypeRef = new Int32ParameterType { AbsoluteMinimum = 2, AbsoluteMaximum = 100, StepSize = 5 } };
+
+            Assert.AreEqual(12, param.GetStepSizedValue(13));
+            param.ActualValue = 17;
+            Assert.IsTrue(param.StepSized());
+        }
+    }
+}
