@@ -40,6 +40,16 @@ namespace CloudServer
         public int RevalidatePeriod { get; set; }
     }
 
+    /// <summary>
+    /// The access levels that read and change a feature (its name as the program's FeatureType).
+    /// </summary>
+    public class CloudFeature
+    {
+        public string Feature { get; set; }
+        public uint ReadAccessLevel { get; set; }
+        public uint WriteAccessLevel { get; set; }
+    }
+
     public class ConfigurationFile
     {
         public string User { get; set; }
@@ -65,6 +75,12 @@ namespace CloudServer
         public List<JsonObject> Diagnostics { get; } = new List<JsonObject>();
         public List<JsonObject> ConnectionLog { get; } = new List<JsonObject>();
         public Dictionary<string, ConnectionLogSession> Sessions { get; } = new Dictionary<string, ConnectionLogSession>();
+
+        /// <summary>
+        /// Features of the licence resources, by resource and query as requested, for example
+        /// "pro?domainCode=9".
+        /// </summary>
+        public Dictionary<string, List<CloudFeature>> Features { get; } = new Dictionary<string, List<CloudFeature>>();
 
         public void Start(int port)
         {
@@ -139,6 +155,20 @@ namespace CloudServer
             if (path == "uploadConfigFile")
             {
                 return UploadConfigFile(request, body);
+            }
+
+            if (request.HttpMethod == "GET" && Features.TryGetValue(path + request.Url.Query, out var features))
+            {
+                return new JsonObject
+                {
+                    ["statusCode"] = "Success",
+                    ["featureAccess"] = new JsonArray(features.Select(feature => (JsonNode)new JsonObject
+                    {
+                        ["feature"] = feature.Feature,
+                        ["readAccessLevel"] = feature.ReadAccessLevel,
+                        ["writeAccessLevel"] = feature.WriteAccessLevel
+                    }).ToArray())
+                };
             }
 
             var json = body.Length > 0 ? JsonNode.Parse(body) as JsonObject : null;

@@ -76,6 +76,19 @@ namespace DORRIFEN.Tests.Cloud
         }
 
         [Test]
+        public async Task FeaturesOfTheLicenceAreRead()
+        {
+            _server.Features["pro?domainCode=9"] = new System.Collections.Generic.List<CloudFeature> { new CloudFeature { Feature = "RemoteCanConnect", ReadAccessLevel = 8, WriteAccessLevel = 9 } };
+
+            var response = await _cloud.GetFeatures("/pro?domainCode=9");
+
+            Assert.AreEqual(ResponseStatusCode.Ok, response.StatusCode);
+            Assert.AreEqual(Jalvetia.Econ.Core.DataModel.FeatureVisibility.FeatureType.RemoteCanConnect, response.FeatureAccess.Single().Feature);
+            Assert.AreEqual((EAccessLevel)9, response.FeatureAccess.Single().WriteAccessLevel);
+            Assert.AreNotEqual(ResponseStatusCode.Ok, (await _cloud.GetFeatures("/basic?domainCode=9")).StatusCode);
+        }
+
+        [Test]
         public async Task RegisteredDeviceIsListedAtNextLogin()
         {
             var request = new RegisterProgrammingDeviceRequest

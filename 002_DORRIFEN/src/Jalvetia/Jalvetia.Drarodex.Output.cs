@@ -31,7 +31,35 @@ namespace Jalvetia
                 EE_ACCESS_MODE_DRIVE_INHIBIT = 0x0001,
                 EE_ACCESS_MODE_OUTPUT_INHIBIT = 0x0002,
                 EE_ACCESS_MODE_CONFIGURABLE = 0x0003,
-                EE_ACCESS_MODE_POWER_CYCLE_REQ = 0x0004
+                EE_ACCESS_MODE_POWER_CYCLE_REQ = 0x0004,
+
+                /// <summary>
+                /// Programmer state for writing a whole configuration (factory/calibration); no
+                /// meta file gives it to a parameter. Unknown: a mode no meta file gives.
+                /// </summary>
+                EE_ACCESS_MODE_PROGRAMMING = 0x0005,
+                Unknown = 0xFFFF,
+
+                // The same values under the names other callers use.
+                Always = EE_ACCESS_MODE_ALWAYS,
+                ACCESSMODE_ALWAYS = EE_ACCESS_MODE_ALWAYS,
+                NORMAL = EE_ACCESS_MODE_ALWAYS,
+                DriveInhibit = EE_ACCESS_MODE_DRIVE_INHIBIT,
+                ACCESSMODE_DRIVE_INHIBIT = EE_ACCESS_MODE_DRIVE_INHIBIT,
+                OutputInhibit = EE_ACCESS_MODE_OUTPUT_INHIBIT,
+                ACCESSMODE_OUTPUT_INHIBIT = EE_ACCESS_MODE_OUTPUT_INHIBIT,
+                CONFIGURABLE = EE_ACCESS_MODE_CONFIGURABLE,
+                EConfigurable = EE_ACCESS_MODE_CONFIGURABLE,
+                EE_ACCESSMODE_CONFIGURABLE = EE_ACCESS_MODE_CONFIGURABLE,
+                PowerCycle = EE_ACCESS_MODE_POWER_CYCLE_REQ,
+                ACCESSMODE_POWER_CYCLE = EE_ACCESS_MODE_POWER_CYCLE_REQ,
+                EACCES_PROV_REQ_PWR_CYCLE = EE_ACCESS_MODE_POWER_CYCLE_REQ,
+                Programming = EE_ACCESS_MODE_PROGRAMMING,
+                PROGRAMMING = EE_ACCESS_MODE_PROGRAMMING,
+                PROGRAM = EE_ACCESS_MODE_PROGRAMMING,
+                ACCESSMODE_PROGRAMMING = EE_ACCESS_MODE_PROGRAMMING,
+                EE_ACCESSMODE_FACTORY = EE_ACCESS_MODE_PROGRAMMING,
+                ECalibration = EE_ACCESS_MODE_PROGRAMMING
             }
                         
             public enum EAssignedDirection : uint {

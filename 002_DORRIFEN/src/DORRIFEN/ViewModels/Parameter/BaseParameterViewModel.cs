@@ -20,6 +20,11 @@ namespace DORRIFEN.ViewModels.Parameter
             set => SetProperty(ref _parameter, value);
         }
 
+        /// <summary>
+        /// The display name of the parameter
+        /// </summary>
+        public abstract string ParameterName { get; }
+
         public virtual bool WasModified
         {
             get => _wasModified;

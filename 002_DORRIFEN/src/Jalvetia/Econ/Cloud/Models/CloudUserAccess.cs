@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Jalvetia.Econ.Cloud.Services.OidcClientService;
 using Jalvetia.Drarodex.Output;
 
@@ -35,6 +36,7 @@ namespace Jalvetia.Econ.Cloud.Models
             RevalidatePeriod = access.RevalidatePeriod;
             TemporaryAccess = access.TemporaryAccess;
             FeatureAccessResource = access.FeatureAccessResource;
+            FeatureAccess = access.FeatureAccess;
         }
 
         public uint DomainCode { get; set; }
@@ -51,6 +53,11 @@ namespace Jalvetia.Econ.Cloud.Models
         public bool TemporaryAccess { get; set; }
 
         public FeatureAccessResource FeatureAccessResource { get; set; }
+
+        /// <summary>
+        /// The features of the access's licence, loaded after the login.
+        /// </summary>
+        public List<FeatureAccess> FeatureAccess { get; set; }
 
         /// <summary>
         /// An access counts until its level and, if it has one, its licence expire.

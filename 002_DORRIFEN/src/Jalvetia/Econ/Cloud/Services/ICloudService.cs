@@ -33,5 +33,11 @@ namespace Jalvetia.Econ.Cloud.Services
         void UpdateUserStorage(IOfflineLogin offlineLogin, UserDetailsResponse userDetails);
         void UpdateOfflinePin(IOfflineLogin offlineLogin, UserDetailsResponse userDetails);
         void UpdateOfflineTime(IOfflineLogin offlineLogin, uint brandId);
+
+        /// <summary>
+        /// The feature accesses of a licence resource, url relative to the API, for example
+        /// "/pro?domainCode=9".
+        /// </summary>
+        Task<FeatureAccessResponse> GetFeatures(string url);
     }
 }

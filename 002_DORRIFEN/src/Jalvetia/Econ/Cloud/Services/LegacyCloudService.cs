@@ -122,6 +122,26 @@ namespace Jalvetia.Econ.Cloud.Services
             HasOfflineTime = user != null && user.RemainingTime(brandId) > TimeSpan.Zero;
         }
 
+        /// <summary>
+        /// Reads the feature accesses of a licence resource; no answer gives Error.
+        /// </summary>
+        public async Task<FeatureAccessResponse> GetFeatures(string url)
+        {
+            try
+            {
+                using (var response = await _httpClient.GetAsync(url.TrimStart('/')))
+                {
+                    var text = await response.Content.ReadAsStringAsync();
+                    return JsonSerializer.Deserialize<FeatureAccessResponse>(text, JsonOptions) ?? throw new JsonException("Empty answer");
+                }
+            }
+            catch (Exception ex)
+            {
+                EconLogger.Log.Error(ex, $"Cloud request {url} failed");
+                return new FeatureAccessResponse { StatusCode = ResponseStatusCode.Error, Message = ex.Message };
+            }
+        }
+
         private void StoreUser(int userId, UserDetailsResponse userDetails, Action<OfflineUserDetails> change)
         {
             var user = _usersStorage.FindUser(userId) ?? new OfflineUserDetails { UserId = userId };

@@ -9,7 +9,7 @@ using Jalvetia.Econ.Core.Utilities;
 
 namespace Jalvetia.Econ.Core.DataModel
 {
-    public class ModelRoot
+    public class ModelRoot : IDisposable
     {
         public ModelRoot(ModelRoot model)
         {
@@ -214,6 +214,26 @@ namespace Jalvetia.Econ.Core.DataModel
             }
             return result;
         }
+
+        /// <summary>
+        /// Lets go of the model's blocks, parameters and definitions (the parameters hold handlers
+        /// on each other), so a replaced model is not kept alive
+        /// </summary>
+        public void Dispose()
+        {
+            FuncBlocksAndArraysByGuid?.Clear();
+            EnumDefinesByGuid?.Clear();
+            ParameterReferences.Clear();
+            SwitchDefinitions?.Clear();
+            FunctionDefinitions?.Clear();
+            CombinedFunctionDefinitions?.Clear();
+            ExceptionHandlerParams?.Clear();
+        }
+
+        /// <summary>
+        /// Parameters the model holds outside its function blocks
+        /// </summary>
+        public List<BaseParameter> ParameterReferences { get; } = new List<BaseParameter>();
 
         public Dictionary<uint, EnumTypeDefinition> EnumDefinesByGuid { get; set; }
         public Dictionary<uint, EntityBase> FuncBlocksAndArraysByGuid { get; set; }

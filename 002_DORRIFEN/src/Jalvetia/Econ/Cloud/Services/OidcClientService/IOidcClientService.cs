@@ -18,5 +18,6 @@ namespace Jalvetia.Econ.Cloud.Services.OidcClientService
         Task<CloudResponse> RegisterProgrammingDevice(RegisterProgrammingDeviceRequest request);
         void StopOidcAuthorizationService();
         void UpdateUserStorage(IOfflineLogin offlineLogin, UserDetailsResponse userDetails);
+        Task<FeatureAccessResponse> GetFeatures(string url);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Jalvetia.Econ.Cloud.DataTypes.Enums;
+using Jalvetia.Econ.Cloud.Models;
 using Jalvetia.Econ.Cloud.Models.DataStorage;
 using Jalvetia.Econ.Cloud.Models.Request;
 using Jalvetia.Econ.Cloud.Models.Response;
@@ -17,11 +18,15 @@ namespace Jalvetia.Econ.Cloud.Services.OidcClientService
     {
         private readonly IUsersStorageWrapper _usersStorage;
         private readonly UserDetailsResponse _user;
+        private readonly Dictionary<string, List<FeatureAccess>> _features;
 
-        public StandInOidcClientService(IUsersStorageWrapper usersStorage, UserDetailsResponse user = null)
+        /// <param name="features">The feature accesses of the signed-in user's licence resources, by
+        /// request url (for example "/pro?domainCode=3").</param>
+        public StandInOidcClientService(IUsersStorageWrapper usersStorage, UserDetailsResponse user = null, Dictionary<string, List<FeatureAccess>> features = null)
         {
             _usersStorage = usersStorage;
             _user = user;
+            _features = features ?? new Dictionary<string, List<FeatureAccess>>();
         }
 
         public event EventHandler LoginStarted;
@@ -57,6 +62,19 @@ namespace Jalvetia.Econ.Cloud.Services.OidcClientService
             _user.ProgrammingDevice ??= new ProgrammingDeviceList { RegisteredDevices = new List<RegisteredProgrammingDevice>() };
             _user.ProgrammingDevice.RegisteredDevices.Add(new RegisteredProgrammingDevice { Name = request.Name });
             return Task.FromResult(new CloudResponse { StatusCode = ResponseStatusCode.Success });
+        }
+
+        /// <summary>
+        /// The features set up for the url; signed out, or for a url not set up, none.
+        /// </summary>
+        public Task<FeatureAccessResponse> GetFeatures(string url)
+        {
+            if (_user == null || !_features.TryGetValue(url, out var features))
+            {
+                return Task.FromResult(new FeatureAccessResponse { StatusCode = _user == null ? ResponseStatusCode.NotLoggedIn : ResponseStatusCode.Error });
+            }
+
+            return Task.FromResult(new FeatureAccessResponse { StatusCode = ResponseStatusCode.Success, FeatureAccess = features });
         }
 
         /// <summary>

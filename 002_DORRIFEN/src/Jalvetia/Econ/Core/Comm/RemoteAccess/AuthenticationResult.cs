@@ -7,6 +7,14 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess
     {
         successful,
         failed,
-        sameUser
+        sameUser,
+
+        /// <summary>
+        /// The remote user declined the session
+        /// </summary>
+        AuthenticationRejectedByUser,
+
+        // The same value under the name other callers use.
+        AuthenticationSuccessful = successful
     }
 }
