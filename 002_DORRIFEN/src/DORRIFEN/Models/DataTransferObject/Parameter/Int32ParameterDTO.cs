@@ -1,7 +1,6 @@
 using System.Globalization;
 
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.Extensions.Parameter;
 using Jalvetia.econ.Core.Utilities;
 
 namespace DORRIFEN.Models.DataTransferObject.Parameter

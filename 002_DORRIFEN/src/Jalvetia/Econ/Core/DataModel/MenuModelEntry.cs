@@ -5,7 +5,7 @@ using Jalvetia.Econ.Core.DataModel;
 
 namespace Jalvetia.Econ.Core.DataModel
 {
-    internal abstract class MenuModelEntry
+    public abstract class MenuModelEntry
     {
         internal uint Guid { get; set; }
 
@@ -61,7 +61,7 @@ namespace Jalvetia.Econ.Core.DataModel
     /// <summary>
     /// MenuModelNode
     /// </summary>
-    internal class MenuModelNode : MenuModelEntry
+    public class MenuModelNode : MenuModelEntry
     {
         public List<MenuModelParam> Leafs;
 
@@ -183,7 +183,7 @@ namespace Jalvetia.Econ.Core.DataModel
         }
     }
 
-    internal class MenuModelParam : MenuModelEntry
+    public class MenuModelParam : MenuModelEntry
     {
         public uint ChildGuid { get; set; }
 

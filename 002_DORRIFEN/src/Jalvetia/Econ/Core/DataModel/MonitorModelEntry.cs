@@ -5,7 +5,7 @@ using Jalvetia.Econ.Core.DataModel;
 
 namespace Jalvetia.Econ.Core.DataModel
 {
-    internal abstract class MonitorModelEntry
+    public abstract class MonitorModelEntry
     {
         internal uint TextGuid { get; set; }
 
@@ -46,7 +46,7 @@ namespace Jalvetia.Econ.Core.DataModel
     /// <summary>
     /// MonitorModelParam
     /// </summary>
-    internal class MonitorModelParam : MonitorModelEntry
+    public class MonitorModelParam : MonitorModelEntry
     {
         /// <summary>
         /// Holds the guid of the referenced child item, as set for menu leafs.
@@ -61,7 +61,7 @@ namespace Jalvetia.Econ.Core.DataModel
     /// <summary>
     /// MonitorModelNode
     /// </summary>
-    internal class MonitorModelNode : MonitorModelEntry
+    public class MonitorModelNode : MonitorModelEntry
     {
         public List<MonitorModelParam> Leafs;
 
