@@ -117,7 +117,7 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
         }
 
         /// <summary>
-        /// Sends one chunk with command id 4 on the given handle and blocks until the device
+        /// Sends one chunk with command id 3 (EFiletransferCommand WRITE) on the given handle and blocks until the device
         /// answers, the timer fires or the worker is cancelled.
         /// </summary>
         private bool WriteFile(uint handle, byte[] buffer)
@@ -126,7 +126,7 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
 
             var command = new x1bthcommands.X1Payload();
             command.filetrans = new x1bthcommands.X1FileTrans();
-            command.filetrans.ftcmd_guid = 4u;
+            command.filetrans.ftcmd_guid = 3u;
             command.filetrans.filepathSpecified = false;
             command.filetrans.handleSpecified = true;
             command.filetrans.handle = handle;
@@ -142,7 +142,7 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
                     {
                         // Replies for other commands only release the wait and leave the result
                         // unset.
-                        if (file.ftcmd_guid == 4u)
+                        if (file.ftcmd_guid == 3u)
                         {
                             // Check for an error code
                             if (file.error_codeSpecified &&

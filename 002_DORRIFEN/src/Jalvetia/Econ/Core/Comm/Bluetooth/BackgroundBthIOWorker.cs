@@ -58,6 +58,8 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
 
         private bool _Disposed;
 
+        private static int _instance;
+
         /// <summary>
         /// Set while a request awaits its reply; cleared by a reply handler or by the timeout.
         /// </summary>
@@ -543,7 +545,7 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
 
         #region File I/O
         /// <summary>
-        /// Sends a close with command id 2 and waits for a reply or timeout. Always returns true,
+        /// Sends a close with command id 4 (EFiletransferCommand CLOSE) and waits for a reply or timeout. Always returns true,
         /// whatever the reply or send result.
         /// </summary>
         protected bool CloseFile(uint handle)
@@ -551,7 +553,7 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
             var command = new X1Payload();
             command.filetrans = new X1FileTrans
             {
-                ftcmd_guid = 2u,
+                ftcmd_guid = 4u,
                 ftarg_guidSpecified = false,
                 filepathSpecified = false,
                 sector_dataSpecified = false,
@@ -563,7 +565,7 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
                 {
                     lock (this.ActionFileCloseResponseLock)
                     {
-                        if (file.ftcmd_guid == 2u)
+                        if (file.ftcmd_guid == 4u)
                         {
                             if (file.error_codeSpecified &&
                                 !this.FileAccessErrorCode(file.error_code, "CloseFile"))

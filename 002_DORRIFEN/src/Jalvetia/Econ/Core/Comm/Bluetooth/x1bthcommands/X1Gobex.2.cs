@@ -34,6 +34,16 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth.x1bthcommands {
 
         private ProtoBuf.IExtension extensionObject;
 
+        /// <summary>
+        /// File-transfer command and open-mode ids of the Bluetooth link (the same numbers as
+        /// EFiletransferCommand; open mode 1 reads).
+        /// </summary>
+        public enum E_x1file_trans : uint
+        {
+            FT_OPEN_READ = 1,
+            FT_READ = 2
+        }
+
         public X1FileTrans() {
         }
 
