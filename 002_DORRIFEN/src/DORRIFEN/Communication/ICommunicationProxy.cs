@@ -6,5 +6,9 @@ namespace DORRIFEN.Communication
     /// </summary>
     public interface ICommunicationProxy
     {
+        /// <summary>
+        /// Closes the session's link to the controller.
+        /// </summary>
+        void Dispose();
     }
 }

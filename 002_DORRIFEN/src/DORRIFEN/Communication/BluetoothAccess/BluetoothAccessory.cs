@@ -7,14 +7,12 @@ using InTheHand.Net;
 using Jalvetia.Econ.Core.Comm;
 using Jalvetia.Econ.Core.Comm.Bluetooth;
 using System.Net.Sockets;
-using Jalvetia.Econ.Data.Communication;
 using InTheHand.Net.Bluetooth;
 using System.Threading;
 using System.ComponentModel;
 using System.Text;
 using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Branding;
 using System.Linq.Expressions;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.Comm.Monitors;
@@ -22,8 +20,8 @@ using System.IO;
 using Jalvetia.Econ.Core.Extensions.Parameter;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Caching;
-using Jalvetia.Econ.Data.Communication.CriticalError;
 using DORRIFEN.Dialogs;
+using DORRIFEN.Core.Comm;
 using DORRIFEN.DataTypes.Enums.Dialogs;
 using Jalvetia.Econ.Core.Utilities.Logging;
 
@@ -127,7 +125,7 @@ namespace DORRIFEN.Communication.BluetoothAccess
             // last one completes sends the earlier completion to the newer handler.
             _usersCompleted = completed;
             EconLogger.Log.Debug($"Start to read a file: {path}");
-            var fwReader = new BackgroundBthFileReadWorker(BthStream, path, _caching, useCaching);
+            var fwReader = new BackgroundBthFileReadWorker(BthStream, path, !useCaching);
             fwReader.FatalError += HandleCommunicationError;
 
             // A cancel after the worker has finished still calls CancelAsync; the registration is
