@@ -66,9 +66,9 @@ namespace Jalvetia.Econ.Core.Logic
         Task<bool> GetMonitorValue(uint monitorGuid, byte[] value);
 
         /// <summary>
-        /// The completed dictionary is keyed by the requested uint ids.
+        /// The completed dictionary is keyed by the parameters' GUIDs.
         /// </summary>
-        void DoReadGobexBulkValuesAsync(System.Collections.Generic.List<uint>  parameters, System.ComponentModel.ProgressChangedEventHandler progress, EventHandler<System.Collections.Generic.Dictionary<uint, byte[]>> completed);
+        void DoReadGobexBulkValuesAsync(System.Collections.Generic.List<BaseParameter> parameters, System.ComponentModel.ProgressChangedEventHandler progress, EventHandler<System.Collections.Generic.Dictionary<uint, byte[]>> completed);
 
         Task DoWriteGobexBulkValuesAsync(System.Collections.Generic.List<BaseParameter> parameters, System.ComponentModel.ProgressChangedEventHandler progress, System.ComponentModel.RunWorkerCompletedEventHandler completed);
     }
