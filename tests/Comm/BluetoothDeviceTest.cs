@@ -1,3 +1,5 @@
+extern alias sim;
+
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,7 +10,7 @@ using Jalvetia.Econ.Core.Comm.Bluetooth;
 using Jalvetia.Econ.Core.Comm.Monitors;
 using Jalvetia.Econ.Core.DataModel;
 using NUnit.Framework;
-using X1DeviceSim;
+using sim::X1DeviceSim;
 
 namespace DORRIFEN.Tests.Comm
 {
