@@ -10,7 +10,7 @@ namespace DORRIFEN.Test {
     /// stage reuses the same Act/Assert pattern with fresh lists.
     /// </summary>
     [TestClass]
-    public class CloningTesting {
+    public partial class CloningTesting {
         #region Parameter
         /// <summary>
         /// This covers a value that fits both sides. The source value must replace the target's,

@@ -4,7 +4,7 @@ namespace DORRIFEN.Test
     using System.Collections.Generic;
     using System.Text;
 
-    using Core.Logic.XPAHandler;
+    using global::Core.Logic.XPAHandler;
 
     using Jalvetia.Econ.Core.DataModel;
     
@@ -15,8 +15,7 @@ namespace DORRIFEN.Test
     /// into the target from the source values for the requested guids. The last argument is always
     /// false in these tests.
     /// </summary>
-    [TestClass]
-    public class CloningTesting
+    public partial class CloningTesting
     {
         [TestMethod]
         public void FloatDependency_Max_OutOfRange_Source_Enhanced()

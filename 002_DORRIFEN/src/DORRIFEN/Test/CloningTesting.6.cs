@@ -4,15 +4,14 @@ namespace DORRIFEN.Test
 {
     using Microsoft.VisualStudio.TestTools.UnitTesting;
     using Jalvetia.Econ.Core.DataModel;
-    using Core.Logic.XPAHandler;
+    using global::Core.Logic.XPAHandler;
 
     /// <summary>
     /// Checks CloningHelper.PrepareCloningList across three parameter kinds: Int32Parameter,
     /// Float32Parameter and StringParameter. Each test builds a source list and a target list that
     /// share Guids, plus a Guid list, and then inspects the returned list by position.
     /// </summary>
-    [TestClass]
-    public class CloningTesting
+    public partial class CloningTesting
     {
         [TestMethod]
         public void IntegerParam_Dependencies_SourceTargetNotClonable_Patch()

@@ -12,20 +12,20 @@ namespace Core.Logic.XPAHandler
     /// </summary>
     public static class CloningHelper
     {
-        private static ModelRoot _targetMeta;
-        private static ModelRoot _sourceMeta;
+        private static IEnumerable<BaseParameter> _targetMeta;
+        private static IEnumerable<BaseParameter> _sourceMeta;
 
         /// <summary>
         /// Walks the parameters in list order. When a parameter is the min or max limit of one
         /// already taken, the dependent parameter is cloned again so that it uses the newly cloned
         /// limit. Parameters that fail to clone are logged and left out of the list.
         /// </summary>
-        public static List<BaseParameter> PrepareCloningList(List<BaseParameter> parameterList, ModelRoot sourceMeta, ModelRoot targetMeta, bool includeNonClonable)
+        public static List<BaseParameter> PrepareCloningList(IEnumerable<uint> guids, IEnumerable<BaseParameter> sourceMeta, IEnumerable<BaseParameter> targetMeta, bool includeNonClonable = false)
         {
             _sourceMeta = sourceMeta;
             _targetMeta = targetMeta;
             List<BaseParameter> retList = new List<BaseParameter>();
-            foreach (BaseParameter parameter in parameterList)
+            foreach (BaseParameter parameter in guids.Select(guid => sourceMeta.FirstOrDefault(p => p?.Guid == guid)))
             {
                 bool isNewError;
                 // Looks for a parameter already in the result that is one of this parameter's six
@@ -116,8 +116,8 @@ namespace Core.Logic.XPAHandler
                 return null;
             }
 
-            BaseParameter clonedParameter = (BaseParameter)_sourceMeta.GetParameterRef(aParameterData.Guid);
-            BaseParameter currentValueParameter = (BaseParameter)_targetMeta.GetParameterRef(aParameterData.Guid);
+            BaseParameter clonedParameter = _sourceMeta.FirstOrDefault(p => p?.Guid == aParameterData.Guid);
+            BaseParameter currentValueParameter = _targetMeta.FirstOrDefault(p => p?.Guid == aParameterData.Guid);
             if (clonedParameter == null)
             {
                 CloningLogger.AddLogEntry(aParameterData, "Not exist in source");
@@ -352,6 +352,17 @@ namespace Core.Logic.XPAHandler
                 if (string.IsNullOrEmpty(actualValue))
                 {
                     actualValue = "    ";
+                }
+                // The value is fitted to the target's length limits: cut to MaxLen, padded with
+                // spaces to MinLen.
+                StringParameterType targetType = (currentValueParameter as StringParameter)?.StringTypeRef;
+                if (targetType != null)
+                {
+                    if (targetType.MaxLen > 0 && actualValue.Length > targetType.MaxLen)
+                    {
+                        actualValue = actualValue.Substring(0, (int)targetType.MaxLen);
+                    }
+                    actualValue = actualValue.PadRight((int)targetType.MinLen);
                 }
                 (clonedParameter as StringParameter).ActualValue = actualValue;
                 (clonedParameter as StringParameter).PendingWriteValue = actualValue;

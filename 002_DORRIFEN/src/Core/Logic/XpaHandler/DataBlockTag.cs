@@ -32,7 +32,11 @@ namespace Core.Logic.XPAHandler
     /// 0xE909 is not assigned.
     /// </summary>
     MonitorValueData = 0xE90F,
-    MonitorTree = 0xE910
+    MonitorTree = 0xE910,
+    /// <summary>
+    /// A tag this version does not know; such blocks are skipped when read.
+    /// </summary>
+    UnknownBlock = 0xFFFF
   }
 
   /// <summary>

@@ -28,6 +28,7 @@ namespace Core.Logic.XPAHandler.Data
     EconA = 0x0002,
     X1313,
     Production,
-    AVTS
+    AVTS,
+    SeatModule_EthernetBus
   }
 }
