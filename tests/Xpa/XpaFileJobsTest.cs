@@ -60,7 +60,7 @@ namespace DORRIFEN.Tests.Xpa
                 Data = ByteArrayExtension.Combine(listBytes, System.BitConverter.GetBytes(Crc32.Compute(listBytes)))
             };
             byte[] image = { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 4, 5, 0xFF, 0xD9 };
-            var contents = new PhotoAlbumDataProvider.XphContents
+            var contents = new XphContents
             {
                 XphHeaderDataBlock = header,
                 PhotoAlbumData = new List<SpecificDataBlock> { new SpecificDataBlock { SpecificName = "1.JPG", Data = image } }

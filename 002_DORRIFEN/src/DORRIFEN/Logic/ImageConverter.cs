@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Jalvetia.Econ.Core.Logic;
 
 namespace DORRIFEN.Logic
 {

@@ -2,9 +2,9 @@ namespace DORRIFEN.Test
 {
     using System.Collections.Generic;
     using System.IO;
-    using Core.Logic.XPAHandler.Data;
-    using Core.Logic.XPAHandler.Logic;
-    using Core.Logic.XpaHandler;
+    using global::Core.Logic.XPAHandler.Data;
+    using global::Core.Logic.XPAHandler.Logic;
+    using global::Core.Logic.XpaHandler;
     using DORRIFEN.Logic;
     using NUnit.Framework;
 

@@ -201,20 +201,20 @@ namespace Core.Logic.XpaHandler
 
             return dataBlock;
         }
+    }
 
-        public class XphContents
+    public class XphContents
+    {
+        public XphHeaderDataBlock XphHeaderDataBlock
         {
-            public XphHeaderDataBlock XphHeaderDataBlock
-            {
-                get;
-                set;
-            }
+            get;
+            set;
+        }
 
-            public List<SpecificDataBlock> PhotoAlbumData
-            {
-                get;
-                set;
-            }
+        public List<SpecificDataBlock> PhotoAlbumData
+        {
+            get;
+            set;
         }
     }
 }
