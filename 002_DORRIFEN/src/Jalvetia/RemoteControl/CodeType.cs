@@ -6,6 +6,10 @@ namespace Jalvetia.RemoteControl
     public enum CodeType
     {
         Unknown = 0,
+        /// <summary>
+        /// A code the X1 stores as IRCT_STANDARD without a code type.
+        /// </summary>
+        Standard = 1,
         RC5 = 5,
         RC6 = 6
     }

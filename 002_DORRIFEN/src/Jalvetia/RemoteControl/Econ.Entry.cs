@@ -298,5 +298,30 @@ namespace Jalvetia.RemoteControl
         public const int ClickToPhone = 13;
         public const int PlayStation = 14;
         public const int Click2Phone = 15;
+        /// <summary>
+        /// Folder and the X1 screen types take the X1EntryType values; the X1 screens are 20 and up,
+        /// so they keep their title slot.
+        /// </summary>
+        public const int None = NotSet;
+        public const int Folder = Menu;
+        public const int Grid = 20;
+        public const int Remote = 21;
+        public const int Dashboard = 22;
+        /// <summary>
+        /// Standard editor types that X1Project turns into 6-button grids or drops.
+        /// </summary>
+        public const int Button = 23;
+        public const int Keypad = 24;
+        public const int Table = 25;
+        public const int List = 26;
+        public const int Spin = 27;
+        public const int Gear = 28;
+        public const int Toggle = 29;
+        public const int Radio = 30;
+        public const int Text = 31;
+        public const int Data = 32;
+        public const int Info = 33;
+        public const int Input = 34;
+        public const int Separator = 35;
     }
 }
