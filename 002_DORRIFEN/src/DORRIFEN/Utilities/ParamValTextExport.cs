@@ -21,6 +21,7 @@ using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.Drarodex.Output;
 
 using Application = Microsoft.Office.Interop.Excel.Application;
+using Range = Microsoft.Office.Interop.Excel.Range;
 using X1NetTopoDevice = Jalvetia.Econ.Core.DataModel.X1NetTopoDevice;
 using XpaDataContainerBase = jalvetia.x1menutree.v00.XpaDataContainerBase;
 using X1MenuNode = jalvetia.x1menutree.v00.X1MenuNode;
@@ -78,7 +79,7 @@ namespace DORRIFEN.Utilities
 
             // Requires a tree for the current access level. A missing key throws
             // KeyNotFoundException before any dialog appears.
-            List<X1MenuNode> menuNodes = ParameterValueTree.BuildSubNodesList(_menuTrees[(uint)accessLevel], XpaDataContainerBase.Current().TextContainer);
+            List<MenuModelNode> menuNodes = ParameterValueTree.BuildSubNodesList(_menuTrees[(uint)accessLevel], XpaDataContainerBase.Current().TextContainer);
 
             // Checking the ProgID first lets a missing Excel installation be reported before the
             // save dialog opens.
@@ -400,7 +401,7 @@ namespace DORRIFEN.Utilities
         private EAccessLevel FindMinAccessLevel(string menu1, string menu2, string menu3, uint guid)
         {
             // Returned when no tree at any level contains the parameter under the same menu path.
-            EAccessLevel findAccessLevel = EAccessLevel.Developer;
+            EAccessLevel findAccessLevel = EAccessLevel.EE_AL_DEVELOPER;
 
             // The enum values are walked in declaration order, and the first level whose tree
             // holds the parameter under matching menu texts is returned. The result is only the
@@ -816,19 +817,19 @@ namespace DORRIFEN.Utilities
         {
             switch (level)
             {
-                case EAccessLevel.Dealer:
+                case EAccessLevel.EE_AL_DEALER:
                     return AppResources.AccessLevel_Dealer;
-                case EAccessLevel.Developer:
+                case EAccessLevel.EE_AL_DEVELOPER:
                     return AppResources.AccessLevel_Developer;
-                case EAccessLevel.Factory:
+                case EAccessLevel.EE_AL_FACTORY:
                     return AppResources.AccessLevel_Factory;
-                case EAccessLevel.Oem:
+                case EAccessLevel.EE_AL_OEM:
                     return AppResources.AccessLevel_Oem;
-                case EAccessLevel.Service:
+                case EAccessLevel.EE_AL_SERVICE:
                     return AppResources.AccessLevel_Service;
-                case EAccessLevel.Subsidiary:
+                case EAccessLevel.EE_AL_SUBSIDIARY:
                     return AppResources.AccessLevel_Subsidiary;
-                case EAccessLevel.User:
+                case EAccessLevel.EE_AL_USER:
                     return AppResources.AccessLevel_User;
                 default:
                     // Values without a case are written as the unlocalized text "UNKNOWN".
