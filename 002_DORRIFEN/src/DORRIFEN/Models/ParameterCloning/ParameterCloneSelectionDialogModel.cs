@@ -14,7 +14,7 @@ namespace DORRIFEN.Models.ParameterCloning
         /// node holding only their checked child params and child nodes. Unchecked nodes and nodes
         /// that are not MenuModelNode are skipped.
         /// </summary>
-        public List<MenuModelNode> CreateListOfSelectedParameters()
+        internal List<MenuModelNode> CreateListOfSelectedParameters()
         {
             List<MenuModelNode> nodes = new List<MenuModelNode>();
 
