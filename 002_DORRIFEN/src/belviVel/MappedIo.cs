@@ -58,6 +58,11 @@ namespace belviVel
             }
         }
 
+        /// <summary>
+        /// The device the input belongs to (not serialized).
+        /// </summary>
+        public Jalvetia.Econ.Core.DataModel.X1TopoDevice DeviceReference { get; set; }
+
         public uint FunctionGuid
         {
             get { return outputID; }
@@ -66,6 +71,23 @@ namespace belviVel
         public uint SwitchGuid
         {
             get { return inputId; }
+        }
+
+        /// <summary>
+        /// A copy of the mapping with the same ids and references and no subscribers.
+        /// </summary>
+        public MappedIo Clone()
+        {
+            return new MappedIo
+            {
+                inputId = inputId,
+                outputID = outputID,
+                deciveId = deciveId,
+                inputType = inputType,
+                _functionReference = _functionReference,
+                _switchReference = _switchReference,
+                DeviceReference = DeviceReference
+            };
         }
 
         public void Dispose()
