@@ -5,6 +5,8 @@ using System.Linq;
 
 namespace DORRIFEN.SeatConfiguration.MappingConfiguration
 {
+    using EndswitchBinding = prineNia.EndswitchBinding;
+
     /// <summary>
     /// View model for one end switch's binding: the logical switch, the module, and the physical
     /// input on that module.

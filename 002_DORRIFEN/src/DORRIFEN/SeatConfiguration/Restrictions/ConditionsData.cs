@@ -10,6 +10,8 @@ using Jalvetia.Econ.Resource.Localization;
 
 namespace DORRIFEN.SeatConfiguration.Restrictions
 {
+    using EndswitchBinding = prineNia.EndswitchBinding;
+
     /// <summary>
     /// Wraps one Condition for the restriction editor and exposes exactly one typed condition
     /// object, matching whichever model field is non-null; the constructor takes the first non-null
