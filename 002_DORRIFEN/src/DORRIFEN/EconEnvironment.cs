@@ -83,15 +83,15 @@ namespace DORRIFEN
 
         public static string EconSetupExeFilePath => Path.Combine(EconWebUpdateCachePath, "DORRIFENSetup.exe");
 
-        public static string EconSetupPdfFilePath => Path.Combine(EconWebUpdateCachePath, "DORRIFENSetup.pdf");
+        public static string EconSetupPdfFilePath => Path.Combine(EconWebUpdateCachePath, "ECON-W_OEM_Setup.pdf");
 
         public static string EconFirmwarePackageBinFilePath => Path.Combine(EconWebUpdateCachePath, "FirmwarePackage.bin");
 
-        public static string EconFirmwarePackagePdfFilePath => Path.Combine(EconWebUpdateCachePath, "FirmwarePackage.pdf");
+        public static string EconFirmwarePackagePdfFilePath => Path.Combine(EconWebUpdateCachePath, "FW_Package.pdf");
 
         public static string EconSeatPresetsBinFilePath => Path.Combine(EconWebUpdateCachePath, "SeatPresets.bin");
 
-        public static string EconSeatPresetsPdfFilePath => Path.Combine(EconWebUpdateCachePath, "SeatPresets.pdf");
+        public static string EconSeatPresetsPdfFilePath => Path.Combine(EconWebUpdateCachePath, "seatpres.pdf");
 
         public static int GetProgrammerMajorVersion => ProgrammerVersion.Major;
 

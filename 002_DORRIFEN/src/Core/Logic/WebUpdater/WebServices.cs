@@ -19,5 +19,5 @@ namespace Core.Logic.WebUpdater
 	/// </summary>
 	public delegate void UpdateProgressEvent(Int64 aDataSize, Int64 aProgress, String aFile);
 	public delegate void UpdateCompletedEvent(Boolean aSuccess);
-	public delegate void WebUpdateMessageEvent(String aMessage, Boolean aError);
+	public delegate void WebUpdateMessageEvent(String aMessage, Boolean aSuccess);
 }

@@ -431,6 +431,9 @@ namespace DORRIFEN.Models.WebUpdate
             // Installing the application needs only a newer downloaded copy, without any system
             // connection.
             UpdateEconIsEnabled = VersionsInfoContext.CompareVersions(DownloadedEconVersionsInfo, CurrentEconVersionsInfo) == 1;
+            // The start's update check (MainWindowViewModel.CheckWebUpdate) reads this: the server
+            // holds a newer program than the one running.
+            UpdateIsAvailable = VersionsInfoContext.CompareVersions(AvailableEconVersionsInfo, CurrentEconVersionsInfo) == 1;
 
             DownloadFirmwareIsEnabled = VersionsInfoContext.CompareVersions(AvailableFwVersionsInfo, DownloadedFwVersionsInfo) == 1;
             // Firmware and preset updates are written to the seat system, so they also need a live

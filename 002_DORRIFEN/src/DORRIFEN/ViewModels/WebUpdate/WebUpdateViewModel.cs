@@ -21,6 +21,7 @@ using Prism.Services.Dialogs;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using belviVel;
+using Core.Logic.WebUpdater;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Resource.Localization;
 
@@ -359,7 +360,7 @@ namespace DORRIFEN.ViewModels.WebUpdate
                 // This runs synchronously on the calling thread. If it fails, DisplayErrorMessage
                 // sets _webUpdateConnectionFailure, and the later seat preset and firmware queries
                 // are then skipped.
-                _model.AvailableEconVersionsInfo = _webUpdateProvider.GetActualVersion(WebUpdateUri, ProductTag.Econ);
+                _model.AvailableEconVersionsInfo = _webUpdateProvider.GetActualVersion(WebUpdateUri, ProductTag.DorriFen);
 
                 // The handler is detached after only the first query. The seat preset and firmware
                 // queries below run without this handler attached.
@@ -379,7 +380,7 @@ namespace DORRIFEN.ViewModels.WebUpdate
                         {
                             // A failed or empty reply becomes an all-zero context, so the version
                             // comparisons never see null.
-                            _model.AvailableSeatPresetsVersionsInfo = _webUpdateProvider.GetActualVersion(WebUpdateUri, ProductTag.FwaSeatPresets) ?? new VersionsInfoContext();
+                            _model.AvailableSeatPresetsVersionsInfo = _webUpdateProvider.GetActualVersion(WebUpdateUri, ProductTag.SeatPresets) ?? new VersionsInfoContext();
                         }
                         _model.DownloadedSeatPresetsVersionsInfo = GetCurrentSeatPresetVersionInfoContext();
 
@@ -1366,7 +1367,7 @@ namespace DORRIFEN.ViewModels.WebUpdate
                 MajorVersion = (uint)EconEnvironment.GetProgrammerMajorVersion,
                 MinorVersion = (uint)EconEnvironment.GetProgrammerMinorVersion,
                 ReleaseVersion = (uint)EconEnvironment.GetProgrammerReleaseVersion,
-                Tag = (uint)ProductTag.Econ,
+                Tag = (uint)ProductTag.DorriFen,
                 VersionString = VersionInfoProductName
             };
 
@@ -1411,8 +1412,8 @@ namespace DORRIFEN.ViewModels.WebUpdate
         {
             if (_webUpdateProvider != null)
             {
-                _webUpdateProvider.GetActualVersion(WebUpdateUri, ProductTag.Econ);
-                _webUpdateProvider.GetActualVersion(WebUpdateUri, ProductTag.FwaSeatPresets);
+                _webUpdateProvider.GetActualVersion(WebUpdateUri, ProductTag.DorriFen);
+                _webUpdateProvider.GetActualVersion(WebUpdateUri, ProductTag.SeatPresets);
                 _webUpdateProvider.GetActualVersion(WebUpdateUri, ProductTag.FwPackage);
             }
         }

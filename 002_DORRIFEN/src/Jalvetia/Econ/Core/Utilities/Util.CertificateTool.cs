@@ -204,6 +204,40 @@ namespace Jalvetia.Econ.Core.Utilities
             }
         }
         /// <summary>
+        /// The subject the web update server's certificate must carry.
+        /// </summary>
+        internal const string ExpectedCertificateSubject = "CN=vendor.example, O=Example Devices Inc., L=Sampleville, S=Samplestate, C=US";
+
+        /// <summary>
+        /// Validates a server certificate in a TLS validation callback: the TLS checks must have
+        /// passed (sslPolicyErrors None, which includes the chain) and the subject must be the
+        /// expected one.
+        /// </summary>
+        internal static bool ValidateCertificate(X509Certificate cert, X509Chain chain, SslPolicyErrors sslPolicyErrors, string expectedSubject, out string error)
+        {
+            if (cert == null || chain == null)
+            {
+                error = "ValidateCertificate: No certificate or chain";
+                return false;
+            }
+
+            if (sslPolicyErrors != SslPolicyErrors.None)
+            {
+                error = "ValidateCertificate: TLS validation failed: " + sslPolicyErrors;
+                return false;
+            }
+
+            var subject = new X509Certificate2(cert).SubjectName.Name;
+            if (!subject.Equals(expectedSubject))
+            {
+                error = "ValidateCertificate: Publisher Information not correct: " + subject;
+                return false;
+            }
+
+            error = string.Empty;
+            return true;
+        }
+        /// <summary>
         /// Verifies the certificate matches the PublicKey
         /// </summary>
         /// <param name="sender"></param>
