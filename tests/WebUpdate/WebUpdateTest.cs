@@ -7,6 +7,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Core.Logic.WebUpdater;
+using DORRIFEN.Utilities;
 using galvitix.econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities;
 using NUnit.Framework;
@@ -97,10 +98,8 @@ namespace DORRIFEN.Tests.WebUpdate
             Assert.AreEqual(true, completed);
             Assert.AreEqual(3, lastProgress);
             CollectionAssert.AreEqual(new byte[] { 1, 2, 3 }, File.ReadAllBytes(EconEnvironment.EconSeatPresetsBinFilePath));
-            using (var stream = File.OpenRead(EconEnvironment.EconFirmwarePackageBinFilePath))
-            {
-                Assert.AreEqual("2.3.4", new XfpFile(EconEnvironment.EconFirmwarePackageBinFilePath, stream).GetVersion());
-            }
+            var downloaded = MetaFileReader.ReadLocalXfpVersion();
+            Assert.AreEqual(new uint[] { 2, 3, 4 }, new[] { downloaded.Major, downloaded.Minor, downloaded.Release });
         }
 
         [Test]

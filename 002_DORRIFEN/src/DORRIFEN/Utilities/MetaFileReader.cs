@@ -1,0 +1,30 @@
+using System.IO;
+using X1FlashWriterLib.Core;
+
+namespace DORRIFEN.Utilities
+{
+    /// <summary>
+    /// Reads the versions of the files the web update downloaded into its folder.
+    /// </summary>
+    public static class MetaFileReader
+    {
+        /// <summary>
+        /// The version of the downloaded firmware package; 0.0.0 when there is none. A package
+        /// that can't be read throws (see XfpFile).
+        /// </summary>
+        public static Version ReadLocalXfpVersion()
+        {
+            var path = EconEnvironment.EconFirmwarePackageBinFilePath;
+            if (!File.Exists(path))
+            {
+                return new Version();
+            }
+
+            using (var stream = File.OpenRead(path))
+            {
+                var parts = new XfpFile(path, stream).GetVersion().Split('.');
+                return new Version { Major = uint.Parse(parts[0]), Minor = uint.Parse(parts[1]), Release = uint.Parse(parts[2]) };
+            }
+        }
+    }
+}
