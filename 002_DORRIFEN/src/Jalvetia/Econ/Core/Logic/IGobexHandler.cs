@@ -3,6 +3,7 @@ namespace Jalvetia.Econ.Core.Logic
     using System;
     using System.Threading.Tasks;
 
+    using Jalvetia.Econ.Core.Comm;
     using Jalvetia.Econ.Core.Comm.Monitors;
     using Jalvetia.Econ.Core.DataModel;
 
@@ -49,11 +50,11 @@ namespace Jalvetia.Econ.Core.Logic
 
         Task<bool> MakeDirectory(string directoryPath);
         
-        Task<bool> DoWriteMioConfigAsync(MappedIoConfig mappedIoList);
+        Task<SystemWritingResponse> DoWriteMioConfigAsync(MappedIoConfig mappedIoList);
 
-        Task<bool> DoWriteSeatConfigValueAsync(SeatConfig seatConfig);
+        Task<SystemWritingResponse> DoWriteSeatConfigValueAsync(SeatConfig seatConfig);
 
-        Task<bool> DoResetBatteryStatisticConfigAsync(BatteryStatisticData batteryStatisticData);
+        Task<SystemWritingResponse> DoResetBatteryStatisticConfigAsync(BatteryStatisticData batteryStatisticData);
 
         Task<byte[]> ReadByteArrayFromSystemAsync(uint guid);
 

@@ -8,8 +8,8 @@ using System.Threading;
 using Jalvetia.Econ.Core;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
-using Jalvetia.Econ.Core.Logic.XPAHandler;
-using Jalvetia.Econ.Core.Logic.XPAHandler.Data;
+using Core.Logic.XPAHandler;
+using Core.Logic.XPAHandler.Data;
 using Jalvetia.Econ.Core.Utilities;
 using GalviTix.CanOpen;
 
