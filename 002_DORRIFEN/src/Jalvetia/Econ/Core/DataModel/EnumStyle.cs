@@ -9,6 +9,10 @@ namespace Jalvetia.Econ.Core.DataModel
         EnumeratorGuid,
         AutoCounted,
         AutoBitSet,
-        Discrete
+        Discrete,
+        /// <summary>
+        /// The style a meta enum has when its definition names none: a plain enum of enumerator GUIDs.
+        /// </summary>
+        Normal = EnumeratorGuid
     }
 }

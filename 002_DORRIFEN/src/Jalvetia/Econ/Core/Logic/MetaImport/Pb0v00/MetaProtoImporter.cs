@@ -8,8 +8,6 @@ using System.IO;
 using Jalvetia.Econ.Core.Utilities;
 using galvitix.econ.Core.Utilities;
 using ProtoBuf;
-using UtilitiesETS = Utilities.ExtendedTaskScheduler;
-using Jalvetia.Econ.Core.Logic.VM.Pb0;
 using jalvetia.x1menutree.v00;
 using prineNia;
 
