@@ -37,5 +37,30 @@ namespace Jalvetia.Econ.Core.DataModel
                 return BitConverter.ToUInt32(BitConverter.GetBytes(f), 0);
             return 0;
         }
+
+        /// <summary>
+        /// The actual value as the bytes the controller sends for it, the reverse of
+        /// ModelRoot.SetGobexValue: Enum as uint, Int32 as int, Float as single divided by the
+        /// target scale. String and ByteArray values give no bytes.
+        /// </summary>
+        public byte[] GetValueBytes()
+        {
+            switch (DataType)
+            {
+                case ParameterDataType.Enum:
+                    return BitConverter.GetBytes(Convert.ToUInt32(ActualValue));
+                case ParameterDataType.Int32:
+                    return BitConverter.GetBytes(Convert.ToInt32(ActualValue));
+                case ParameterDataType.Float:
+                    var value = Convert.ToSingle(ActualValue);
+                    var scale = this is Float32Parameter f32 ? f32.Float32ParamTypeRef.TargetScale
+                        : this is Float32MonitorValue mf32 ? mf32.Float32ParamTypeRef.TargetScale : 0f;
+                    if (scale != 0 && scale != 1f)
+                        value = value / scale;
+                    return BitConverter.GetBytes(value);
+                default:
+                    return Array.Empty<byte>();
+            }
+        }
     }
 }

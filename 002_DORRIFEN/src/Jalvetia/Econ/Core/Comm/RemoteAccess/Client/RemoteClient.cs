@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
 using Jalvetia.Econ.Core.Comm.Monitors;
+using Jalvetia.Econ.Core.DataModel;
+using Jalvetia.Econ.Core.Logic.MetaExport;
 using ProtoBuf;
 
 namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
@@ -17,6 +20,7 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
         private readonly ClientSettings clientSettings;
         private readonly MessageHandler messageHandler;
         private readonly Dictionary<string, byte[]> fileCache = new Dictionary<string, byte[]>();
+        private volatile bool paramReadCancelled;
 
         public RemoteClient(ClientSettings clientSettings)
         {
@@ -120,6 +124,133 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
                 return messageHandler.SendMessage(request, out var response, null, nameof(WriteByteArrayToSystem), clientSettings.ByteArrayResponseTimeout)
                        && response.Length == 1 && response[0] == 1;
             });
+        }
+
+        /// <summary>
+        /// Sends the GUID; the remote party answers the value's bytes, which are set into param.
+        /// No answer, or a read cancelled meanwhile, leaves its value as it was.
+        /// </summary>
+        public BaseParameter DoReadGobexValue(BaseParameter param, int timeout)
+        {
+            paramReadCancelled = false;
+            if (messageHandler.SendMessage(BitConverter.GetBytes(param.Guid), out var response, null, nameof(DoReadGobexValue), timeout)
+                && response.Length > 0 && !paramReadCancelled)
+                ModelRoot.SetGobexValue(param, response);
+            return param;
+        }
+
+        public void CancelLastParamread()
+        {
+            paramReadCancelled = true;
+        }
+
+        /// <summary>
+        /// Sends the GUIDs; the remote party answers each GUID it has a value for with the value's
+        /// length and bytes.
+        /// </summary>
+        private Dictionary<uint, byte[]> ReadGobexBulkValues(List<uint> guids, ProgressChangedEventHandler progress)
+        {
+            var request = new MemoryStream();
+            var writer = new BinaryWriter(request);
+            foreach (var guid in guids)
+                writer.Write(guid);
+            var result = new Dictionary<uint, byte[]>();
+            EventHandler<int> onProgress = progress == null ? null : (sender, percent) => progress(this, new ProgressChangedEventArgs(percent, null));
+            if (!messageHandler.SendMessage(request.ToArray(), out var response, onProgress, nameof(DoReadGobexBulkValuesAsync), clientSettings.ParamBulkResponseTimeout))
+                return result;
+            var reader = new BinaryReader(new MemoryStream(response));
+            while (reader.BaseStream.Position < reader.BaseStream.Length)
+            {
+                var guid = reader.ReadUInt32();
+                result[guid] = reader.ReadBytes(reader.ReadInt32());
+            }
+            return result;
+        }
+
+        public Task DoReadGobexBulkValuesAsync(List<BaseParameter> parameters, ProgressChangedEventHandler progress, EventHandler<Dictionary<uint, byte[]>> completed)
+        {
+            var guids = parameters.ConvertAll(parameter => parameter.Guid);
+            return Task.Run(() => completed?.Invoke(this, ReadGobexBulkValues(guids, progress)));
+        }
+
+        /// <summary>
+        /// Reads every parameter of the data model in one bulk request and sets the values read.
+        /// </summary>
+        public void DoLoadAllGobexValues(ModelRoot dataModel, ProgressChangedEventHandler progress, RunWorkerCompletedEventHandler completed)
+        {
+            var values = ReadGobexBulkValues(dataModel.GetAllparamGuids(), progress);
+            foreach (var value in values)
+                dataModel.SetSimpleValueForGuid(value.Value, value.Key);
+            completed?.Invoke(this, new RunWorkerCompletedEventArgs(values.Count > 0, null, false));
+        }
+
+        /// <summary>
+        /// Sends GUID and pending write value (32 bits) of each parameter; the remote party
+        /// answers one byte, 1 for success.
+        /// </summary>
+        private bool WriteGobexValues(List<BaseParameter> parameters, ProgressChangedEventHandler progress, string command)
+        {
+            var request = new MemoryStream();
+            var writer = new BinaryWriter(request);
+            foreach (var parameter in parameters)
+            {
+                writer.Write(parameter.Guid);
+                writer.Write(parameter.PendingWriteValueAsUInt());
+            }
+            EventHandler<int> onProgress = progress == null ? null : (sender, percent) => progress(this, new ProgressChangedEventArgs(percent, null));
+            return messageHandler.SendMessage(request.ToArray(), out var response, onProgress, command, clientSettings.ParamBulkResponseTimeout)
+                   && response.Length == 1 && response[0] == 1;
+        }
+
+        public Task DoWriteGobexBulkValuesAsync(List<BaseParameter> parameters, ProgressChangedEventHandler progress, RunWorkerCompletedEventHandler completed)
+        {
+            return Task.Run(() =>
+            {
+                var ok = WriteGobexValues(parameters, progress, nameof(DoWriteGobexBulkValuesAsync));
+                completed?.Invoke(this, new RunWorkerCompletedEventArgs(ok, null, false));
+            });
+        }
+
+        /// <summary>
+        /// The completion handler gets true for a failed write.
+        /// </summary>
+        public void DoWriteGobexValue(BaseParameter param, EventHandler<bool> completed)
+        {
+            Task.Run(() => completed?.Invoke(this, !WriteGobexValues(new List<BaseParameter> { param }, null, nameof(DoWriteGobexValue))));
+        }
+
+        public Task<bool> DoWriteGobexValueAsync(BaseParameter param)
+        {
+            return Task.Run(() => WriteGobexValues(new List<BaseParameter> { param }, null, nameof(DoWriteGobexValueAsync)));
+        }
+
+        public Task<SystemWritingResponse> DoWriteMioConfigAsync(belviVel.MappedIoConfig mappedIoList)
+        {
+            MioMappingExporter.SerializeMioMapping(mappedIoList, out var stream);
+            return WriteConfigAsync(stream.ToArray(), nameof(DoWriteMioConfigAsync));
+        }
+
+        public Task<SystemWritingResponse> DoWriteSeatConfigValueAsync(prineNia.SeatConfig seatConfig)
+        {
+            SeatExporter.SerializeSeatConfig(seatConfig, out var stream);
+            return WriteConfigAsync(stream.ToArray(), nameof(DoWriteSeatConfigValueAsync));
+        }
+
+        public Task<SystemWritingResponse> DoResetBatteryStatisticConfigAsync(jalvetia_ex1_bbc_battery_statistic.BatteryStatisticData batteryStatisticData)
+        {
+            BatteryStatisticDataExporter.SerializeBatteryStatisticData(batteryStatisticData, out var stream);
+            return WriteConfigAsync(stream.ToArray(), nameof(DoResetBatteryStatisticConfigAsync));
+        }
+
+        /// <summary>
+        /// Sends a serialized configuration; the remote party answers one byte, 1 for success.
+        /// </summary>
+        private Task<SystemWritingResponse> WriteConfigAsync(byte[] data, string command)
+        {
+            return Task.Run(() => messageHandler.SendMessage(data, out var response, null, command, clientSettings.ByteArrayResponseTimeout)
+                                  && response.Length == 1 && response[0] == 1
+                ? SystemWritingResponse.SUCCESS
+                : SystemWritingResponse.FAILURE);
         }
 
         /// <summary>
