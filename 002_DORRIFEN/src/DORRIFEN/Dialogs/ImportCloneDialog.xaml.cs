@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Interop;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Extensions.Parameter;
-using Jalvetia.Econ.Core.Logic.XPAHandler;
+using Core.Logic.XPAHandler;
 using Jalvetia.Econ.Resource.Localization;
 using DORRIFEN.DataTypes.Events.Comm;
 using DORRIFEN.Logic;

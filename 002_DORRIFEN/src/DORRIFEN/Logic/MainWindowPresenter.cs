@@ -37,7 +37,6 @@ using System.Linq;
 using Jalvetia.Econ.Core.DataModel;
 using System.IO;
 using Jalvetia.Econ.Core.Logic;
-using Jalvetia.Econ.Core.Logic.XPAHandler;
 using DORRIFEN.Data;
 using MessageHandler;
 using DORRIFEN.Logic;

@@ -14,7 +14,7 @@ using DORRIFEN.Logic.Branded;
 using DORRIFEN.Logic.CloudService;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.DataModel.LogicalMaster;
-using Jalvetia.Econ.Core.Logic.XPAHandler.Data;
+using Core.Logic.XPAHandler.Data;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Caching;
 using Jalvetia.Econ.Core.Utilities.Logging;

@@ -21,7 +21,6 @@ using System.Windows.Controls;
 using GalviTix.CanOpen;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
-using Jalvetia.Econ.Core.Logic.XPAHandler;
 using Jalvetia.Econ.Core.Utilities.Caching;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using Jalvetia.Drarodex.Output;

@@ -13,7 +13,7 @@ using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Logic.CloudClient;
 using Jalvetia.Econ.Core.Logic.ProgrammerAccess;
 using Jalvetia.Econ.Core.ModelsAndServices.Comm.RemoteAccess;
-using Jalvetia.Econ.Core.Logic.XPAHandler.Data;
+using Core.Logic.XPAHandler.Data;
 using Jalvetia.Econ.Core.Utilities.Caching;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using jalvetia.x1menutree.v00;

@@ -11,7 +11,7 @@ using System.Windows.Interop;
 using Jalvetia.Econ.Core;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Extensions.Parameter;
-using Jalvetia.Econ.Core.Logic.XPAHandler;
+using Core.Logic.XPAHandler;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using Jalvetia.Econ.Resource.Localization;
 using DORRIFEN.Logic;

@@ -15,7 +15,7 @@ namespace Jalvetia.Econ.Core.DataModel
     /// Provide atomic method for reading the text string of the
     /// currently selected language.
     /// </summary>
-    class SystemLanguageStorage
+    public class SystemLanguageStorage
     {
         /// <summary>
         /// The language set that all the other languages are made up from.
