@@ -19,7 +19,9 @@ namespace Jalvetia
                 EE_AL_SUBSIDIARY = 8,
                 EE_AL_OEM = 10,
                 EE_AL_FACTORY = 13,
-                EE_AL_DEVELOPER = 15
+                EE_AL_DEVELOPER = 15,
+                // No level known (yet).
+                UNKNOWN = 0xFF
             }
 
             public enum EAccessMode : uint {

@@ -5,8 +5,8 @@ namespace DORRIFEN.Test
     using System.IO;
     using jalvetia.ex1.logicalMaster.errorHandling;
     using Jalvetia.Econ.Core.DataModel;
-    using Core.Logic.XPAHandler.Data;
-    using Core.Logic.XPAHandler.Logic;
+    using global::Core.Logic.XPAHandler.Data;
+    using global::Core.Logic.XPAHandler.Logic;
     using NUnit.Framework;
 
     /// <summary>

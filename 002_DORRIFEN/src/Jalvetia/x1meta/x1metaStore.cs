@@ -121,6 +121,37 @@ namespace jalvetia.x1meta
         [global::ProtoBuf.ProtoMember(1, Name = @"allwaysregistrable")]
         public bool allwaysregistrable { get; set; }
 
+        // Where the device serves the monitor value (node, CANopen object and place in it).
+        [global::ProtoBuf.ProtoMember(2, Name = @"device_id")]
+        public uint device_id { get; set; }
+
+        [global::ProtoBuf.ProtoMember(3, Name = @"object_type")]
+        public MonitorObjectType object_type { get; set; }
+
+        [global::ProtoBuf.ProtoMember(4, Name = @"data_type")]
+        public MonitorDataType data_type { get; set; }
+
+        [global::ProtoBuf.ProtoMember(5, Name = @"data_size")]
+        public uint data_size { get; set; }
+
+        [global::ProtoBuf.ProtoMember(6, Name = @"local_service_id")]
+        public uint local_service_id { get; set; }
+
+        [global::ProtoBuf.ProtoMember(7, Name = @"remote_service_id")]
+        public uint remote_service_id { get; set; }
+
+        [global::ProtoBuf.ProtoMember(8, Name = @"index")]
+        public uint index { get; set; }
+
+        [global::ProtoBuf.ProtoMember(9, Name = @"sub_index")]
+        public uint sub_index { get; set; }
+
+        [global::ProtoBuf.ProtoMember(10, Name = @"conversion_factor")]
+        public float conversion_factor { get; set; }
+
+        [global::ProtoBuf.ProtoMember(11, Name = @"byte_position")]
+        public uint byte_position { get; set; }
+
         private global::ProtoBuf.IExtension __pbn__extensionData;
         global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
             => global::ProtoBuf.Extensible.GetExtensionObject(ref __pbn__extensionData, createIfMissing);

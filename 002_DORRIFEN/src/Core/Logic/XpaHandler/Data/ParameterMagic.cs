@@ -29,6 +29,7 @@ namespace Core.Logic.XPAHandler.Data
     X1313,
     Production,
     AVTS,
-    SeatModule_EthernetBus
+    SeatModule_EthernetBus,
+    Picture_Frame
   }
 }

@@ -48,6 +48,7 @@ namespace Core.Logic.XPAHandler.Data
         public SystemLanguageStorage TextContainer { get; set; }
         public Dictionary<ELanguage, Dictionary<uint, string>> AdditionalText { get; set; }
         public Dictionary<ELanguage, Dictionary<uint, string>> AdditionalHelp { get; set; }
+        public FilePreloadContentContainer FilePreloadContentContainer { get; set; }
 
         public ModelRoot GetMetaData
         {
