@@ -1,3 +1,5 @@
+using DORRIFEN.Logic;
+
 namespace DORRIFEN.Communication
 {
     /// <summary>
@@ -6,6 +8,11 @@ namespace DORRIFEN.Communication
     /// </summary>
     public interface ICommunicationProxy
     {
+        /// <summary>
+        /// The Gobex handler that reads and writes the controller through this session.
+        /// </summary>
+        GobexHandler Gobex { get; }
+
         /// <summary>
         /// Closes the session's link to the controller.
         /// </summary>

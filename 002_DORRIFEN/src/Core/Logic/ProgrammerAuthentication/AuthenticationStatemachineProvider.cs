@@ -19,7 +19,7 @@ namespace Core.Logic.ProgrammerAuthentication
     /// <summary>
     /// State machine driven authentication of a user against the connected controller.
     /// </summary>
-    public class AuthenticationStatemachineProvider : IDisposable
+    public class AuthenticationStateMachineProvider : IDisposable
     {
         /// <summary>
         /// Authentication Events, which influcence the state changes
@@ -86,7 +86,7 @@ namespace Core.Logic.ProgrammerAuthentication
         /// </summary>
         /// <param name="aNetTopoDevs">list of the devices in the network, used to select the device which is being authenticated.</param>
         /// <param name="aAuthenticationAccess">reference to the AuthenticationAccess object, </param>
-        public AuthenticationStatemachineProvider(List<X1TopoDevice> aNetTopoDevs, IAuthenticationAccess aAuthenticationAccess)
+        public AuthenticationStateMachineProvider(List<X1TopoDevice> aNetTopoDevs, IAuthenticationAccess aAuthenticationAccess)
         {
             if (aNetTopoDevs != null)
             {

@@ -17,7 +17,6 @@ using System.Linq.Expressions;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.Comm.Monitors;
 using System.IO;
-using Jalvetia.Econ.Core.Extensions.Parameter;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Caching;
 using DORRIFEN.Dialogs;
