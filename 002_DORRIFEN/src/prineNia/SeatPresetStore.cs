@@ -22,21 +22,11 @@ namespace prineNia
     private bool ShouldSerializeId() { return IdSpecified; }
     private void ResetId() { IdSpecified = false; }
 
-    private string _Name;
-    [global::ProtoBuf.ProtoMember(2, IsRequired = false, Name=@"Name", DataFormat = global::ProtoBuf.DataFormat.Default)]
-    public string Name
-    {
-      get { return _Name ?? ""; }
-      set { _Name = value; }
-    }
-    [global::System.Xml.Serialization.XmlIgnore]
-    public bool NameSpecified
-    {
-      get { return _Name != null; }
-      set { if (value == (_Name == null)) _Name = value ? this.Name : (string)null; }
-    }
-    private bool ShouldSerializeName() { return NameSpecified; }
-    private void ResetName() { NameSpecified = false; }
+    /// <summary>
+    /// The preset's name in each language.
+    /// </summary>
+    [global::ProtoBuf.ProtoMember(2, Name=@"Name")]
+    public global::System.Collections.Generic.List<LanguageText> Name { get; } = new global::System.Collections.Generic.List<LanguageText>();
 
     private SeatConfig _Config = null;
     [global::ProtoBuf.ProtoMember(3, IsRequired = false, Name=@"Config", DataFormat = global::ProtoBuf.DataFormat.Default)]
@@ -64,6 +54,10 @@ namespace prineNia
     {
       get { return _Presets; }
     }
+
+    // Field 2: own number (no .proto at hand).
+    [global::ProtoBuf.ProtoMember(2, Name=@"PresetGroups")]
+    public global::System.Collections.Generic.List<SeatPresetGroup> PresetGroups { get; } = new global::System.Collections.Generic.List<SeatPresetGroup>();
 
     private global::ProtoBuf.IExtension extensionObject;
     global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
