@@ -11,9 +11,9 @@ using Jalvetia.Econ.Core.Comm.RemoteAccess.Client;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Logic.CloudClient;
-using Jalvetia.Econ.Core.Logic.ProgrammerAccess;
+using Core.Logic.ProgrammerAccess;
 using Jalvetia.Econ.Core.ModelsAndServices.Comm.RemoteAccess;
-using Jalvetia.Econ.Core.Logic.XPAHandler.Data;
+using Core.Logic.XPAHandler.Data;
 using Jalvetia.Econ.Core.Utilities.Caching;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using jalvetia.x1menutree.v00;
@@ -39,7 +39,7 @@ using Prism.Services.Dialogs;
 using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.Drarodex.Output;
 using HandlerException = jalvetia.ex1.logicalMaster.errorHandling.Exception;
-using ProgState = Jalvetia.Econ.Core.Logic.ProgrammerAccess.State;
+using ProgState = Core.Logic.ProgrammerAccess.State;
 
 namespace DORRIFEN.ViewModels.Main
 {

@@ -15,7 +15,7 @@ using Jalvetia.Econ.Cloud.Models;
 using Jalvetia.Econ.Core;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Extensions;
-using Jalvetia.Econ.Core.Extensions.Parameter;
+using DORRIFEN.Extensions.Parameter;
 using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
