@@ -1,12 +1,14 @@
 // Stand-in for the remote party of a remote-access session: the chair-side end (a simulated X1)
 // that a support session reaches through the RabbitMQ broker. It listens on the channel, decrypts
-// each request, answers it from the value table and files its caller gives it, encrypts the reply,
-// and chats both ways. A request it cannot decrypt is answered with a wrongKey error.
+// each request, answers it from the value table and files its caller gives it (Gobex values read
+// and written by GUID, single and bulk; seat, MIO and battery statistic blocks written into the
+// byte arrays the chair reads them from), encrypts the reply, and chats both ways. A request it cannot decrypt is answered with a wrongKey error.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.Comm.RemoteAccess;
 using Jalvetia.Econ.Core.Comm.RemoteAccess.Server;
 using ProtoBuf;
@@ -50,6 +52,11 @@ namespace RemoteParty
         public Dictionary<uint, byte[]> ByteArrays { get; } = new Dictionary<uint, byte[]>();
 
         public Dictionary<uint, byte[]> Monitors { get; } = new Dictionary<uint, byte[]>();
+
+        /// <summary>
+        /// Gobex parameter values by GUID, as the value's bytes.
+        /// </summary>
+        public Dictionary<uint, byte[]> Values { get; } = new Dictionary<uint, byte[]>();
 
         /// <summary>
         /// Files of the chair by path, the error history among them.
@@ -112,6 +119,43 @@ namespace RemoteParty
                             if (value != null)
                                 writer.Write(value);
                         }
+                        break;
+                    case "DoReadGobexValue":
+                        if (Values.TryGetValue(reader.ReadUInt32(), out var single))
+                            writer.Write(single);
+                        break;
+                    case "DoReadGobexBulkValuesAsync":
+                        while (reader.BaseStream.Position < request.Length)
+                        {
+                            var guid = reader.ReadUInt32();
+                            if (!Values.TryGetValue(guid, out var value))
+                                continue;
+                            writer.Write(guid);
+                            writer.Write(value.Length);
+                            writer.Write(value);
+                        }
+                        break;
+                    case "DoWriteGobexValue":
+                    case "DoWriteGobexValueAsync":
+                    case "DoWriteGobexBulkValuesAsync":
+                        while (reader.BaseStream.Position < request.Length)
+                        {
+                            var guid = reader.ReadUInt32();
+                            Values[guid] = reader.ReadBytes(4);
+                        }
+                        writer.Write(true);
+                        break;
+                    case "DoWriteSeatConfigValueAsync":
+                        ByteArrays[(uint)Guids.GUID_CBELE_METADATA_DSC00F_RO] = request;
+                        writer.Write(true);
+                        break;
+                    case "DoWriteMioConfigAsync":
+                        ByteArrays[(uint)Guids.GUID_CBELE_METADATA_DSC010_RO] = request;
+                        writer.Write(true);
+                        break;
+                    case "DoResetBatteryStatisticConfigAsync":
+                        ByteArrays[(uint)Guids.GUID_CBELE_METADATA_DSC011_RO] = request;
+                        writer.Write(true);
                         break;
                     case "ReadByteArrayFromSystem":
                         if (ByteArrays.TryGetValue(reader.ReadUInt32(), out var bytes))

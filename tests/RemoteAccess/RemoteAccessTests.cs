@@ -3,7 +3,11 @@ using System;
 using System.Text;
 using System.Threading;
 using ch.jalvetia.econ.Resx;
+using System.Collections.Generic;
 using DORRIFEN.Data;
+using Jalvetia.Econ.Core.Comm;
+using Jalvetia.Econ.Core.DataModel;
+using jalvetia_ex1_bbc_battery_statistic;
 using Jalvetia.Econ.Core.Comm.RemoteAccess;
 using Jalvetia.Econ.Core.Comm.RemoteAccess.Client;
 using NUnit.Framework;
@@ -75,6 +79,43 @@ namespace DORRIFEN.Tests.RemoteAccess
                 Assert.IsTrue(chatArrived.Wait(5000));
                 Assert.AreEqual("Hello support", clientGot);
             }
+        }
+
+        [Test]
+        public void GobexValuesAndSystemBlocksReadAndWritten()
+        {
+            using (var chair = new ChairSide(broker, channelName, "secret"))
+            using (var client = new RemoteClient(new RemoteClientSettings()))
+            {
+                chair.Values[0x80CD0001] = BitConverter.GetBytes(1234);
+                chair.Values[0x80CD0002] = BitConverter.GetBytes(-5);
+                client.OpenChannel(broker, channelName, "secret");
+                Assert.AreEqual(ConnectError.Ok, client.ConnectAsync().Result);
+
+                var param = NewInt32(0x80CD0001);
+                Assert.AreEqual(1234, ((Int32Parameter)client.DoReadGobexValue(param, 5000)).ActualValue);
+                param.PendingWriteValue = 77;
+                Assert.IsTrue(client.DoWriteGobexValueAsync(param).Result);
+                CollectionAssert.AreEqual(BitConverter.GetBytes(77), chair.Values[0x80CD0001]);
+
+                Dictionary<uint, byte[]> bulk = null;
+                client.DoReadGobexBulkValuesAsync(new List<BaseParameter> { param, NewInt32(0x80CD0002), NewInt32(0x80CD0003) }, null,
+                    (sender, values) => bulk = values).Wait();
+                CollectionAssert.AreEqual(BitConverter.GetBytes(77), bulk[0x80CD0001]);
+                CollectionAssert.AreEqual(BitConverter.GetBytes(-5), bulk[0x80CD0002]);
+                Assert.IsFalse(bulk.ContainsKey(0x80CD0003));
+
+                var statistics = new BatteryStatisticData { maxLimitBatteryVoltage = 28.5f };
+                Assert.AreEqual(SystemWritingResponse.SUCCESS, client.DoResetBatteryStatisticConfigAsync(statistics).Result);
+                var stored = ProtoBuf.Serializer.Deserialize<BatteryStatisticData>(
+                    new System.IO.MemoryStream(client.ReadByteArrayFromSystem((uint)Jalvetia.Drarodex.Output.Guids.GUID_CBELE_METADATA_DSC011_RO)));
+                Assert.AreEqual(28.5f, stored.maxLimitBatteryVoltage);
+            }
+        }
+
+        private static Int32Parameter NewInt32(uint guid)
+        {
+            return new Int32Parameter { Guid = guid, DataType = ParameterDataType.Int32, Int32ParamTypeRef = new Int32ParameterType() };
         }
 
         [Test]

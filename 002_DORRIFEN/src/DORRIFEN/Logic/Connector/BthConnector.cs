@@ -13,8 +13,7 @@ using DORRIFEN.Dialogs;
 using DORRIFEN.Logic.Branded;
 using DORRIFEN.Logic.CloudService;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.DataModel.LogicalMaster;
-using Jalvetia.Econ.Core.Logic.XPAHandler.Data;
+using Core.Logic.XPAHandler.Data;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Caching;
 using Jalvetia.Econ.Core.Utilities.Logging;
@@ -251,7 +250,7 @@ namespace DORRIFEN.Logic.Connector
                     try
                     {
                         // On a copy failure ParameterValueData keeps its previous contents.
-                        Core.Logic.XPAHandler.ParameterValueHandler.DuplicateRootModelToContainer(DataModel, out paramDataContainer);
+                        global::Core.Logic.XPAHandler.ParameterValueHandler.DuplicateRootModelToContainer(DataModel, out paramDataContainer);
                     }
                     catch (Exception e)
                     {
@@ -260,7 +259,7 @@ namespace DORRIFEN.Logic.Connector
                         return;
                     }
 
-                    Core.Logic.XPAHandler.ParameterValueHandler.ParameterValueData = paramDataContainer;
+                    global::Core.Logic.XPAHandler.ParameterValueHandler.ParameterValueData = paramDataContainer;
                 }
             }
         }

@@ -533,8 +533,8 @@ namespace DORRIFEN.Logic.Connector
                     if (DataModel != null)
                     {
                         // Mark ParameterValueHandler for remote device session.
-                        Core.Logic.XPAHandler.ParameterValueHandler.DuplicateRootModelToContainer(DataModel, out var valueDataContainer);
-                        Core.Logic.XPAHandler.ParameterValueHandler.ParameterValueData = valueDataContainer;
+                        global::Core.Logic.XPAHandler.ParameterValueHandler.DuplicateRootModelToContainer(DataModel, out var valueDataContainer);
+                        global::Core.Logic.XPAHandler.ParameterValueHandler.ParameterValueData = valueDataContainer;
                     }
 
                     if (CancelConnection.IsCancellationRequested)
@@ -638,7 +638,7 @@ namespace DORRIFEN.Logic.Connector
         }
 
         protected override void
-            ProgrammerStateMachineHandlerOnStateChanged(Core.Logic.ProgrammerAccess.StateInfo stateInfo)
+            ProgrammerStateMachineHandlerOnStateChanged(global::Core.Logic.ProgrammerAccess.StateInfo stateInfo)
         {
             // The handler removes itself, so meta files are reloaded only on the first state
             // change.
