@@ -5,7 +5,10 @@ using System.Windows;
 using DORRIFEN.DataTypes.Interfaces.Composite;
 using DORRIFEN.DataTypes.Interfaces.Dialogs;
 using DORRIFEN.Dialogs;
+using DORRIFEN.Logic;
+using DORRIFEN.Logic.Branded;
 using DORRIFEN.Logic.Composite;
+using DORRIFEN.Models.Settings;
 using DORRIFEN.Utilities.SingleInstance;
 using DORRIFEN.ViewModels.BaseDialog;
 using DORRIFEN.ViewModels.DisclaimerDialog;
@@ -87,6 +90,7 @@ namespace DORRIFEN
 
         protected override void OnExit(ExitEventArgs e)
         {
+            ApplicationStettingsProvider.ApplicationConfigSave();
             SingleInstance.Cleanup();
             base.OnExit(e);
         }
@@ -100,6 +104,11 @@ namespace DORRIFEN
             containerRegistry.RegisterDialog<DisclaimerDialogView, DisclaimerDialogViewModel>("DisclaimerDialogView");
             containerRegistry.RegisterDialog<BaseDialogView, BaseDialogViewModel>("BaseDialogView");
             containerRegistry.RegisterDialogWindow<NotificationDialogWindow>("NotificationDialogWindow");
+
+            // The stored settings are loaded before the shell is built, with the services their
+            // access levels come from.
+            containerRegistry.RegisterInstance(ApplicationStettingsProvider.ApplicationConfigLoad(
+                Container.Resolve<IEventAggregator>(), Container.Resolve<IBrandAccessLevelService>()));
         }
 
         protected override Window CreateShell()

@@ -9,8 +9,8 @@ namespace DORRIFEN.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // A non-enum value counts as EAL_Invalid.
-            var accessLevel = value is EAccessLevel ? (EAccessLevel) value : EAccessLevel.EAL_Invalid;
+            // A non-enum value counts as the lowest level.
+            var accessLevel = value is EAccessLevel ? (EAccessLevel) value : EAccessLevel.EE_AL_USER;
             EAccessLevel neededLevel;
 
             // A failed parse leaves neededLevel at 0, the enum's default value, so a missing or

@@ -19,32 +19,32 @@ namespace DORRIFEN.Converters
                 var val = value as StateInfo;
                 if (val != null)
                 {
-                    if (val.TriggeredState == State.OFFLINE)
+                    if (val.TriggeredState == State.NotReady)
                     {
                         return AppResources.Txt_PrgState_Offline;
                     }
 
-                    if (val.TriggeredState == State.READY)
+                    if (val.TriggeredState == State.Normal)
                     {
                         return AppResources.Txt_PrgState_Ready;
                     }
 
-                    if (val.TriggeredState == State.POWER_CYCLE)
+                    if (val.TriggeredState == State.WaitForPowerCycle)
                     {
                         return AppResources.Txt_PrgState_PowerCycle;
                     }
 
-                    if (val.TriggeredState == State.PROGRAMMING)
+                    if (val.TriggeredState == State.ReadyForSwUpdate)
                     {
                         return AppResources.Txt_PrgState_Programming;
                     }
 
-                    if (val.TriggeredState == State.DRIVE_INHIBIT)
+                    if (val.TriggeredState == State.DriveInhibited)
                     {
                         return AppResources.Txt_PrgState_DriveInhibit;
                     }
 
-                    if (val.TriggeredState == State.OUTPUT_INHIBIT)
+                    if (val.TriggeredState == State.OutputInhibited)
                     {
                         return AppResources.Txt_PrgState_OutputInhibit;
                     }

@@ -5,3 +5,4 @@ using System.Runtime.CompilerServices;
 [assembly: AssemblyVersion("1.0.0.0")]
 [assembly: AssemblyFileVersion("1.0.0.0")]
 [assembly: InternalsVisibleTo("DORRIFEN.Tests")]
+[assembly: InternalsVisibleTo("DORRIFEN.WpfTests")]

@@ -4,7 +4,6 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.econ.Core.Utilities;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.IntegratedChair;
 using DORRIFEN.Logic;
 using System.Collections.Concurrent;
 using DORRIFEN.Core;
@@ -493,7 +492,7 @@ namespace DORRIFEN.Test
         public void GobexBulkRead_IntegerTest()
         {
             // The handler is obtained with null, so no CAN connection is configured for this call.
-            var TestHandler = GobexHandler.GetInstance(null);
+            var TestHandler = GobexHandler.GetInstance((ICanAccess)null);
 
             var TestList = new List<BaseParameter>() { new Int32Parameter()
                 {

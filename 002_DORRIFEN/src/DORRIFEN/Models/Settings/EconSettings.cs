@@ -520,7 +520,7 @@ namespace DORRIFEN.Models.Settings
                 return this._brandAccessLevelService.CurrentAccessLevel;
             }
 
-            private set
+            set
             {
                 // The value is written to the service only on a real change. The notification is
                 // raised either way.
@@ -544,7 +544,7 @@ namespace DORRIFEN.Models.Settings
                 return this._brandAccessLevelService.CurrentMaxAccessLevel;
             }
 
-            private set
+            set
             {
                 if (this._brandAccessLevelService.CurrentMaxAccessLevel != value)
                 {

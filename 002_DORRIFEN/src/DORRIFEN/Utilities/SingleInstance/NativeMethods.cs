@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Security;
 using Jalvetia.Econ.Core.Utilities.Logging;
+using Microsoft.Shell;
 
 namespace DORRIFEN.Utilities.SingleInstance
 {

@@ -29,6 +29,7 @@ namespace Jalvetia.Econ.Core.Utilities.Logging
 
         public void Trace<T>(T value) => Write("TRACE", null, value);
         public void Trace(string message, params object[] args) => Write("TRACE", null, message, args);
+        public void Trace(Exception exception, string message, params object[] args) => Write("TRACE", exception, message, args);
         public void Debug<T>(T value) => Write("DEBUG", null, value);
         public void Debug(string message, params object[] args) => Write("DEBUG", null, message, args);
         public void Info<T>(T value) => Write("INFO", null, value);
