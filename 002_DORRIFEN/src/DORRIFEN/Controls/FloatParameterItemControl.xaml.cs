@@ -8,7 +8,7 @@ using System.Windows.Threading;
 using DORRIFEN.Controls.Interface;
 using DORRIFEN.ViewModels.Parameter;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.Extensions.Parameter;
+using DORRIFEN.Extensions.Parameter;
 using Jalvetia.econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using System.Collections.Generic;

@@ -7,6 +7,7 @@ using System.Windows.Media;
 using DORRIFEN.Logic;
 using System.Windows.Media.Animation;
 using DORRIFEN.Controls.DataModel;
+using SubmenuItemModel = DORRIFEN.Controls.DataModel.SideMenuItemModel;
 using Jalvetia.Econ.Core.DataModel;
 
 namespace DORRIFEN.Controls

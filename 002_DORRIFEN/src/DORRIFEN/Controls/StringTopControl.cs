@@ -10,7 +10,6 @@ using System.Windows.Media;
 using DORRIFEN.Controls.Commands;
 using DORRIFEN.Controls.Interface;
 using DORRIFEN.DataTypes;
-using DORRIFEN.Services.Interface;
 using DORRIFEN.ViewModels.Parameter;
 using Jalvetia.Econ.Core.DataModel;
 

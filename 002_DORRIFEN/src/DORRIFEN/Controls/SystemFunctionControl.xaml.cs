@@ -5,7 +5,7 @@ using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.Logic.XPAHandler.Data;
+using Core.Logic.XPAHandler.Data;
 using jalvetia.x1menutree.v00;
 using jalvetia.systemfunctions;
 using DORRIFEN.Controls.Interface;

@@ -10,6 +10,7 @@ using jalvetia.x1menutree.v00;
 using DORRIFEN.Logic;
 using System.Collections.ObjectModel;
 using DORRIFEN.Controls.DataModel;
+using SubmenuItemModel = DORRIFEN.Controls.DataModel.SideMenuItemModel;
 using jalvetia.parameterdb.v00;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using DORRIFEN.Controls.DataModel;
+using SubmenuItemModel = DORRIFEN.Controls.DataModel.SideMenuItemModel;
 
 namespace DORRIFEN.Controls.CustomWpf
 {

@@ -4,7 +4,6 @@ namespace DORRIFEN.Models.ErrorLog
     using System.Windows;
     using DORRIFEN.ViewModels;
     using DORRIFEN.Controls.DataModel.Text;
-    using DORRIFEN.Data;
     using Prism.Commands;
     using Prism.Events;
     using Jalvetia.Econ.Core.Utilities;

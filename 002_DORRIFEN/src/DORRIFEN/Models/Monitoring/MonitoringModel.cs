@@ -416,7 +416,7 @@ namespace DORRIFEN.Models.Monitoring
                                             // through the same decoder the device path uses.
                                             string strValue = paramValue.GetValue(paramMonitorValue.CANDataType,
                                                 paramMonitorValue.conversationFactor, paramDataBits,
-                                                (uint)paramDataBits.Length, id);
+                                                (uint)paramDataBits.Length);
 
                                             values.Add(id, strValue);
                                         }

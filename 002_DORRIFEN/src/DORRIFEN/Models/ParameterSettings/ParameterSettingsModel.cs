@@ -1,6 +1,6 @@
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00.Logic;
-using Jalvetia.Econ.Core.Logic.XPAHandler.Data;
+using Core.Logic.XPAHandler.Data;
 using Jalvetia.Drarodex.Output;
 using jalvetia.x1menutree.v00;
 using DORRIFEN.Logic;

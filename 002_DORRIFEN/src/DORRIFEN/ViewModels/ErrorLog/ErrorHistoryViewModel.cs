@@ -1,6 +1,6 @@
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic.ExceptionHandler;
-using Jalvetia.Econ.Core.Logic.XPAHandler.Data;
+using Core.Logic.XPAHandler.Data;
 using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.Drarodex.Output;
 using jalvetia.ex1.logicalMaster.errorHandling;

@@ -19,13 +19,13 @@ using DORRIFEN.Models.Monitoring;
 using Microsoft.Win32;
 using Prism.Commands;
 using DORRIFEN.Controls.SideMenu;
-using RelayCommand=DORRIFEN.Logic.RelayCommand;
 using MonitorModelEntry = Jalvetia.Econ.Core.DataModel.MonitorModelEntry;
 using MonitorModelParam = Jalvetia.Econ.Core.DataModel.MonitorModelParam;
 using MonitorModelNode = Jalvetia.Econ.Core.DataModel.MonitorModelNode;
 using Prism.Events;
 using jalvetia.x1menutree.v00;
 using DORRIFEN.ViewModels.Main;
+using DORRIFEN.Views.Monitoring;
 
 namespace DORRIFEN.ViewModels.Monitoring
 {

@@ -8,7 +8,7 @@ using DORRIFEN.Controls.Interface;
 using DORRIFEN.DataTypes.Enums;
 using DORRIFEN.DataTypes.Enums.Dialogs;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.Extensions.Parameter;
+using DORRIFEN.Extensions.Parameter;
 using Jalvetia.econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
@@ -160,7 +160,7 @@ namespace DORRIFEN.ViewModels.Parameter
                     var intValue = 0;
                     try
                     {
-                        intValue = value.ConvertToNumber<int>(intP);
+                        intValue = (int)value.ConvertToNumber(intP);
                     }
                     catch (Exception e)
                     {
@@ -200,7 +200,7 @@ namespace DORRIFEN.ViewModels.Parameter
                     var floatValue = 0.0;
                     try
                     {
-                        floatValue = value.ConvertToNumber<float>(parameter);
+                        floatValue = (float)value.ConvertToNumber(parameter);
                     }
                     catch (Exception e)
                     {

@@ -53,6 +53,11 @@ namespace Jalvetia.Econ.Core.DataModel
         // set from language store at time of first ActLang* access(see below)
         public string[] ActLangs { get; set; }
 
+        /// <summary>
+        /// The display names of the enumerators in the current language (ActLangEtors)
+        /// </summary>
+        public string[] DisplayNames => ActLangEtors;
+
         internal SystemLanguageStorage TextContainer { get; set; }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace Jalvetia.Econ.Core.DataModel
         /// <summary>
         /// True if searchItem occurs in text; a null text or search item never matches
         /// </summary>
-        public static bool ContainSubstring(string text, string searchItem, bool matchCase)
+        public static bool ContainSubstring(string text, string searchItem, bool matchCase = false)
         {
             if (text == null || searchItem == null)
             {
