@@ -1,5 +1,6 @@
 using DORRIFEN.Dialogs.Input;
 using DORRIFEN.Logic;
+using Jalvetia.Econ.Core.Logic;
 using DORRIFEN.ViewModels;
 using System.Collections.ObjectModel;
 

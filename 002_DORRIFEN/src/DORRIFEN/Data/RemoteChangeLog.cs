@@ -21,7 +21,7 @@ namespace DORRIFEN.Data
         /// <summary>
         /// UserId is not copied from the change log data and stays zero.
         /// </summary>
-        public RemoteChangeLog(ChangeLogData data)
+        public RemoteChangeLog(Jalvetia.Econ.Core.Comm.RemoteAccess.ChangeLogData data)
         {
             Timestamp = data.Timestamp;
             OldValue = data.OldValue;

@@ -10,7 +10,6 @@ using Jalvetia.Econ.Core.Logic.RemoteControl;
 using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.RemoteControl;
 using Prism.Services.Dialogs;
-using Jalvetia.Econ.Core.Utilities.Extensions;
 using DORRIFEN.Dialogs;
 using DORRIFEN.Dialogs.Input;
 using Jalvetia.Econ.Core.Logic;

@@ -13,7 +13,7 @@ namespace DORRIFEN.Models.AccessLog
     /// Row model for one access-log entry; it keeps a combined tooltip in step with the user fields
     /// it is built from.
     /// </summary>
-    public class AccessLogData : BaseViewModel
+    public class AccessLogData : ViewModels.BaseViewModel
     {
         #region Fields
 

@@ -19,7 +19,7 @@ namespace DORRIFEN.Models.AccessLog
     /// Backs the access-log and change-log views; each list is shown through a ListCollectionView
     /// wrapped around its collection.
     /// </summary>
-    public class AccessLogDataContext : BaseViewModel
+    public class AccessLogDataContext : ViewModels.BaseViewModel
     {
         #region Fields
 

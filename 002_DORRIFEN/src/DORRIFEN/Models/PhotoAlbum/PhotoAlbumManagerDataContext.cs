@@ -1,6 +1,7 @@
 using Prism.Mvvm;
 using System.Collections.ObjectModel;
 using DORRIFEN.Logic;
+using Jalvetia.Econ.Core.Logic;
 
 namespace DORRIFEN.Models.PhotoAlbum
 {
