@@ -218,9 +218,9 @@ namespace DORRIFEN.Logic
         /// <returns></returns>
         private bool Command(BatteryCommandType aParameter)
         {
-            // setIdle is not handled and reports false. Every other command is dispatched and
+            // DoNothing is not handled and reports false. Every other command is dispatched and
             // reports true, before any write completes.
-            if (aParameter == BatteryCommandType.setIdle)
+            if (aParameter == BatteryCommandType.DoNothing)
             {
                 return false;
             }
@@ -237,7 +237,7 @@ namespace DORRIFEN.Logic
         {
             // The write outcome is shown to the user, but both success and failure use the
             // Information message type.
-            if (aCommandType == BatteryCommandType.setReset)
+            if (aCommandType == BatteryCommandType.SetReset)
             {
                 SystemWritingResponse lResultResponse = await WriteResetBatteryStatistic();
                 if (lResultResponse == SystemWritingResponse.Ok)

@@ -159,7 +159,7 @@ namespace DORRIFEN.Logic
             var fileList = new XpaFileList();
             fileList.xpaFileInfoList.AddRange(fList);
             fileList.maxNumberOfEntries = _maxNumFiles;
-            fileList.magic = XpaFileListMagic.XpaListFileMagicValue2;
+            fileList.magic = XpaFileListMagic.CURRENT;
 
             var ms = new MemoryStream();
             try

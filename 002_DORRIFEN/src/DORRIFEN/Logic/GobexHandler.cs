@@ -1641,7 +1641,7 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
     /// <param name="listPath">The list path.</param>
     /// <param name="progress">The progress.</param>
     /// <returns>Task&lt;System.Byte[]&gt;.</returns>
-    public Task<byte[]> ReadFileAsync(string listPath, EventHandler<int>? progress, bool useCaching)
+    public Task<byte[]> ReadFileAsync(string listPath, EventHandler<int>? progress = null, bool useCaching = false)
     {
         if (_sdoSession != null && _canAccess != null)
         {
@@ -1837,7 +1837,7 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
     /// <param name="xfwListData">The xfw list data.</param>
     /// <param name="progress">The progress.</param>
     /// <returns>Task&lt;bool&gt;.</returns>
-    public Task<bool> WriteFileAsync(string listPath, byte[] xfwListData, EventHandler<int>? progress)
+    public Task<bool> WriteFileAsync(string listPath, byte[] xfwListData, EventHandler<int>? progress = null)
     {
         if (_sdoSession != null && _canAccess != null)
         {

@@ -111,7 +111,7 @@ namespace DORRIFEN.Logic
 
         private bool Command(PhotoAlbumManagerControlCommandTyps parameter)
         {
-            if (parameter == PhotoAlbumManagerControlCommandTyps.None)
+            if (parameter == PhotoAlbumManagerControlCommandTyps.DoNothing)
             {
                 return false;
             }

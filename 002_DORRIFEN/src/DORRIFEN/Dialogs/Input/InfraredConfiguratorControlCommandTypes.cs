@@ -89,5 +89,10 @@ namespace DORRIFEN.Dialogs.Input
         /// Preview for function remote
         /// </summary>
         FunctionRemote,
+
+        /// <summary>
+        /// Close the configurator
+        /// </summary>
+        Close,
     }
 }

@@ -206,7 +206,7 @@ namespace DORRIFEN.ViewModels.BatteryStatistics
         /// </summary>
         private bool Command(BatteryCommandType parameter)
         {
-            if (parameter == BatteryCommandType.NoCommand)
+            if (parameter == BatteryCommandType.DoNothing)
             {
                 return false;
             }

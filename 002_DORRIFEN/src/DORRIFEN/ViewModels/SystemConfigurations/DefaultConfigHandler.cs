@@ -199,7 +199,7 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
             fileList.maxNumberOfEntries = MaxNumFiles;
             // The magic value is set on every write, so the device receives a file carrying the
             // expected marker.
-            fileList.magic = XpaFileListMagic.XPA_FILE_LIST_MAGIC;
+            fileList.magic = XpaFileListMagic.CURRENT;
             // Serialize writes from position 0 and WriteListFile uses ToArray, so the stream does
             // not need rewinding.
             var ms = new MemoryStream();
@@ -249,7 +249,7 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
 
             if (result)
             {
-                var progress = new Progress {Owner = Application.Current.MainWindow};
+                var progress = new Dialogs.Progress {Owner = Application.Current.MainWindow};
                 progress.IsIndeterminate = false;
                 // The main window stays disabled while the transfer runs. The finally block turns
                 // it back on even when WriteFileAsync throws.
@@ -264,7 +264,7 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
                         {
                             // The progress callback can run off the UI thread, so the dialog is
                             // updated through its Dispatcher.
-                            progress.Dispatcher.Invoke(() => { progress.CurrentProgress = i; });
+                            progress.Dispatcher.Invoke(() => { progress.CurentProgress = i; });
                         });
                 }
                 catch (Exception ex)
@@ -318,7 +318,7 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
                 return false;
             }
 
-            var progress = new Progress {Owner = Application.Current.MainWindow};
+            var progress = new Dialogs.Progress {Owner = Application.Current.MainWindow};
             Application.Current.MainWindow.IsEnabled = false;
             progress.StatusText.Text = AppResources.DefSet_DownloadProgress;
             progress.IsIndeterminate = true;
