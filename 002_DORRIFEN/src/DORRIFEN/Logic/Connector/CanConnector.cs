@@ -32,7 +32,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
-using Jalvetia.Econ.Core.Logic.ProgrammerAccess;
+using Core.Logic.ProgrammerAccess;
 using Jalvetia.Econ.Core.Utilities.Caching;
 using DORRIFEN.Dialogs;
 

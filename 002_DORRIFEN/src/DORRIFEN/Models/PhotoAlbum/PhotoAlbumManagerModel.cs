@@ -8,6 +8,7 @@ using Jalvetia.Econ.Logic;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Logic;
 using Core.Logic.XPAHandler;
+using Core.Logic.XpaHandler;
 using Core.Logic.XPAHandler.Data;
 using belviVel;
 using Prism.Services.Dialogs;

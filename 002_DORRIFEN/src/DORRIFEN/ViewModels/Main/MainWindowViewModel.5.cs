@@ -14,7 +14,7 @@ using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Logic.CloudClient;
 using Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00.Logic;
-using Jalvetia.Econ.Core.Logic.ProgrammerAccess;
+using Core.Logic.ProgrammerAccess;
 using Core.Logic.XPAHandler;
 using Core.Logic.XPAHandler.Data;
 using Core.Logic.XPAHandler.Logic;

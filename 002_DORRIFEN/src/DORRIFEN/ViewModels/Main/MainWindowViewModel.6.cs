@@ -11,7 +11,7 @@ using Jalvetia.Econ.Core.Comm.RemoteAccess.Client;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Logic.CloudClient;
-using Jalvetia.Econ.Core.Logic.ProgrammerAccess;
+using Core.Logic.ProgrammerAccess;
 using Jalvetia.Econ.Core.ModelsAndServices.Comm.RemoteAccess;
 using Core.Logic.XPAHandler.Data;
 using Jalvetia.Econ.Core.Utilities.Caching;
@@ -39,7 +39,7 @@ using Prism.Services.Dialogs;
 using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.Drarodex.Output;
 using HandlerException = jalvetia.ex1.logicalMaster.errorHandling.Exception;
-using ProgState = Jalvetia.Econ.Core.Logic.ProgrammerAccess.State;
+using ProgState = Core.Logic.ProgrammerAccess.State;
 
 namespace DORRIFEN.ViewModels.Main
 {
