@@ -42,6 +42,11 @@ namespace RemoteParty
 
         public event EventHandler<FileData> MediaFileReceived;
 
+        /// <summary>
+        /// The language of the chair-side program (an ELanguage value), sent on connect.
+        /// </summary>
+        public uint Language { get; set; }
+
         public UserInfo User { get; set; } = new UserInfo { UserId = "0", AccessLevel = "Service", Name = "Chair" };
 
         /// <summary>
@@ -103,7 +108,7 @@ namespace RemoteParty
                 switch (type)
                 {
                     case "Connect":
-                        Serializer.Serialize(output, new RemoteSettings { ProtocolVersion = ProtocolVersion });
+                        Serializer.Serialize(output, new RemoteSettings { ProtocolVersion = ProtocolVersion, Language = Language });
                         break;
                     case "Authenticate":
                         writer.Write((int)AuthenticationResult.successful);

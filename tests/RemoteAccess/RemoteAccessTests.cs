@@ -89,8 +89,10 @@ namespace DORRIFEN.Tests.RemoteAccess
             {
                 chair.Values[0x80CD0001] = BitConverter.GetBytes(1234);
                 chair.Values[0x80CD0002] = BitConverter.GetBytes(-5);
+                chair.Language = (uint)Jalvetia.Drarodex.Output.ELanguage.EE_LANGUAGE_DEUTSCH;
                 client.OpenChannel(broker, channelName, "secret");
                 Assert.AreEqual(ConnectError.Ok, client.ConnectAsync().Result);
+                Assert.AreEqual(Jalvetia.Drarodex.Output.ELanguage.EE_LANGUAGE_DEUTSCH, client.EconRLanguage);
 
                 var param = NewInt32(0x80CD0001);
                 Assert.AreEqual(1234, ((Int32Parameter)client.DoReadGobexValue(param, 5000)).ActualValue);

@@ -42,7 +42,7 @@ using DORRIFEN.Utilities;
 ///   This class handles all the functionalities concerning reading and writing parameter values. It uses an instance of
 ///   the CanAccess class to provide its functionality.
 /// </summary>
-public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexHandler
+public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexHandler, global::Core.Logic.ProgrammerAuthentication.IAuthenticationAccess
 {
     /// <summary>
     /// Maximum number of parameters transferred in one bulk request.
@@ -2644,6 +2644,21 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
         }
 
         return ret;
+    }
+
+    /// <summary>
+    /// Completion of a write made for the user authentication; true when written.
+    /// </summary>
+    public event EventHandler<bool>? OnWriteParamCompleted;
+
+    public BaseParameter ReadParameterValue(BaseParameter aParam)
+    {
+        return DoReadGobexValue(aParam)!;
+    }
+
+    public void WriteParameterValue(BaseParameter aParam)
+    {
+        DoWriteGobexValue(aParam, (sender, success) => OnWriteParamCompleted?.Invoke(this, success));
     }
 
     public bool IsAlive()

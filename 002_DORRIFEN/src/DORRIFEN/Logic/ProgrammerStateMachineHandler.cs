@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Core.Logic.ProgrammerAccess;
 using DORRIFEN.Communication.CanAccess;
+using DORRIFEN.Communication.RemoteAccess;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.DataModel;
 
@@ -98,6 +99,15 @@ namespace DORRIFEN.Logic
         public static ProgrammerStateMachineHandler CreateHandler(CanProxy proxy)
         {
             return Create(proxy.Interface);
+        }
+
+        /// <summary>
+        /// Creates the handler of a remote connection, reading and setting the state through the
+        /// remote client.
+        /// </summary>
+        public static ProgrammerStateMachineHandler CreateHandler(RemoteProxy proxy)
+        {
+            return Create(new ProgrammersStatemachineRemoteDeviceAccess(proxy.Gobex));
         }
 
         /// <summary>

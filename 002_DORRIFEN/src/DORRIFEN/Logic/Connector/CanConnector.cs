@@ -33,6 +33,7 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
 using Core.Logic.ProgrammerAccess;
+using Core.Logic.WebUpdater;
 using Jalvetia.Econ.Core.Utilities.Caching;
 using DORRIFEN.Dialogs;
 

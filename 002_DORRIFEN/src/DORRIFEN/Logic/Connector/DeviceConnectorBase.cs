@@ -216,6 +216,7 @@ namespace DORRIFEN.Logic.Connector
             ProgrammerStateMachineHandler = proxy switch
             {
                 Communication.CanAccess.CanProxy can => ProgrammerStateMachineHandler.CreateHandler(can),
+                Communication.RemoteAccess.RemoteProxy remote => ProgrammerStateMachineHandler.CreateHandler(remote),
                 _ => ProgrammerStateMachineHandler.GetInstance()
             };
             if (ProgrammerStateMachineHandler == null)

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using DORRIFEN.DataTypes.Enums.Dialogs;
-using DORRIFEN.Dialogs.ProgressDialog;
+using DORRIFEN.Dialogs;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
@@ -280,9 +280,9 @@ namespace DORRIFEN.Logic.Connector
 
             // The revision is fixed at 0 so comparisons with the bounds below depend only on
             // major, minor and release.
-            var curVersion = new Version(logMastDev.MainApplicationSwVersion.Major,
-                logMastDev.MainApplicationSwVersion.Minor,
-                logMastDev.MainApplicationSwVersion.Release,
+            var curVersion = new Version((int)logMastDev.MainApplicationSwVersion.Major,
+                (int)logMastDev.MainApplicationSwVersion.Minor,
+                (int)logMastDev.MainApplicationSwVersion.Release,
                 0);
 
             // now check which zip to use

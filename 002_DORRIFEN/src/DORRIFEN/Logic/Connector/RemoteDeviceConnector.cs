@@ -389,7 +389,7 @@ namespace DORRIFEN.Logic.Connector
             // host. The channel is opened only when that check passes.
             var alias = rabbitMqUri.GetAlias();
             var verified = CertificateTools.CheckMessageBrokerCertificate(
-                App.ResolveInstance<IBrandAccessLevelService>().CurrentProcess.WebUpdateUri(),
+                new Uri(App.ResolveInstance<IBrandAccessLevelService>().CurrentProcess.WebUpdateUri()),
                 new Uri($"https://{alias}"));
 
             try
@@ -521,7 +521,7 @@ namespace DORRIFEN.Logic.Connector
 
                     // Parameter values must be loaded before the strings and the value container
                     // copy below.
-                    DeviceAccess.Gobex.DoLoadAllGobexValues(DataModel);
+                    DeviceAccess.Gobex.DoLoadAllGobexValues(DataModel, null, null);
 
                     if (CancelConnection.IsCancellationRequested)
                         return;

@@ -217,6 +217,13 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess {
 
         private bool ShouldSerializeFileChunkSize() { return FileChunkSizeSpecified; }
         private void ResetFileChunkSize() { FileChunkSizeSpecified = false; }
+
+        /// <summary>
+        /// The language the remote party's program runs in (an ELanguage value); zero when not sent.
+        /// </summary>
+        [ProtoMember(3, IsRequired = false, Name = @"Language")]
+        public uint Language { get; set; }
+
         private ProtoBuf.IExtension extensionObject;
 
         IExtension ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)

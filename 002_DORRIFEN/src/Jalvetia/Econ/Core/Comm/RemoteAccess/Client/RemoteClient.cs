@@ -50,6 +50,11 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
 
         public int ServerProtocolVersion { get; private set; }
 
+        /// <summary>
+        /// The language of the remote party's program, as it sent it on connect.
+        /// </summary>
+        public Jalvetia.Drarodex.Output.ELanguage EconRLanguage { get; private set; }
+
         public void OpenChannel(Uri uri, string channelName, string sharedSecret)
         {
             messageHandler.OpenChannel(uri, channelName, sharedSecret);
@@ -67,7 +72,9 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
                     return ConnectError.ConnectFailed;
                 if (response.Length == 0)
                     return ConnectError.WrongChannelOrKey;
-                ServerProtocolVersion = Serializer.Deserialize<RemoteSettings>(new MemoryStream(response)).ProtocolVersion;
+                var remoteSettings = Serializer.Deserialize<RemoteSettings>(new MemoryStream(response));
+                ServerProtocolVersion = remoteSettings.ProtocolVersion;
+                EconRLanguage = (Jalvetia.Drarodex.Output.ELanguage)remoteSettings.Language;
                 return ConnectError.Ok;
             });
         }
