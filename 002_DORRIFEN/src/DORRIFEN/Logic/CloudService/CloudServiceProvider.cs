@@ -44,7 +44,7 @@ namespace DORRIFEN.Logic.CloudService
     {
         #region Constants
 
-        public const EAccessLevel DefaultAccessLevel = EAccessLevel.IHandthruButton;
+        public const EAccessLevel DefaultAccessLevel = EAccessLevel.EE_AL_USER;
 
         /// <summary>
         /// User id given to the synthetic account created by UserLogin when no credentials are
@@ -340,13 +340,13 @@ namespace DORRIFEN.Logic.CloudService
 
                     if (featureValues.Contains(item))
                     {
-                        feature.ReadAccessLevel = EAccessLevel.IHandthruButton;
-                        feature.WriteAccessLevel = EAccessLevel.IHandthruButton;
+                        feature.ReadAccessLevel = EAccessLevel.EE_AL_USER;
+                        feature.WriteAccessLevel = EAccessLevel.EE_AL_USER;
                     }
                     else
                     {
-                        feature.ReadAccessLevel = EAccessLevel.TestAndSettings;
-                        feature.WriteAccessLevel = EAccessLevel.TestAndSettings;
+                        feature.ReadAccessLevel = EAccessLevel.EE_AL_SERVICE;
+                        feature.WriteAccessLevel = EAccessLevel.EE_AL_SERVICE;
                     }
 
                     featureAccessResponse.FeatureAccess.Add(feature);
@@ -461,7 +461,7 @@ namespace DORRIFEN.Logic.CloudService
         private bool AddNewDomain(uint brandId)
         {
             if (!EconConditional.IsOemMode && CurrentUserDetails.Access.Any(access => access.IsGenericJalvetiaAccess() && 
-                                                                                      access.AccessLevel >= EAccessLevel.Jalvetia && 
+                                                                                      access.AccessLevel >= EAccessLevel.EE_AL_FACTORY && 
                                                                                       access.IsValid()))
             {
                 // FirstOrDefault may pick a different generic entry than the one that passed the
@@ -605,7 +605,7 @@ namespace DORRIFEN.Logic.CloudService
             // A PIN can be remembered only for users with TestAndSettings access outside OEM mode,
             // and only if they confirm. The dialog result is stored as the automatic-login flag
             // read by CanCloudAutomaticLogin.
-            if (userDetails.Access.Any(access => access.AccessLevel.Equals(EAccessLevel.TestAndSettings)) &&
+            if (userDetails.Access.Any(access => access.AccessLevel.Equals(EAccessLevel.EE_AL_SERVICE)) &&
                 !EconConditional.IsOemMode)
             {
                 _notificationDialogService.ShowNotificationDialog(NotificationType.Confirmation, AppResources.MsgSaveUserLogin, NotificationDialogButton.YesNo, rt =>

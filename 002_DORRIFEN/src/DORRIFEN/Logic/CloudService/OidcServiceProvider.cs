@@ -219,7 +219,7 @@ namespace DORRIFEN.Logic.CloudService
                 var accessResource = "/";
                 // With no level and no resource the "pro" resource is requested. For example,
                 // domain code D gives "/pro?domainCode=D".
-                if (access.AccessLevel == EAccessLevel.None && access.FeatureAccessResource == FeatureAccessResource.None) {
+                if (access.AccessLevel == EAccessLevel.EE_AL_USER && access.FeatureAccessResource == FeatureAccessResource.None) {
                     accessResource = $"{accessResource}pro?domainCode={access.DomainCode}";
                     if (access.LicenseExpiration == null) {
                         // The missing expiry is set to the revalidate period plus one day from

@@ -112,8 +112,8 @@ namespace DORRIFEN.Logic.CloudService
                         bool correctAccessLevel = false;
                         foreach (CloudUserAccess access in userAuthenticationChangedEventArgs.UserDetails.Access)
                         {
-                            if ((access.IsGenericJalvetiaAccess() && access.AccessLevel >= EAccessLevel.FreeDeveloper) ||
-                                access.IsPrideDomain() && access.AccessLevel >= EAccessLevel.FreeDeveloper)
+                            if ((access.IsGenericJalvetiaAccess() && access.AccessLevel >= EAccessLevel.EE_AL_DEVELOPER) ||
+                                access.IsPrideDomain() && access.AccessLevel >= EAccessLevel.EE_AL_DEVELOPER)
                             {
                                 correctAccessLevel = true;
                             }
