@@ -4,7 +4,7 @@ namespace prineNia
   /// Settings every seat function carries: its function id, the user's name for it, timeout and display flags.
   /// </summary>
   [global::ProtoBuf.ProtoContract(Name=@"SeatFunctionCommon")]
-  public class SeatFunctionCommon : global::ProtoBuf.IExtensible
+  public partial class SeatFunctionCommon : global::ProtoBuf.IExtensible
   {
     private uint? _functionId;
     [global::ProtoBuf.ProtoMember(1, IsRequired = false, Name=@"functionId", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]

@@ -23,6 +23,15 @@ namespace prineNia
         /// </summary>
         private uint _ActualValue;
 
+        /// <summary>
+        /// Paramtype seen as the enum parameter type it must be for the selection.
+        /// </summary>
+        public EnumParameterType EnumParamTypeRef
+        {
+            get { return Paramtype as EnumParameterType; }
+            set { Paramtype = value; }
+        }
+
         public uint ActualValue
         {
             get { return _ActualValue; }

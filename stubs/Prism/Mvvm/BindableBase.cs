@@ -32,6 +32,11 @@ namespace Prism.Mvvm
             OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
         }
 
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
+        }
+
         protected virtual void OnPropertyChanged(PropertyChangedEventArgs args)
         {
             PropertyChanged?.Invoke(this, args);

@@ -27,8 +27,6 @@ namespace DORRIFEN.Converters
             // A value of any other type becomes null here, and every condition below then passes
             // on as null.
             var result = value as InclinationConditionRestrictionData;
-            // This instance is created on each call but never used in the conversion.
-            var targetConverter = new SeatTargetConverter();
             var actuatorAngleCondition = result?.Condition?.ActuatorAngleCondition;
             var inclinationCondition = result?.Condition?.InclinationCondition;
             // All three conditions and the restriction conditions go to the text builder, which

@@ -11,6 +11,7 @@ using Jalvetia.Econ.Core.DataModel.Mio;
 using jalvetia.x1meta;
 using belviVel;
 using DORRIFEN.Utilities;
+using DORRIFEN.Views.ESM;
 
 namespace DORRIFEN.Dialogs.ESM
 {

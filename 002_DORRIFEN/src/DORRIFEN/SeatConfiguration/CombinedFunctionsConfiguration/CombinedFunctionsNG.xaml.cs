@@ -72,7 +72,7 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
         /// Runs before the item is removed, so a count of 1 means the list is about to become empty
         /// and the button must reappear.
         /// </summary>
-        private void CombinedFunctionObjectView_OnRemoveCombinedFunction(object sender, Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.CombinedFunctionsData e)
+        private void CombinedFunctionObjectView_OnRemoveCombinedFunction(object sender, CombinedFunctionsData e)
         {
 	        int count = 0;
 	        // Throws if ItemsSource is null; this relies on a bound list while an item view
@@ -100,12 +100,12 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
             OnAddCombinedFunction();
         }
 
-        private void CombinedFunctionObjectView_OnAddReferenceFunction(object sender, Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.CombinedFunctionsData e)
+        private void CombinedFunctionObjectView_OnAddReferenceFunction(object sender, CombinedFunctionsData e)
         {
             OnAddReferenceFunction(sender, e);
         }
 
-        private void CombinedFunctionObjectView_OnRemoveReferenceFunction(object sender, Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.FunctionReferenceData e)
+        private void CombinedFunctionObjectView_OnRemoveReferenceFunction(object sender, FunctionReferenceData e)
         {
             OnRemoveReferenceFunction(e);
         }
@@ -117,27 +117,27 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
             handler?.Invoke(this, EventArgs.Empty);
         }
 
-        public event EventHandler<Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.CombinedFunctionsData> RemoveCombinedFunction;
-        protected virtual void OnRemoveCombinedFunction(Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.CombinedFunctionsData e)
+        public event EventHandler<CombinedFunctionsData> RemoveCombinedFunction;
+        protected virtual void OnRemoveCombinedFunction(CombinedFunctionsData e)
         {
-            EventHandler<Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.CombinedFunctionsData> handler = RemoveCombinedFunction;
+            EventHandler<CombinedFunctionsData> handler = RemoveCombinedFunction;
             handler?.Invoke(this, e);
         }
 
-        public event EventHandler<Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.CombinedFunctionsData> AddReferenceFunction;
+        public event EventHandler<CombinedFunctionsData> AddReferenceFunction;
         /// <summary>
         /// Passes on the original sender rather than this control, unlike the other raisers here.
         /// </summary>
-        protected virtual void OnAddReferenceFunction(object sender, Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.CombinedFunctionsData e)
+        protected virtual void OnAddReferenceFunction(object sender, CombinedFunctionsData e)
         {
-            EventHandler<Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.CombinedFunctionsData> handler = AddReferenceFunction;
+            EventHandler<CombinedFunctionsData> handler = AddReferenceFunction;
             handler?.Invoke(sender, e);
         }
 
-        public event EventHandler<Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.FunctionReferenceData> RemoveReferenceFunction;
-        protected virtual void OnRemoveReferenceFunction(Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.FunctionReferenceData e)
+        public event EventHandler<FunctionReferenceData> RemoveReferenceFunction;
+        protected virtual void OnRemoveReferenceFunction(FunctionReferenceData e)
         {
-            EventHandler<Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.FunctionReferenceData> handler = RemoveReferenceFunction;
+            EventHandler<FunctionReferenceData> handler = RemoveReferenceFunction;
             handler?.Invoke(this, e);
         }
 

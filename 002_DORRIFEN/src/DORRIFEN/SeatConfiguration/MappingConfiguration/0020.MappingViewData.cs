@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.DataModel.SeatConfiguration;
-using Jalvetia.Econ.Core.DataModel.SeatConfiguration.MountingData;
 using prineNia;
 
 namespace DORRIFEN.SeatConfiguration.MappingConfiguration

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.DataModel.SeatConfiguration;
-using Jalvetia.Econ.Core.DataModel.SeatConfiguration.MountingData;
 
 namespace DORRIFEN.SeatConfiguration.MappingConfiguration
 {

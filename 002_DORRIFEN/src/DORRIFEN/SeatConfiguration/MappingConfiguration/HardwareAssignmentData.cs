@@ -1,4 +1,3 @@
-using Jalvetia.Econ.Core.DataModel.SeatConfiguration.MountingData;
 using prineNia;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

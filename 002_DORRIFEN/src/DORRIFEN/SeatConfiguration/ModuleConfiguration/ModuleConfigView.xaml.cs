@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using ch.jalvetia.econ.Resx;
 using prineNia;
-using Jalvetia.Econ.Core.DataModel.MasterConfigurationManager;
 
 namespace DORRIFEN.SeatConfiguration.ModuleConfiguration
 {
@@ -65,7 +64,7 @@ namespace DORRIFEN.SeatConfiguration.ModuleConfiguration
 				    uint moduleId;
 				    // The return value is ignored; when the name is not found, moduleId stays 0
 				    // and the module is added with type id 0.
-				    Jalvetia.Econ.Core.DataModel.SeatConfig.Dependencies.ModulNames.TryGetValue(moduleConfig, out moduleId);
+				    Jalvetia.Econ.Core.DataModel.SeatConfiguration.Dependencies.ModulNames.TryGetValue(moduleConfig, out moduleId);
 
 				    Module newModule = new Module
 				    {

@@ -11,6 +11,7 @@ using Jalvetia.Econ.Resource.Localization;
 namespace DORRIFEN.SeatConfiguration.Restrictions
 {
     using EndswitchBinding = prineNia.EndswitchBinding;
+    using Condition = prineNia.Condition;
 
     /// <summary>
     /// Wraps one Condition for the restriction editor and exposes exactly one typed condition

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Jalvetia.Econ.Core.DataModel.SeatConfiguration;
+using prineNia;
 
 namespace DORRIFEN.SeatConfiguration.Restrictions
 {

@@ -50,6 +50,33 @@ namespace Jalvetia.Econ.Core.DataModel
         // this is the language dependent name of the enum value
         public List<uint> EtorDispNameGuids { get; set; }
 
+        /// <summary>
+        /// The enumerators offered for selection (a subset of EnumeratorValues).
+        /// </summary>
+        public List<uint> FilteredEnumeratorValues { get; } = new List<uint>();
+
+        /// <summary>
+        /// The current-language names of the offered enumerators, in the order of
+        /// FilteredEnumeratorValues.
+        /// </summary>
+        public string[] DisplayNames
+        {
+            get
+            {
+                var names = ActLangEtors;
+                return FilteredEnumeratorValues.Select(value => EnumeratorValues.IndexOf(value))
+                    .Select(index => names != null && index >= 0 && index < names.Length ? names[index] : string.Empty).ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Position of an enumerator in FilteredEnumeratorValues (and DisplayNames); -1 when not offered.
+        /// </summary>
+        public int FindIndexByEnumeratorValue(uint value)
+        {
+            return FilteredEnumeratorValues.IndexOf(value);
+        }
+
         // set from language store at time of first ActLang* access(see below)
         public string[] ActLangs { get; set; }
 

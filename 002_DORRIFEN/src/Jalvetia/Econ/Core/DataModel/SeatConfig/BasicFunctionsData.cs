@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Linq;
 using prineNia;
 
-namespace Jalvetia.Econ.Core.DataModel.SeatConfig
+namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration
 {
     /// <summary>
     /// Editable view over a BasicSeatFunction. BasicFunctionModel must be set before any member is

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ch.jalvetia.econ.Resx;
 
-namespace Jalvetia.Econ.Core.DataModel.SeatConfig
+namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration
 { 
     /// <summary>
     /// Static lookup tables for seat configuration, keyed by the uint values of the Guids enums.
@@ -189,6 +189,16 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfig
         {
             { (uint)Guids.ModulSensorIds.Undefined,                            "UNDEFINED" },
             { (uint)Guids.ModulSensorIds.InclinationSeatRecline,               "INCLINATION SEAT RECLINE" }
+        };
+        #endregion
+        #region Dependencies EndSwitchesInputNumber
+        /// <summary>
+        /// Number of end switch inputs (SW 1 upwards in EndSwitchIdsPhysical) for each module type
+        /// that has any. Own assumption: only the advanced actuator module reads end switches.
+        /// </summary>
+        public static readonly Dictionary<uint, int> EndSwitchesInputNumber = new Dictionary<uint, int>
+        {
+            { (uint) Guids.DeviceTypeGuids.JalvetiaCanAdvancedActuatorModule, 10 },
         };
         #endregion
         #region Dependencies ModulNames

@@ -1,0 +1,42 @@
+using System.ComponentModel;
+using prineNia;
+
+namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model
+{
+    /// <summary>
+    /// One row of the actuator table: the actuator's logical id and cut-out current as editable
+    /// settings; every edit goes straight into the model.
+    /// </summary>
+    public class ActuatorData
+    {
+        public ActuatorData(Actuator actuatorModel, SeatConfig seatConfiguration)
+        {
+            ActuatorModel = actuatorModel;
+            SeatConfiguration = seatConfiguration;
+            ActuatorId = new X1SeatTypeEnum { Paramtype = actuatorModel.OutputIdType, ActualValue = actuatorModel.logicalActuatorId };
+            ActuatorId.PropertyChanged += ActuatorIdOnPropertyChanged;
+            CutoutCurrent = new X1SeatTypeInt32 { Paramtype = actuatorModel.CutoutCurrentType, ActualValue = (int)actuatorModel.cutoutCurrent };
+            CutoutCurrent.PropertyChanged += CutoutCurrentOnPropertyChanged;
+        }
+
+        public Actuator ActuatorModel { get; }
+
+        public SeatConfig SeatConfiguration { get; }
+
+        public X1SeatTypeEnum ActuatorId { get; }
+
+        public X1SeatTypeInt32 CutoutCurrent { get; }
+
+        private void ActuatorIdOnPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            ActuatorModel.logicalActuatorId = ActuatorId.ActualValue;
+            ActuatorModel.logicalActuatorIdSpecified = true;
+        }
+
+        private void CutoutCurrentOnPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            ActuatorModel.cutoutCurrent = (uint)CutoutCurrent.ActualValue;
+            ActuatorModel.cutoutCurrentSpecified = true;
+        }
+    }
+}

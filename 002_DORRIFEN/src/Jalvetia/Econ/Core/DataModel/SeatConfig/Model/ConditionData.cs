@@ -1,0 +1,145 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using prineNia;
+using EndswitchBinding = prineNia.EndswitchBinding;
+
+namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model
+{
+    /// <summary>
+    /// An angle window (lower and upper threshold in degrees) as two editable settings, kept in the
+    /// range of the angle meta type; the setters hand the (clamped) values to the model.
+    /// </summary>
+    public abstract class AngleWindowData
+    {
+        protected AngleWindowData(Int32ParameterType angleType, int lower, int upper)
+        {
+            LowerAngle = new X1SeatTypeInt32 { Paramtype = angleType, ActualValue = lower };
+            UpperAngle = new X1SeatTypeInt32 { Paramtype = angleType, ActualValue = upper };
+            LowerAngle.PropertyChanged += (sender, e) => StoreLower(LowerAngle.ActualValue);
+            UpperAngle.PropertyChanged += (sender, e) => StoreUpper(UpperAngle.ActualValue);
+        }
+
+        public X1SeatTypeInt32 LowerAngle { get; }
+
+        public X1SeatTypeInt32 UpperAngle { get; }
+
+        /// <summary>
+        /// Whether the condition is listed in the inclination thresholds table.
+        /// </summary>
+        public bool ShowInInclinationThresholds { get; set; } = true;
+
+        protected abstract void StoreLower(int value);
+
+        protected abstract void StoreUpper(int value);
+    }
+
+    /// <summary>
+    /// An inclination sensor condition: which sensor, and its angle window.
+    /// </summary>
+    public class InclinationSensorData : AngleWindowData
+    {
+        public InclinationSensorData(InclinationSensorAngle model)
+            : base(model.AngleType, model.lowerAngle, model.upperAngle)
+        {
+            Model = model;
+            SensorId = new X1SeatTypeEnum { Paramtype = model.SensorIdType, ActualValue = model.assignedLogicalInclinationSensorId };
+            SensorId.PropertyChanged += (sender, e) => Model.assignedLogicalInclinationSensorId = SensorId.ActualValue;
+        }
+
+        public InclinationSensorAngle Model { get; }
+
+        public X1SeatTypeEnum SensorId { get; }
+
+        public uint RestrictionId { get; set; }
+
+        public uint PresetId { get; set; }
+
+        protected override void StoreLower(int value)
+        {
+            Model.lowerAngle = value;
+        }
+
+        protected override void StoreUpper(int value)
+        {
+            Model.upperAngle = value;
+        }
+    }
+
+    /// <summary>
+    /// The inclination condition as the restriction screens show it: in the fallback table or in the
+    /// normal one.
+    /// </summary>
+    public class InclinationSensorDataWindows : InclinationSensorData
+    {
+        public InclinationSensorDataWindows(InclinationSensorAngle model, bool isFallback)
+            : base(model)
+        {
+            IsFallback = isFallback;
+        }
+
+        public bool IsFallback { get; }
+    }
+
+    /// <summary>
+    /// An actuator position condition: which actuator (one of the configured ones) at which position.
+    /// </summary>
+    public class ActuatorPositionData
+    {
+        public ActuatorPositionData(ActuatorPosition model, List<uint> availableActuatorsIds)
+        {
+            Model = model;
+            AvailableActuatorsIds = availableActuatorsIds;
+            ActuatorId = new X1SeatTypeEnum { Paramtype = model.ActuatorIdType, ActualValue = model.actuatorId };
+            ActuatorId.PropertyChanged += (sender, e) => Model.actuatorId = ActuatorId.ActualValue;
+            Position = new X1SeatTypeEnum { Paramtype = model.PositionType, ActualValue = model.position };
+            Position.PropertyChanged += (sender, e) => Model.position = Position.ActualValue;
+        }
+
+        public ActuatorPosition Model { get; }
+
+        public List<uint> AvailableActuatorsIds { get; }
+
+        public X1SeatTypeEnum ActuatorId { get; }
+
+        public X1SeatTypeEnum Position { get; }
+
+        public bool ShowInInclinationThresholds { get; set; } = true;
+    }
+
+    /// <summary>
+    /// An end switch condition; the end switches offered are the bound ones of the seat.
+    /// </summary>
+    public class SwitchData : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public Switch SwitchModel { get; set; }
+
+        public List<EndswitchBinding> Endswitches { get; set; }
+
+        /// <summary>
+        /// Tells a bound view that the end switch list may have changed.
+        /// </summary>
+        public void Update()
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Endswitches)));
+        }
+    }
+
+    /// <summary>
+    /// An unreliable angle condition: which inclination sensor.
+    /// </summary>
+    public class UnreliableAngleConditionData
+    {
+        public UnreliableAngleConditionData(UnreliableAngleSensing model)
+        {
+            Model = model;
+            SensorId = new X1SeatTypeEnum { Paramtype = model.SensorIdType, ActualValue = model.assignedLogicalInclinationSensorId };
+            SensorId.PropertyChanged += (sender, e) => Model.assignedLogicalInclinationSensorId = SensorId.ActualValue;
+        }
+
+        public UnreliableAngleSensing Model { get; }
+
+        public X1SeatTypeEnum SensorId { get; }
+    }
+}

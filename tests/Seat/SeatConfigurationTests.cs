@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration;
+using DORRIFEN.SeatConfiguration.Restrictions;
+using Jalvetia.Econ.Core.DataModel.SeatConfiguration;
+using Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model;
+using Jalvetia.Econ.Core.Logic.MetaExport;
+using jalvetia.x1meta;
+using NUnit.Framework;
+using prineNia;
+using ProtoBuf;
+using FunctionIds = ch.jalvetia.econ.Resx.Guids.FunctionIds;
+
+namespace DORRIFEN.Tests.Seat
+{
+    [TestFixture]
+    public class SeatConfigurationTests
+    {
+        private static X1MetaParamTypeInt32 IntegerType(SeatMetaTypeGuids guid, int minimum, int maximum)
+        {
+            return new X1MetaParamTypeInt32 { pt_common = new X1MetaParamTypeCommon { type_guid = (uint)guid }, abs_minimum = minimum, abs_maximum = maximum, step_size = 1 };
+        }
+
+        private static X1MetaStore MetaStore()
+        {
+            var store = new X1MetaStore();
+            store.par_types_i32.Add(IntegerType(SeatMetaTypeGuids.MaxSpeed, 0, 100));
+            store.par_types_i32.Add(IntegerType(SeatMetaTypeGuids.DriveLimit, 0, 50));
+            store.par_types_i32.Add(IntegerType(SeatMetaTypeGuids.Angle, -30, 30));
+            return store;
+        }
+
+        [Test]
+        public void PresetEditedInTheSeatScreensIsSentAndReadBack()
+        {
+            var meta = MetaStore();
+            var preset = new SeatPreset { Id = 7, Config = new SeatConfig() };
+            preset.Config.actuators.Add(new Actuator { logicalActuatorId = 2 });
+
+            var config = preset.Config.CloneToNew();
+            config.PresetIdReference = preset.Id;
+            config.InitializeDataModel(meta, null);
+            var tilt = new Actuator();
+            tilt.InitializeDataModel(meta, null);
+            tilt.SetDefaults();
+            config.actuators.Add(tilt);
+            new ActuatorData(tilt, config).ActuatorId.ActualValue = 1;
+            config.UpdateBasicFunctions();
+            new BasicFunctionsData { BasicFunctionModel = config.basicSeatFunctions.Single(f => f.referencedActuatorId == 1) }.MaxSpeed.ActualValue = 80;
+
+            var restriction = new Restriction { RestrictionId = 3, driveRestriction = new DriveRestriction() };
+            var condition = new Condition { Name = "Condition 1", tiltTreshold = new InclinationSensorAngle() };
+            restriction.conditions.Add(condition);
+            restriction.InitializeDataModel(meta, null, false);
+            restriction.driveRestriction.SetDefaults();
+            condition.tiltTreshold.SetDefaults();
+            new DriveRestrictionData(restriction.driveRestriction, config).DriveLimit.ActualValue = 20;
+            new InclinationSensorData(condition.tiltTreshold).LowerAngle.ActualValue = 10;
+            config.restrictions.Add(restriction);
+
+            MemoryStream stream;
+            SeatExporter.SerializeSeatConfig(config, out stream);
+            var sent = Serializer.Deserialize<SeatConfig>(new MemoryStream(stream.ToArray()));
+
+            Assert.IsTrue(sent.Compare(config));
+            Assert.IsFalse(sent.Compare(preset.Config));
+            Assert.AreEqual(7u, sent.PresetIdReference);
+            CollectionAssert.AreEqual(new uint[] { 2, 1 }, sent.actuators.Select(a => a.logicalActuatorId).ToArray());
+            var tiltFunction = sent.basicSeatFunctions.Single(f => f.referencedActuatorId == 1);
+            Assert.AreEqual((uint)FunctionIds.SeatTilt, tiltFunction.common.functionId);
+            Assert.AreEqual(80u, tiltFunction.maxSpeed);
+            Assert.AreEqual((uint)FunctionIds.SeatRecline, sent.basicSeatFunctions.Single(f => f.referencedActuatorId == 2).common.functionId);
+            Assert.AreEqual(20u, sent.restrictions.Single().driveRestriction.driveLimit);
+            Assert.AreEqual("Condition 1", sent.restrictions[0].conditions.Single().Name);
+            Assert.AreEqual(10, sent.restrictions[0].conditions[0].tiltTreshold.lowerAngle);
+            Assert.AreEqual(30, sent.restrictions[0].conditions[0].tiltTreshold.upperAngle);
+        }
+
+        [Test]
+        public void ConditionAngleOutsideTheMetaRangeIsHeldAtTheLimit()
+        {
+            var condition = new Condition { actuatorAngle = new ActuatorAngle() };
+            condition.InitializeDataModel(MetaStore(), null);
+            condition.actuatorAngle.SetDefaults();
+            var data = new ActuatorAngleDataWindows(condition.actuatorAngle, new List<uint> { 1 });
+
+            data.UpperAngle.ActualValue = 45;
+            data.LowerAngle.ActualValue = -90;
+
+            Assert.AreEqual(30, condition.actuatorAngle.upperAngle);
+            Assert.AreEqual(-30, condition.actuatorAngle.lowerAngle);
+        }
+
+        [Test]
+        public void RemovedActuatorTakesItsFunctionOutOfTheCombinedFunctions()
+        {
+            var config = new SeatConfig();
+            config.actuators.Add(new Actuator { logicalActuatorId = 1 });
+            config.actuators.Add(new Actuator { logicalActuatorId = 2 });
+            config.InitializeDataModel(null, null);
+            config.UpdateBasicFunctions();
+            var combined = new CombinedSeatFunction();
+            combined.InitializeDataModel(null, null);
+            combined.basicSeatFunctionReferences.Add(new BasicSeatFunctionReference { referencedFunctionId = (uint)FunctionIds.SeatTilt });
+            config.combinedSeatFunctions.Add(combined);
+            var row = new CombinedFunctionsData(combined, config, null);
+            row.Function = Dependencies.CombinedSeatFunctionIds[(uint)FunctionIds.SeatReclineAndBack];
+            Assert.IsNotNull(row.References.Single().FunctionName);
+
+            config.actuators.RemoveAll(actuator => actuator.logicalActuatorId == 1);
+            config.UpdateBasicFunctions();
+
+            Assert.AreEqual((uint)FunctionIds.SeatRecline, config.basicSeatFunctions.Single().common.functionId);
+            Assert.IsNull(row.References.Single().FunctionName);
+            Assert.IsFalse(config.AvailableSeatFunctionIds.ContainsKey((uint)FunctionIds.SeatTilt));
+            Assert.IsTrue(config.AvailableSeatFunctionIds.ContainsKey((uint)FunctionIds.SeatReclineAndBack));
+        }
+    }
+}
