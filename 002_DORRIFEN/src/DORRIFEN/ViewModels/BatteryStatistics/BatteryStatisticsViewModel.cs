@@ -202,7 +202,7 @@ namespace DORRIFEN.ViewModels.BatteryStatistics
         }
 
         /// <summary>
-        /// Returns false for NoCommand so the caller can tell that nothing was started.
+        /// Returns false for DoNothing so the caller can tell that nothing was started.
         /// </summary>
         private bool Command(BatteryCommandType parameter)
         {
