@@ -7,6 +7,7 @@ using DORRIFEN.Logic;
 using Jalvetia.Econ.Logic;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Logic;
+using Core.Logic.XPAHandler;
 using Core.Logic.XpaHandler;
 using Core.Logic.XPAHandler.Data;
 using belviVel;
