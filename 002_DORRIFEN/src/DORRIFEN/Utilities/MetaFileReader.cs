@@ -1,4 +1,5 @@
 using System.IO;
+using Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00;
 using X1FlashWriterLib.Core;
 
 namespace DORRIFEN.Utilities
@@ -25,6 +26,21 @@ namespace DORRIFEN.Utilities
                 var parts = new XfpFile(path, stream).GetVersion().Split('.');
                 return new Version { Major = uint.Parse(parts[0]), Minor = uint.Parse(parts[1]), Release = uint.Parse(parts[2]) };
             }
+        }
+
+        /// <summary>
+        /// The update number of the downloaded seat presets, as the major version; 0.0.0 when there are none.
+        /// </summary>
+        public static Version ReadLocalSeatPresetsVersion()
+        {
+            var path = EconEnvironment.EconSeatPresetsBinFilePath;
+            if (!File.Exists(path))
+            {
+                return new Version();
+            }
+
+            MetaProtoImporter.DoDeserializeSeatPresetFileTodataModel(new MemoryStream(File.ReadAllBytes(path), false), out uint updateNo);
+            return new Version { Major = updateNo };
         }
     }
 }

@@ -546,7 +546,7 @@ namespace DORRIFEN.ViewModels.Main
                         // language still in effect.
                         if (SaveBeforeLanguageChange())
                         {
-                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.En;
+                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.EE_LANGUAGE_ENGLISH;
                         }
                         else
                         {
@@ -560,7 +560,7 @@ namespace DORRIFEN.ViewModels.Main
                     {
                         if (SaveBeforeLanguageChange())
                         {
-                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.De;
+                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.EE_LANGUAGE_DEUTSCH;
                         }
                         else
                         {
@@ -574,7 +574,7 @@ namespace DORRIFEN.ViewModels.Main
                     {
                         if (SaveBeforeLanguageChange())
                         {
-                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.It;
+                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.EE_LANGUAGE_ITALIANO;
                         }
                         else
                         {
@@ -588,7 +588,7 @@ namespace DORRIFEN.ViewModels.Main
                     {
                         if (SaveBeforeLanguageChange())
                         {
-                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.Fr;
+                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.EE_LANGUAGE_FRANCAIS;
                         }
                         else
                         {
@@ -602,7 +602,7 @@ namespace DORRIFEN.ViewModels.Main
                     {
                         if (SaveBeforeLanguageChange())
                         {
-                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.Es;
+                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.EE_LANGUAGE_ESPANOL;
                         }
                         else
                         {

@@ -92,11 +92,11 @@ namespace DORRIFEN.ViewModels.Main
             this.DisableAllTopButtons();
             if (EconConditional.IsOemMode)
             {
-                // In OEM mode, an access level setting above 10 is capped to EAL_OEM for the
+                // In OEM mode, an access level setting above 10 is capped to EE_AL_OEM for the
                 // parameter screen.
                 if ((uint)ApplicationStettingsProvider.ApplicationSettings.AccessLevel > 10)
                 {
-                    this._brandAccessLevelService.CurrentAccessLevel = EAccessLevel.EAL_OEM;
+                    this._brandAccessLevelService.CurrentAccessLevel = EAccessLevel.EE_AL_OEM;
                 }
             }
 
@@ -149,7 +149,7 @@ namespace DORRIFEN.ViewModels.Main
         private void SetAccessLevel(MainWindowCommandType commandType)
         {
             // TryGetValue alone would be enough, since ContainsKey adds nothing. Commands with no
-            // mapping fall back to EAL_None.
+            // mapping fall back to EE_AL_USER, the lowest level.
             if (CommandToAccessMapping.ContainsKey(commandType) && CommandToAccessMapping.TryGetValue(commandType, out EAccessLevel accessLevel))
             {
                 // Models are refreshed only when the level actually changes. This avoids
@@ -162,9 +162,9 @@ namespace DORRIFEN.ViewModels.Main
             }
             else
             {
-                if (this._brandAccessLevelService.CurrentAccessLevel != EAccessLevel.EAL_None)
+                if (this._brandAccessLevelService.CurrentAccessLevel != EAccessLevel.EE_AL_USER)
                 {
-                    this._brandAccessLevelService.CurrentAccessLevel = EAccessLevel.EAL_None;
+                    this._brandAccessLevelService.CurrentAccessLevel = EAccessLevel.EE_AL_USER;
                     this.RefreshModels();
                 }
             }
@@ -444,9 +444,9 @@ namespace DORRIFEN.ViewModels.Main
             if (this._isOnlineSystem && monitorBulkEnabled == 1)
             {
                 var monitorValueProvider = new MonitorValueProvider(this.MonitorRoot, new MonitorCommunication(), true);
-                // Monitor data is taken at supplier level, whatever the user's current access
+                // Monitor data is taken at developer level, whatever the user's current access
                 // level is, so the saved file covers all values that this level can see.
-                var monitorData = MonitoringModel.GetMonitorData(EAccessLevel.EAL_Supplier, this.MonitorTree);
+                var monitorData = MonitoringModel.GetMonitorData(EAccessLevel.EE_AL_DEVELOPER, this.MonitorTree);
                 var monitorParamGuids = new List<uint>();
                 // Visibility filtering is switched to its strict form while the monitor GUIDs are
                 // collected. It is set back from the AllLevelsVisible setting afterwards. An

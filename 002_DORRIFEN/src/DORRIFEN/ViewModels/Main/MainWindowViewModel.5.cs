@@ -175,7 +175,7 @@ namespace DORRIFEN.ViewModels.Main
                 return;
             }
 
-            if (await DoClone(EAccessLevel.Factory, false, false))
+            if (await DoClone(EAccessLevel.EE_AL_FACTORY, false, false))
             {
                 DoDisconnect(false);
             }
@@ -463,7 +463,7 @@ namespace DORRIFEN.ViewModels.Main
                     CurrentEventAggregator?.GetEvent<DisconnectedEvent>().Publish(new DisconnectedEventArgs { ApplicationLevel = true });
 
                     CommandParam.ApplicationFunctionParams.DeleteCacheEnabled = false;
-                    CommandParam.ApplicationFunctionParams.ProgrammerStateInfo = new Core.Logic.ProgrammerAccess.StateInfo();
+                    CommandParam.ApplicationFunctionParams.ProgrammerStateInfo = new global::Core.Logic.ProgrammerAccess.StateInfo();
                     SetStateToDisconnected();
                     _modelRoot = null;
                     _systemFunctionData = null;
@@ -510,7 +510,7 @@ namespace DORRIFEN.ViewModels.Main
 
                 CommandParam.ApplicationFunctionParams.ProcessLoadInfo = string.Empty;
                 CommandParam.ApplicationFunctionParams.ProgrammerAccessStateColor =
-                    SetProgrammerAccessStateColor(new Core.Logic.ProgrammerAccess.StateInfo { TriggeredState = State.Disconnected });
+                    SetProgrammerAccessStateColor(new global::Core.Logic.ProgrammerAccess.StateInfo { TriggeredState = State.Disconnected });
                 CommandParam.ApplicationFunctionParams.SetCloneEnabled = false;
 
                 DeleteXPATab("OnlineSystem.XPA");

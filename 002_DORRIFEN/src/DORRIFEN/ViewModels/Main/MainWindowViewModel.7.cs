@@ -11,6 +11,7 @@ using System.Windows.Threading;
 using jalvetia.ex1.logicalMaster.errorHandling;
 using jalvetia.x1menutree.v00;
 using Jalvetia.Econ.Core;
+using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Comm.RemoteAccess;
 using Core.Logic.ProgrammerAccess;
 using Core.Logic.XPAHandler;
@@ -364,10 +365,10 @@ namespace DORRIFEN.ViewModels.Main
             CommandParam.ApplicationFunctionParams.DisplayOnline = true;
             EnableApplicationFunctions();
 
-            // The update check runs only when enabled in settings, at access level Int or higher,
+            // The update check runs only when enabled in settings, at access level service or higher,
             // and never over a remote session.
             if (ApplicationStettingsProvider.ApplicationSettings.EnableTargetUpdateCheck &&
-                _brandAccessLevelService.CurrentAccessLevel >= BrandAccessLevel.Int && !RemoteConnected)
+                _brandAccessLevelService.CurrentAccessLevel >= EAccessLevel.EE_AL_SERVICE && !RemoteConnected)
             {
                 CheckForUpdates();
             }

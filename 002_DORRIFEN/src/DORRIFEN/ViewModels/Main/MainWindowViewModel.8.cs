@@ -223,7 +223,7 @@ public partial class MainWindowViewModel : DisposableBaseViewModel
             new Action(delegate { CommandParam.ApplicationFunctionParams.ProgressState = e; }));
     }
 
-    private void AddXpaTabSheet(String fileName, bool closeAble, bool rootPosition)
+    private void AddXpaTabSheet(String fileName, bool closeAble = true, bool rootPosition = false)
     {
         // The active container is set first because IsOnlineSystemTab and the index lookup below
         // depend on the tab that was just added.
@@ -411,65 +411,6 @@ public partial class MainWindowViewModel : DisposableBaseViewModel
         SetAccessLevelBrand(xpaHeaderData);
 
         return result;
-    }
-
-    /// <summary>
-    /// Change the language in the current loaded XPA file
-    /// </summary>
-    /// <param name="languageArgs"></param>
-    /// <returns></returns>
-    private async Task LanguageChange(LanguageChangedEventArgs languageArgs)
-    {
-        ObservableCollection<XpaTabItem> xpaTabsList = _xpaInfoProvider.GetXpaTabs;
-        if (xpaTabsList?.Count > 0)
-        {
-            string activeContainerName = XpaDataContainerBase.ActiveContainerName;
-            // The whole loop runs on a worker thread and overwrites ActiveContainerName for each
-            // tab. The name saved just before it lets SelectNewXPATab bring back the tab that was
-            // active when the change started.
-            await Task.Run(async () =>
-            {
-                // for all XPA files 
-                foreach (XpaTabItem xpaTabItem in xpaTabsList)
-                {
-                    // activate current XPA file
-                    XpaDataContainerBase.ActiveContainerName = xpaTabItem.FileName;
-
-                    DisplayLoadingSpinner();
-
-                    // give the Meta data a new language. The MetaData contains all TEXT and HELP_TEXT of the current device configuration
-                    XpaDataContainerBase.Current().FilePreloadContentContainer.ActiveLanguage = languageArgs.ActiveLanguage;
-                    XpaDataContainerBase.Current().GetMetaData.GetTextContainer.ActiveLanguage = languageArgs.ActiveLanguage;
-
-                    Dictionary<uint, List<X1MenuNode>> curentmenuTreeData = new Dictionary<uint, List<X1MenuNode>>();
-                    // give the MenuTree a new language. The MenuTree contains the full representation of TEXT and HELP_TEXT in the whole configuration with GUID based keys
-                    SystemLanguageStorage textContainer = _xpaDataContainer.Search(XpaDataContainerBase.ActiveContainerName).FilePreloadContentContainer.GetLanguageSet();
-
-
-                    ParameterValueTree.UpdateXpaLanguage(XpaDataContainerBase.Current().GetMenuTreeData, textContainer);
-
-                    // give the model a new language based on the MenuTree
-                    List<BaseParameter> hasCheckSum = _modelRoot.GetMetaData.GetValueParameterMetaData(new List<uint> { 3150671059, 2420840557, 2749609899, 2880149853 }); //Search parameter = ParameterShunt_DependentGroup & ParameterShunt_IndependentGroup & ParameterShunt_IndependentGroup_WSK & ParameterShunt_DependentGroup_WSK
-                    _modelRoot.GetMetaData.UpdateXpaLanguage(menuTreeData: curentmenuTreeData,
-                                                             activeHelp: XpaDataContainerBase.Current().GetActiveHelpData,
-                                                             activeText: XpaDataContainerBase.Current().GetActiveTextData,
-                                                             activeLanguage: languageArgs.ActiveLanguage);
-
-                    if (_isOnlineSystem)
-                    {
-                        // hasCheckSum was collected before the model language update and is only
-                        // applied to an online system.
-                        UpdatingLoadedParameters(hasCheckSum);
-                        _modelRoot.UpdateI18NLookupValues();
-                    }
-
-                    HideLoadingSpinner();
-                }
-                // The model is refreshed once after all tabs are relabelled, not once per tab.
-                RefreshModelSettings();
-            });
-            SelectNewXPATab(activeContainerName, true);
-        }
     }
 
     /// <summary>

@@ -127,7 +127,7 @@ namespace DORRIFEN.ViewModels.Main
         /// Each validation failure maps to a resource key and the English text used when that key
         /// has no translation.
         /// </summary>
-        private readonly Dictionary<SystemValidationResponse, (string Key, string Default)> _validationResponses = new()
+        private readonly Dictionary<SystemValidationResponse, (string xpaResource, string logInfo)> _validationResponses = new()
         {
             { SystemValidationResponse.InvalidBranding, ("Msg_XpaOpenNotPossibleMissingBranding", "XPA file branding is NOT valid!") },
             { SystemValidationResponse.TargetHwNotCompatible, ("Msg_XpaOpenNotPossibleHwNotCompatible", "Xpa's Target HW Hardware is NOT compatible!") },
@@ -160,7 +160,7 @@ namespace DORRIFEN.ViewModels.Main
             _xpaInfoProvider = new XpaInfoProvider();
             _netTopoDevs = new List<X1NetTopoDevice>();
             _systemClockSettingsViewModel = systemClockSettingsViewModel;
-            _systemClockSettingsViewModel?.StopAutomationTimer();
+            _systemClockSettingsViewModel?.StopAutomationTimer(null);
             _lastMenuScreen = MainWindowCommandType.Parameter;
             CommandParam = commandParam;
             FeaturesVisibilityModel = featuresVisibilityModel;
@@ -533,8 +533,8 @@ namespace DORRIFEN.ViewModels.Main
             // The escapes are needed because of the custom TimeSpan format.
             CommandParam.ApplicationFunctionParams.CloudUserTimeout = userAccessPeriodChangedEventArgs.CountDownTimeout.ToString(@"dd\ \-\ hh\:mm");
             // The user is logged out only when the access period has expired and some access level
-            // is still set, so repeated expiry events do nothing once the level is none.
-            if (userAccessPeriodChangedEventArgs.IsAccessPeriodExpired && _brandAccessLevelService.CurrentAccessLevel != EAccessLevel.none)
+            // is still set, so repeated expiry events do nothing once the level is back at user.
+            if (userAccessPeriodChangedEventArgs.IsAccessPeriodExpired && _brandAccessLevelService.CurrentAccessLevel != EAccessLevel.EE_AL_USER)
             {
                 _brandAccessLevelService.LogOut();
 
@@ -722,7 +722,7 @@ namespace DORRIFEN.ViewModels.Main
         private void CheckWebUpdate()
         {
             if (ApplicationStettingsProvider.ApplicationSettings.EnableWebUpdateCheck
-                && Info.RevisionType.Equals("2")
+                && VersionInfo.RevisionType.Equals("2")
                 && CommandParam.ApplicationFunctionParams.WebIsAvailable)
             {
                 var webUpdateViewModel = App.ResolveInstance<WebUpdateViewModel>();

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using DORRIFEN.Controls.DataModel;
 using DORRIFEN.DataTypes.Enums.Dialogs;
+using DORRIFEN.DataTypes.Events;
 using DORRIFEN.Dialogs;
 using DORRIFEN.Logic;
 using DORRIFEN.Models.ParameterSettings;
@@ -30,14 +31,17 @@ namespace DORRIFEN.ViewModels.Main
     {
         #region Methods
 
-        private async Task XpaLanguageChanged()
+        /// <summary>
+        /// Change the language in every loaded XPA file
+        /// </summary>
+        private async Task LanguageChange(LanguageChangedEventArgs languageArgs)
         {
-            foreach (XpaTabItem tab in xpaTabsList)
+            foreach (XpaTabItem tab in _xpaInfoProvider.GetXpaTabs)
             {
                 XpaContainerItem cnt = DORRIFEN.Logic.XpaDataContainer.getInstance()?.Search(tab.FileName);
                 if (cnt != null)
                 {
-                    var lang = _languageArgs.Language;
+                    var lang = languageArgs.Language;
 
                     if (cnt.AdditionalText.TryGetValue(lang, out var textDict)
                         && cnt.AdditionalHelp.TryGetValue(lang, out var helpDict))
@@ -52,11 +56,11 @@ namespace DORRIFEN.ViewModels.Main
                                 // The English defaults replace both dictionaries together.
                                 textDict = cnt.TextContainer.GetDefaultTextDict;
                                 helpDict = cnt.TextContainer.GetDefaultHelpDict;
-                                lang = ELanguage.English;
+                                lang = ELanguage.EE_LANGUAGE_ENGLISH;
                             }
                         }
                     }
-                    else if (_connected && IsOnlineSystemTab(cnt.Identifier) && lang != ELanguage.English)
+                    else if (_connected && IsOnlineSystemTab(cnt.Identifier) && lang != ELanguage.EE_LANGUAGE_ENGLISH)
                     {
                         // Language switching is turned off while translations load from the
                         // connected system, so no second change can start on this container during
@@ -74,7 +78,7 @@ namespace DORRIFEN.ViewModels.Main
                     {
                         textDict = cnt.TextContainer.GetDefaultTextDict;
                         helpDict = cnt.TextContainer.GetDefaultHelpDict;
-                        lang = ELanguage.English;
+                        lang = ELanguage.EE_LANGUAGE_ENGLISH;
                     }
 
                     // The storage keeps both the default and the chosen dictionaries. It is handed
@@ -105,7 +109,7 @@ namespace DORRIFEN.ViewModels.Main
         /// <summary>Use Specific XPA file (from given filename).</summary>
         /// <param name="fileName">(as parameter bind value from command params)</param>
         /// <returns>as Task</returns>
-        private async Task SelectXpaFromList(string fileName)
+        private async Task LoadXpaFile(string fileName)
         {
             string id = EconEnvironment.GetUserName();
             // The active container name is set before parsing, so code that looks up the current
@@ -173,8 +177,8 @@ namespace DORRIFEN.ViewModels.Main
 
             if (_isPatchMode && !RemoteConnected)
             {
-                // Users whose access level is disabled cannot open patch files at all.
-                if (_brandAccessLevelService.CurrentAccessLevel == EAccessLevel.Disabled)
+                // Users at user level cannot open patch files at all.
+                if (_brandAccessLevelService.CurrentAccessLevel == EAccessLevel.EE_AL_USER)
                 {
                     EconEnvironment.EconMessage(NotificationType.Warning, AppResources.Msg_XPA_Patch_UserLevel);
                     DeleteXPATab(fileName);
@@ -185,10 +189,10 @@ namespace DORRIFEN.ViewModels.Main
                 {
                     EconEnvironment.EconMessage(NotificationType.Warning, AppResources.Msg_XPA_Patch_Offline);
                     // The tab stays open only when patch mode is enabled in the settings and the
-                    // user level is at least Fe3. The cast compares the levels by their enum
+                    // user level is at least OEM. The cast compares the levels by their enum
                     // order.
                     if (!ApplicationStettingsProvider.ApplicationSettings.EnablePatchMode ||
-                        (int) _brandAccessLevelService.CurrentAccessLevel < (int) EAccessLevel.Fe3)
+                        (int) _brandAccessLevelService.CurrentAccessLevel < (int) EAccessLevel.EE_AL_OEM)
                     {
                         DeleteXPATab(fileName);
                     }
@@ -236,7 +240,7 @@ namespace DORRIFEN.ViewModels.Main
                     {
                         EconEnvironment.EconMessage(NotificationType.Error, AppResources.Msg_XPA_Not_Applicable);
                         if (!ApplicationStettingsProvider.ApplicationSettings.EnablePatchMode ||
-                            (int) _brandAccessLevelService.CurrentAccessLevel < (int) EAccessLevel.Fe3)
+                            (int) _brandAccessLevelService.CurrentAccessLevel < (int) EAccessLevel.EE_AL_OEM)
                         {
                             DeleteXPATab(fileName);
                         }
@@ -260,7 +264,7 @@ namespace DORRIFEN.ViewModels.Main
                 {
                     // After a successful clone the connection is dropped. The third level check
                     // below still decides whether the patch tab stays open.
-                    if (await DoClone(EAccessLevel.TechPass, skipSave:false, waitForDone:true,
+                    if (await DoClone(EAccessLevel.EE_AL_FACTORY, skipSave:false, waitForDone:true,
                         localDeviceClone:containerItem.PatchParameterValueData.PatchMode == 1U,
                         containerItem.PatchParameterValueData.PatchSeat, containerItem.PatchParameterValueData.PatchMio))
                     {
@@ -269,7 +273,7 @@ namespace DORRIFEN.ViewModels.Main
                 }
 
                 if (!ApplicationStettingsProvider.ApplicationSettings.EnablePatchMode ||
-                    (int) _brandAccessLevelService.CurrentAccessLevel < (int) EAccessLevel.Fe3)
+                    (int) _brandAccessLevelService.CurrentAccessLevel < (int) EAccessLevel.EE_AL_OEM)
                 {
                     DeleteXPATab(fileName);
                 }

@@ -34,7 +34,7 @@ namespace Jalvetia.Econ.Core.DataModel
 
         public X1SwVersionInfo MainApplicationSwVersion { get; set; }
 
-        public X1SwVersionInfo MainApplicationToolSupportMinVersion { get; set; }
+        public X1MinVersionInfo MainApplicationToolSupportMinVersion { get; set; }
 
         public X1SwVersionInfo MainStMgrSwVersion { get; set; }
 
