@@ -278,6 +278,9 @@ namespace DORRIFEN
         private Visibility _eE_AL_FACTORY_Visibility;
         public Visibility EE_AL_FACTORY_Visibility { get => _eE_AL_FACTORY_Visibility; set => SetProperty(ref _eE_AL_FACTORY_Visibility, value); }
 
+        private global::Core.Logic.ProgrammerAccess.StateInfo _programmerStateInfo;
+        public global::Core.Logic.ProgrammerAccess.StateInfo ProgrammerStateInfo { get => _programmerStateInfo; set => SetProperty(ref _programmerStateInfo, value); }
+
         private SolidColorBrush _programmerAccessStateColor;
         public SolidColorBrush ProgrammerAccessStateColor { get => _programmerAccessStateColor; set => SetProperty(ref _programmerAccessStateColor, value); }
 

@@ -38,7 +38,7 @@ namespace jalvetia.monitortree
     #endregion
     #region Monitor Nodes
     [ProtoBuf.ProtoContract(Name = @"MonitorNode")]    
-    public class MonitorNode : global::ProtoBuf.IExtensible
+    public class MonitorNode : global::ProtoBuf.IExtensible, global::System.IDisposable
     {
         private uint _guid;
         /// <summary>
@@ -284,6 +284,19 @@ namespace jalvetia.monitortree
         /// </summary>
         global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
         { return global::ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }
+
+        /// <summary>
+        /// Releases the sub tree: the sub nodes first, then the lists of this node.
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (MonitorNode subNode in sub_nodes)
+            {
+                subNode?.Dispose();
+            }
+            sub_nodes.Clear();
+            leafs.Clear();
+        }
     }
     #endregion	
     #region Monitor Menu

@@ -31,7 +31,6 @@ using DORRIFEN.Dialogs;
 using DORRIFEN.DataTypes.Enums.Dialogs;
 using Jalvetia.Econ.Resource.Localization;
 using DORRIFEN.Logic.Branded;
-using Jalvetia.Econ.Infrastructure.DeviceConfigurationStability;
 using Jalvetia.Econ.Core.Utilities;
 using DORRIFEN.Data;
 using System.Diagnostics;

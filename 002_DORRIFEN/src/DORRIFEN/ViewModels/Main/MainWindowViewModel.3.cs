@@ -259,7 +259,7 @@ namespace DORRIFEN.ViewModels.Main
                 if (currentDataContainer.MioConfig == null)
                 {
                     MappedIoConfig mioConfig = new MappedIoConfig();
-                    currentDataContainer.MioConfig = mioConfig as object;
+                    currentDataContainer.MioConfig = mioConfig;
                 }
 
                 EsmMioConfigurator esmMioConfigurator = App.ResolveInstance<EsmMioConfigurator>();
@@ -312,7 +312,7 @@ namespace DORRIFEN.ViewModels.Main
                 if (currentDataContainer != null && currentDataContainer.SeatConfiguration == null)
                 {
                     SeatConfig config = new SeatConfig();
-                    currentDataContainer.SeatConfiguration = config as object;
+                    currentDataContainer.SeatConfiguration = config;
                     currentDataContainer.SeatConfigurationOriginal = config.Clone();
                 }
 

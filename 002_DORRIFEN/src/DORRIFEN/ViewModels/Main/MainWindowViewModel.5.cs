@@ -286,7 +286,7 @@ namespace DORRIFEN.ViewModels.Main
                 // tree is taken, so if no key matches the result is null and the foreach below
                 // would throw.
                 var destinationMenuModelNodes = onlineSystemContainerItem.MenuTree.Where(x => (CloneStringTable.AccessLevelMap[(int)accessLevel]
-                    & (1 << (int)x.Key)) > 0).Select(x => x.Value).FirstOrDefault();
+                    & (1 << (int)x.Key)) > 0).Select(x => ParameterValueTree.BuildSubNodesList(x.Value, onlineSystemContainerItem.TextContainer)).FirstOrDefault();
                 XpaContainerItem? activeFileContainerItem = _xpaDataContainer.Search(XpaDataContainerBase.ActiveContainerName);
                 if (activeFileContainerItem == null)
                 {
@@ -295,7 +295,7 @@ namespace DORRIFEN.ViewModels.Main
 
                 ParameterValueTree.CreateParamDict(activeFileContainerItem.Modelroot);
                 var sourceMenuModelNodes = activeFileContainerItem.MenuTree.Where(x => (CloneStringTable.AccessLevelMap[(int)accessLevel]
-                    & (1 << (int)x.Key)) > 0).Select(x => x.Value).FirstOrDefault();
+                    & (1 << (int)x.Key)) > 0).Select(x => ParameterValueTree.BuildSubNodesList(x.Value, activeFileContainerItem.TextContainer)).FirstOrDefault();
                 var sourceTextContainer = activeFileContainerItem.TextContainer;
                 ParameterValueTree.CreateParamDict(_modelRoot);
 
@@ -346,11 +346,10 @@ namespace DORRIFEN.ViewModels.Main
                 }
 
                 var notMatchingParams = new List<BaseParameter>();
-                // A destination parameter is kept only if the source has the same EepromGuid; the
-                // match uses EepromGuid, not the parameter Guid.
+                // A destination parameter is kept only if the source has a parameter with the same Guid.
                 foreach (var param in destinationWriteableParams)
                 {
-                    if (sourceWriteableParams.Any(sParam => sParam.EepromGuid == param.EepromGuid))
+                    if (sourceWriteableParams.Any(sParam => sParam.Guid == param.Guid))
                     {
                         continue;
                     }

@@ -12,6 +12,7 @@ using jalvetia.ex1.logicalMaster.errorHandling;
 using jalvetia.x1menutree.v00;
 using Jalvetia.Econ.Core;
 using Jalvetia.Econ.Core.DataModel;
+using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.Comm.RemoteAccess;
 using Core.Logic.ProgrammerAccess;
 using Core.Logic.XPAHandler;
@@ -32,7 +33,6 @@ using DORRIFEN.Views;
 using DORRIFEN.Data;
 using DORRIFEN.Models;
 using DORRIFEN.Utilities;
-using DORRIFEN.ViewModels.MainMenu;
 using DORRIFEN.ViewModels.MainMenu.Functional.DetailedMonitoring;
 using Jalvetia.Econ.Branding;
 using System.Windows.Documents;
@@ -273,9 +273,9 @@ namespace DORRIFEN.ViewModels.Main
             var percentComplete = 100 * val / (numOfStates - 1);
             CommandParam.ApplicationFunctionParams.ProgressState = percentComplete;
             CommandParam.ApplicationFunctionParams.ProcessLoadInfo = Enum.GetName(typeof(ConnectState), aConnectState);
-            // A finished or empty connect sequence resets the bar to 0 so a completed run does not
+            // A finished connect sequence or a disconnect resets the bar to 0 so a completed run does not
             // leave it full.
-            if ((percentComplete == 100) || (aConnectState == ConnectState.StatesNone))
+            if ((percentComplete == 100) || (aConnectState == ConnectState.Disconnected))
             {
                 CommandParam.ApplicationFunctionParams.ProgressState = 0;
             }

@@ -26,6 +26,7 @@ using Jalvetia.Econ.Branding.Logic.Process;
 using Jalvetia.Econ.Cloud.Models;
 using Jalvetia.Econ.Core.Comm;
 using Jalvetia.Econ.Core.DataModel;
+using FeatureVisibility = Jalvetia.Econ.Core.DataModel.FeatureVisibility;
 using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00.Logic;
 using Core.Logic.XPAHandler.Data;
@@ -42,7 +43,6 @@ using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.Econ.Cloud;
 using Jalvetia.Drarodex.Output;
 using DORRIFEN.DataTypes.Interfaces.Dialogs;
-using Jalvetia.Econ.Cloud.Svc.Data.Contracts.Provisioning.Data;
 using System.Windows.Controls;
 using Prism.Commands;
 

@@ -52,7 +52,6 @@ using DORRIFEN.Logic.Branded;
 using DORRIFEN.Logic.CloudService;
 using DORRIFEN.Models.MainWindow;
 using DORRIFEN.ViewModels.Features;
-using DORRIFEN.ViewModels.Fullscreen.DataManagement.ParameterList;
 using DORRIFEN.ViewModels.Fullscreen.Settings;
 using DORRIFEN.ViewModels.ParameterSettings;
 using DORRIFEN.ViewModels.WebUpdate;

@@ -15,7 +15,6 @@ using jalvetia.x1menutree.v00;
 using Jalvetia.Econ.Cloud.Models;
 using Jalvetia.Econ.Core;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.Extensions;
 using DORRIFEN.Extensions.Parameter;
 using Jalvetia.Econ.Core.Logic;
 using Jalvetia.Econ.Core.Utilities;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using jalvetia.x1menutree.v00;
 using Jalvetia.Econ.Core.DataModel.Menu;
 using Jalvetia.Econ.Core.DataModel;
@@ -180,6 +181,21 @@ namespace Jalvetia.Econ.Core.DataModel
             }
             return parameters;
 
+        }
+
+        /// <summary>
+        /// Removes the parameter from the nodes GetAllParameters reads: this node, its sub nodes and their hidden nodes, and its hidden nodes.
+        /// </summary>
+        public void RemoveParameterByGuid(uint guid)
+        {
+            Leafs?.RemoveAll(param => param?.Param?.Guid == guid);
+            foreach (MenuModelNode node in SubEntries?.OfType<MenuModelNode>() ?? Enumerable.Empty<MenuModelNode>())
+            {
+                node.Leafs?.RemoveAll(param => param?.Param?.Guid == guid);
+                node.HiddenNodes?.ForEach(hiddenNode => hiddenNode.Leafs?.RemoveAll(param => param?.Param?.Guid == guid));
+            }
+
+            HiddenNodes?.ForEach(node => node.Leafs?.RemoveAll(param => param?.Param?.Guid == guid));
         }
     }
 

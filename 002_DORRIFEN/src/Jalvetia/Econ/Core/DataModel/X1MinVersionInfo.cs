@@ -5,20 +5,20 @@ namespace Jalvetia.Econ.Core.DataModel
     /// </summary>
     public class X1MinVersionInfo
     {
-        public uint DorriFen_Major { get; set; }
+        public int DorriFen_Major { get; set; }
 
-        public uint DorriFen_Minor { get; set; }
+        public int DorriFen_Minor { get; set; }
 
-        public uint Econi_Major { get; set; }
+        public int Econi_Major { get; set; }
 
-        public uint Econi_Minor { get; set; }
+        public int Econi_Minor { get; set; }
 
-        public uint EconA_Major { get; set; }
+        public int EconA_Major { get; set; }
 
-        public uint EconA_Minor { get; set; }
+        public int EconA_Minor { get; set; }
 
-        public uint Hhp1313_Major { get; set; }
+        public int Hhp1313_Major { get; set; }
 
-        public uint Hhp1313_Minor { get; set; }
+        public int Hhp1313_Minor { get; set; }
     }
 }

@@ -84,6 +84,18 @@ namespace Jalvetia.Econ.Core.DataModel.FeatureVisibility
         SeatRestrictionsPermission,
         SeatRestrictionsUnreliableAngleCondition,
         ServicePartNumber,
-        SettingsTab
+        SettingsTab,
+
+        // The main window's screens, as its view model asks for them.
+        Seat,
+        MIO,
+        PhotoAlbum,
+        InfraRed,
+        ErrorList,
+        Monitoring,
+        BatteryStatistics,
+        FirmwareUpdate,
+        AccessLogActivated,
+        RemoteDisplay
     }
 }
