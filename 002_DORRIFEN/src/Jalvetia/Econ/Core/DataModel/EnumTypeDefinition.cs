@@ -57,13 +57,14 @@ namespace Jalvetia.Econ.Core.DataModel
 
         /// <summary>
         /// The current-language names of the offered enumerators, in the order of
-        /// FilteredEnumeratorValues.
+        /// FilteredEnumeratorValues; all of them (ActLangEtors) when no filter is set.
         /// </summary>
         public string[] DisplayNames
         {
             get
             {
                 var names = ActLangEtors;
+                if (FilteredEnumeratorValues.Count == 0) return names;
                 return FilteredEnumeratorValues.Select(value => EnumeratorValues.IndexOf(value))
                     .Select(index => names != null && index >= 0 && index < names.Length ? names[index] : string.Empty).ToArray();
             }
@@ -79,11 +80,6 @@ namespace Jalvetia.Econ.Core.DataModel
 
         // set from language store at time of first ActLang* access(see below)
         public string[] ActLangs { get; set; }
-
-        /// <summary>
-        /// The display names of the enumerators in the current language (ActLangEtors)
-        /// </summary>
-        public string[] DisplayNames => ActLangEtors;
 
         internal SystemLanguageStorage TextContainer { get; set; }
 

@@ -71,7 +71,7 @@ namespace Jalvetia.Econ.Core.DataModel
             };
             offset += HwSize;
             MainApplicationSwVersion = ReadSwVersion(aRawBlock, offset);
-            MainApplicationToolSupportMinVersion = ReadSwVersion(aRawBlock, offset + SwSize);
+            MainApplicationToolSupportMinVersion = ReadMinVersion(aRawBlock, offset + SwSize);
             MainStMgrSwVersion = ReadSwVersion(aRawBlock, offset + 2 * SwSize);
             XfpVersion = ReadSwVersion(aRawBlock, offset + 3 * SwSize);
         }
@@ -98,7 +98,7 @@ namespace Jalvetia.Econ.Core.DataModel
             WriteText(data, offset + 56, 32, hw.OemInformation);
             offset += HwSize;
             WriteSwVersion(data, offset, MainApplicationSwVersion);
-            WriteSwVersion(data, offset + SwSize, MainApplicationToolSupportMinVersion);
+            WriteMinVersion(data, offset + SwSize, MainApplicationToolSupportMinVersion);
             WriteSwVersion(data, offset + 2 * SwSize, MainStMgrSwVersion);
             WriteSwVersion(data, offset + 3 * SwSize, XfpVersion);
             return data;
@@ -120,6 +120,30 @@ namespace Jalvetia.Econ.Core.DataModel
                 SvnFlags = System.BitConverter.ToUInt32(raw, offset + 52),
                 SwGuid = System.BitConverter.ToUInt32(raw, offset + 56)
             };
+        }
+
+        // the tool minimum versions take the first 8 words of their version slot
+        private static X1MinVersionInfo ReadMinVersion(byte[] raw, int offset)
+        {
+            int Word(int i) => System.BitConverter.ToInt32(raw, offset + 4 * i);
+            return new X1MinVersionInfo
+            {
+                DorriFen_Major = Word(0), DorriFen_Minor = Word(1), Econi_Major = Word(2), Econi_Minor = Word(3),
+                EconA_Major = Word(4), EconA_Minor = Word(5), Hhp1313_Major = Word(6), Hhp1313_Minor = Word(7)
+            };
+        }
+
+        private static void WriteMinVersion(byte[] data, int offset, X1MinVersionInfo min)
+        {
+            if (min == null)
+            {
+                return;
+            }
+            int[] words = { min.DorriFen_Major, min.DorriFen_Minor, min.Econi_Major, min.Econi_Minor, min.EconA_Major, min.EconA_Minor, min.Hhp1313_Major, min.Hhp1313_Minor };
+            for (int i = 0; i < words.Length; i++)
+            {
+                WriteUInt(data, offset + 4 * i, (uint)words[i]);
+            }
         }
 
         private static void WriteSwVersion(byte[] data, int offset, X1SwVersionInfo sw)
