@@ -84,6 +84,13 @@ namespace Jalvetia.Econ.Core.DataModel.FeatureVisibility
         SeatRestrictionsPermission,
         SeatRestrictionsUnreliableAngleCondition,
         ServicePartNumber,
-        SettingsTab
+        SettingsTab,
+        TiltTillity,
+        HeightControl,
+        WellnessControl,
+        HardwarePanelAndDisplay,
+        PowerSeatControl,
+        IHandValleyHmi,
+        HardwareWirelessHmi
     }
 }
