@@ -96,6 +96,13 @@ namespace Jalvetia.Econ.Core.DataModel.FeatureVisibility
         BatteryStatistics,
         FirmwareUpdate,
         AccessLogActivated,
-        RemoteDisplay
+        RemoteDisplay,
+        TiltTillity,
+        HeightControl,
+        WellnessControl,
+        HardwarePanelAndDisplay,
+        PowerSeatControl,
+        IHandValleyHmi,
+        HardwareWirelessHmi
     }
 }
