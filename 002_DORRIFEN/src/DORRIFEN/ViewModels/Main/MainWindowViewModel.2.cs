@@ -31,7 +31,6 @@ using DORRIFEN.Dialogs;
 using DORRIFEN.DataTypes.Enums.Dialogs;
 using Jalvetia.Econ.Resource.Localization;
 using DORRIFEN.Logic.Branded;
-using Jalvetia.Econ.Infrastructure.DeviceConfigurationStability;
 using Jalvetia.Econ.Core.Utilities;
 using DORRIFEN.Data;
 using System.Diagnostics;
@@ -546,7 +545,7 @@ namespace DORRIFEN.ViewModels.Main
                         // language still in effect.
                         if (SaveBeforeLanguageChange())
                         {
-                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.En;
+                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.EE_LANGUAGE_ENGLISH;
                         }
                         else
                         {
@@ -560,7 +559,7 @@ namespace DORRIFEN.ViewModels.Main
                     {
                         if (SaveBeforeLanguageChange())
                         {
-                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.De;
+                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.EE_LANGUAGE_DEUTSCH;
                         }
                         else
                         {
@@ -574,7 +573,7 @@ namespace DORRIFEN.ViewModels.Main
                     {
                         if (SaveBeforeLanguageChange())
                         {
-                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.It;
+                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.EE_LANGUAGE_ITALIANO;
                         }
                         else
                         {
@@ -588,7 +587,7 @@ namespace DORRIFEN.ViewModels.Main
                     {
                         if (SaveBeforeLanguageChange())
                         {
-                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.Fr;
+                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.EE_LANGUAGE_FRANCAIS;
                         }
                         else
                         {
@@ -602,7 +601,7 @@ namespace DORRIFEN.ViewModels.Main
                     {
                         if (SaveBeforeLanguageChange())
                         {
-                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.Es;
+                            ApplicationStettingsProvider.ApplicationSettings.CurrentLanguage = ELanguage.EE_LANGUAGE_ESPANOL;
                         }
                         else
                         {
