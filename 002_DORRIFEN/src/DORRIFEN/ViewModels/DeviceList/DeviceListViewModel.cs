@@ -102,7 +102,7 @@ namespace DORRIFEN.ViewModels.DeviceList
             }
 
             // Every access level other than ADM gets an empty state and no state colour.
-            if (_brandAccessLevelService.CurrentAccessLevel == EAccessLevel.ADM)
+            if (_brandAccessLevelService.CurrentAccessLevel == EAccessLevel.EE_AL_DEVELOPER)
             {
                 //ServiceState
                 infoModel.State = Filter(GetState(netTopoDevice));
