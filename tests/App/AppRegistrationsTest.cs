@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DORRIFEN.Models.MainWindow;
+using DORRIFEN.ViewModels.Fullscreen.Settings;
+using DORRIFEN.ViewModels.Main;
+using Jalvetia.Econ.Core.Utilities.Caching;
 using NUnit.Framework;
 using Prism.Events;
 using Prism.Ioc;
@@ -28,11 +32,17 @@ namespace DORRIFEN.Tests.App
 
             public List<Type> Built { get; } = new List<Type>();
 
+            public HashSet<Type> Singletons { get; } = new HashSet<Type>();
+
             public IContainerRegistry Register(Type from, Type to) => Record(from, to, _container.Register(from, to));
 
             public IContainerRegistry Register(Type from, Type to, string name) => Record(from, to, _container.Register(from, to, name));
 
-            public IContainerRegistry RegisterSingleton(Type from, Type to) => Record(from, to, _container.RegisterSingleton(from, to));
+            public IContainerRegistry RegisterSingleton(Type from, Type to)
+            {
+                Singletons.Add(from);
+                return Record(from, to, _container.RegisterSingleton(from, to));
+            }
 
             public IContainerRegistry RegisterInstance(Type type, object instance) => Record(type, null, _container.RegisterInstance(type, instance));
 
@@ -67,6 +77,19 @@ namespace DORRIFEN.Tests.App
                     .Select(p => type.Name + "(" + p.ParameterType.Name + ")"))
                 .ToList();
             Assert.IsEmpty(missing, string.Join(", ", missing));
+        }
+
+        [Test]
+        public void WhatTheMainWindowSharesWithItsPartsIsOneInstance()
+        {
+            var registry = new RecordingRegistry(new UnityContainerExtension());
+
+            AppRegistrations.RegisterTypes(registry);
+
+            // The main window's view model, its toolbar, search panel and clock dialog work on these same objects.
+            var shared = new[] { typeof(MainWindowCommandParam), typeof(IMainToolBarViewModel), typeof(SearchPanelViewModel), typeof(SystemClockSettingsViewModel), typeof(IEconCaching) };
+            var notShared = shared.Where(type => !registry.Singletons.Contains(type)).Select(type => type.Name).ToList();
+            Assert.IsEmpty(notShared, string.Join(", ", notShared));
         }
     }
 }

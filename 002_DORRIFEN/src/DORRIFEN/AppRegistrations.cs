@@ -1,8 +1,13 @@
 using System.Windows;
 using DORRIFEN.DataTypes.Interfaces.Composite;
 using DORRIFEN.Models.MainWindow;
+using DORRIFEN.Models.WebUpdate;
 using DORRIFEN.ViewModels.Fullscreen;
+using DORRIFEN.ViewModels.Fullscreen.Settings;
 using DORRIFEN.ViewModels.Main;
+using Jalvetia.Econ.Branding.Logic.AccessLevel;
+using Jalvetia.Econ.Branding.Logic.Feature;
+using Jalvetia.Econ.Branding.Logic.Process;
 using Jalvetia.Econ.Cloud.Models.DataStorage;
 using Jalvetia.Econ.Cloud.Services;
 using Jalvetia.Econ.Cloud.Services.OidcClientService;
@@ -29,6 +34,11 @@ namespace DORRIFEN
             containerRegistry.RegisterSingleton<IMainToolBarViewModel, MainToolBarViewModel>();
             containerRegistry.RegisterSingleton<SearchPanelViewModel>();
             containerRegistry.RegisterSingleton<IEconCaching, EconCaching>();
+            containerRegistry.RegisterSingleton<AccessLevelModel>();
+            containerRegistry.RegisterSingleton<ProcessManager>();
+            containerRegistry.RegisterSingleton<IFeatureVisibilityService, FeatureVisibilityService>();
+            containerRegistry.RegisterSingleton<SystemClockSettingsViewModel>();
+            containerRegistry.RegisterSingleton<WebUpdateModel>();
 
             containerRegistry.Register<ParentFullscreenViewModel, ParentFullscreenViewModel>();
             containerRegistry.Register(typeof(ICompositeParent), CurrentCompositeParent);
