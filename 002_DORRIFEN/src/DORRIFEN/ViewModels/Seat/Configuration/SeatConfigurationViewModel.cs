@@ -47,7 +47,7 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
     /// </summary>
     public class SeatConfigurationViewModel : DisposableBaseViewModel
     {
-        private Core.Logic.XPAHandler.Data.XpaContainerItem _dataContainer;
+        private global::Core.Logic.XPAHandler.Data.XpaContainerItem _dataContainer;
         private bool _disconnected;
         private Timer _titleTimer;
         private readonly IEventAggregator _currentEventAggregator;
@@ -221,9 +221,9 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
             // The displayed configuration is replaced only for a SeatConfiguration change on this
             // exact container, and only while this view still targets the active container.
             // Changes from other containers or tabs are ignored.
-            if (!(sender is Core.Logic.XPAHandler.Data.XpaContainerItem dataContainer)) return;
+            if (!(sender is global::Core.Logic.XPAHandler.Data.XpaContainerItem dataContainer)) return;
             if (SeatConfigurationDataModel == null) return;
-            if (args.PropertyName != nameof(Core.Logic.XPAHandler.Data.XpaContainerItem.SeatConfiguration)) return;
+            if (args.PropertyName != nameof(global::Core.Logic.XPAHandler.Data.XpaContainerItem.SeatConfiguration)) return;
             if (dataContainer != _dataContainer) return;
             if (SeatConfigurationDataModel.TargetTab != XpaDataContainerBase.ActiveContainerName) return;
 
@@ -474,7 +474,7 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
         /// </summary>
         private void BasicFunctionsLoaded(object sender)
         {
-            if (((sender as System.Windows.RoutedEventArgs)?.OriginalSource is SeatBasicFunctionsView) || sender == null)
+            if (((sender as System.Windows.RoutedEventArgs)?.OriginalSource is BasicFunctionsViewNG) || sender == null)
             {
                 // A new collection is assigned rather than cleared, so the binding picks up the
                 // replacement through the data model's property.
@@ -1663,7 +1663,7 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
         /// Saves only when asked for this view model's own container. true means a save was
         /// attempted, not that the send succeeded.
         /// </summary>
-        private async Task<bool> SaveCurrentXPASeat(Core.Logic.XPAHandler.Data.XpaContainerItem activeXpa, bool forceNewFormat=false)
+        private async Task<bool> SaveCurrentXPASeat(global::Core.Logic.XPAHandler.Data.XpaContainerItem activeXpa, bool forceNewFormat=false)
         {
             if (activeXpa == null || _dataContainer == null)
             {
