@@ -56,30 +56,20 @@ namespace Jalvetia.Econ.Core.DataModel
         public List<uint> FilteredEnumeratorValues { get; } = new List<uint>();
 
         /// <summary>
-        /// The current-language names of the offered enumerators, in the order of
-        /// FilteredEnumeratorValues; all of them (ActLangEtors) when no filter is set.
-        /// </summary>
-        public string[] DisplayNames
-        {
-            get
-            {
-                var names = ActLangEtors;
-                if (FilteredEnumeratorValues.Count == 0) return names;
-                return FilteredEnumeratorValues.Select(value => EnumeratorValues.IndexOf(value))
-                    .Select(index => names != null && index >= 0 && index < names.Length ? names[index] : string.Empty).ToArray();
-            }
-        }
-
-        /// <summary>
-        /// Position of an enumerator in FilteredEnumeratorValues (and DisplayNames); -1 when not offered.
+        /// Position of an enumerator in EnumeratorValues (and DisplayNames); -1 when unknown.
         /// </summary>
         public int FindIndexByEnumeratorValue(uint value)
         {
-            return FilteredEnumeratorValues.IndexOf(value);
+            return EnumeratorValues?.IndexOf(value) ?? -1;
         }
 
         // set from language store at time of first ActLang* access(see below)
         public string[] ActLangs { get; set; }
+
+        /// <summary>
+        /// The display names of the enumerators in the current language (ActLangEtors)
+        /// </summary>
+        public string[] DisplayNames => ActLangEtors;
 
         internal SystemLanguageStorage TextContainer { get; set; }
 
