@@ -78,6 +78,17 @@ namespace DORRIFEN.Tests.Seat
         }
 
         [Test]
+        public void EditedFunctionOfASeatFunctionRestrictionIsWrittenToItsFunctionId()
+        {
+            var restriction = new SeatFunctionRestriction { restrictionType = 1 };
+
+            new SeatFunctionRestrictionData(restriction, new SeatConfig()).FunctionIdType.ActualValue = 5;
+
+            Assert.AreEqual(5u, restriction.functionId);
+            Assert.AreEqual(1u, restriction.restrictionType);
+        }
+
+        [Test]
         public void ConditionAngleOutsideTheMetaRangeIsHeldAtTheLimit()
         {
             var condition = new Condition { actuatorAngle = new ActuatorAngle() };

@@ -57,7 +57,6 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
                         Paramtype = SeatRestrictionModel.FunctionIdType,
                         ActualValue = SeatRestrictionModel.functionId
                     };
-                    // Edits to this wrapper are written to restrictionType, not functionId.
                     type.PropertyChanged += FunctionIdOnPropertyChanged;
                     return type;
                 }
@@ -67,23 +66,22 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
             {
                 if (SeatRestrictionModel != null)
                 {
-                    // This setter also writes restrictionType, not functionId.
-                    SeatRestrictionModel.restrictionType = value.ActualValue;
-                    SeatRestrictionModel.restrictionTypeSpecified = true;
+                    SeatRestrictionModel.functionId = value.ActualValue;
+                    SeatRestrictionModel.functionIdSpecified = true;
                 }
             }
         }
 
         /// <summary>
-        /// Writes restrictionType, even though the wrapper shows functionId.
+        /// Writes the edited functionId back to the model.
         /// </summary>
         private void FunctionIdOnPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
         {
             var s = sender as X1SeatTypeEnum;
             if (s != null && SeatRestrictionModel != null)
             {
-                SeatRestrictionModel.restrictionType = s.ActualValue;
-                SeatRestrictionModel.restrictionTypeSpecified = true;
+                SeatRestrictionModel.functionId = s.ActualValue;
+                SeatRestrictionModel.functionIdSpecified = true;
             }
         }
 
