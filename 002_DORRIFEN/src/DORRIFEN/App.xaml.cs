@@ -12,10 +12,12 @@ using DORRIFEN.Models.Settings;
 using DORRIFEN.Utilities.SingleInstance;
 using DORRIFEN.ViewModels.BaseDialog;
 using DORRIFEN.ViewModels.DisclaimerDialog;
+using DORRIFEN.ViewModels.RemoteConnection;
 using DORRIFEN.ViewModels.Notification;
 using DORRIFEN.ViewModels.SplashScreen;
 using DORRIFEN.Views.BaseDialog;
 using DORRIFEN.Views.DisclaimerDialog;
+using DORRIFEN.Views.RemoteConnection;
 using Jalvetia.Econ.Core.Utilities.Caching;
 using MessageHandler;
 using Prism;
@@ -103,6 +105,7 @@ namespace DORRIFEN
             containerRegistry.RegisterDialog<NotificationDialog, NotificationDialogViewModel>("NotificationDialog");
             containerRegistry.RegisterDialog<DisclaimerDialogView, DisclaimerDialogViewModel>("DisclaimerDialogView");
             containerRegistry.RegisterDialog<BaseDialogView, BaseDialogViewModel>("BaseDialogView");
+            containerRegistry.RegisterDialog<RemoteConnectionDialogView, RemoteConnectionDialogViewModel>("RemoteConnectionDialogView");
             containerRegistry.RegisterDialogWindow<NotificationDialogWindow>("NotificationDialogWindow");
 
             // The stored settings are loaded before the shell is built, with the services their
