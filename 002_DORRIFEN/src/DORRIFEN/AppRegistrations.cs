@@ -1,8 +1,15 @@
 using System.Windows;
 using DORRIFEN.DataTypes.Interfaces.Composite;
+using DORRIFEN.Dialogs;
+using DORRIFEN.Logic.Branded;
+using DORRIFEN.Logic.VarType;
 using DORRIFEN.Models.MainWindow;
+using DORRIFEN.ViewModels.Features;
 using DORRIFEN.ViewModels.Fullscreen;
 using DORRIFEN.ViewModels.Main;
+using Jalvetia.Econ.Branding.Logic.AccessLevel;
+using Jalvetia.Econ.Branding.Logic.Feature;
+using Jalvetia.Econ.Branding.Logic.Process;
 using Jalvetia.Econ.Cloud.Models.DataStorage;
 using Jalvetia.Econ.Cloud.Services;
 using Jalvetia.Econ.Cloud.Services.OidcClientService;
@@ -29,6 +36,15 @@ namespace DORRIFEN
             containerRegistry.RegisterSingleton<IMainToolBarViewModel, MainToolBarViewModel>();
             containerRegistry.RegisterSingleton<SearchPanelViewModel>();
             containerRegistry.RegisterSingleton<IEconCaching, EconCaching>();
+            containerRegistry.RegisterSingleton<INotificationDialogService, NotificationDialogService>();
+            containerRegistry.RegisterSingleton<AccessLevelModel>();
+            containerRegistry.RegisterSingleton<ProcessManager>();
+            containerRegistry.RegisterSingleton<IBrandAccessLevelService, BrandManager>();
+            containerRegistry.RegisterSingleton<IVarTypeService, VarTypeService>();
+            containerRegistry.RegisterSingleton<IFeatureVisibilityService, FeatureVisibilityService>();
+            containerRegistry.RegisterSingleton<MainSeatFeaturesEvaluations>();
+            containerRegistry.RegisterSingleton<SpecificSeatFeaturesEvaluations>();
+            containerRegistry.RegisterSingleton<FeaturesViewModel>();
 
             containerRegistry.Register<ParentFullscreenViewModel, ParentFullscreenViewModel>();
             containerRegistry.Register(typeof(ICompositeParent), CurrentCompositeParent);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using Jalvetia.Econ.Branding.Logic.Feature;
+using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Utilities;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using Jalvetia.Drarodex.Output;

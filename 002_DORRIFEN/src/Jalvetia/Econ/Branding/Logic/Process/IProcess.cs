@@ -14,5 +14,6 @@ namespace Jalvetia.Econ.Branding.Logic.Process
         SystemValidationResponse IsSystemValid(List<X1TopoDevice> x1Devices);
         string WebUpdateUri();
         bool IsSeatPresetUpdateEnabled();
+        bool IsGeneric();
     }
 }

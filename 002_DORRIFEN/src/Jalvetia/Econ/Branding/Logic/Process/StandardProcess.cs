@@ -37,5 +37,11 @@ namespace Jalvetia.Econ.Branding.Logic.Process
         {
             return true;
         }
+
+        public bool IsGeneric()
+        {
+            // The standard line has seat presets, which a generic process does not show.
+            return false;
+        }
     }
 }
