@@ -1,6 +1,10 @@
 using System.Windows;
 using DORRIFEN.DataTypes.Interfaces.Composite;
+using DORRIFEN.Dialogs;
+using DORRIFEN.Logic.Branded;
+using DORRIFEN.Logic.VarType;
 using DORRIFEN.Models.MainWindow;
+using DORRIFEN.ViewModels.Features;
 using DORRIFEN.Models.WebUpdate;
 using DORRIFEN.ViewModels.Fullscreen;
 using DORRIFEN.ViewModels.Fullscreen.Settings;
@@ -34,9 +38,15 @@ namespace DORRIFEN
             containerRegistry.RegisterSingleton<IMainToolBarViewModel, MainToolBarViewModel>();
             containerRegistry.RegisterSingleton<SearchPanelViewModel>();
             containerRegistry.RegisterSingleton<IEconCaching, EconCaching>();
+            containerRegistry.RegisterSingleton<INotificationDialogService, NotificationDialogService>();
             containerRegistry.RegisterSingleton<AccessLevelModel>();
             containerRegistry.RegisterSingleton<ProcessManager>();
+            containerRegistry.RegisterSingleton<IBrandAccessLevelService, BrandManager>();
+            containerRegistry.RegisterSingleton<IVarTypeService, VarTypeService>();
             containerRegistry.RegisterSingleton<IFeatureVisibilityService, FeatureVisibilityService>();
+            containerRegistry.RegisterSingleton<MainSeatFeaturesEvaluations>();
+            containerRegistry.RegisterSingleton<SpecificSeatFeaturesEvaluations>();
+            containerRegistry.RegisterSingleton<FeaturesViewModel>();
             containerRegistry.RegisterSingleton<SystemClockSettingsViewModel>();
             containerRegistry.RegisterSingleton<WebUpdateModel>();
 
