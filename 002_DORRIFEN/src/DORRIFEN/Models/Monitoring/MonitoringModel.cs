@@ -410,7 +410,7 @@ namespace DORRIFEN.Models.Monitoring
                                         {
                                             var paramDataBits =
                                                 BitConverter.GetBytes(
-                                                    MonitorRoot.GetSimpleParametersValue(paramMonitorValue));
+                                                    (uint)MonitorRoot.GetSimpleParametersValue(paramMonitorValue));
 
                                             // The raw value is turned into bytes so it goes
                                             // through the same decoder the device path uses.

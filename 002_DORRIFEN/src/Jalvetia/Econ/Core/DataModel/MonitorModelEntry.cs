@@ -7,6 +7,8 @@ namespace Jalvetia.Econ.Core.DataModel
 {
     public abstract class MonitorModelEntry
     {
+        internal uint Guid { get; set; }
+
         internal uint TextGuid { get; set; }
 
         internal uint IconGuid { get; set; }

@@ -26,6 +26,7 @@ namespace Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00.Logic
             {
                 MonitorModelNode currentNode = new MonitorModelNode
                 {
+                    Guid = node.guid,
                     TextGuid = node.textguid,
                     Order = node.order,
                     IconGuid = node.icon_guid,
