@@ -1,49 +1,57 @@
+using System;
 using System.Collections.Generic;
-using System.Linq;
-using jalvetia.x1menutree.v00;
+using DORRIFEN.Models.ParameterSettings;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.DataModel;
+using jalvetia.x1menutree.v00;
 
 namespace DORRIFEN.Logic
 {
     /// <summary>
-    /// The menu tree of the active XPA file: one list of root nodes per access level (the tree's menu level).
+    /// The parameter menu tree of the open system or file, stored once per access level.
     /// </summary>
     public static class MenuDataProvider
     {
-        private static Dictionary<uint, List<X1MenuNode>> _menuData = new Dictionary<uint, List<X1MenuNode>>();
+        private static Dictionary<uint, List<X1MenuNode>> _menuData;
 
         public static Dictionary<uint, List<X1MenuNode>> SetMenuData
         {
-            set { _menuData = value ?? new Dictionary<uint, List<X1MenuNode>>(); }
+            set => _menuData = value;
         }
 
         /// <summary>
-        /// The root nodes of the menu shown at the access level; null when the tree has none for it.
+        /// The menu of the access level, built against the active file; null without an active
+        /// file or without a tree for that level.
         /// </summary>
-        public static List<X1MenuNode> GetMenuNodes(EAccessLevel accessLevel)
+        public static List<MenuModelNode> GetMenuNodes(EAccessLevel accessLevel)
         {
-            return _menuData.TryGetValue((uint)accessLevel, out var nodes) ? nodes : null;
+            return ParameterSettingsModel.GetMetaData(accessLevel, _menuData);
         }
 
         /// <summary>
-        /// The access levels whose menu shows the parameter, as a line of text.
+        /// The access levels needed to read and to write the parameter, e.g.
+        /// "Read: EE_AL_SERVICE / Write: EE_AL_DEALER".
         /// </summary>
         public static string GetParameterAccessLevel(BaseParameter parameter)
         {
-            if (parameter == null)
+            BaseParameterType type = parameter switch
+            {
+                Float32Parameter p => p.Float32ParamTypeRef,
+                Int32Parameter p => p.Int32ParamTypeRef,
+                EnumParameter p => p.EnumParamTypeRef,
+                StringParameter p => p.StringTypeRef,
+                _ => null
+            };
+            if (type == null)
             {
                 return string.Empty;
             }
-
-            var levels = _menuData.Where(level => level.Value.Any(node => Contains(node, parameter.Guid)))
-                .Select(level => ((EAccessLevel)level.Key).ToString());
-            return $"Access levels: {string.Join(", ", levels)}";
+            return $"Read: {LevelName(type.ReadAccessGroup)} / Write: {LevelName(type.WriteAccessGroup)}";
         }
 
-        private static bool Contains(X1MenuNode node, uint parameterGuid)
+        private static string LevelName(uint accessGroup)
         {
-            return node.leafs.Any(leaf => leaf.child_guid == parameterGuid) || node.sub_nodes.Any(subNode => Contains(subNode, parameterGuid));
+            return Enum.GetName(typeof(EAccessLevel), accessGroup) ?? accessGroup.ToString();
         }
     }
 }

@@ -4,23 +4,21 @@ using Jalvetia.Econ.Core.DataModel;
 namespace DORRIFEN.Logic
 {
     /// <summary>
-    /// The parameters written to the connected system in this session, each with the value it had before its first change.
+    /// The parameters written to the connected system in this session, by guid, each as a copy
+    /// of the value that was written last.
     /// </summary>
     public static class ParameterUndoHandler
     {
-        private static readonly Dictionary<uint, object> _originalValues = new Dictionary<uint, object>();
+        private static readonly Dictionary<uint, BaseParameter> ModifiedParameters = new Dictionary<uint, BaseParameter>();
 
         public static void AddModifiedParameter(BaseParameter parameter)
         {
-            if (parameter != null && !_originalValues.ContainsKey(parameter.Guid))
-            {
-                _originalValues.Add(parameter.Guid, parameter.ActualValue);
-            }
+            ModifiedParameters[parameter.Guid] = parameter.Clone();
         }
 
         public static void DictionaryClear()
         {
-            _originalValues.Clear();
+            ModifiedParameters.Clear();
         }
     }
 }
