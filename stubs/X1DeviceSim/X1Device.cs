@@ -1,7 +1,9 @@
 // Stands in for the X1 controller reached over Bluetooth: a simulated device behind a stream. It
 // reads the program's frames (BluetoothPacking) and answers each X1Payload: Gobex values by GUID
 // (single, bulk and binary reads and writes) and file transfer (open, read, write, close, exists,
-// list, delete, make and remove directory) on an in-memory file system. Its values and
+// list, delete, make and remove directory) on an in-memory file system, and the programmer access
+// state machine (a trigger written to its command value sets the state its status value reads,
+// starting in Normal). Its values and
 // files are the caller's (SetValue, SetBinary, AddFile). A GUID it does not hold is answered with
 // error code 1 (bulk reads leave it out of the answer); Silent makes it answer nothing.
 namespace X1DeviceSim
@@ -34,11 +36,20 @@ namespace X1DeviceSim
         private uint _sequence;
 
         /// <summary>
+        /// Programmer access trigger (Core.Logic.ProgrammerAccess.Trigger) and the state it leads to.
+        /// </summary>
+        private static readonly Dictionary<uint, uint> StateByTrigger = new Dictionary<uint, uint>
+        {
+            { 1, 2 }, { 2, 3 }, { 3, 6 }, { 4, 5 }, { 7, 4 }, { 10, 1 }, { 11, 5 }, { 12, 4 }, { 13, 1 }, { 14, 6 }, { 15, 11 }
+        };
+
+        /// <summary>
         /// Starts answering on the device end of a link.
         /// </summary>
         public X1Device(Stream deviceEnd)
         {
             _stream = deviceEnd;
+            _values[(uint)Guids.GUID_X1_PROGRAMMER_ACCESS_STATUS_RO] = 6;
             _thread = new Thread(Run) { IsBackground = true, Name = "X1DeviceSim" };
             _thread.Start();
         }
@@ -174,7 +185,19 @@ namespace X1DeviceSim
                 {
                     var gobex = request.gobex;
                     var answer = new X1Gobex { guid = gobex.guid };
-                    if (!_values.ContainsKey(gobex.guid))
+                    if (gobex.guid == (uint)Guids.GUID_X1_PROGRAMMER_ACCESS_CMD_WO)
+                    {
+                        if (gobex.simple_valSpecified && StateByTrigger.TryGetValue(gobex.simple_val, out var state))
+                        {
+                            _values[(uint)Guids.GUID_X1_PROGRAMMER_ACCESS_STATUS_RO] = state;
+                            answer.simple_val = gobex.simple_val;
+                        }
+                        else
+                        {
+                            answer.error_code = ErrorUnknown;
+                        }
+                    }
+                    else if (!_values.ContainsKey(gobex.guid))
                     {
                         answer.error_code = ErrorUnknown;
                     }

@@ -49,7 +49,7 @@ namespace DORRIFEN.Dialogs
         /// <summary>
         /// Setting a value also ends indeterminate mode, so callers do not have to clear it first.
         /// </summary>
-        public double CurrentProgress
+        public double CurentProgress
         {
             set
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Core.Logic.ProgrammerAccess;
+using DORRIFEN.Communication.BluetoothAccess;
 using DORRIFEN.Communication.CanAccess;
 using DORRIFEN.Communication.RemoteAccess;
 using Jalvetia.Drarodex.Output;
@@ -99,6 +100,14 @@ namespace DORRIFEN.Logic
         public static ProgrammerStateMachineHandler CreateHandler(CanProxy proxy)
         {
             return Create(proxy.Interface);
+        }
+
+        /// <summary>
+        /// Creates the handler of a Bluetooth connection.
+        /// </summary>
+        public static ProgrammerStateMachineHandler CreateHandler(BthProxy proxy)
+        {
+            return Create(new BthProgrammerAccess(proxy.Interface));
         }
 
         /// <summary>

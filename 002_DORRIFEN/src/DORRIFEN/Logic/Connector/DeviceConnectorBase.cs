@@ -217,6 +217,7 @@ namespace DORRIFEN.Logic.Connector
             {
                 Communication.CanAccess.CanProxy can => ProgrammerStateMachineHandler.CreateHandler(can),
                 Communication.RemoteAccess.RemoteProxy remote => ProgrammerStateMachineHandler.CreateHandler(remote),
+                Communication.BluetoothAccess.BthProxy bluetooth => ProgrammerStateMachineHandler.CreateHandler(bluetooth),
                 _ => ProgrammerStateMachineHandler.GetInstance()
             };
             if (ProgrammerStateMachineHandler == null)

@@ -158,7 +158,7 @@ namespace DORRIFEN.Logic.Connector
                             // marshalled to the dispatcher before it touches the dialog.
                             _deviceConnectorBase.Dispatcher.Invoke((Action)(() =>
                             {
-                                _deviceConnectorBase.Progress.CurrentProgress = prog;
+                                _deviceConnectorBase.Progress.CurentProgress = prog;
                             }));
                         }).GetAwaiter().GetResult();
 

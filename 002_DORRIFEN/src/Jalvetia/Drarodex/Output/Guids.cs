@@ -64,5 +64,9 @@ namespace Jalvetia.Drarodex.Output
         Key_IR_Menu_Max_Indent_Level = 0x0F000045,
         Key_IR_Menu_Max_Menu_Nodes = 0x0F000046,
         Key_IR_Menu_Max_Screens = 0x0F000047,
+
+        // programmer access state machine over Bluetooth: the state (read) and the trigger (written)
+        GUID_X1_PROGRAMMER_ACCESS_STATUS_RO = 0x0F000050,
+        GUID_X1_PROGRAMMER_ACCESS_CMD_WO = 0x0F000051,
     }
 }
