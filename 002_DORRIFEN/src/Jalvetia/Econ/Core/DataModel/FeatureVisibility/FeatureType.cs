@@ -84,6 +84,25 @@ namespace Jalvetia.Econ.Core.DataModel.FeatureVisibility
         SeatRestrictionsPermission,
         SeatRestrictionsUnreliableAngleCondition,
         ServicePartNumber,
-        SettingsTab
+        SettingsTab,
+
+        // The main window's screens, as its view model asks for them.
+        Seat,
+        MIO,
+        PhotoAlbum,
+        InfraRed,
+        ErrorList,
+        Monitoring,
+        BatteryStatistics,
+        FirmwareUpdate,
+        AccessLogActivated,
+        RemoteDisplay,
+        TiltTillity,
+        HeightControl,
+        WellnessControl,
+        HardwarePanelAndDisplay,
+        PowerSeatControl,
+        IHandValleyHmi,
+        HardwareWirelessHmi
     }
 }
