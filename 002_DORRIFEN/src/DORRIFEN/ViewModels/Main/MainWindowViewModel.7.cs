@@ -33,11 +33,9 @@ using DORRIFEN.Views;
 using DORRIFEN.Data;
 using DORRIFEN.Models;
 using DORRIFEN.Utilities;
-using DORRIFEN.ViewModels.MainMenu.Functional.DetailedMonitoring;
 using Jalvetia.Econ.Branding;
 using System.Windows.Documents;
 using Prism.Commands;
-using IDeviceIdProvider = DORRIFEN.Logic.Connector.IDeviceIdProvider;
 
 
 

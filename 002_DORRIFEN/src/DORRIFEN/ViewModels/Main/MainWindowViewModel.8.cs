@@ -112,7 +112,7 @@ public partial class MainWindowViewModel : DisposableBaseViewModel
             byte[] rawData = await ReadFileAsync(_defaultParamFilePath, false);
             // Any failure while loading the default file is only logged. No tab is added and
             // _factoryDefaultsAvailable keeps its previous value.
-            parameterHandler.LoadXpaFromRawData(rawData, _isOnlineSystem);
+            parameterHandler.LoadXpaFromRawData(rawData);
         }
         catch (Exception ex)
         {
@@ -351,7 +351,7 @@ public partial class MainWindowViewModel : DisposableBaseViewModel
             
             // A failed load shows an error dialog. A CRC failure below is only logged as a
             // warning, yet both return false.
-            if (!parameterHandler.LoadXpaFile(fileName, out isCrcValid, IsOnlineSystemTab(fileName)))
+            if (!parameterHandler.LoadXpaFile(fileName, out isCrcValid))
             {
                 EconEnvironment.EconMessage(NotificationType.Error, AppResources.Msg_ErrorWhileLoadXpaFile + ":" + Environment.NewLine + Path.GetFileName(XpaDataContainerBase.ActiveContainerName));
                 return false;
@@ -406,7 +406,7 @@ public partial class MainWindowViewModel : DisposableBaseViewModel
 
         // The programmer version result is returned, but the branding below is applied whether or
         // not that check passes.
-        bool result = ProgrammerVersionIsValid(parameterHandler.GetDeviceList);
+        bool result = ProgrammerVersionIsValid(parameterHandler.GetDeviceList, _connected);
         XpaHeaderDataBlock xpaHeaderData = parameterHandler.GetXpaHeaderData;
         SetAccessLevelBrand(xpaHeaderData);
 
@@ -502,8 +502,8 @@ public partial class MainWindowViewModel : DisposableBaseViewModel
             dataContainer.FilePreloadContentContainer.AdditionalTextStreams = FilePreloadContentProvider.AdditionalTextStreams;
             dataContainer.FilePreloadContentContainer.AdditionalHelpStreams = FilePreloadContentProvider.AdditionalHelpStreams;
         }
-        var textData = FilePreloadContentProvider.GetGuidTextData(txtRawData);
-        var helpData = FilePreloadContentProvider.GetGuidTextData(hlpRawData);
+        var textData = FilePreloadContentProvider.GetGuidTextData(txtRawData, language);
+        var helpData = FilePreloadContentProvider.GetGuidTextData(hlpRawData, language);
         // The indexer overwrites earlier text and help data for this language on every call.
         dataContainer.AdditionalText[language] = textData;
         dataContainer.AdditionalHelp[language] = helpData;

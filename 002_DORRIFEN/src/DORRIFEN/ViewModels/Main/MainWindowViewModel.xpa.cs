@@ -263,8 +263,8 @@ namespace DORRIFEN.ViewModels.Main
                 {
                     // After a successful clone the connection is dropped. The third level check
                     // below still decides whether the patch tab stays open.
-                    if (await DoClone(EAccessLevel.EE_AL_FACTORY, skipSave:false, waitForDone:true,
-                        localDeviceClone:containerItem.PatchParameterValueData.PatchMode == 1U,
+                    if (await DoClone(EAccessLevel.EE_AL_FACTORY, accessLevelClone:false, patchClone:true,
+                        includeNonClonable:containerItem.PatchParameterValueData.PatchMode == 1U,
                         containerItem.PatchParameterValueData.PatchSeat, containerItem.PatchParameterValueData.PatchMio))
                     {
                         DoDisconnect(false);
