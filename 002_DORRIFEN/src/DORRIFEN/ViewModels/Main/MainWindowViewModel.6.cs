@@ -161,7 +161,7 @@ namespace DORRIFEN.ViewModels.Main
 				}
 
 				// The quality test runs only while the session has not been cancelled. Only
-				// Unusable aborts the connection; Slow and TooSlow are logged as warnings and the
+				// Bad aborts the connection; Slow and VerySlow are logged as warnings and the
 				// session continues.
 				if (result == ConnectError.Success)
 				{
@@ -175,13 +175,13 @@ namespace DORRIFEN.ViewModels.Main
 							$" ReceiveBitrate: {quality.ReceiveBitrate:F1} kByte/s, SendBitrate: {quality.SendBitrate:F1} kByte/s");
 						switch (quality.Quality)
 						{
-							case ConnectionQuality.UnknownQuality:
+							case ConnectionQuality.Good:
 								break;
 							case ConnectionQuality.Slow:
-							case ConnectionQuality.TooSlow:
+							case ConnectionQuality.VerySlow:
 								EconLogger.Log.Warn(AppResources.Msg_Connection_Slow);
 								break;
-							case ConnectionQuality.Unusable:
+							case ConnectionQuality.Bad:
 								result = ConnectError.ConnectionTooSlow;
 								break;
 						}
@@ -311,7 +311,7 @@ namespace DORRIFEN.ViewModels.Main
 			if(quality.ReceiveBitrate != int.MaxValue)
 				CommandParam.ApplicationFunctionParams.RemoteReceiveBitrateText = $"ReceiveRate: {quality.ReceiveBitrate:F1} kByte/s";
 			CommandParam.ApplicationFunctionParams.RemoteConnectionQuality = quality.Quality;
-			if (quality.Quality != ConnectionQuality.UnknownQuality)
+			if (quality.Quality != ConnectionQuality.Good)
 			{
 				EconLogger.Log.Trace(
 					$"Poor remote connection quality: {quality.Quality}, {CommandParam.ApplicationFunctionParams.RemotePingText} ms");
