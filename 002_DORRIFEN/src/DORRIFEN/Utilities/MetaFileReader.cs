@@ -10,12 +10,12 @@ namespace DORRIFEN.Utilities
     public static class MetaFileReader
     {
         /// <summary>
-        /// The version of the downloaded firmware package; 0.0.0 when there is none. A package
-        /// that can't be read throws (see XfpFile).
+        /// The version of the firmware package at the path (by default the downloaded one); 0.0.0
+        /// when there is none. A package that can't be read throws (see XfpFile).
         /// </summary>
-        public static Version ReadLocalXfpVersion()
+        public static Version ReadLocalXfpVersion(string path = null)
         {
-            var path = EconEnvironment.EconFirmwarePackageBinFilePath;
+            path = path ?? EconEnvironment.EconFirmwarePackageBinFilePath;
             if (!File.Exists(path))
             {
                 return new Version();
@@ -29,18 +29,22 @@ namespace DORRIFEN.Utilities
         }
 
         /// <summary>
-        /// The update number of the downloaded seat presets, as the major version; 0.0.0 when there are none.
+        /// The version (as Major) of the downloaded seat presets; 0 when there are none. Presets
+        /// that can't be read throw.
         /// </summary>
         public static Version ReadLocalSeatPresetsVersion()
         {
             var path = EconEnvironment.EconSeatPresetsBinFilePath;
-            if (!File.Exists(path))
+            uint version = 0;
+            if (File.Exists(path))
             {
-                return new Version();
+                using (var stream = new MemoryStream(File.ReadAllBytes(path)))
+                {
+                    MetaProtoImporter.DoDeserializeSeatPresetFileTodataModel(stream, out version);
+                }
             }
 
-            MetaProtoImporter.DoDeserializeSeatPresetFileTodataModel(new MemoryStream(File.ReadAllBytes(path), false), out uint updateNo);
-            return new Version { Major = updateNo };
+            return new Version { Major = version };
         }
     }
 }
