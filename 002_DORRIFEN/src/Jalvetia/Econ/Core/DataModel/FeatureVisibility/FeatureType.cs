@@ -85,6 +85,18 @@ namespace Jalvetia.Econ.Core.DataModel.FeatureVisibility
         SeatRestrictionsUnreliableAngleCondition,
         ServicePartNumber,
         SettingsTab,
+
+        // The main window's screens, as its view model asks for them.
+        Seat,
+        MIO,
+        PhotoAlbum,
+        InfraRed,
+        ErrorList,
+        Monitoring,
+        BatteryStatistics,
+        FirmwareUpdate,
+        AccessLogActivated,
+        RemoteDisplay,
         TiltTillity,
         HeightControl,
         WellnessControl,
