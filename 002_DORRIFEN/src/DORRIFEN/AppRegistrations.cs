@@ -5,6 +5,7 @@ using DORRIFEN.Models.WebUpdate;
 using DORRIFEN.ViewModels.Fullscreen;
 using DORRIFEN.ViewModels.Fullscreen.Settings;
 using DORRIFEN.ViewModels.Main;
+using DORRIFEN.ViewModels.WebUpdate;
 using Jalvetia.Econ.Branding.Logic.AccessLevel;
 using Jalvetia.Econ.Branding.Logic.Feature;
 using Jalvetia.Econ.Branding.Logic.Process;
@@ -34,6 +35,7 @@ namespace DORRIFEN
             containerRegistry.RegisterSingleton<IMainToolBarViewModel, MainToolBarViewModel>();
             containerRegistry.RegisterSingleton<SearchPanelViewModel>();
             containerRegistry.RegisterSingleton<IEconCaching, EconCaching>();
+            containerRegistry.RegisterSingleton<ISystemFileAccessService, SystemSystemFileAccessService>();
             containerRegistry.RegisterSingleton<AccessLevelModel>();
             containerRegistry.RegisterSingleton<ProcessManager>();
             containerRegistry.RegisterSingleton<IFeatureVisibilityService, FeatureVisibilityService>();
