@@ -24,6 +24,8 @@ namespace Core.Logic.XPAHandler
         {
             _sourceMeta = sourceMeta;
             _targetMeta = targetMeta;
+            ResolveLimitReferences(sourceMeta);
+            ResolveLimitReferences(targetMeta);
             List<BaseParameter> retList = new List<BaseParameter>();
             foreach (BaseParameter parameter in guids.Select(guid => sourceMeta.FirstOrDefault(p => p?.Guid == guid)))
             {
@@ -66,31 +68,33 @@ namespace Core.Logic.XPAHandler
                     {
                         if (clonedParameter != null)
                         {
-                            // This re-clones the current parameter, not the dependent
-                            // baseParameter, and passes the new clone as its limit override.
+                            // The dependent baseParameter is cloned again with the new clone as
+                            // its limit.
                             if (baseParameter.MaxParRefReal_1 != null && baseParameter.MaxParRefReal_1.Guid == clonedParameter.Guid)
-                                correctedMin.Add(CreateCloneParameter(parameter, out isNewError, clonedParameter));
+                                correctedMin.Add(CreateCloneParameter(baseParameter, out isNewError, clonedParameter));
                             else if (baseParameter.MaxParRefReal_2 != null && baseParameter.MaxParRefReal_2.Guid == clonedParameter.Guid)
-                                correctedMin.Add(CreateCloneParameter(parameter, out isNewError, clonedParameter));
+                                correctedMin.Add(CreateCloneParameter(baseParameter, out isNewError, clonedParameter));
                             else if (baseParameter.MaxParRefReal_3 != null && baseParameter.MaxParRefReal_3.Guid == clonedParameter.Guid)
-                                correctedMin.Add(CreateCloneParameter(parameter, out isNewError, clonedParameter));
+                                correctedMin.Add(CreateCloneParameter(baseParameter, out isNewError, clonedParameter));
                             else if (baseParameter.MinParRefReal_1 != null && baseParameter.MinParRefReal_1.Guid == clonedParameter.Guid)
-                                correctedMin.Add(CreateCloneParameter(parameter, out isNewError, clonedParameter));
+                                correctedMin.Add(CreateCloneParameter(baseParameter, out isNewError, clonedParameter));
                             else if (baseParameter.MinParRefReal_2 != null && baseParameter.MinParRefReal_2.Guid == clonedParameter.Guid)
-                                correctedMin.Add(CreateCloneParameter(parameter, out isNewError, clonedParameter));
+                                correctedMin.Add(CreateCloneParameter(baseParameter, out isNewError, clonedParameter));
                             else if (baseParameter.MinParRefReal_3 != null && baseParameter.MinParRefReal_3.Guid == clonedParameter.Guid)
-                                correctedMin.Add(CreateCloneParameter(parameter, out isNewError, clonedParameter));
+                                correctedMin.Add(CreateCloneParameter(baseParameter, out isNewError, clonedParameter));
                         }
                     }
                     if (correctedMin.Count != 0)
                     {
                         foreach (var baseParameterCorrected in correctedMin)
                         {
-                            // Each corrected clone replaces the entry with the same Guid and moves
-                            // to the end of the list. If there is no such entry, Find returns null
-                            // and Remove does nothing.
-                            retList.Remove(retList.Find(baseParameter => baseParameter.Guid == baseParameterCorrected.Guid));
-                            retList.Add(baseParameterCorrected);
+                            // Each corrected clone takes the place of the entry with the same
+                            // Guid, so the list keeps the order of the request.
+                            int index = retList.FindIndex(baseParameter => baseParameter.Guid == baseParameterCorrected.Guid);
+                            if (index >= 0)
+                            {
+                                retList[index] = baseParameterCorrected;
+                            }
                         }
                     }
                 }
@@ -100,6 +104,25 @@ namespace Core.Logic.XPAHandler
         }
 
 
+
+        /// <summary>
+        /// Points each min/max limit guid of a parameter at the parameter of that guid in the same
+        /// set, where it is not pointed at one yet, so the range checks see the limits.
+        /// </summary>
+        private static void ResolveLimitReferences(IEnumerable<BaseParameter> parameters)
+        {
+            Func<uint, BaseParameter, BaseParameter> find = (guid, current) =>
+                current ?? (guid == 0 ? null : parameters.FirstOrDefault(p => p?.Guid == guid));
+            foreach (BaseParameter parameter in parameters.Where(p => p != null))
+            {
+                parameter.MaxParRefReal_1 = find(parameter.MaxParRef_1, parameter.MaxParRefReal_1);
+                parameter.MaxParRefReal_2 = find(parameter.MaxParRef_2, parameter.MaxParRefReal_2);
+                parameter.MaxParRefReal_3 = find(parameter.MaxParRef_3, parameter.MaxParRefReal_3);
+                parameter.MinParRefReal_1 = find(parameter.MinParRef_1, parameter.MinParRefReal_1);
+                parameter.MinParRefReal_2 = find(parameter.MinParRef_2, parameter.MinParRefReal_2);
+                parameter.MinParRefReal_3 = find(parameter.MinParRef_3, parameter.MinParRefReal_3);
+            }
+        }
 
         /// <summary>
         /// Returns a copy of the source value fitted to the target's type info and limits, or null

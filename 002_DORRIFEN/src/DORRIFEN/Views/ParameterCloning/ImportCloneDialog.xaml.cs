@@ -10,7 +10,7 @@ using System.Windows;
 using System.Windows.Interop;
 using Jalvetia.Econ.Core;
 using Jalvetia.Econ.Core.DataModel;
-using Jalvetia.Econ.Core.Extensions.Parameter;
+using DORRIFEN.Extensions.Parameter;
 using Core.Logic.XPAHandler;
 using Jalvetia.Econ.Core.Utilities.Logging;
 using Jalvetia.Econ.Resource.Localization;
@@ -331,7 +331,7 @@ namespace DORRIFEN.Views.ParameterCloning
                     var progressStep = 25 / largeStringParameters.Count;
                     foreach (var param in largeStringParameters)
                     {
-                        returnedParameters.Add(GobexHandler.GetInstance().DoReadGobexValue(param, timeoutMs: 350) as StringParameter);
+                        returnedParameters.Add(GobexHandler.GetInstance().DoReadGobexValue(param, timeout: 350) as StringParameter);
                     }
 
                     foreach (var stringParam in largeStringParameters)
