@@ -101,6 +101,7 @@ namespace DORRIFEN
         {
             AppRegistrations.RegisterTypes(containerRegistry);
             containerRegistry.RegisterSingleton<ICompositeService, CompositeService>();
+            containerRegistry.RegisterSingleton<DORRIFEN.Logic.CloudService.IUICloudService, DORRIFEN.Logic.CloudService.UICloudService>();
 
             containerRegistry.RegisterDialog<NotificationDialog, NotificationDialogViewModel>("NotificationDialog");
             containerRegistry.RegisterDialog<DisclaimerDialogView, DisclaimerDialogViewModel>("DisclaimerDialogView");

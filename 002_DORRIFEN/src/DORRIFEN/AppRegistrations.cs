@@ -44,7 +44,6 @@ namespace DORRIFEN
             containerRegistry.RegisterSingleton<ISystemFileAccessService, SystemSystemFileAccessService>();
             containerRegistry.RegisterSingleton<ICloudServiceProvider, CloudServiceProvider>();
             containerRegistry.RegisterSingleton<IOidcServiceProvider, OidcServiceProvider>();
-            containerRegistry.RegisterSingleton<IUICloudService, UICloudService>();
             containerRegistry.RegisterSingleton<AccessLevelModel>();
             containerRegistry.RegisterSingleton<ProcessManager>();
             containerRegistry.RegisterSingleton<IBrandAccessLevelService, BrandManager>();
