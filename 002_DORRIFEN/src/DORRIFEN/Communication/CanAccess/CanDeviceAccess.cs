@@ -8,6 +8,10 @@ using System.Threading.Tasks;
 using Core.Logic.ProgrammerAccess;
 using GalviTix.CanOpen;
 using Jalvetia.Drarodex.Output;
+using Jalvetia.Econ.Core.Comm.Can;
+using Jalvetia.Econ.Core.Comm.Monitors;
+using Jalvetia.Econ.Core.Logic;
+using Jalvetia.support.ex1AccessLib.core.Comm.CommWorkers;
 using Jalvetia.Econ.Core.Comm;
 using Jalvetia.Econ.Core.DataModel;
 using X1FlashWriterLib.Core;
@@ -19,7 +23,7 @@ namespace DORRIFEN.Communication.CanAccess
     /// machine of the logical master, over its SDO session. As <see cref="IDeviceAccess"/> it reads and sets
     /// the programmer access state for the <see cref="DORRIFEN.Logic.ProgrammerStateMachineHandler"/>.
     /// </summary>
-    public class CanDeviceAccess : IBulkInterface, IDeviceAccess, IDisposable
+    public class CanDeviceAccess : ICanAccess, IDeviceAccess
     {
         private const int MaxBulkCount = 32;
         private const int MaxFileSize = 5688320;
@@ -27,6 +31,10 @@ namespace DORRIFEN.Communication.CanAccess
         private const uint SeatConfigGuid = 2160918590u;
         private const uint MioConfigListGuid = 2160918598u;
         private const uint BatterySoHSoCDataGuid = 2160918599u;
+
+        private List<FilePreloadContent> _preloadFiles;
+
+        private CancellationTokenSource _lastRead;
 
         public CanDeviceAccess()
         {
@@ -40,6 +48,22 @@ namespace DORRIFEN.Communication.CanAccess
         public event EventHandler<int> TransferProgress;
 
         public event EventHandler WrongResponse;
+
+        public event EventHandler<string> CodeErrorMessage;
+
+        public event EventHandler<string> WarningMessage;
+
+        public event EventHandler<string> InfoMessage;
+
+        public event EventHandler<string> FileInfoMessage;
+
+        public event EventHandler<string> TraceMessage;
+
+        public event EventHandler Disconnected;
+
+        public event ParameterValuesEvent OnParameterValues;
+
+        public event CanAccessStatusErrorEvent OnStatusEror;
 
         private event ReadParamDelegate ReadParameter;
 
@@ -351,6 +375,162 @@ namespace DORRIFEN.Communication.CanAccess
         public bool RemoveDirectory(string aDirectory)
         {
             return FileCommand(EFiletransferCommand.EE_FILETRANSFER_COMMAND_REMOVE_DIRECTORY, aDirectory);
+        }
+
+        /// <summary>
+        /// Reads the file names and languages the controller gives; the result is the <see cref="GobexPreloadInfos"/>.
+        /// The files named are the ones <see cref="DoLoadFiles(RunWorkerCompletedEventHandler, ProgressChangedEventHandler)"/> loads.
+        /// </summary>
+        public void DoPreloadGobexInfos(RunWorkerCompletedEventHandler completed, ProgressChangedEventHandler progress)
+        {
+            var worker = new BackgroundGobexWorker(Gobex(), BackgroundGobexWorker.GobexOperation.PreloadInfos);
+            StartWorker(worker, progress, (sender, args) =>
+            {
+                _preloadFiles = worker.PreloadedFiles == null ? null : new List<FilePreloadContent>(worker.PreloadedFiles.Values);
+                completed?.Invoke(sender, new RunWorkerCompletedEventArgs(worker.PreloadInfos, args.Error, args.Cancelled));
+            });
+        }
+
+        public void DoLoadFiles(RunWorkerCompletedEventHandler completed, ProgressChangedEventHandler progress)
+        {
+            var worker = FileListWorker(_preloadFiles);
+            StartWorker(worker, progress, (sender, args) =>
+                completed?.Invoke(sender, new RunWorkerCompletedEventArgs(worker.Success, args.Error, args.Cancelled)));
+        }
+
+        /// <summary>
+        /// Loads the files of errorContent; completed gets those that could not be read.
+        /// </summary>
+        public void DoLoadFiles(ErrorFilesLoadingEvent completed, ProgressChangedEventHandler progress = null, List<FilePreloadContent> errorContent = null)
+        {
+            var files = errorContent ?? new List<FilePreloadContent>();
+            StartWorker(FileListWorker(files), progress, (sender, args) => completed?.Invoke(files.FindAll(file => file.Content == null)));
+        }
+
+        /// <summary>
+        /// Loads all values of the model in bulk; they are handed on through <see cref="OnParameterValues"/>.
+        /// </summary>
+        public void DoLoadGobexValues(RunWorkerCompletedEventHandler completed, ProgressChangedEventHandler progress, ModelRoot dataModelLoaded)
+        {
+            var worker = new BackgroundGobexWorker(Gobex(), BackgroundGobexWorker.GobexOperation.InitAllParamValues) { DataModel = dataModelLoaded };
+            StartWorker(worker, progress, (sender, args) =>
+            {
+                if (args.Error == null && !args.Cancelled)
+                {
+                    OnParameterValues?.Invoke(BackgroundGobexWorker.GetParameterValueDataBlock);
+                }
+
+                completed?.Invoke(sender, args);
+            });
+        }
+
+        /// <summary>
+        /// Reads one value; the result is the parameter, its value set from the device.
+        /// </summary>
+        public void DoReadGobexValue(BaseParameter param, RunWorkerCompletedEventHandler completed, ProgressChangedEventHandler progress)
+        {
+            _lastRead = new CancellationTokenSource();
+            var token = _lastRead.Token;
+            ReadBinaryInBackground(param.Guid, (sender, args) =>
+            {
+                if (token.IsCancellationRequested)
+                {
+                    completed?.Invoke(sender, new RunWorkerCompletedEventArgs(null, null, true));
+                    return;
+                }
+
+                if (args.Error == null && args.Result is byte[] data)
+                {
+                    ModelRoot.SetGobexValue(param, data);
+                }
+
+                completed?.Invoke(sender, new RunWorkerCompletedEventArgs(args.Error == null ? param : null, args.Error, false));
+            }, progress);
+        }
+
+        public void CancelLastParamRead()
+        {
+            _lastRead?.Cancel();
+        }
+
+        /// <summary>
+        /// Writes the pending value; the result is true when it was written.
+        /// </summary>
+        public void DoWriteGobexValue(BaseParameter param, RunWorkerCompletedEventHandler completed, ProgressChangedEventHandler progress)
+        {
+            WriteBinaryInBackground(param.Guid, new MemoryStream(BitConverter.GetBytes(param.PendingWriteValueAsUInt())), completed, progress);
+        }
+
+        /// <summary>
+        /// Monitor values are read as Gobex values by guid; there are no real-time PDOs.
+        /// </summary>
+        public void SetMonitorValuePdos(uint[] pdos)
+        {
+        }
+
+        public void GetMonitorValue(uint monitorGuid, byte[] value, out uint timeVal)
+        {
+            var data = DoReadGobexBinary(monitorGuid, null);
+            if (data != null)
+            {
+                Array.Copy(data, value, Math.Min(data.Length, value.Length));
+            }
+
+            timeVal = 0;
+        }
+
+        /// <summary>
+        /// The keys of monitors are the guids to read; their values are replaced by the values read.
+        /// </summary>
+        public void GetMonitorValues(List<KeyValueObject> monitors, int maxPacketSize)
+        {
+            var values = GetGobexValues(monitors.ConvertAll(monitor => monitor.Key), null);
+            monitors.Clear();
+            foreach (var value in values)
+            {
+                monitors.Add(new KeyValueObject { Key = value.Key, Value = value.Value });
+            }
+        }
+
+        public int GetObjectEntry(BaseMonitorValue aMonitor, byte[] data, out uint size)
+        {
+            GetMonitorValue(aMonitor.Guid, data, out _);
+            size = (uint)data.Length;
+            return 0;
+        }
+
+        public int GetObjectEntries(List<BaseMonitorValue> notStaticMonitors, List<KeyValueObject> data)
+        {
+            GetMonitorValues(data, MaxBulkCount);
+            return 0;
+        }
+
+        public int OpenRtPdoConnection(int pdoId, uint cobId, int mapCount, uint[] mappingSets)
+        {
+            return 0;
+        }
+
+        public int CloseRtPdoConnection(int pdoNumber)
+        {
+            return 0;
+        }
+
+        private BackgroundFileWorker FileListWorker(List<FilePreloadContent> files)
+        {
+            return new BackgroundFileWorker(new JalvetiaSdoFiletransferCommand(SdoSession, FileTransferSdoIndex),
+                BackgroundFileWorker.BackgroundFileOperation.UploadListOfFiles, ErrorMessage) { PreloadingFiles = files };
+        }
+
+        private static void StartWorker(BackgroundWorker worker, ProgressChangedEventHandler progress, RunWorkerCompletedEventHandler completed)
+        {
+            worker.WorkerReportsProgress = progress != null;
+            if (progress != null)
+            {
+                worker.ProgressChanged += progress;
+            }
+
+            worker.RunWorkerCompleted += completed;
+            worker.RunWorkerAsync();
         }
 
         private Dictionary<uint, byte[]> ReadBulk(List<uint> values, ProgressChangedEventHandler progress)

@@ -1,11 +1,12 @@
 using System;
+using DORRIFEN.Logic;
 
 namespace DORRIFEN.Communication.CanAccess
 {
     /// <summary>
     /// Device access over CAN: the connectors hand it on, and reach the device through <see cref="Interface"/>.
     /// </summary>
-    public class CanProxy : IDisposable
+    public class CanProxy : ICommunicationProxy, IDisposable
     {
         public CanProxy()
         {
@@ -13,6 +14,13 @@ namespace DORRIFEN.Communication.CanAccess
         }
 
         public CanDeviceAccess Interface { get; }
+
+        public GobexHandler Gobex { get; private set; }
+
+        public void CreateGobexHandler()
+        {
+            Gobex = GobexHandler.GetInstance(Interface);
+        }
 
         public void Dispose()
         {

@@ -381,7 +381,7 @@ namespace DORRIFEN.Logic.Connector
                 _canAccess.CreateGobexHandler();
                 // If the request was cancelled after the handler was created, system info is not
                 // loaded.
-                _canAccess.Interface.GobexCancel();
+                _canAccess.Interface.CancelLastParamRead();
 
                 if (CancelConnection.IsCancellationRequested)
                     return;
