@@ -36,6 +36,8 @@ using Core.Logic.ProgrammerAccess;
 using Core.Logic.WebUpdater;
 using Jalvetia.Econ.Core.Utilities.Caching;
 using DORRIFEN.Dialogs;
+using Action = System.Action;
+using FeatureVisibility = Jalvetia.Econ.Core.DataModel.FeatureVisibility;
 
 namespace DORRIFEN.Logic.Connector
 {
@@ -283,7 +285,7 @@ namespace DORRIFEN.Logic.Connector
             if (DataModel != null)
             {
                 ParameterValueHandler.InitParameterValues(DataModel,
-                                                                       parameterValueDataContainer, true);
+                                                                       parameterValueDataContainer);
             }
         }
         /// <summary>
@@ -319,14 +321,12 @@ namespace DORRIFEN.Logic.Connector
                 {
                     // Every state that means the device is usable stops the not-ready timer and
                     // goes on with the connection.
-                    case State.PartOneReadGobexFirstDraft:
-                    case State.GobexReady:
-                    case State.PartTwoLoad:
-                    case State.PartThreeCheckDrive:
-                    case State.PartThreeSetDrive:
-                    case State.ReadLanguages:
-                    case State.GetError:
-                    case State.ReadyToWork:
+                    case State.Configurable:
+                    case State.ReadyForSwUpdate:
+                    case State.WaitForPowerCycle:
+                    case State.OutputInhibited:
+                    case State.DriveInhibited:
+                    case State.Normal:
                         _notReadyTimeout?.Stop();
 
                         if (_canAccess != null)
@@ -343,7 +343,7 @@ namespace DORRIFEN.Logic.Connector
                         break;
                     // When the device stays not ready, a single 5000 ms timer is created. If no
                     // ready state arrives before it fires, the connection is cleaned up.
-                    case State.NotReadyToWork:
+                    case State.NotReady:
                         if (_notReadyTimeout == null)
                         {
                             _notReadyTimeout = new Timer { Interval = 5000 };
@@ -361,7 +361,7 @@ namespace DORRIFEN.Logic.Connector
         }
 
         /// <summary>
-        /// The timer is set to null, so a later NotReadyToWork state can start a fresh 5 s timeout.
+        /// The timer is set to null, so a later NotReady state can start a fresh 5 s timeout.
         /// </summary>
         private void NotReadyTimeout_Elapsed(object sender, ElapsedEventArgs e)
         {
