@@ -19,6 +19,19 @@ namespace jalvetia.systemfunctions
         [global::ProtoBuf.ProtoMember(1, Name = @"Guid")]
         public uint Guid { get; set; }
 
+        // Field numbers 2-4 are this project's own sequential choice (no published schema).
+        [global::ProtoBuf.ProtoMember(2, Name = @"NameGuidRef")]
+        public uint NameGuidRef { get; set; }
+
+        [global::ProtoBuf.ProtoMember(3, Name = @"HelpTextGuidRef")]
+        public uint HelpTextGuidRef { get; set; }
+
+        /// <summary>
+        /// The function's steps; the first one is where the function starts.
+        /// </summary>
+        [global::ProtoBuf.ProtoMember(4, Name = @"Steps")]
+        public global::System.Collections.Generic.List<SystemFunctionStep> Steps { get; } = new global::System.Collections.Generic.List<SystemFunctionStep>();
+
         private global::ProtoBuf.IExtension __pbn__extensionData;
         global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
             => global::ProtoBuf.Extensible.GetExtensionObject(ref __pbn__extensionData, createIfMissing);
@@ -83,6 +96,16 @@ namespace jalvetia.systemfunctions
         [global::ProtoBuf.ProtoMember(10, Name = @"AccessMode")]
         public uint AccessMode { get; set; }
 
+        // Field numbers 11-13 are this project's own sequential choice (no published schema).
+        [global::ProtoBuf.ProtoMember(11, Name = @"MonitorGuidRefs")]
+        public global::System.Collections.Generic.List<uint> MonitorGuidRefs { get; } = new global::System.Collections.Generic.List<uint>();
+
+        [global::ProtoBuf.ProtoMember(12, Name = @"ParameterValueGuidRefs")]
+        public global::System.Collections.Generic.List<uint> ParameterValueGuidRefs { get; } = new global::System.Collections.Generic.List<uint>();
+
+        [global::ProtoBuf.ProtoMember(13, Name = @"ParameterAdjustGuidRefs")]
+        public global::System.Collections.Generic.List<uint> ParameterAdjustGuidRefs { get; } = new global::System.Collections.Generic.List<uint>();
+
         private global::ProtoBuf.IExtension __pbn__extensionData;
         global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
             => global::ProtoBuf.Extensible.GetExtensionObject(ref __pbn__extensionData, createIfMissing);
@@ -118,8 +141,58 @@ namespace jalvetia.systemfunctions
             }
         }
 
+        private bool _initialized;
+
+        /// <summary>
+        /// Raised when a step is entered: the step entered (null when the function ends), the step
+        /// left and the state it was left with (the button pressed, 0 at the start).
+        /// </summary>
+        public event global::System.Action<SystemFunctionStep, SystemFunctionStep, int> StepTriggered;
+
+        /// <summary>
+        /// Resolves the steps' references to the parameters, monitor values and texts of the open
+        /// model; done once per function.
+        /// </summary>
+        public void InitializeFirstTime(global::Jalvetia.Econ.Core.DataModel.ModelRoot modelRoot, global::Jalvetia.Econ.Core.DataModel.MonitorRoot monitorRoot, global::Jalvetia.Econ.Core.DataModel.SystemLanguageStorage textContainer)
+        {
+            if (_initialized)
+                return;
+            _initialized = true;
+            foreach (SystemFunctionStep step in Steps)
+            {
+                step.Function = this;
+                foreach (uint guid in step.MonitorGuidRefs)
+                {
+                    if (monitorRoot?.GetParameterRef(guid) is global::Jalvetia.Econ.Core.DataModel.BaseMonitorValue monitor)
+                        step.MonitorsReferencesList.Add(monitor);
+                }
+                foreach (uint guid in step.ParameterValueGuidRefs)
+                {
+                    if (modelRoot?.GetParameterRef(guid) is global::Jalvetia.Econ.Core.DataModel.BaseParameter parameter)
+                        step.ParameterValueRefList.Add(parameter);
+                }
+                foreach (uint guid in step.ParameterAdjustGuidRefs)
+                {
+                    if (modelRoot?.GetParameterRef(guid) is global::Jalvetia.Econ.Core.DataModel.BaseParameter parameter)
+                        step.ParameterAdjustRefList.Add(parameter);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Moves to the step with this guid (guid 0 or an unknown guid ends the function).
+        /// </summary>
+        public void ChangeStep(uint nextStepGuid, int leftWithState)
+        {
+            SystemFunctionStep oldStep = CurrentStep;
+            SystemFunctionStep nextStep = nextStepGuid == 0 ? null : Steps.Find(step => step.Guid == nextStepGuid);
+            StepTriggered?.Invoke(nextStep, oldStep, leftWithState);
+            CurrentStep = nextStep;
+        }
+
         public void Dispose()
         {
+            StepTriggered = null;
             PropertyChanged = null;
             _currentStep = null;
         }
@@ -136,5 +209,58 @@ namespace jalvetia.systemfunctions
         /// The step's text as shown.
         /// </summary>
         public string StepText { get; set; }
+
+        public string Button1Text { get; set; }
+
+        public string Button2Text { get; set; }
+
+        /// <summary>
+        /// The function the step belongs to (set by SystemFunction.InitializeFirstTime).
+        /// </summary>
+        public SystemFunction Function { get; set; }
+
+        public global::System.Collections.Generic.List<global::Jalvetia.Econ.Core.DataModel.BaseMonitorValue> MonitorsReferencesList { get; } = new global::System.Collections.Generic.List<global::Jalvetia.Econ.Core.DataModel.BaseMonitorValue>();
+
+        public global::System.Collections.Generic.List<global::Jalvetia.Econ.Core.DataModel.BaseParameter> ParameterValueRefList { get; } = new global::System.Collections.Generic.List<global::Jalvetia.Econ.Core.DataModel.BaseParameter>();
+
+        public global::System.Collections.Generic.List<global::Jalvetia.Econ.Core.DataModel.BaseParameter> ParameterAdjustRefList { get; } = new global::System.Collections.Generic.List<global::Jalvetia.Econ.Core.DataModel.BaseParameter>();
+
+        /// <summary>
+        /// The default text of a button type.
+        /// </summary>
+        public static string GetButtonText(uint buttonType)
+        {
+            return ((global::jalvetia.ex1.logicalMaster.csrf.SelectorTypes)buttonType).ToString();
+        }
+
+        /// <summary>
+        /// Builds StepText from the step's text; "{0}", "{1}", ... in it stand for the current values
+        /// of the step's monitor values, then of its value parameters.
+        /// </summary>
+        public void GenerateStepText(global::Jalvetia.Econ.Core.DataModel.SystemLanguageStorage textContainer)
+        {
+            string text = textContainer?.GetTextFromDictionary(TextDisplayGuidRef) ?? string.Empty;
+            var values = new global::System.Collections.Generic.List<global::Jalvetia.Econ.Core.DataModel.BaseParameter>(MonitorsReferencesList);
+            values.AddRange(ParameterValueRefList);
+            for (int i = 0; i < values.Count; i++)
+                text = text.Replace("{" + i + "}", global::System.Convert.ToString(values[i].ActualValue));
+            StepText = text;
+        }
+
+        /// <summary>
+        /// Button 1 pressed: go on to NextStep1GuidRef.
+        /// </summary>
+        public void TriggerStep1()
+        {
+            Function?.ChangeStep(NextStep1GuidRef, 1);
+        }
+
+        /// <summary>
+        /// Button 2 pressed: go on to NextStep2GuidRef.
+        /// </summary>
+        public void TriggerStep2()
+        {
+            Function?.ChangeStep(NextStep2GuidRef, 2);
+        }
     }
 }
