@@ -98,6 +98,27 @@ namespace Jalvetia.Econ.Core.DataModel
             }
         }
         /// <summary>
+        /// The value at connect time, taken from the typed ConnectValue of a float or integer
+        /// parameter (null for other kinds); for callers that hold only a BaseParameter.
+        /// </summary>
+        public object ConnectValue => this switch
+        {
+            Float32Parameter floatParameter => floatParameter.ConnectValue,
+            Int32Parameter intParameter => intParameter.ConnectValue,
+            _ => null
+        };
+
+        /// <summary>
+        /// True when a float or integer parameter's value is its type's default value.
+        /// </summary>
+        public bool IsActualEqualToDefaultValue() => this switch
+        {
+            Float32Parameter floatParameter => Equals(floatParameter.ActualValue, floatParameter.Float32ParamTypeRef?.DefaultValue),
+            Int32Parameter intParameter => Equals(intParameter.ActualValue, intParameter.Int32ParamTypeRef?.DefaultValue),
+            _ => false
+        };
+
+        /// <summary>
         /// True if the ConnectValue is valid, false otherwise
         /// </summary>
         public bool ConnectValid
