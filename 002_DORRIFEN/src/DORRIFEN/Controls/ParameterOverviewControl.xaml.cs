@@ -351,7 +351,7 @@ namespace DORRIFEN.Controls
             if (result != null)
             {
                var writeAccessLevel = parameterData.Param.GetWriteAccessLevel();
-               var accessLevelOk = writeAccessLevel == EAccessLevel.UnKnown ||
+               var accessLevelOk = writeAccessLevel == EAccessLevel.UNKNOWN ||
                                    writeAccessLevel <= ApplicationStettingsProvider.ApplicationSettings?.AccessLevel;
                result.IsEnabled = parameterData.IsVisible && accessLevelOk;
             }
@@ -387,7 +387,7 @@ namespace DORRIFEN.Controls
       private void VisualizeParameterValue(BaseParameter parameterData, ParameterDataContext dataContext)
       {
          // Only service technicians get the property line updated when a tile is rendered.
-         if (EAccessLevel.ServiceTechnician == App.ResolveInstance<BrandManager>().CurrentAccessLevel)
+         if (EAccessLevel.EE_AL_SERVICE == App.ResolveInstance<BrandManager>().CurrentAccessLevel)
          {
             ShowParameterProperties(parameterData);
          }
@@ -1065,7 +1065,7 @@ namespace DORRIFEN.Controls
          if (control != null)
          {
             var writeAccessLevel = aParameter.GetWriteAccessLevel();
-            var accessLevelOk = writeAccessLevel == EAccessLevel.UnKnown ||
+            var accessLevelOk = writeAccessLevel == EAccessLevel.UNKNOWN ||
                                 writeAccessLevel <= ApplicationStettingsProvider.ApplicationSettings?.AccessLevel;
             (control as BaseParameterControl).IsEnabled = accessLevelOk;
          }
