@@ -8,6 +8,7 @@ namespace Core.Logic.XPAHandler.Data
     /// The parameter (or monitor) values of a parameter set, as stored in the value block of an xpa file.
     /// </summary>
     [ProtoContract]
+    [ProtoInclude(100, typeof(PatchParameterValueDataContainer))]
     public class ParameterValueDataContainer
     {
         public ParameterValueDataContainer()
