@@ -256,6 +256,7 @@ namespace DORRIFEN.Logic
                 case EAccessMode.EE_ACCESS_MODE_OUTPUT_INHIBIT:
                     return EnterStateOutputInhibit();
                 case EAccessMode.EE_ACCESS_MODE_CONFIGURABLE:
+                case EAccessMode.EE_ACCESS_MODE_PROGRAMMING:
                     return EnterStateConfigurable();
                 case EAccessMode.EE_ACCESS_MODE_POWER_CYCLE_REQ:
                     return EnterStatePowerCycleRequired();

@@ -75,7 +75,26 @@ namespace Core.Logic.ProgrammerAccess
     WaitForConfigurable = 12,
     WaitForDriveInhibited = 13,
     WaitForOutputInhibited = 14,
-    UnknownState = 15
+    UnknownState = 15,
+
+    // The same states under the names the main window's view model uses.
+    Unknown = UnknownState,
+    Disconnected = Init,
+    NotProvisioned = Configurable,
+    Programming = Configurable,
+    HostConfigTransActive = Configurable,
+    HostModeActive = DriveInhibited,
+    HostFunctionModeActive = OutputInhibited,
+    Walk = Normal,
+
+    // States of the link that the view model colours; no device reports them.
+    Connected = 16,
+    DataReady = 17,
+    WaitingForReportingResult = 18,
+    ErrorWhileUploadSetting = 19,
+    Error = 20,
+    DisconnectRequest = 21,
+    ConnectionLost = 22
   }
 
   /// <summary>
