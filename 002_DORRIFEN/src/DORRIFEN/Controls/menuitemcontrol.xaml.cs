@@ -156,7 +156,7 @@ namespace DORRIFEN.Controls
             TheMainControl.SetValue(AutomationProperties.AutomationIdProperty, ((MenuModelEntry)aMenuModelNode).Guid.ToString());
             // Uses the current XpaDataContainerBase text dictionary, so one must exist before this
             // runs.
-            Header.Text = ((XpaDataContainerBase)XpaDataContainerBase.Current()).TextContainer.GetTextFromDictionary(aMenuModelNode.TextGuid);
+            Header.Text = XpaDataContainerBase.Current().TextContainer.GetTextFromDictionary(aMenuModelNode.TextGuid);
             MainMenuIcon.Source = MenuIconProvider.GetBitmapImage(aMenuModelNode.IconGuid);
 
             if (_mainMenuNode != null)
@@ -245,7 +245,7 @@ namespace DORRIFEN.Controls
             {
                 Guid = aX1MenuNode.Guid,
                 MenuIcon = aSubIcon,
-                MenuText = ((XpaDataContainerBase) XpaDataContainerBase.Current()).TextContainer.GetTextFromDictionary(aX1MenuNode.TextGuid),
+                MenuText = XpaDataContainerBase.Current().TextContainer.GetTextFromDictionary(aX1MenuNode.TextGuid),
                 Index = _SubIndex,
                 IsVisible = aX1MenuNode.IsVisible
             };_SubIndex = _SubIndex + 1;SubMenuList.Add(submenuItemModel);
