@@ -12,7 +12,7 @@ namespace DORRIFEN.Controls
     /// <summary>
     ///     Interaction logic for BoolParameterItemControl.xaml
     /// </summary>
-    public partial class BoolParameterItemControl : UserControl, IParameterControl, IDisposable, IParameterTileControl
+    public partial class BoolParameterItemControl : BaseParameterControl, IParameterControl, IDisposable, IParameterTileControl
     {
         #region constructors
 

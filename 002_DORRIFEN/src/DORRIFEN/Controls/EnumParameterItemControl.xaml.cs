@@ -11,7 +11,7 @@ using DORRIFEN.ViewModels.Parameter;
 
 namespace DORRIFEN.Controls
 {
-  public partial class EnumParameterItemControl : UserControl, IParameterControl, IDisposable, IParameterTileControl
+  public partial class EnumParameterItemControl : BaseParameterControl, IParameterControl, IDisposable, IParameterTileControl
   {
     /// <summary>
     /// _undo and _init suppress the next SelectionChanged, so selection changes made by code are

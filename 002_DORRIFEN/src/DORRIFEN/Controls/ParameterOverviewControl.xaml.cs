@@ -29,6 +29,7 @@ using DORRIFEN.Logic;
 using DORRIFEN.Logic.Branded;
 using DORRIFEN.ViewModels.Parameter;
 using Prism.Services.Dialogs;
+using ProgrammerAccess = Core.Logic.ProgrammerAccess;
 
 namespace DORRIFEN.Controls
 {
@@ -906,7 +907,7 @@ namespace DORRIFEN.Controls
          }
          else if (baseParameter != null && baseParameter.DataType == ParameterDataType.String)
          {
-            var containerControl = new StringParameterControl();
+            var containerControl = new StringTopControl();
             var tmpStrVal = new StringParameterDataContext { Parameter = temp as StringParameter };
             tmpStrVal.OnParameterHasChanged += ChangeParameter;
             var tileView = new ParameterTileView { ParameterContent = containerControl, DataContext = tmpStrVal };
@@ -979,7 +980,7 @@ namespace DORRIFEN.Controls
                   var tmpEVal = new EnumParameterDataContext();
                   tmpEVal.Parameter = param as EnumParameter;
                   tmpEVal.OnParameterHasChanged += ChangeParameter;
-                  control = new BoolTopControl { DataContext = tmpEVal };
+                  control = new BoolParameterItemControl { DataContext = tmpEVal };
                   control.OnGetHelpText -= ShowHelpText;
                   control.OnGetHelpText += ShowHelpText;
                   control.OnParameterHasChanged -= ChangeParameter;
@@ -994,7 +995,7 @@ namespace DORRIFEN.Controls
                   var tmpEVal = new EnumParameterDataContext();
                   tmpEVal.Parameter = param as EnumParameter;
                   tmpEVal.OnParameterHasChanged += ChangeParameter;
-                  control = new EnumTopControl { DataContext = tmpEVal };
+                  control = new EnumParameterItemControl { DataContext = tmpEVal };
                   control.OnGetHelpText -= ShowHelpText;
                   control.OnGetHelpText += ShowHelpText;
                   control.OnParameterHasChanged -= ChangeParameter;
@@ -1009,7 +1010,7 @@ namespace DORRIFEN.Controls
             {
                var tmpFVal = new ParameterDataContext { Parameter = param };
                tmpFVal.OnParameterHasChanged += ChangeParameter;
-               control = new FloatTopControl { DataContext = tmpFVal };
+               control = new FloatParameterItemControl { DataContext = tmpFVal };
                control.OnGetHelpText -= ShowHelpText;
                control.OnGetHelpText += ShowHelpText;
                control.OnParameterHasChanged -= ChangeParameter;
@@ -1026,7 +1027,7 @@ namespace DORRIFEN.Controls
             {
                var tmpIVal = new ParameterDataContext { Parameter = param };
                tmpIVal.OnParameterHasChanged += ChangeParameter;
-               control = new IntegerTopControl { DataContext = tmpIVal };
+               control = new FloatParameterItemControl { DataContext = tmpIVal };
                control.OnGetHelpText -= ShowHelpText;
                control.OnGetHelpText += ShowHelpText;
                control.OnParameterHasChanged -= ChangeParameter;

@@ -152,6 +152,32 @@ namespace DORRIFEN.Logic
             Stop();
         }
 
+        /// <summary>
+        /// True when the current state does not let a parameter of the access mode be written, so
+        /// the state must change first (<see cref="DoChangeProgrammerStateAsync"/>). The
+        /// configurable state allows both inhibit modes (CONFIGURABLE is DRIVE_INHIBIT |
+        /// OUTPUT_INHIBIT); ALWAYS never needs a change.
+        /// </summary>
+        public bool ProgrammerStateHasToChange(EAccessMode accessMode)
+        {
+            switch (accessMode)
+            {
+                case EAccessMode.EE_ACCESS_MODE_ALWAYS:
+                    return false;
+                case EAccessMode.EE_ACCESS_MODE_DRIVE_INHIBIT:
+                    return !IsInState(State.DriveInhibited) && !IsInState(State.Configurable);
+                case EAccessMode.EE_ACCESS_MODE_OUTPUT_INHIBIT:
+                    return !IsInState(State.OutputInhibited) && !IsInState(State.Configurable);
+                case EAccessMode.EE_ACCESS_MODE_CONFIGURABLE:
+                case EAccessMode.EE_ACCESS_MODE_PROGRAMMING:
+                    return !IsInState(State.Configurable);
+                case EAccessMode.EE_ACCESS_MODE_POWER_CYCLE_REQ:
+                    return !IsInState(State.WaitForPowerCycle);
+                default:
+                    return false;
+            }
+        }
+
         public Task<bool> DoChangeProgrammerStateAsync(EAccessMode accessMode)
         {
             return Task.Run(() => EnterAccessMode((uint)accessMode));

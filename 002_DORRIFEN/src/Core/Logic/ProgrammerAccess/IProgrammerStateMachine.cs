@@ -86,6 +86,9 @@ namespace Core.Logic.ProgrammerAccess
     HostModeActive = DriveInhibited,
     HostFunctionModeActive = OutputInhibited,
     Walk = Normal,
+    // The names the parameter overview uses: every parameter writable; waiting for a power cycle, nothing writable.
+    FullMode = Configurable,
+    ReadOnlyPowerCycle = WaitForPowerCycle,
 
     // States of the link that the view model colours; no device reports them.
     Connected = 16,

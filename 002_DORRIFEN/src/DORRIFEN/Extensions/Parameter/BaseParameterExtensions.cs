@@ -88,5 +88,22 @@ namespace DORRIFEN.Extensions.Parameter
 
             return accessMode;
         }
+
+        /// <summary>
+        /// The access level needed to write the parameter: its type's WriteAccessGroup. UNKNOWN
+        /// (no level known) for null and for a parameter kind without such a type.
+        /// </summary>
+        public static EAccessLevel GetWriteAccessLevel(this BaseParameter parameter)
+        {
+            BaseParameterType type = parameter switch
+            {
+                Float32Parameter p => p.Float32ParamTypeRef,
+                Int32Parameter p => p.Int32ParamTypeRef,
+                EnumParameter p => p.EnumParamTypeRef,
+                StringParameter p => p.StringTypeRef,
+                _ => null
+            };
+            return type == null ? EAccessLevel.UNKNOWN : (EAccessLevel)type.WriteAccessGroup;
+        }
     }
 }

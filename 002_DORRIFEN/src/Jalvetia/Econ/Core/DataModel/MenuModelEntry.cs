@@ -62,7 +62,7 @@ namespace Jalvetia.Econ.Core.DataModel
     /// <summary>
     /// MenuModelNode
     /// </summary>
-    public class MenuModelNode : MenuModelEntry
+    public class MenuModelNode : MenuModelEntry, System.IDisposable
     {
         public List<MenuModelParam> Leafs;
 
@@ -181,6 +181,21 @@ namespace Jalvetia.Econ.Core.DataModel
             }
             return parameters;
 
+        }
+
+        /// <summary>
+        /// Lets go of the node's tree (its sub nodes, each disposed, its leafs and hidden nodes),
+        /// so a dropped menu no longer holds the model's parameters.
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (MenuModelNode node in SubEntries?.OfType<MenuModelNode>().ToList() ?? new List<MenuModelNode>())
+            {
+                node.Dispose();
+            }
+            SubEntries?.Clear();
+            Leafs?.Clear();
+            HiddenNodes?.Clear();
         }
 
         /// <summary>

@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+
+namespace DORRIFEN.ViewModels.ParameterSettings
+{
+    /// <summary>
+    /// The parameter settings screen: the side menu of the parameter tree and the overview of the
+    /// chosen entry; ParameterSettingsViewModel (in this namespace) is its view model.
+    /// </summary>
+    public partial class ParameterSettingsView : UserControl
+    {
+        public ParameterSettingsView()
+        {
+            InitializeComponent();
+        }
+    }
+}
