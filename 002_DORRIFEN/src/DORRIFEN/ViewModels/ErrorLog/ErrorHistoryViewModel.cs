@@ -1,6 +1,7 @@
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic.ExceptionHandler;
 using Core.Logic.XPAHandler.Data;
+using Jalvetia.Econ.Resource.Images.ErrorHistory;
 using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.Drarodex.Output;
 using jalvetia.ex1.logicalMaster.errorHandling;

@@ -30,6 +30,11 @@ namespace Core.Logic.XPAHandler.Data
     Production,
     AVTS,
     SeatModule_EthernetBus,
-    Picture_Frame
+    Picture_Frame,
+    /// <summary>
+    /// Older programmers whose files the monitoring reads by version (MonitoringModel).
+    /// </summary>
+    XCL,
+    XCAN
   }
 }
