@@ -2,7 +2,9 @@
 // that a support session reaches through the RabbitMQ broker. It listens on the channel, decrypts
 // each request, answers it from the value table and files its caller gives it (Gobex values read
 // and written by GUID, single and bulk; seat, MIO and battery statistic blocks written into the
-// byte arrays the chair reads them from), encrypts the reply, and chats both ways. A request it cannot decrypt is answered with a wrongKey error.
+// byte arrays the chair reads them from), encrypts the reply, and chats both ways (messages and
+// media files). It also sends the session's remaining time and keeps the special file names the
+// client gives it. A request it cannot decrypt is answered with a wrongKey error.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,9 +77,28 @@ namespace RemoteParty
         /// </summary>
         public int ProgrammerState { get; set; }
 
+        /// <summary>
+        /// The photo album directory and the infrared configuration file the client named.
+        /// </summary>
+        public string PhotoAlbumDirectory { get; private set; }
+
+        public string InfraredConfigurationFile { get; private set; }
+
         public void SendChatMessage(string message)
         {
             Publish(replyQueue, MessageTypes.Chat, null, encryption.EncryptBytes(Encoding.UTF8.GetBytes(message)));
+        }
+
+        public void SendMediaFile(FileData file)
+        {
+            var stream = new MemoryStream();
+            Serializer.Serialize(stream, file);
+            Publish(replyQueue, MessageTypes.MediaFile, null, encryption.EncryptBytes(stream.ToArray()));
+        }
+
+        public void SendTimeoutCountdown(int seconds)
+        {
+            Publish(replyQueue, MessageTypes.TimeoutCountdown, null, encryption.EncryptBytes(BitConverter.GetBytes(seconds)));
         }
 
         private void Received(object sender, BasicDeliverEventArgs ea)
@@ -211,6 +232,10 @@ namespace RemoteParty
                         break;
                     case "SendMediaFile":
                         MediaFileReceived?.Invoke(this, Serializer.Deserialize<FileData>(new MemoryStream(request)));
+                        break;
+                    case "SetSpecialFileNames":
+                        PhotoAlbumDirectory = reader.ReadString();
+                        InfraredConfigurationFile = reader.ReadString();
                         break;
                     case "SendChatMessage":
                         ChatMessageReceived?.Invoke(this, Encoding.UTF8.GetString(request));

@@ -13,6 +13,7 @@ using Jalvetia.Econ.Core.Comm.RemoteAccess.Client;
 using NUnit.Framework;
 using RabbitMQ.Client;
 using ChairSide = party::RemoteParty.ChairSide;
+using ChairFileData = party::Jalvetia.Econ.Core.Comm.RemoteAccess.FileData;
 
 namespace DORRIFEN.Tests.RemoteAccess
 {
@@ -113,6 +114,74 @@ namespace DORRIFEN.Tests.RemoteAccess
                     new System.IO.MemoryStream(client.ReadByteArrayFromSystem((uint)Jalvetia.Drarodex.Output.Guids.GUID_CBELE_METADATA_DSC011_RO)));
                 Assert.AreEqual(28.5f, stored.maxLimitBatteryVoltage);
             }
+        }
+
+        [Test]
+        public void MediaFilesGoBothWaysAndTheSpecialFileNamesReachTheChair()
+        {
+            using (var chair = new ChairSide(broker, channelName, "secret"))
+            using (var client = new RemoteClient(new RemoteClientSettings()))
+            {
+                ChairFileData chairGot = null;
+                FileData clientGot = null;
+                var fileArrived = new ManualResetEventSlim();
+                chair.MediaFileReceived += (s, e) => chairGot = e;
+                client.MediaFileReceived += (s, e) => { clientGot = e; fileArrived.Set(); };
+                client.OpenChannel(broker, channelName, "secret");
+                Assert.AreEqual(ConnectError.Ok, client.ConnectAsync().Result);
+                Assert.IsTrue(client.IsMediaFileSupported());
+
+                client.SendMediaFile("photo.jpg", new byte[] { 1, 2, 3 }, null);
+                Assert.AreEqual("photo.jpg", chairGot.fileName);
+                CollectionAssert.AreEqual(new byte[] { 1, 2, 3 }, chairGot.data);
+                chair.SendMediaFile(new ChairFileData { fileName = "seat.png", data = new byte[] { 7, 8 }, totalSize = 2 });
+                Assert.IsTrue(fileArrived.Wait(5000));
+                Assert.AreEqual("seat.png", clientGot.fileName);
+                CollectionAssert.AreEqual(new byte[] { 7, 8 }, clientGot.data);
+
+                client.SetSpecialFileNames("\\PHOTOS", "8FA00001.bin");
+                Assert.AreEqual("\\PHOTOS", chair.PhotoAlbumDirectory);
+                Assert.AreEqual("8FA00001.bin", chair.InfraredConfigurationFile);
+            }
+        }
+
+        [Test]
+        public void SessionReportsTheRemainingTimeAndTheLinkQualityUntilTheChairIsGone()
+        {
+            var chair = new ChairSide(broker, channelName, "secret");
+            using (var client = new RemoteClient(new QuickPingSettings()))
+            {
+                int countdown = 0;
+                var countdownArrived = new ManualResetEventSlim();
+                var qualities = new System.Collections.Concurrent.BlockingCollection<ConnectionQuality>();
+                string error = null;
+                client.RemoteTimeoutCountdown += (s, e) => { countdown = e; countdownArrived.Set(); };
+                client.UpdateConnectionQuality += (s, e) => qualities.Add(e.Quality);
+                client.CommunicationFatalError += (s, e) => error = e;
+                client.OpenChannel(broker, channelName, "secret");
+                Assert.AreEqual(ConnectError.Ok, client.ConnectAsync().Result);
+
+                chair.SendTimeoutCountdown(3725);
+                Assert.IsTrue(countdownArrived.Wait(5000));
+                Assert.AreEqual(3725, countdown);
+                Assert.IsTrue(qualities.TryTake(out var quality, 5000));
+                Assert.AreEqual(ConnectionQuality.Good, quality);
+
+                chair.Dispose();
+                while (qualities.TryTake(out quality, 5000) && quality != ConnectionQuality.Bad)
+                {
+                }
+                Assert.AreEqual(ConnectionQuality.Bad, quality);
+                Assert.AreEqual(AppResources.Msg_Connection_Lost, error);
+            }
+        }
+
+        /// <summary>
+        /// The link is checked every PingResponseTimeout; a short one keeps the test short.
+        /// </summary>
+        private class QuickPingSettings : RemoteClientSettings
+        {
+            public override int PingResponseTimeout => 500;
         }
 
         private static Int32Parameter NewInt32(uint guid)

@@ -7,6 +7,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using DORRIFEN.Data;
 using DORRIFEN.Logic.CloudService;
+using DORRIFEN.Utilities;
 using Jalvetia.Econ.Resource.Localization;
 
 namespace DORRIFEN.Controls
@@ -94,7 +95,7 @@ namespace DORRIFEN.Controls
                 return;
             }
 
-            if (!CloudServiceProvider.TryOpenUrl(link.NavigateUri.AbsoluteUri))
+            if (!WebHelper.TryOpenUrl(link.NavigateUri.AbsoluteUri))
             {
                 // Failing to open the browser only shows an info message and never throws.
                 EconEnvironment.EconMessage(MessageHandler.MessageType.Info, AppResources.Msg_CanNotOpenWebBrowser);

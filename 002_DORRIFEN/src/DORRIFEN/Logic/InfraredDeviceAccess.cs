@@ -367,7 +367,7 @@ namespace DORRIFEN.Logic
 
         public bool IsStateChangeNeeded()
         {
-            return _programmerStateMachineHandler.ProgrammersStateMachine.CurrentState != ProgrammerAccess.State.Codes;
+            return _programmerStateMachineHandler.ProgrammersStateMachine.CurrentState != global::Core.Logic.ProgrammerAccess.State.WaitForPowerCycle;
         }
 
         /// <summary>

@@ -41,6 +41,9 @@ using ImTools;
 using Core.Logic.XPAHandler.Data;
 using jalvetia.x1menutree.v00;
 using jalvetia_ex1_branding_PB;
+using DORRIFEN.Views.Monitoring;
+using DORRIFEN.Views.ParameterSettings;
+using DORRIFEN.Views.RemoteDisplay;
 
 namespace DORRIFEN.ViewModels.Main
 {

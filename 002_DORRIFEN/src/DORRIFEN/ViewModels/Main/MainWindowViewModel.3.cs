@@ -44,6 +44,9 @@ using System.Windows;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Jalvetia.Econ.Branding;
+using DORRIFEN.Views.ErrorLog;
+using DORRIFEN.Views.Seat.Configuration;
+using DORRIFEN.Views.RemoteDisplay;
 
 namespace DORRIFEN.ViewModels.Main
 {
@@ -88,7 +91,7 @@ namespace DORRIFEN.ViewModels.Main
                 isSuccessful = LoadAndCheckXpaFile(result.FileName, xpaParamHandler);
                 // The parameter values are initialised even if the load check failed; only the
                 // cloud send below is gated on isSuccessful.
-                ParameterValueHandler.InitParameterValues(xpaParamHandler.GetMetaData, xpaParamHandler.GetParameterValueData, IsOnlineSystemTab(result.FileName));
+                ParameterValueHandler.InitParameterValues(xpaParamHandler.GetMetaData, xpaParamHandler.GetParameterValueData);
                 ParameterValueHandler.ParameterValueData = xpaParamHandler.GetParameterValueData;
 
                 _exceptionData = xpaParamHandler.Exceptions.exception;

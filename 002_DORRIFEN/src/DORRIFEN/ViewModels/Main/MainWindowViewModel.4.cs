@@ -28,6 +28,8 @@ using DORRIFEN.Models.ParameterSettings;
 using DORRIFEN.Utilities;
 using DORRIFEN.ViewModels.Monitoring;
 using DORRIFEN.ViewModels.ParameterSettings;
+using DORRIFEN.Views.Monitoring;
+using DORRIFEN.Views.ParameterSettings;
 
 namespace DORRIFEN.ViewModels.Main
 {

@@ -65,7 +65,7 @@ namespace DORRIFEN.ViewModels.Main
 
             // Load xpa parameter values
             ParameterValueHandler.InitParameterValues(xpaContainerItem.Modelroot,
-                xpaContainerItem.ParameterValueData, IsOnlineSystemTab(identifier));
+                xpaContainerItem.ParameterValueData);
             ParameterValueHandler.ParameterValueData = xpaContainerItem.ParameterValueData;
 
             ParameterValueHandler.InitPatchParameters(

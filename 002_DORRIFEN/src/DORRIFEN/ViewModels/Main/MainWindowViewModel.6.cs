@@ -40,6 +40,7 @@ using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.Drarodex.Output;
 using HandlerException = jalvetia.ex1.logicalMaster.errorHandling.Exception;
 using ProgState = Core.Logic.ProgrammerAccess.State;
+using DORRIFEN.Views;
 
 namespace DORRIFEN.ViewModels.Main
 {

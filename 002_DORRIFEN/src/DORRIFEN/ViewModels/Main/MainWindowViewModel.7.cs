@@ -165,8 +165,9 @@ namespace DORRIFEN.ViewModels.Main
             connector.OnGetExceptionHandlerData += GetErrorList;
             connector.OnCanOpenSession += GetSessionData;
 
-            // The handlers are attached before Connect so no early event is lost.
-            return connector.Connect();
+            // The handlers are attached before Connect so no early event is lost. The session is
+            // opened to the logical master, node 2.
+            return connector.Connect(2);
         }
 
         private void DisplayErrorList(List<jalvetia.ex1.logicalMaster.errorHandling.Exception> exceptionData)

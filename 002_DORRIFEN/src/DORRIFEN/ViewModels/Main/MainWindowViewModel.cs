@@ -61,6 +61,8 @@ using Application = System.Windows.Application;
 using DORRIFEN.Controls.DataModel;
 using DORRIFEN.Controls.DataModel.Text;
 using Size = System.Windows.Size;
+using DORRIFEN.Views.ParameterSettings;
+using DORRIFEN.Views.RemoteDisplay;
 
 namespace DORRIFEN.ViewModels.Main
 {

@@ -5,7 +5,7 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
     using System.Linq;
     using System.Threading.Tasks;
     using System.Windows;
-    using Jalvetia.Econ.Core.Logic.ProgrammerAccess;
+    using global::Core.Logic.ProgrammerAccess;
     using Jalvetia.Econ.Core.Utilities.Logging;
     using Jalvetia.Econ.Resource.Localization;
     using Dialogs;

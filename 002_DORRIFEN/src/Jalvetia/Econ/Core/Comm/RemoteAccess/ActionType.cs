@@ -15,6 +15,15 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess
         DirDeleted,
         DirectoryCheck,
         FileCheck,
-        DirectoryMake
+        DirectoryMake,
+
+        // What a change log entry of the program names: the kind of data changed.
+        PhotoAlbum,
+        Infrared,
+        MappedIo,
+        Seat,
+        SeatPresets,
+        None = empty,
+        ParameterChange = paramChanged
     }
 }

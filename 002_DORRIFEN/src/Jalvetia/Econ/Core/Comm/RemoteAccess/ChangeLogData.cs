@@ -17,5 +17,7 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess
         public string OldValue { get; set; }
 
         public string NewValue { get; set; }
+
+        public ActionType Action { get; set; }
     }
 }

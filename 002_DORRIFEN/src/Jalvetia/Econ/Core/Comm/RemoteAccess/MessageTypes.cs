@@ -11,5 +11,7 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess
         public static readonly string Chat = "Chat";
         public static readonly string CommandTrigger = "CommandTrigger";
         public static readonly string Error = "Error";
+        public static readonly string MediaFile = "MediaFile";
+        public static readonly string TimeoutCountdown = "TimeoutCountdown";
     }
 }

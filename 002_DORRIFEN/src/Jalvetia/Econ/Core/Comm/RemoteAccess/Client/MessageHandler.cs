@@ -43,6 +43,10 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
 
         public event EventHandler<string> Command;
 
+        public event EventHandler<byte[]> MediaFileReceived;
+
+        public event EventHandler<int> RemoteTimeoutCountdown;
+
         public string PingMessage { get; set; }
 
         /// <summary>
@@ -273,6 +277,15 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
                         {
                             this.ChatMessageReceived(this, Encoding.UTF8.GetString(this.encryption.DecryptBytes(ea.Body)));
                         }
+                    }
+                    else if (ea.BasicProperties.Type.Equals(MessageTypes.MediaFile))
+                    {
+                        this.MediaFileReceived?.Invoke(this, this.encryption.DecryptBytes(ea.Body));
+                    }
+                    else if (ea.BasicProperties.Type.Equals(MessageTypes.TimeoutCountdown))
+                    {
+                        // The seconds left until the remote party ends the session.
+                        this.RemoteTimeoutCountdown?.Invoke(this, BitConverter.ToInt32(this.encryption.DecryptBytes(ea.Body), 0));
                     }
                     else if (ea.BasicProperties.Type.Equals(MessageTypes.CommandTrigger))
                     {

@@ -21,6 +21,8 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
         private readonly MessageHandler messageHandler;
         private readonly Dictionary<string, byte[]> fileCache = new Dictionary<string, byte[]>();
         private volatile bool paramReadCancelled;
+        private readonly object qualityLock = new object();
+        private System.Threading.Timer qualityTimer;
 
         public RemoteClient(ClientSettings clientSettings)
         {
@@ -28,6 +30,8 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
             messageHandler = new MessageHandler(clientSettings);
             messageHandler.ChatMessageReceived += (sender, e) => ChatMessageReceived?.Invoke(this, e);
             messageHandler.Command += (sender, e) => Command?.Invoke(this, e);
+            messageHandler.MediaFileReceived += (sender, e) => MediaFileReceived?.Invoke(this, Serializer.Deserialize<FileData>(new MemoryStream(e)));
+            messageHandler.RemoteTimeoutCountdown += (sender, e) => RemoteTimeoutCountdown?.Invoke(this, e);
             messageHandler.CommunicationFatalError += (sender, e) =>
             {
                 CommunicationFatalError?.Invoke(this, e);
@@ -42,6 +46,21 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
         public event EventHandler<string> CommunicationFatalError;
 
         public event EventHandler Disconnected;
+
+        /// <summary>
+        /// A file the remote party sends in the chat.
+        /// </summary>
+        public event EventHandler<FileData> MediaFileReceived;
+
+        /// <summary>
+        /// The seconds left until the remote party ends the session, as it sends them.
+        /// </summary>
+        public event EventHandler<int> RemoteTimeoutCountdown;
+
+        /// <summary>
+        /// The link graded again while the session is open (see ConnectAsync).
+        /// </summary>
+        public event EventHandler<ConnectionQualityEventArgs> UpdateConnectionQuality;
 
         /// <summary>
         /// Id of the connection log session on the cloud, null when none was created.
@@ -75,6 +94,7 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
                 var remoteSettings = Serializer.Deserialize<RemoteSettings>(new MemoryStream(response));
                 ServerProtocolVersion = remoteSettings.ProtocolVersion;
                 EconRLanguage = (Jalvetia.Drarodex.Output.ELanguage)remoteSettings.Language;
+                StartQualityChecks();
                 return ConnectError.Ok;
             });
         }
@@ -402,6 +422,35 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
             return new ConnectionQualityEventArgs { Ping = ping, Quality = quality };
         }
 
+        /// <summary>
+        /// Once connected, the link is graded every PingResponseTimeout, so that one check is
+        /// answered or timed out before the next begins; the checks end with the channel.
+        /// </summary>
+        private void StartQualityChecks()
+        {
+            qualityTimer = new System.Threading.Timer(state =>
+            {
+                UpdateConnectionQuality?.Invoke(this, CheckConnectionQuality());
+                lock (qualityLock)
+                {
+                    qualityTimer?.Change(clientSettings.PingResponseTimeout, System.Threading.Timeout.Infinite);
+                }
+            }, null, clientSettings.PingResponseTimeout, System.Threading.Timeout.Infinite);
+        }
+
+        /// <summary>
+        /// Names the photo album's directory and the infrared configuration file for the remote
+        /// party, which tells changes to them apart from other file changes.
+        /// </summary>
+        public void SetSpecialFileNames(string photoAlbumDirectory, string infraredConfigurationFile)
+        {
+            var request = new MemoryStream();
+            var writer = new BinaryWriter(request);
+            writer.Write(photoAlbumDirectory);
+            writer.Write(infraredConfigurationFile);
+            messageHandler.SendMessage(request.ToArray(), null, nameof(SetSpecialFileNames));
+        }
+
         public void SendChatMessage(string message)
         {
             messageHandler.SendMessage(Encoding.UTF8.GetBytes(message), null, nameof(SendChatMessage));
@@ -443,6 +492,11 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
         /// </summary>
         public void CloseChannel()
         {
+            lock (qualityLock)
+            {
+                qualityTimer?.Dispose();
+                qualityTimer = null;
+            }
             try
             {
                 messageHandler.SendDisconnect();
