@@ -14,16 +14,18 @@ namespace Core.Logic.XPAHandler
     {
         private static IEnumerable<BaseParameter> _targetMeta;
         private static IEnumerable<BaseParameter> _sourceMeta;
+        private static bool _includeNonClonable;
 
         /// <summary>
         /// Walks the parameters in list order. When a parameter is the min or max limit of one
-        /// already taken, the dependent parameter is cloned again so that it uses the newly cloned
+        /// already taken, the dependent parameter's clone is checked again against the newly cloned
         /// limit. Parameters that fail to clone are logged and left out of the list.
         /// </summary>
         public static List<BaseParameter> PrepareCloningList(IEnumerable<uint> guids, IEnumerable<BaseParameter> sourceMeta, IEnumerable<BaseParameter> targetMeta, bool includeNonClonable = false)
         {
             _sourceMeta = sourceMeta;
             _targetMeta = targetMeta;
+            _includeNonClonable = includeNonClonable;
             ResolveLimitReferences(sourceMeta);
             ResolveLimitReferences(targetMeta);
             List<BaseParameter> retList = new List<BaseParameter>();
@@ -68,8 +70,8 @@ namespace Core.Logic.XPAHandler
                     {
                         if (clonedParameter != null)
                         {
-                            // The dependent baseParameter is cloned again with the new clone as
-                            // its limit.
+                            // The dependent baseParameter's clone is checked again with the new
+                            // clone as its limit.
                             if (baseParameter.MaxParRefReal_1 != null && baseParameter.MaxParRefReal_1.Guid == clonedParameter.Guid)
                                 correctedMin.Add(CreateCloneParameter(baseParameter, out isNewError, clonedParameter));
                             else if (baseParameter.MaxParRefReal_2 != null && baseParameter.MaxParRefReal_2.Guid == clonedParameter.Guid)
@@ -139,7 +141,8 @@ namespace Core.Logic.XPAHandler
                 return null;
             }
 
-            BaseParameter clonedParameter = _sourceMeta.FirstOrDefault(p => p?.Guid == aParameterData.Guid);
+            // A clone that is checked again starts from its cloned value, not from the source's.
+            BaseParameter clonedParameter = _sourceMeta.FirstOrDefault(p => p?.Guid == aParameterData.Guid) == null ? null : aParameterData;
             BaseParameter currentValueParameter = _targetMeta.FirstOrDefault(p => p?.Guid == aParameterData.Guid);
             if (clonedParameter == null)
             {
@@ -251,10 +254,7 @@ namespace Core.Logic.XPAHandler
                     CloningLogger.AddLogEntry(retParameter, "Nonconforming Min/Max Range");
                 }
 
-                ParamHelper.ScalePendingValue(retParameter);
-
-
-                // A change of at least one step after ScalePendingValue means a dependent limit
+                // A change of at least one step after CheckRange means a dependent limit
                 // moved the value. That case is logged as a dependency and step snapping is
                 // skipped. For example, with step 0.5, a change from 10.0 to 9.0 is logged here.
                 if (Math.Abs(originalValue - retParameter.ActualValue) >= retParameter.Float32ParamTypeRef.StepSize)
@@ -279,7 +279,9 @@ namespace Core.Logic.XPAHandler
                         CloningLogger.AddDependencyLogEntry(retParameter, reason, originalValue);
                     }
                 }
-                currentValueParameter.GetValues(retParameter);
+                ParamHelper.ScalePendingValue(retParameter);
+                // A non-clonable parameter that is left out keeps its value in the target.
+                if (!currentValueParameter.NonClonable || _includeNonClonable) currentValueParameter.GetValues(retParameter);
                 return retParameter;
             }
             if (clonedParameter is Int32Parameter)
@@ -302,11 +304,8 @@ namespace Core.Logic.XPAHandler
                     CloningLogger.AddLogEntry(retInt32Param, "Corrupt Min/Max Limit values");
                 }
 
-                retInt32Param.PendingWriteValue = retInt32Param.ActualValue;
-
-                // This compares against the value before PendingWriteValue was set. Nothing
-                // between the two reads changes ActualValue, so the difference is 0 and this
-                // branch is taken only when StepSize is 0 or negative.
+                // A change of at least one step after CheckRange means a dependent limit moved the
+                // value: it is logged as a dependency and not snapped.
                 if (Math.Abs(originalValue - retInt32Param.ActualValue) >= retInt32Param.Int32ParamTypeRef.StepSize)
                 {
                     Int32Parameter minPar1 = (retInt32Param.MinParRefReal_1 as Int32Parameter);
@@ -325,9 +324,9 @@ namespace Core.Logic.XPAHandler
                 }
                 else
                 {
-                    // The integer is snapped on the float step grid with no decimals, and the
-                    // result is cast back to int.
-                    int newValue = (int)ParamHelper.StepSized(retInt32Param.ActualValue, retInt32Param.Int32ParamTypeRef.StepSize, retInt32Param.Int32ParamTypeRef.AbsoluteMinimum, retInt32Param.Int32ParamTypeRef.AbsoluteMaximum, Float32Kind.NoDecimals);
+                    // The integer is snapped on the step grid of its current range (Minimum to
+                    // Maximum), as the parameter editor does.
+                    int newValue = retInt32Param.GetStepSizedValue();
                     if (retInt32Param.ActualValue != newValue)
                     {
                         string reason = string.Format("Integer Parameter Value out of step size - Min:{0} Max:{1} Step:{2}", retInt32Param.Int32ParamTypeRef.AbsoluteMinimum, retInt32Param.Int32ParamTypeRef.AbsoluteMaximum, retInt32Param.Int32ParamTypeRef.StepSize);
@@ -337,7 +336,8 @@ namespace Core.Logic.XPAHandler
                     }
                 }
 
-                currentValueParameter.GetValues(retInt32Param);
+                retInt32Param.PendingWriteValue = retInt32Param.ActualValue;
+                if (!currentValueParameter.NonClonable || _includeNonClonable) currentValueParameter.GetValues(retInt32Param);
                 return retInt32Param;
             }
 
@@ -363,7 +363,7 @@ namespace Core.Logic.XPAHandler
                     CloningLogger.AddDependencyLogEntry(aParameterData as EnumParameter, "Parameter Dependency", originalValue);
 
                 }
-                currentValueParameter.GetValues(clonedParameter);
+                if (!currentValueParameter.NonClonable || _includeNonClonable) currentValueParameter.GetValues(clonedParameter);
                 return (clonedParameter as EnumParameter);
             }
 
@@ -389,7 +389,7 @@ namespace Core.Logic.XPAHandler
                 }
                 (clonedParameter as StringParameter).ActualValue = actualValue;
                 (clonedParameter as StringParameter).PendingWriteValue = actualValue;
-                currentValueParameter.GetValues(clonedParameter);
+                if (!currentValueParameter.NonClonable || _includeNonClonable) currentValueParameter.GetValues(clonedParameter);
                 return (clonedParameter as StringParameter);
             }
 

@@ -212,6 +212,10 @@ namespace Jalvetia.econ.Core.Utilities
 
             tempValue = VariableParameterConverter.ClipDigits(tempValue, aFloat32Kind);
 
+            // rounded up past the maximum: the step below it
+            if (tempValue > aMaxValue)
+                tempValue -= aStepSize;
+
             if (aValue < aMinValue)
                 tempValue = aMinValue;
 
