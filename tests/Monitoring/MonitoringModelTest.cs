@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Core.Logic.XPAHandler.Data;
+using DORRIFEN.Logic;
+using DORRIFEN.Models.Monitoring;
+using DORRIFEN.ViewModels.Main;
+using jalvetia.x1menutree.v00;
+using Jalvetia.Econ.Core.DataModel;
+using NUnit.Framework;
+
+namespace DORRIFEN.Tests.Monitoring
+{
+    /// <summary>
+    /// The monitoring screen's model offline, with the monitor values of a loaded file.
+    /// </summary>
+    [TestFixture]
+    public class MonitoringModelTest
+    {
+        private const string FileName = "monitor.xpa";
+
+        [TearDown]
+        public void CloseFile()
+        {
+            XpaDataContainer.getInstance().Remove(FileName);
+            XpaDataContainerBase.ActiveContainerName = string.Empty;
+        }
+
+        private static Int32MonitorValue Value(uint guid, uint unit = 0)
+        {
+            return new Int32MonitorValue { Guid = guid, DataType = ParameterDataType.INT32_TYPE, Int32ParamTypeRef = new Int32MonitorType { Unit = unit } };
+        }
+
+        /// <summary>
+        /// The monitor root of a loaded file, as the main window's view model holds it (it sets it
+        /// when a file is loaded).
+        /// </summary>
+        private static MonitoringModel OpenOffline(params BaseParameter[] values)
+        {
+            var block = new FunctionalBlock { Guid = 1, ParamsByGuid = values.ToDictionary(v => v.Guid) };
+            var root = new MonitorRoot { FuncBlocksAndArraysByGuid = new Dictionary<uint, EntityBase> { { 1, block } } };
+            XpaDataContainer.getInstance().Add(new XpaContainerItem
+            {
+                Identifier = FileName,
+                XpaHeaderData = new XpaHeaderDataBlock { Programmertype = ProgrammerType.DorriFen, Major = 3 },
+                Monitorroot = root
+            });
+            XpaDataContainerBase.ActiveContainerName = FileName;
+            var mainWindow = (MainWindowViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MainWindowViewModel));
+            typeof(MainWindowViewModel).GetProperty(nameof(MainWindowViewModel.MonitorRoot)).SetValue(mainWindow, root);
+            return new MonitoringModel(null, mainWindow);
+        }
+
+        [Test]
+        public void AnOfflineHourMeterShowsTheStoredSecondsAsHoursAndNoLogIsOffered()
+        {
+            var operatingTime = Value(0x71, unit: 64);
+            ((BaseParameter)operatingTime).ActualValue = 3725;
+            var model = OpenOffline(operatingTime);
+
+            model.AddParameterToMonitoredParameterList(new MonitorModelParam { ChildGuid = 0x71, Param = operatingTime });
+            model.UpdateMonitoredParameterList();
+
+            Assert.AreEqual("01:02:05", model.MonitoredParameterList.Single().Value);
+            Assert.IsFalse(model.MonitoringLogFileAvailable);
+        }
+
+        [Test]
+        public void ASystemChangeDropsTheMonitoredValuesThatTheNewTreeLacks()
+        {
+            var speed = new MonitorModelParam { ChildGuid = 0x72, Param = Value(0x72) };
+            var current = new MonitorModelParam { ChildGuid = 0x73, Param = Value(0x73) };
+            var model = OpenOffline(speed.Param, current.Param);
+            var node = new MonitorModelNode { Leafs = new List<MonitorModelParam> { speed, current } };
+            model.AddParameterToMonitoredParameterList(speed);
+            model.AddParameterToMonitoredParameterList(current);
+            model.InitializeMonitoringParameterList(node, null);
+
+            // The order of MonitoringViewModel.UpdateSideMenu: reset, mark what the new tree holds, delete the rest.
+            model.ResetAllMonitoredParameterAvailabilities();
+            model.UpdateMonitoredParameterAvailabilities(new MonitorModelNode { Leafs = new List<MonitorModelParam> { speed } });
+            model.DeleteAllUnavailableMonitoredParameters();
+
+            Assert.AreEqual(new uint[] { 0x72 }, model.MonitoredParameterList.Select(p => p.Guid).ToArray());
+            Assert.AreEqual(new[] { true, false }, model.MonitoringParameterList.Select(p => p.Assigned).ToArray());
+        }
+    }
+}
