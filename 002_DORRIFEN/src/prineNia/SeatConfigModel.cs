@@ -184,6 +184,25 @@ namespace prineNia
         }
 
         /// <summary>
+        /// A deep copy for a device that reads the older mapping format: the modules of the
+        /// hardware assignments stand in the legacy module list too (one the configuration already
+        /// holds stays as it is).
+        /// </summary>
+        public SeatConfig CloneToLegacy()
+        {
+            var copy = Clone();
+            if (copy.moduleConfigLegacy == null)
+            {
+                copy.moduleConfigLegacy = new ModuleConfig { mappingType = 1 };
+            }
+            if (copy.moduleConfigLegacy.modules.Count == 0)
+            {
+                copy.moduleConfigLegacy.modules.AddRange(copy.hwAssignments.SelectMany(assignment => assignment.requiredModules));
+            }
+            return copy;
+        }
+
+        /// <summary>
         /// A deep copy of the message content only; the caller binds it with InitializeDataModel.
         /// </summary>
         public SeatConfig CloneToNew()

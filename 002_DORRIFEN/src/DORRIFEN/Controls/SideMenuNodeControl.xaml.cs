@@ -40,7 +40,7 @@ namespace DORRIFEN.Controls {
         }
 
         
-        public void AddMenuItem(ImageSource icon, string text, object itemModel,uint guid) {
+        public void AddMenuItem(ImageSource icon, string text, object itemModel = null, uint guid = 0) {
             SideMenuItemModel sideMenuItem = new SideMenuItemModel {
                 MenuIcon = icon,
                 MenuText = text,

@@ -109,5 +109,41 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
         public Visibility MemorySeatingRestrictionTypeVisibility { get; set; }
 
         public Visibility StartILevelVisibility { get; set; }
+
+        private Visibility _unreliableAngleConditionVisibility;
+
+        /// <summary>
+        /// Whether the unreliable angle conditions of the row show; handed on to its conditions.
+        /// </summary>
+        public Visibility UnreliableAngleConditionVisibility
+        {
+            get { return _unreliableAngleConditionVisibility; }
+            set
+            {
+                _unreliableAngleConditionVisibility = value;
+                foreach (var condition in Conditions)
+                {
+                    condition.UnreliableAngleConditionVisibility = value;
+                }
+            }
+        }
+
+        private Visibility _driveConditionVisibility;
+
+        /// <summary>
+        /// Whether the drive conditions of the row show; handed on to its conditions.
+        /// </summary>
+        public Visibility DriveConditionVisibility
+        {
+            get { return _driveConditionVisibility; }
+            set
+            {
+                _driveConditionVisibility = value;
+                foreach (var condition in Conditions)
+                {
+                    condition.DriveConditionVisibility = value;
+                }
+            }
+        }
     }
 }

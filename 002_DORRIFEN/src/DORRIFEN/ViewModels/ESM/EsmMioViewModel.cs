@@ -23,6 +23,7 @@ using DORRIFEN.Models.Settings;
 using DORRIFEN.ViewModels.Main;
 using Jalvetia.Econ.Resource.Localization;
 using Jalvetia.Econ.Core.DataModel;
+using FeatureVisibility = Jalvetia.Econ.Core.DataModel.FeatureVisibility;
 using Jalvetia.Econ.Core.DataModel.Mio;
 using Jalvetia.Econ.Core.Utilities;
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using belviVel;
 using jalvetia.ex1.logicalMaster.errorHandling;
 using jalvetia.monitortree;
@@ -13,10 +14,15 @@ namespace Core.Logic.XPAHandler.Data
 {
     /// <summary>
     /// Everything the program keeps of one open parameter file (XPA) or of the online system:
-    /// the models, trees, texts, values and devices, under the file name as Identifier.
+    /// the models, trees, texts, values and devices, under the file name as Identifier. A new
+    /// seat configuration is announced, so the open seat screen shows it.
     /// </summary>
-    public class XpaContainerItem
+    public class XpaContainerItem : INotifyPropertyChanged
     {
+        private SeatConfig _seatConfiguration;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public string Identifier { get; set; }
         public string Version { get; set; }
         public bool HasChanged { get; set; }
@@ -30,7 +36,15 @@ namespace Core.Logic.XPAHandler.Data
         public Dictionary<uint, List<X1MenuNode>> MenuTree { get; set; }
         public Dictionary<uint, List<MonitorNode>> MonitorTree { get; set; }
 
-        public SeatConfig SeatConfiguration { get; set; }
+        public SeatConfig SeatConfiguration
+        {
+            get { return _seatConfiguration; }
+            set
+            {
+                _seatConfiguration = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SeatConfiguration)));
+            }
+        }
         public SeatConfig SeatConfigurationOriginal { get; set; }
         public MappedIoConfig MioConfig { get; set; }
         public SeatPresetStore SeatPresets { get; set; }

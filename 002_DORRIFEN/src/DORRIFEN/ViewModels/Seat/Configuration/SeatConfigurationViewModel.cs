@@ -1364,7 +1364,7 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
             var text = name.FirstOrDefault(t => t.LanguageCode == langCode);
             if (text == null || string.IsNullOrEmpty(text.Text))
             {
-                text = name.FirstOrDefault(t => t.LanguageCode == ProtoApplicationContext.GetLanguageCode(ELanguage.ELanguage_English));
+                text = name.FirstOrDefault(t => t.LanguageCode == ProtoApplicationContext.GetLanguageCode(ELanguage.EE_LANGUAGE_ENGLISH));
             }
             if (text != null && !string.IsNullOrEmpty(text.Text))
             {

@@ -27,6 +27,14 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model
 
         public X1SeatTypeInt32 CutoutCurrent { get; }
 
+        /// <summary>
+        /// Whether the brand lets the cut-out current and the rescue drive direction of the row be
+        /// edited; the actuator view model sets them from the brand's features.
+        /// </summary>
+        public bool CutOutCurrentEnabled { get; set; } = true;
+
+        public bool ResqueDriveDirectionEnabled { get; set; } = true;
+
         private void ActuatorIdOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             ActuatorModel.logicalActuatorId = ActuatorId.ActualValue;
