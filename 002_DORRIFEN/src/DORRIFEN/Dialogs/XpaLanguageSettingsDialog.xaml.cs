@@ -80,7 +80,7 @@ namespace DORRIFEN.Dialogs
                 }
             }
             // Assigning a new list replaces the setting instead of changing the old list in place.
-            ApplicationStettingsProvider.ApplicationSettings.XpaLanguages = newLanguages;
+            ApplicationStettingsProvider.ApplicationSettings.XpaLanguages = new System.Collections.ObjectModel.ObservableCollection<ELanguage>(newLanguages);
             Close();
         }
 

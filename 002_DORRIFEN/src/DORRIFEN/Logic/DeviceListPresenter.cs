@@ -5,6 +5,7 @@ using System.Windows.Media;
 using Jalvetia.Econ.Core.DataModel;
 using DORRIFEN.Controls;
 using DORRIFEN.Controls.DataModel;
+using DORRIFEN.Models.Device;
 
 namespace DORRIFEN.Logic
 {
@@ -35,7 +36,7 @@ namespace DORRIFEN.Logic
             foreach (X1NetTopoDevice device in _netTopoDevices)
             {
                 DeviceItemControl deviceItemControl = new DeviceItemControl();
-                DeviceInfoDataContext dataContext = GetDataContext(device);
+                DeviceInfoModel dataContext = GetDataContext(device);
                 deviceItemControl.DataContext = dataContext;
                 deviceListContentes.Add(deviceItemControl);
             }
@@ -65,9 +66,9 @@ namespace DORRIFEN.Logic
         /// </summary>
         /// <param name="aDevice"></param>
         /// <returns></returns>
-        private DeviceInfoDataContext GetDataContext(X1NetTopoDevice aDevice)
+        private DeviceInfoModel GetDataContext(X1NetTopoDevice aDevice)
         {
-            DeviceInfoDataContext dataContextOut = new DeviceInfoDataContext();
+            DeviceInfoModel dataContextOut = new DeviceInfoModel();
             List<string> deviceDataList = new List<string>();
 
             // Without hardware version data the card has no name and no hardware lines, but the
@@ -123,7 +124,7 @@ namespace DORRIFEN.Logic
 
             // Only developer access sees node state and its colour. Other levels get an empty
             // state text and keep the default colour.
-            if (ApplicationStettingsProvider.ApplicationSettings.AccessLevel == Jalvetia.Drarodex.Output.EAccessLevel.Developer)
+            if (ApplicationStettingsProvider.ApplicationSettings.AccessLevel == Jalvetia.Drarodex.Output.EAccessLevel.EE_AL_DEVELOPER)
             {
                 dataContextOut.State = Filter(GetState(aDevice));
                 dataContextOut.StateColor = GetStateColor(aDevice);

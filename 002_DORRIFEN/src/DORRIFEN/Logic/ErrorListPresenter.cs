@@ -13,6 +13,8 @@ using Jalvetia.Drarodex.Output;
 
 using DORRIFEN.Controls;
 using DORRIFEN.Data;
+using DORRIFEN.Models.Device;
+using DORRIFEN.Models.ErrorLog;
 
 using jalvetia.ex1.logicalMaster.errorHandling;
 using jalvetia.x1meta;
@@ -20,6 +22,7 @@ using jalvetia.x1meta;
 using System.Drawing;
 
 using Jalvetia.Econ.Resource.Localization;
+using Jalvetia.Econ.Resource.Images.ErrorHistory;
 
 using Exception = jalvetia.ex1.logicalMaster.errorHandling.Exception;
 using System.Drawing.Imaging;
@@ -36,7 +39,7 @@ namespace DORRIFEN.Logic
         private List<ExceptionHandlerParams> _exceptionHandlerParams;
 
         private List<DeviceDataContext> _deviceDictionary = new List<DeviceDataContext>();
-        private ErrorMessageDataContext _ErrorMessageDataContext = new ErrorMessageDataContext();
+        private ErrorMessageData _ErrorMessageDataContext = new ErrorMessageData();
 
         public ErrorListPresenter(List<ExceptionHandlerParams> aExceptionHandlerParams, List<X1NetTopoDevice> aDeviceData)
         {
@@ -71,7 +74,7 @@ namespace DORRIFEN.Logic
         private void DisplyErrorDetails(object sender, EventArgs e)
         {
             // Each row selection flips the details pane, so selecting twice hides it again.
-            _ErrorMessageDataContext.DispayDetails = !_ErrorMessageDataContext.DispayDetails;
+            _ErrorMessageDataContext.DisplayDetails = !_ErrorMessageDataContext.DisplayDetails;
         }
 
         /// <summary>
@@ -373,11 +376,11 @@ namespace DORRIFEN.Logic
             // icon.
             if (aPopupType == 1)
             {
-                Icon = Resources.ic_error_outline_black_18dp;
+                Icon = ErrorHistoryResources.TypeError;
             }
             else
             {
-                Icon = Resources.ic_warning_black_18dp;
+                Icon = ErrorHistoryResources.TypeWarning;
             }
 
             // The GDI bitmap is turned into PNG bytes so WPF can decode it. The position must be
