@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
+using DORRIFEN.Logic;
 
 namespace Jalvetia.Econ.Core.DataModel
 {
@@ -34,6 +36,23 @@ namespace Jalvetia.Econ.Core.DataModel
                 }
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsChecked)));
             }
+        }
+
+        /// <summary>
+        /// The selection tree of the open system's menu at the current access level: one root per
+        /// menu node, with its parameters and sub nodes as children.
+        /// </summary>
+        public static List<X1ImportTreeViewModel> CreateTargetParameterList()
+        {
+            var roots = new List<X1ImportTreeViewModel>();
+            foreach (var node in MenuDataProvider.GetMenuNodes(ApplicationStettingsProvider.ApplicationSettings.AccessLevel) ?? new List<MenuModelNode>())
+            {
+                var root = new X1ImportTreeViewModel { Name = node.Name, Tag = node };
+                var entries = (node.Leafs ?? new List<MenuModelParam>()).Cast<MenuModelEntry>().Concat(node.SubEntries ?? Enumerable.Empty<MenuModelEntry>());
+                root.Children.AddRange(entries.Select(entry => new X1ImportTreeViewModel { Name = entry.Name, Tag = entry }));
+                roots.Add(root);
+            }
+            return roots;
         }
     }
 }
