@@ -1,10 +1,10 @@
 using System.Windows.Controls;
 
-namespace DORRIFEN.ViewModels.ParameterSettings
+namespace DORRIFEN.Views.ParameterSettings
 {
     /// <summary>
     /// The parameter settings screen: the side menu of the parameter tree and the overview of the
-    /// chosen entry; ParameterSettingsViewModel (in this namespace) is its view model.
+    /// chosen entry; ParameterSettingsViewModel is its view model.
     /// </summary>
     public partial class ParameterSettingsView : UserControl
     {
