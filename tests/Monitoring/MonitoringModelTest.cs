@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using Core.Logic.XPAHandler;
 using Core.Logic.XPAHandler.Data;
 using DORRIFEN.Logic;
 using DORRIFEN.Models.Monitoring;
@@ -55,8 +56,11 @@ namespace DORRIFEN.Tests.Monitoring
         public void AnOfflineHourMeterShowsTheStoredSecondsAsHoursAndNoLogIsOffered()
         {
             var operatingTime = Value(0x71, unit: 64);
-            ((BaseParameter)operatingTime).ActualValue = 3725;
             var model = OpenOffline(operatingTime);
+            // The file's monitor values, as loading it puts them into the monitor model.
+            var stored = new ParameterValueDataContainer();
+            stored.DataBlockInt32Container.Add(new DataBlockInt32 { Guid = 0x71, ActualValue = 3725 });
+            MonitorValueHandler.InitMonitorValues((MonitorRoot)XpaDataContainerBase.Current().Monitorroot, stored);
 
             model.AddParameterToMonitoredParameterList(new MonitorModelParam { ChildGuid = 0x71, Param = operatingTime });
             model.UpdateMonitoredParameterList();

@@ -21,7 +21,7 @@ namespace Jalvetia.Econ.Core.DataModel
             var target = GetParameterRef(monitor.Guid) as BaseMonitorValue;
             if (target != null && target.DataType == monitor.DataType)
             {
-                ((BaseParameter)target).ActualValue = ((BaseParameter)monitor).ActualValue;
+                target.GetValues(monitor);
             }
         }
     }

@@ -98,11 +98,15 @@ namespace Jalvetia.Econ.Core.Utilities
         }
 
         /// <summary>
-        /// The shown actual value of a monitor value
+        /// The shown actual value of a monitor value (each kind keeps it in its own typed
+        /// ActualValue, as the device and the file set it)
         /// </summary>
         public static object PatchedActualValue(BaseMonitorValue monitor)
         {
-            object value = ((BaseParameter)monitor).ActualValue;
+            object value = monitor is Int32MonitorValue int32Monitor ? int32Monitor.ActualValue
+                : monitor is Float32MonitorValue float32Monitor ? float32Monitor.ActualValue
+                : monitor is EnumMonitorValue enumMonitor ? enumMonitor.ActualValue
+                : ((BaseParameter)monitor).ActualValue;
             if (value is int intValue)
             {
                 return TrySetMonitorPathValue(intValue, monitor.Guid);
