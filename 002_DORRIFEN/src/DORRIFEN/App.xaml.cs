@@ -15,6 +15,12 @@ using DORRIFEN.ViewModels.DisclaimerDialog;
 using DORRIFEN.ViewModels.RemoteConnection;
 using DORRIFEN.ViewModels.Notification;
 using DORRIFEN.ViewModels.SplashScreen;
+using DORRIFEN.ViewModels.BatteryStatistics;
+using DORRIFEN.ViewModels.Main;
+using DORRIFEN.ViewModels.PhotoAlbum;
+using DORRIFEN.ViewModels.SystemConfigurations;
+using DORRIFEN.Views;
+using DORRIFEN.Views.Main;
 using DORRIFEN.Views.BaseDialog;
 using DORRIFEN.Views.DisclaimerDialog;
 using DORRIFEN.Views.RemoteConnection;
@@ -23,6 +29,7 @@ using MessageHandler;
 using Prism;
 using Prism.Events;
 using Prism.Ioc;
+using Prism.Mvvm;
 using Prism.Services.Dialogs;
 
 namespace DORRIFEN
@@ -102,6 +109,8 @@ namespace DORRIFEN
             AppRegistrations.RegisterTypes(containerRegistry);
             containerRegistry.RegisterSingleton<ICompositeService, CompositeService>();
             containerRegistry.RegisterSingleton<DORRIFEN.Logic.CloudService.IUICloudService, DORRIFEN.Logic.CloudService.UICloudService>();
+            // One main window view model, which the screens' view models share.
+            containerRegistry.RegisterSingleton<MainWindowViewModel>();
 
             containerRegistry.RegisterDialog<NotificationDialog, NotificationDialogViewModel>("NotificationDialog");
             containerRegistry.RegisterDialog<DisclaimerDialogView, DisclaimerDialogViewModel>("DisclaimerDialogView");
@@ -109,15 +118,26 @@ namespace DORRIFEN
             containerRegistry.RegisterDialog<RemoteConnectionDialogView, RemoteConnectionDialogViewModel>("RemoteConnectionDialogView");
             containerRegistry.RegisterDialogWindow<NotificationDialogWindow>("NotificationDialogWindow");
 
+            // Views whose view model lives in a namespace of its own.
+            ViewModelLocationProvider.Register(typeof(PhotoAlbumManagerView), typeof(PhotoAlbumManagerViewModel));
+            ViewModelLocationProvider.Register(typeof(BatteryStatisticsView), typeof(BatteryStatisticsViewModel));
+            ViewModelLocationProvider.Register(typeof(SystemConfigurationsView), typeof(SystemConfigurationsViewModel));
+
             // The stored settings are loaded before the shell is built, with the services their
             // access levels come from.
             containerRegistry.RegisterInstance(ApplicationStettingsProvider.ApplicationConfigLoad(
                 Container.Resolve<IEventAggregator>(), Container.Resolve<IBrandAccessLevelService>()));
         }
 
+        /// <summary>
+        /// The main window is built before its view model, so that it is the application's main
+        /// window when the view model takes it (InitViewModel).
+        /// </summary>
         protected override Window CreateShell()
         {
-            return null;
+            var shell = new MainWindow();
+            shell.DataContext = Container.Resolve<MainWindowViewModel>();
+            return shell;
         }
 
         private static MessageDistributer CreateGlobalMessageDistributer()

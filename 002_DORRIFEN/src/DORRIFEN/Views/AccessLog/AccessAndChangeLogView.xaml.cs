@@ -21,7 +21,14 @@ namespace DORRIFEN.Views.AccessLog
         public AccessAndChangeLogView()
         {
             this.InitializeComponent();
+
+            // The view's events run the commands of its view model's log data.
+            this.OnSessionSelectionChanged += (sender, e) => this.LogData?.SessionSelectionChangedCommand.Execute(e);
+            this.OnUserNameLinkClicked += (sender, e) => this.LogData?.LinkClickedCommand.Execute(e);
+            this.OnResolveUserNameButtonClicked += (sender, e) => this.LogData?.OnBtnResolveCommand.Execute(null);
         }
+
+        private DORRIFEN.Models.AccessLog.AccessLogDataContext LogData => (this.DataContext as DORRIFEN.ViewModels.AccessLog.AccessAndChangeLogViewModel)?.LogData;
 
         /// <summary>
         /// The event is on session selection changed.
