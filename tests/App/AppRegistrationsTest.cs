@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DORRIFEN.Logic.Branded;
 using DORRIFEN.Models.MainWindow;
 using DORRIFEN.ViewModels.Fullscreen.Settings;
 using DORRIFEN.ViewModels.Main;
@@ -86,8 +87,9 @@ namespace DORRIFEN.Tests.App
 
             AppRegistrations.RegisterTypes(registry);
 
-            // The main window's view model, its toolbar, search panel and clock dialog work on these same objects.
-            var shared = new[] { typeof(MainWindowCommandParam), typeof(IMainToolBarViewModel), typeof(SearchPanelViewModel), typeof(SystemClockSettingsViewModel), typeof(IEconCaching) };
+            // The main window's view model, its toolbar, search panel and clock dialog work on these same objects;
+            // the parameter screen reads the access level from the one BrandManager.
+            var shared = new[] { typeof(MainWindowCommandParam), typeof(IMainToolBarViewModel), typeof(SearchPanelViewModel), typeof(SystemClockSettingsViewModel), typeof(IEconCaching), typeof(BrandManager) };
             var notShared = shared.Where(type => !registry.Singletons.Contains(type)).Select(type => type.Name).ToList();
             Assert.IsEmpty(notShared, string.Join(", ", notShared));
         }

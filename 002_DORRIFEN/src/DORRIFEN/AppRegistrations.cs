@@ -47,6 +47,8 @@ namespace DORRIFEN
             containerRegistry.RegisterSingleton<AccessLevelModel>();
             containerRegistry.RegisterSingleton<ProcessManager>();
             containerRegistry.RegisterSingleton<IBrandAccessLevelService, BrandManager>();
+            // ParameterOverviewControl and ImportCloneDialog resolve BrandManager itself: the same instance.
+            containerRegistry.RegisterSingleton<BrandManager>();
             containerRegistry.RegisterSingleton<IVarTypeService, VarTypeService>();
             containerRegistry.RegisterSingleton<IFeatureVisibilityService, FeatureVisibilityService>();
             containerRegistry.RegisterSingleton<MainSeatFeaturesEvaluations>();
