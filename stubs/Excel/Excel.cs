@@ -36,7 +36,7 @@ namespace Microsoft.Office.Interop.Excel
         public Workbook Add(object template)
         {
             var workbook = new Workbook { Template = template };
-            Add(workbook);
+            base.Add(workbook);
             return workbook;
         }
     }

@@ -16,9 +16,9 @@ namespace Jalvetia.Econ.Core.DataModel
         #region Properties
 
         /// <summary>
-        /// LookupUnitScientificSymbol returns null until this is set.
+        /// The table LookupUnitScientificSymbol reads; it starts as the built-in table.
         /// </summary>
-        public static UnitsOfMeasureStore Store { get; set; } // this exposes instance file contents
+        public static UnitsOfMeasureStore Store { get; set; } = CreateSimpleUnitsStore(); // this exposes instance file contents
 
         #endregion
 
