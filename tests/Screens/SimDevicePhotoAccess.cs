@@ -37,7 +37,7 @@ namespace DORRIFEN.Tests.Screens
 
         public SimNode Node { get; }
 
-        private CanDeviceAccess Can => _proxy.Interface;
+        public CanDeviceAccess Can => _proxy.Interface;
 
         public Task<bool> DeleteFileAsync(string aListPath) => Task.Run(() => Can.DeleteFile(aListPath));
 
