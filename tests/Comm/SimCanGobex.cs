@@ -1,0 +1,59 @@
+using System;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using CanOpenSim;
+using DORRIFEN.Communication.CanAccess;
+using DORRIFEN.Logic;
+using GalviTix.CanOpen;
+using Jalvetia.Econ.Core.DataModel;
+
+namespace DORRIFEN.Tests.Comm
+{
+    /// <summary>
+    /// The program's GobexHandler (the one GobexHandler.GetInstance() gives) on the simulated CAN bus
+    /// with one X1 node. Its constructor asks the WPF App for services, so it is made without it and
+    /// given what GetInstance(ICanAccess) gives it: the lock and the CAN access.
+    /// </summary>
+    public sealed class SimCanGobex : IDisposable
+    {
+        private static readonly FieldInfo Instance = typeof(GobexHandler).GetField("_gobexHandler", BindingFlags.NonPublic | BindingFlags.Static);
+
+        public SimCanGobex()
+        {
+            Node = SimBus.AddX1Node(2);
+            var handle = new ManualResetEvent(false);
+            PortStack.ConfigureNode(49, false, CanDriverApi.CONN_SIM, 0);
+            PortStack.OpenCanDriver(1000);
+            PortStack.StartCanOpenStack();
+            PortStack.RunCanOpenStack(handle);
+            CanJobDispatcher.Start(handle);
+            PortStack.OpenSdoSession(2, out var session);
+            CanJobDispatcher.AddSession(session);
+            Proxy = new CanProxy();
+            Proxy.Interface.LogicalMasterDev = new X1NetTopoDevice { Session = session };
+
+            var gobex = RuntimeHelpers.GetUninitializedObject(typeof(GobexHandler));
+            Set(gobex, "_gobexLock", new AutoResetEvent(true));
+            Set(gobex, "_canAccess", Proxy.Interface);
+            Instance.SetValue(null, gobex);
+        }
+
+        public SimNode Node { get; }
+
+        public CanProxy Proxy { get; }
+
+        private static void Set(object gobex, string field, object value)
+        {
+            typeof(GobexHandler).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(gobex, value);
+        }
+
+        public void Dispose()
+        {
+            Instance.SetValue(null, null);
+            Proxy.Dispose();
+            PortStack.StopCanOpenStack();
+            SimBus.Clear();
+        }
+    }
+}
