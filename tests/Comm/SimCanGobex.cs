@@ -13,7 +13,7 @@ namespace DORRIFEN.Tests.Comm
     /// <summary>
     /// The program's GobexHandler (the one GobexHandler.GetInstance() gives) on the simulated CAN bus
     /// with one X1 node. Its constructor asks the WPF App for services, so it is made without it and
-    /// given what GetInstance(ICanAccess) gives it: the lock and the CAN access.
+    /// given what GetInstance(ICanAccess) gives it: the lock, the CAN access and its session.
     /// </summary>
     public sealed class SimCanGobex : IDisposable
     {
@@ -36,6 +36,7 @@ namespace DORRIFEN.Tests.Comm
             var gobex = RuntimeHelpers.GetUninitializedObject(typeof(GobexHandler));
             Set(gobex, "_gobexLock", new AutoResetEvent(true));
             Set(gobex, "_canAccess", Proxy.Interface);
+            Set(gobex, "_sdoSession", session);
             Instance.SetValue(null, gobex);
         }
 
