@@ -7,6 +7,7 @@ using Core.Logic.ProgrammerAccess;
 using DORRIFEN.Dialogs.Input;
 using DORRIFEN.Logic;
 using DORRIFEN.Tests.Comm;
+using Jalvetia.Econ.Core.Comm;
 using Jalvetia.Econ.Core.Logic.MetaExport;
 using jalvetia_ex1_bbc_battery_statistic;
 using NUnit.Framework;
@@ -76,6 +77,17 @@ namespace DORRIFEN.Tests.Screens
             {
                 handler.Dispose();
             }
+        }
+
+        [Test]
+        public void AResetTheDeviceRefusesIsReportedAsFailure()
+        {
+            using var sim = new SimCanGobex();
+
+            var result = GobexHandler.GetInstance().DoResetBatteryStatisticConfigAsync(new BatteryStatisticData()).Result;
+
+            Assert.AreEqual(SystemWritingResponse.FAILURE, result);
+            Assert.IsNull(sim.Node.Gobex.GetValue(BatteryStatisticsGuid));
         }
     }
 }

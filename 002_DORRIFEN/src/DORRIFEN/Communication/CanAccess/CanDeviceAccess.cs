@@ -571,7 +571,9 @@ namespace DORRIFEN.Communication.CanAccess
         private void WriteBinaryInBackground(uint guid, MemoryStream data, RunWorkerCompletedEventHandler completed, ProgressChangedEventHandler progress)
         {
             var bytes = data.ToArray();
-            RunWorker(completed, progress, worker => WriteBinary(guid, bytes));
+            // A write the device refuses completes as cancelled, as the Gobex workers report it.
+            RunWorker((sender, args) => completed?.Invoke(sender, args.Error != null || (bool)args.Result ? args : new RunWorkerCompletedEventArgs(false, null, true)),
+                progress, worker => WriteBinary(guid, bytes));
         }
 
         /// <summary>
