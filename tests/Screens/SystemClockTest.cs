@@ -43,5 +43,17 @@ namespace DORRIFEN.Tests.Screens
             viewModel.ReadSystemDateTime();
             Assert.AreEqual(new DateTime(2025, 3, 14, 15, 45, 0), viewModel.ChairTime);
         }
+
+        [Test]
+        public void AClockTheDeviceDoesNotGiveLeavesTheShownTimeAsItWas()
+        {
+            using var sim = new SimCanGobex();
+            var viewModel = (SystemClockSettingsViewModel)RuntimeHelpers.GetUninitializedObject(typeof(SystemClockSettingsViewModel));
+            viewModel.ChairTime = new DateTime(2025, 3, 14, 15, 45, 0);
+
+            viewModel.ReadSystemDateTime();
+
+            Assert.AreEqual(new DateTime(2025, 3, 14, 15, 45, 0), viewModel.ChairTime);
+        }
     }
 }

@@ -444,7 +444,8 @@ namespace DORRIFEN.Communication.CanAccess
                     ModelRoot.SetGobexValue(param, data);
                 }
 
-                completed?.Invoke(sender, new RunWorkerCompletedEventArgs(args.Error == null ? param : null, args.Error, false));
+                // A value the device does not give completes as cancelled.
+                completed?.Invoke(sender, new RunWorkerCompletedEventArgs(args.Error == null ? param : null, args.Error, args.Error == null && args.Result == null));
             }, progress);
         }
 
