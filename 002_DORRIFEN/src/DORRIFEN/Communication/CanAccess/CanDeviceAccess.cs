@@ -444,7 +444,8 @@ namespace DORRIFEN.Communication.CanAccess
                     ModelRoot.SetGobexValue(param, data);
                 }
 
-                completed?.Invoke(sender, new RunWorkerCompletedEventArgs(args.Error == null ? param : null, args.Error, false));
+                // A value the device does not give completes as cancelled.
+                completed?.Invoke(sender, new RunWorkerCompletedEventArgs(args.Error == null ? param : null, args.Error, args.Error == null && args.Result == null));
             }, progress);
         }
 
@@ -571,7 +572,9 @@ namespace DORRIFEN.Communication.CanAccess
         private void WriteBinaryInBackground(uint guid, MemoryStream data, RunWorkerCompletedEventHandler completed, ProgressChangedEventHandler progress)
         {
             var bytes = data.ToArray();
-            RunWorker(completed, progress, worker => WriteBinary(guid, bytes));
+            // A write the device refuses completes as cancelled, as the Gobex workers report it.
+            RunWorker((sender, args) => completed?.Invoke(sender, args.Error != null || (bool)args.Result ? args : new RunWorkerCompletedEventArgs(false, null, true)),
+                progress, worker => WriteBinary(guid, bytes));
         }
 
         /// <summary>
