@@ -5,6 +5,7 @@ using System.Threading;
 using CanOpenSim;
 using DORRIFEN.Communication.CanAccess;
 using DORRIFEN.Logic;
+using DORRIFEN.Logic.VarType;
 using GalviTix.CanOpen;
 using Jalvetia.Econ.Core.DataModel;
 
@@ -13,7 +14,8 @@ namespace DORRIFEN.Tests.Comm
     /// <summary>
     /// The program's GobexHandler (the one GobexHandler.GetInstance() gives) on the simulated CAN bus
     /// with one X1 node. Its constructor asks the WPF App for services, so it is made without it and
-    /// given what GetInstance(ICanAccess) gives it: the lock, the CAN access and its session.
+    /// given what GetInstance(ICanAccess) gives it: the lock, the CAN access and its session, and the
+    /// size check the App registers.
     /// </summary>
     public sealed class SimCanGobex : IDisposable
     {
@@ -37,6 +39,7 @@ namespace DORRIFEN.Tests.Comm
             Set(gobex, "_gobexLock", new AutoResetEvent(true));
             Set(gobex, "_canAccess", Proxy.Interface);
             Set(gobex, "_sdoSession", session);
+            Set(gobex, "_varTypeService", new VarTypeService(null));
             Instance.SetValue(null, gobex);
         }
 
