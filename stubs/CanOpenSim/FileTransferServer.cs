@@ -9,7 +9,7 @@ namespace CanOpenSim
 {
     /// <summary>
     /// Files and directories of the node, reached over one SDO index. All numbers are little-endian;
-    /// a path is UTF-8 with a closing 0, '/' separates directories, a leading '/' is ignored.
+    /// a path is UTF-8 with a closing 0, '/' separates directories, a leading '/' is ignored and repeated separators count as one.
     /// <para>Subindex 1, download: the request, a command byte and its arguments:</para>
     /// <list type="bullet">
     /// <item>1 Open: u8 mode (1 read, 2 write: creates or empties the file), path. Answer: u32 handle, u32 file size.</item>
@@ -267,9 +267,12 @@ namespace CanOpenSim
             return Normalize(Encoding.UTF8.GetString(request, offset, end - offset));
         }
 
+        /// <summary>
+        /// Repeated separators count as one, as on the device's file system.
+        /// </summary>
         private static string Normalize(string path)
         {
-            return path.Replace('\\', '/').Trim('/');
+            return string.Join("/", path.Replace('\\', '/').Split('/', StringSplitOptions.RemoveEmptyEntries));
         }
 
         private static string Parent(string path)
