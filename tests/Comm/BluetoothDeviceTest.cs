@@ -1,55 +1,60 @@
-extern alias sim;
-
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Jalvetia.Econ.Core.Comm.Bluetooth;
-using Jalvetia.Econ.Core.Comm.Monitors;
+using DORRIFEN.Logic;
 using Jalvetia.Econ.Core.DataModel;
 using NUnit.Framework;
-using sim::X1DeviceSim;
 
 namespace DORRIFEN.Tests.Comm
 {
     /// <summary>
-    /// Device access over Bluetooth: the Gobex workers on the connection's stream (EconStreamWin)
-    /// against the simulated X1 device over an in-memory link.
+    /// Device access over Bluetooth: GobexHandler and the program's BluetoothAccessory, whose Gobex workers
+    /// run on the connection's stream (EconStreamWin), against the simulated X1 device over an in-memory link.
     /// </summary>
     [TestFixture]
     public class BluetoothDeviceTest
     {
-        private X1Device _device;
-        private EconStreamWin _stream;
+        private SimBthGobex _sim;
 
         [SetUp]
         public void SetUp()
         {
-            DuplexPipe.Create(out var programEnd, out var deviceEnd);
-            _device = new X1Device(deviceEnd);
-            _stream = new EconStreamWin(programEnd);
+            _sim = new SimBthGobex();
         }
 
         [TearDown]
         public void TearDown()
         {
-            _device.Dispose();
+            _sim.Dispose();
         }
 
-        private static RunWorkerCompletedEventArgs Run(EconBackgroundWorker worker)
+        private static RunWorkerCompletedEventArgs Run(Action<RunWorkerCompletedEventHandler> start)
         {
             var done = new ManualResetEvent(false);
             RunWorkerCompletedEventArgs result = null;
-            worker.RunWorkerCompleted += (_, args) =>
+            start((_, args) =>
             {
                 result = args;
                 done.Set();
-            };
-            worker.RunWorkerAsync();
+            });
             Assert.IsTrue(done.WaitOne(10000), "worker did not complete");
             return result;
+        }
+
+        private static Dictionary<uint, byte[]> ReadBulk(List<BaseParameter> parameters)
+        {
+            var done = new ManualResetEvent(false);
+            Dictionary<uint, byte[]> values = null;
+            GobexHandler.GetInstance().DoReadGobexBulkValuesAsync(parameters, null, (_, read) =>
+            {
+                values = read;
+                done.Set();
+            });
+            Assert.IsTrue(done.WaitOne(10000), "bulk read did not complete");
+            return values;
         }
 
         [Test]
@@ -60,7 +65,7 @@ namespace DORRIFEN.Tests.Comm
             {
                 var guid = 0x80CD0000u + i;
                 block.ParamsByGuid.Add(guid, new Int32Parameter { Guid = guid });
-                _device.SetValue(guid, 1000 + i);
+                _sim.Device.SetValue(guid, 1000 + i);
             }
 
             var model = new ModelRoot
@@ -69,27 +74,25 @@ namespace DORRIFEN.Tests.Comm
                 FuncBlocksAndArraysByGuid = new Dictionary<uint, EntityBase> { { block.Guid, block } }
             };
 
-            var result = Run(new BackgroundBthSyncWorker(model, _stream));
+            var result = Run(completed => GobexHandler.GetInstance().DoLoadAllGobexValues(model, null, completed));
 
             Assert.IsNull(result.Error);
             Assert.AreSame(model, result.Result);
             Assert.AreEqual(1000, ((Int32Parameter)block.ParamsByGuid[0x80CD0000]).ActualValue);
             Assert.AreEqual(1039, ((Int32Parameter)block.ParamsByGuid[0x80CD0027]).ActualValue);
-            Assert.AreEqual(2, _device.RequestCount);
+            Assert.AreEqual(2, _sim.Device.RequestCount);
         }
 
         [Test]
         public void WriteValueAndReadItBack()
         {
-            _device.SetValue(0x80CD0010, 7);
+            _sim.Device.SetValue(0x80CD0010, 7);
+            var parameter = new Int32Parameter { Guid = 0x80CD0010, PendingWriteValue = 1234 };
 
-            var write = Run(new BackgroundBthBulkWrite(new Dictionary<uint, uint> { { 0x80CD0010, 1234 } }, _stream));
-            Assert.IsFalse(write.Cancelled);
-            var values = new List<KeyValueObject> { new KeyValueObject { Key = 0x80CD0010, Value = new byte[4] } };
-            var read = Run(new BackgroundBthBulkReadWorker(values, _stream, 32, false));
+            Assert.IsTrue(GobexHandler.GetInstance().DoWriteGobexValueAsync(parameter).Wait(10000));
+            var read = ReadBulk(new List<BaseParameter> { new Int32Parameter { Guid = 0x80CD0010 } });
 
-            Assert.IsFalse(read.Cancelled);
-            Assert.AreEqual(1234u, BitConverter.ToUInt32(((Dictionary<uint, byte[]>)read.Result)[0x80CD0010], 0));
+            Assert.AreEqual(1234, BitConverter.ToInt32(read[0x80CD0010], 0));
         }
 
         [Test]
@@ -98,29 +101,28 @@ namespace DORRIFEN.Tests.Comm
             var guids = Enumerable.Range(0, 40).Select(i => 0x80CD1000u + (uint)i).ToList();
             foreach (var guid in guids)
             {
-                _device.SetValue(guid, guid * 3);
+                _sim.Device.SetValue(guid, guid * 3);
             }
 
-            var values = guids.Select(g => new KeyValueObject { Key = g, Value = new byte[4] }).ToList();
-            var result = Run(new BackgroundBthBulkReadWorker(values, _stream, 32, false));
+            var read = ReadBulk(guids.Select(g => (BaseParameter)new Int32Parameter { Guid = g }).ToList());
 
-            var read = (Dictionary<uint, byte[]>)result.Result;
             Assert.AreEqual(40, read.Count);
             foreach (var guid in guids)
             {
                 Assert.AreEqual(guid * 3, BitConverter.ToUInt32(read[guid], 0));
             }
 
-            Assert.AreEqual(2, _device.RequestCount);
+            // GobexHandler reads in chunks of 32, and the worker sends at most 31 ids a request: 31 + 1 + 8.
+            Assert.AreEqual(3, _sim.Device.RequestCount);
         }
 
         [Test]
         public void ReadDeviceFile()
         {
             var content = Enumerable.Range(0, 700).Select(i => (byte)(i * 7)).ToArray();
-            _device.AddFile("/cfg/seat.bin", content);
+            _sim.Device.AddFile("/cfg/seat.bin", content);
 
-            var result = Run(new BackgroundBthFileReadWorker(_stream, "/cfg/seat.bin", true));
+            var result = Run(completed => _sim.Accessory.StartReadFile("/cfg/seat.bin", null, completed, CancellationToken.None, false));
 
             Assert.IsFalse(result.Cancelled);
             CollectionAssert.AreEqual(content, ((MemoryStream)result.Result).ToArray());
@@ -129,7 +131,7 @@ namespace DORRIFEN.Tests.Comm
         [Test]
         public void MissingFileIsReportedAsCancelled()
         {
-            var result = Run(new BackgroundBthFileReadWorker(_stream, "/cfg/none.bin", true));
+            var result = Run(completed => _sim.Accessory.StartReadFile("/cfg/none.bin", null, completed, CancellationToken.None, false));
 
             Assert.IsTrue(result.Cancelled);
         }
@@ -137,12 +139,12 @@ namespace DORRIFEN.Tests.Comm
         [Test]
         public void NoAnswerEndsAfterReplyTimeout()
         {
-            _device.Silent = true;
+            _sim.Device.Silent = true;
             var started = DateTime.UtcNow;
 
-            var result = Run(new BackgroundBthRWByteArrayWorker(_stream, 0x80CD0001, null));
+            var read = _sim.Accessory.DoReadGobexBinary(0x80CD0001, null);
 
-            Assert.IsTrue(result.Cancelled);
+            Assert.IsEmpty(read);
             Assert.GreaterOrEqual((DateTime.UtcNow - started).TotalMilliseconds, 2500);
         }
     }

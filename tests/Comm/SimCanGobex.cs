@@ -35,12 +35,28 @@ namespace DORRIFEN.Tests.Comm
             Proxy = new CanProxy();
             Proxy.Interface.LogicalMasterDev = new X1NetTopoDevice { Session = session };
 
+            Install(("_canAccess", Proxy.Interface), ("_sdoSession", session));
+        }
+
+        /// <summary>
+        /// Makes the GobexHandler that GetInstance() gives, with the lock, the size check and the given transport fields.
+        /// </summary>
+        internal static void Install(params (string Field, object Value)[] transport)
+        {
             var gobex = RuntimeHelpers.GetUninitializedObject(typeof(GobexHandler));
             Set(gobex, "_gobexLock", new AutoResetEvent(true));
-            Set(gobex, "_canAccess", Proxy.Interface);
-            Set(gobex, "_sdoSession", session);
             Set(gobex, "_varTypeService", new VarTypeService(null));
+            foreach (var (field, value) in transport)
+            {
+                Set(gobex, field, value);
+            }
+
             Instance.SetValue(null, gobex);
+        }
+
+        internal static void Uninstall()
+        {
+            Instance.SetValue(null, null);
         }
 
         public SimNode Node { get; }
@@ -54,7 +70,7 @@ namespace DORRIFEN.Tests.Comm
 
         public void Dispose()
         {
-            Instance.SetValue(null, null);
+            Uninstall();
             Proxy.Dispose();
             PortStack.StopCanOpenStack();
             SimBus.Clear();
