@@ -24,7 +24,7 @@ namespace DORRIFEN.Tests.Comm
             Accessory = (BluetoothAccessory)RuntimeHelpers.GetUninitializedObject(typeof(BluetoothAccessory));
             typeof(BluetoothAccessory).GetProperty("BthStream", BindingFlags.NonPublic | BindingFlags.Instance)
                 .SetValue(Accessory, new EconStreamWin(programEnd));
-            SimCanGobex.Install(("_btAccess", Accessory));
+            GobexHandlerInstance.Install(("_btAccess", Accessory));
         }
 
         public X1Device Device { get; }
@@ -33,7 +33,7 @@ namespace DORRIFEN.Tests.Comm
 
         public void Dispose()
         {
-            SimCanGobex.Uninstall();
+            GobexHandlerInstance.Uninstall();
             Device.Dispose();
         }
     }

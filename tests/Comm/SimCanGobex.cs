@@ -13,14 +13,10 @@ namespace DORRIFEN.Tests.Comm
 {
     /// <summary>
     /// The program's GobexHandler (the one GobexHandler.GetInstance() gives) on the simulated CAN bus
-    /// with one X1 node. Its constructor asks the WPF App for services, so it is made without it and
-    /// given what GetInstance(ICanAccess) gives it: the lock, the CAN access and its session, and the
-    /// size check the App registers.
+    /// with one X1 node, given what GetInstance(ICanAccess) gives it: the CAN access and its session.
     /// </summary>
     public sealed class SimCanGobex : IDisposable
     {
-        private static readonly FieldInfo Instance = typeof(GobexHandler).GetField("_gobexHandler", BindingFlags.NonPublic | BindingFlags.Static);
-
         public SimCanGobex()
         {
             Node = SimBus.AddX1Node(2);
@@ -34,14 +30,31 @@ namespace DORRIFEN.Tests.Comm
             CanJobDispatcher.AddSession(session);
             Proxy = new CanProxy();
             Proxy.Interface.LogicalMasterDev = new X1NetTopoDevice { Session = session };
-
-            Install(("_canAccess", Proxy.Interface), ("_sdoSession", session));
+            GobexHandlerInstance.Install(("_canAccess", Proxy.Interface), ("_sdoSession", session));
         }
 
-        /// <summary>
-        /// Makes the GobexHandler that GetInstance() gives, with the lock, the size check and the given transport fields.
-        /// </summary>
-        internal static void Install(params (string Field, object Value)[] transport)
+        public SimNode Node { get; }
+
+        public CanProxy Proxy { get; }
+
+        public void Dispose()
+        {
+            GobexHandlerInstance.Uninstall();
+            Proxy.Dispose();
+            PortStack.StopCanOpenStack();
+            SimBus.Clear();
+        }
+    }
+
+    /// <summary>
+    /// The GobexHandler that GetInstance() gives. Its constructor asks the WPF App for services, so it is
+    /// made without it and given the lock, the size check the App registers, and the transport's fields.
+    /// </summary>
+    internal static class GobexHandlerInstance
+    {
+        private static readonly FieldInfo Instance = typeof(GobexHandler).GetField("_gobexHandler", BindingFlags.NonPublic | BindingFlags.Static);
+
+        public static GobexHandler Install(params (string Field, object Value)[] transport)
         {
             var gobex = RuntimeHelpers.GetUninitializedObject(typeof(GobexHandler));
             Set(gobex, "_gobexLock", new AutoResetEvent(true));
@@ -52,28 +65,17 @@ namespace DORRIFEN.Tests.Comm
             }
 
             Instance.SetValue(null, gobex);
+            return (GobexHandler)gobex;
         }
 
-        internal static void Uninstall()
+        public static void Uninstall()
         {
             Instance.SetValue(null, null);
         }
 
-        public SimNode Node { get; }
-
-        public CanProxy Proxy { get; }
-
         private static void Set(object gobex, string field, object value)
         {
             typeof(GobexHandler).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(gobex, value);
-        }
-
-        public void Dispose()
-        {
-            Uninstall();
-            Proxy.Dispose();
-            PortStack.StopCanOpenStack();
-            SimBus.Clear();
         }
     }
 }

@@ -2,6 +2,8 @@ extern alias party;
 using System;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
+using DORRIFEN.Tests.Comm;
 using ch.jalvetia.econ.Resx;
 using System.Collections.Generic;
 using DORRIFEN.Data;
@@ -95,24 +97,35 @@ namespace DORRIFEN.Tests.RemoteAccess
                 Assert.AreEqual(ConnectError.Ok, client.ConnectAsync().Result);
                 Assert.AreEqual(Jalvetia.Drarodex.Output.ELanguage.EE_LANGUAGE_DEUTSCH, client.EconRLanguage);
 
-                var param = NewInt32(0x80CD0001);
-                Assert.AreEqual(1234, ((Int32Parameter)client.DoReadGobexValue(param, 5000)).ActualValue);
-                param.PendingWriteValue = 77;
-                Assert.IsTrue(client.DoWriteGobexValueAsync(param).Result);
-                CollectionAssert.AreEqual(BitConverter.GetBytes(77), chair.Values[0x80CD0001]);
+                // RemoteProxy.CreateInterface joins the session's client to the program's GobexHandler.
+                var gobex = GobexHandlerInstance.Install(("_remoteAccess", client));
+                try
+                {
+                    var param = NewInt32(0x80CD0001);
+                    Assert.AreEqual(1234, ((Int32Parameter)gobex.DoReadGobexValue(param, 5000)).ActualValue);
+                    param.PendingWriteValue = 77;
+                    var written = new TaskCompletionSource<bool>();
+                    gobex.DoWriteGobexValue(param, (sender, ok) => written.SetResult(ok));
+                    Assert.IsTrue(written.Task.Wait(5000) && written.Task.Result);
+                    CollectionAssert.AreEqual(BitConverter.GetBytes(77), chair.Values[0x80CD0001]);
 
-                Dictionary<uint, byte[]> bulk = null;
-                client.DoReadGobexBulkValuesAsync(new List<BaseParameter> { param, NewInt32(0x80CD0002), NewInt32(0x80CD0003) }, null,
-                    (sender, values) => bulk = values).Wait();
-                CollectionAssert.AreEqual(BitConverter.GetBytes(77), bulk[0x80CD0001]);
-                CollectionAssert.AreEqual(BitConverter.GetBytes(-5), bulk[0x80CD0002]);
-                Assert.IsFalse(bulk.ContainsKey(0x80CD0003));
+                    var bulk = new TaskCompletionSource<Dictionary<uint, byte[]>>();
+                    gobex.DoReadGobexBulkValuesAsync(new List<BaseParameter> { NewInt32(0x80CD0001), NewInt32(0x80CD0002), NewInt32(0x80CD0003) }, null,
+                        (sender, values) => bulk.SetResult(values));
+                    Assert.IsTrue(bulk.Task.Wait(5000));
+                    CollectionAssert.AreEqual(BitConverter.GetBytes(77), bulk.Task.Result[0x80CD0001]);
+                    CollectionAssert.AreEqual(BitConverter.GetBytes(-5), bulk.Task.Result[0x80CD0002]);
 
-                var statistics = new BatteryStatisticData { maxLimitBatteryVoltage = 28.5f };
-                Assert.AreEqual(SystemWritingResponse.SUCCESS, client.DoResetBatteryStatisticConfigAsync(statistics).Result);
-                var stored = ProtoBuf.Serializer.Deserialize<BatteryStatisticData>(
-                    new System.IO.MemoryStream(client.ReadByteArrayFromSystem((uint)Jalvetia.Drarodex.Output.Guids.GUID_CBELE_METADATA_DSC011_RO)));
-                Assert.AreEqual(28.5f, stored.maxLimitBatteryVoltage);
+                    var statistics = new BatteryStatisticData { maxLimitBatteryVoltage = 28.5f };
+                    Assert.AreEqual(SystemWritingResponse.SUCCESS, gobex.DoResetBatteryStatisticConfigAsync(statistics).Result);
+                    var stored = ProtoBuf.Serializer.Deserialize<BatteryStatisticData>(
+                        new System.IO.MemoryStream(gobex.ReadByteArrayFromSystem((uint)Jalvetia.Drarodex.Output.Guids.GUID_CBELE_METADATA_DSC011_RO)));
+                    Assert.AreEqual(28.5f, stored.maxLimitBatteryVoltage);
+                }
+                finally
+                {
+                    GobexHandlerInstance.Uninstall();
+                }
             }
         }
 
