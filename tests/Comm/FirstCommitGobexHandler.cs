@@ -1,0 +1,18 @@
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace DORRIFEN.Tests.Comm
+{
+    /// <summary>
+    /// ParameterPathTesting.GobexBulkRead_IntegerTest (a first-commit MSTest) takes GobexHandler.GetInstance((ICanAccess)null):
+    /// a handler with no transport. Its constructor asks the WPF App for services, so here that handler is made without it.
+    /// </summary>
+    [TestClass]
+    public class FirstCommitGobexHandler
+    {
+        [AssemblyInitialize]
+        public static void HandlerWithoutTransport(TestContext context)
+        {
+            GobexHandlerInstance.Install();
+        }
+    }
+}
