@@ -17,9 +17,8 @@ namespace DORRIFEN.Tests.WebUpdate
 {
     /// <summary>
     /// The web update jobs through the update provider and the update screen's model, against the
-    /// update server stand-in on this machine. The setup's Authenticode check (WinVerifyTrust) and
-    /// the writing to the device (SystemSystemFileAccessService, device layer not merged yet)
-    /// aren't tested here.
+    /// update server stand-in on this machine. The setup's Authenticode check (WinVerifyTrust) isn't
+    /// tested here; the writing to the device is (SystemUpdateWriteTest).
     /// </summary>
     [TestFixture]
     public class WebUpdateTest

@@ -55,12 +55,12 @@ namespace DORRIFEN.Tests.WebUpdate
             Assert.Throws<InvalidDataException>(() => _ = new XfpFile("b", new MemoryStream(Package(Block(DataBlockTypes.MainApplication, new byte[2])))).XfwFiles);
         }
 
-        private static byte[] Words(params uint[] words)
+        internal static byte[] Words(params uint[] words)
         {
             return words.SelectMany(BitConverter.GetBytes).ToArray();
         }
 
-        private static byte[] Block(DataBlockTypes tag, byte[] data)
+        internal static byte[] Block(DataBlockTypes tag, byte[] data)
         {
             return BitConverter.GetBytes((ushort)tag).Concat(BitConverter.GetBytes((uint)data.Length)).Concat(data).ToArray();
         }
