@@ -156,13 +156,13 @@ namespace DORRIFEN.Logic
                 CloningLogger.WriteOwnerDetailFile(new OwnerDetails
                 {
                     Time = DateTime.Now,
-                    Programmer = App.Title,
+                    Programmer = EconEnvironment.GetApplicationInfo,
                     ProgrammerSwVersion = EconEnvironment.GetVersionsInfo,
                     ParamsToClone = (uint)paramsToClone,
                     ParamsCloned = (uint)paramsCloned,
                     SystemLmSwVersion = master?.MainApplicationSwVersion == null ? string.Empty
                         : $"{master.MainApplicationSwVersion.Major}.{master.MainApplicationSwVersion.Minor}",
-                    ProgrammerAccessLevel = App.ResolveInstance<Branded.IBrandAccessLevelService>()?.CurrentAccessLevel ?? default
+                    ProgrammerAccessLevel = ApplicationStettingsProvider.ApplicationSettings?.AccessLevel ?? default
                 });
                 CloningLogger.WriteLogFiles();
             }
