@@ -449,7 +449,8 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
             {
                 var listPath = Path.Combine(DefaultConfigPath, ListFileName);
                 var bytes = await GobexHandler.GetInstance().ReadFileAsync(listPath);
-                result = new MemoryStream(bytes);
+                // A list file the system does not hold reads as null.
+                result = new MemoryStream(bytes ?? Array.Empty<byte>());
 
                 if (result.Length <= 1)
                 {
