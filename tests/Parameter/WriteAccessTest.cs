@@ -1,11 +1,8 @@
-using System.Threading;
-using CanOpenSim;
 using Core.Logic.ProgrammerAccess;
-using DORRIFEN.Communication.CanAccess;
 using DORRIFEN.Extensions.Parameter;
 using DORRIFEN.Logic;
+using DORRIFEN.Tests.Comm;
 using DORRIFEN.ViewModels.Parameter;
-using GalviTix.CanOpen;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.DataModel;
 using NUnit.Framework;
@@ -32,18 +29,8 @@ namespace DORRIFEN.Tests.Parameter
         [Test]
         public void TheStateAnAccessModeEntersLetsItsParametersBeWritten()
         {
-            var node = SimBus.AddX1Node(2);
-            var handle = new ManualResetEvent(false);
-            PortStack.ConfigureNode(49, false, CanDriverApi.CONN_SIM, 0);
-            Assert.AreEqual(0, PortStack.OpenCanDriver(1000));
-            Assert.AreEqual(0, PortStack.StartCanOpenStack());
-            Assert.AreEqual(0, PortStack.RunCanOpenStack(handle));
-            Assert.IsTrue(CanJobDispatcher.Start(handle));
-            Assert.AreEqual(0, PortStack.OpenSdoSession(2, out var session));
-            CanJobDispatcher.AddSession(session);
-            var proxy = new CanProxy();
-            proxy.Interface.LogicalMasterDev = new X1NetTopoDevice { Session = session };
-            var handler = ProgrammerStateMachineHandler.CreateHandler(proxy);
+            using var sim = new SimCanGobex();
+            var handler = ProgrammerStateMachineHandler.CreateHandler(sim.Proxy);
             try
             {
                 foreach (var mode in new[] { EAccessMode.EE_ACCESS_MODE_DRIVE_INHIBIT, EAccessMode.EE_ACCESS_MODE_OUTPUT_INHIBIT, EAccessMode.EE_ACCESS_MODE_CONFIGURABLE })
@@ -64,9 +51,6 @@ namespace DORRIFEN.Tests.Parameter
             finally
             {
                 handler.Dispose();
-                proxy.Dispose();
-                PortStack.StopCanOpenStack();
-                SimBus.Clear();
             }
         }
 
