@@ -1,12 +1,13 @@
 // Stand-in for the remote party of a remote-access session: the chair-side end (a simulated X1)
 // that a support session reaches through the RabbitMQ broker. It listens on the channel, decrypts
-// each request, answers it from the value table and files its caller gives it (Gobex values read
-// and written by GUID, single and bulk; seat, MIO and battery statistic blocks written into the
-// byte arrays the chair reads them from), encrypts the reply, and chats both ways (messages and
+// each request, answers it from its Device, the simulated X1 of stubs/X1DeviceSim that the
+// Bluetooth tests use, whose data its caller sets (Gobex values read and written by GUID, single
+// and bulk, and monitors read; strings and byte arrays as the device's binaries, the seat, MIO and
+// battery statistic blocks written into those the chair reads them from; files and directories;
+// the programmer state, set by trigger), encrypts the reply, and chats both ways (messages and
 // media files). It also sends the session's remaining time and keeps the special file names the
 // client gives it. A request it cannot decrypt is answered with a wrongKey error.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -16,6 +17,7 @@ using Jalvetia.Econ.Core.Comm.RemoteAccess.Server;
 using ProtoBuf;
 using RabbitMQ.Client;
 using RabbitMQ.Client.Events;
+using X1DeviceSim;
 
 namespace RemoteParty
 {
@@ -30,6 +32,8 @@ namespace RemoteParty
 
         public ChairSide(Uri brokerUri, string channelName, string sharedSecret)
         {
+            DuplexPipe.Create(out _, out var deviceEnd);
+            Device = new X1Device(deviceEnd);
             encryption = new Encryption(sharedSecret, channelName);
             replyQueue = channelName + CommunicationSettings.ReplyChannelSuffix;
             connection = new ConnectionFactory { Uri = brokerUri }.CreateConnection();
@@ -52,30 +56,9 @@ namespace RemoteParty
         public UserInfo User { get; set; } = new UserInfo { UserId = "0", AccessLevel = "Service", Name = "Chair" };
 
         /// <summary>
-        /// Parameter values by GUID: strings and byte arrays.
+        /// The simulated X1 whose values, binaries and files the chair answers from.
         /// </summary>
-        public Dictionary<uint, string> Strings { get; } = new Dictionary<uint, string>();
-
-        public Dictionary<uint, byte[]> ByteArrays { get; } = new Dictionary<uint, byte[]>();
-
-        public Dictionary<uint, byte[]> Monitors { get; } = new Dictionary<uint, byte[]>();
-
-        /// <summary>
-        /// Gobex parameter values by GUID, as the value's bytes.
-        /// </summary>
-        public Dictionary<uint, byte[]> Values { get; } = new Dictionary<uint, byte[]>();
-
-        /// <summary>
-        /// Files of the chair by path, the error history among them.
-        /// </summary>
-        public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
-
-        public HashSet<string> Directories { get; } = new HashSet<string>();
-
-        /// <summary>
-        /// The programming state of the simulated X1.
-        /// </summary>
-        public int ProgrammerState { get; set; }
+        public X1Device Device { get; }
 
         /// <summary>
         /// The photo album directory and the infrared configuration file the client named.
@@ -141,23 +124,24 @@ namespace RemoteParty
                         {
                             var guid = reader.ReadUInt32();
                             writer.Write(guid);
-                            writer.Write(Strings.TryGetValue(guid, out var value));
+                            var value = Device.GetBinary(guid);
+                            writer.Write(value != null);
                             if (value != null)
-                                writer.Write(value);
+                                writer.Write(Encoding.UTF8.GetString(value).TrimEnd('\0'));
                         }
                         break;
                     case "DoReadGobexValue":
-                        if (Values.TryGetValue(reader.ReadUInt32(), out var single))
+                        if (Device.TryGetValue(reader.ReadUInt32(), out var single))
                             writer.Write(single);
                         break;
                     case "DoReadGobexBulkValuesAsync":
                         while (reader.BaseStream.Position < request.Length)
                         {
                             var guid = reader.ReadUInt32();
-                            if (!Values.TryGetValue(guid, out var value))
+                            if (!Device.TryGetValue(guid, out var value))
                                 continue;
                             writer.Write(guid);
-                            writer.Write(value.Length);
+                            writer.Write(sizeof(uint));
                             writer.Write(value);
                         }
                         break;
@@ -167,68 +151,70 @@ namespace RemoteParty
                         while (reader.BaseStream.Position < request.Length)
                         {
                             var guid = reader.ReadUInt32();
-                            Values[guid] = reader.ReadBytes(4);
+                            Device.SetValue(guid, reader.ReadUInt32());
                         }
                         writer.Write(true);
                         break;
                     case "DoWriteSeatConfigValueAsync":
-                        ByteArrays[(uint)Guids.GUID_CBELE_METADATA_DSC00F_RO] = request;
+                        Device.SetBinary((uint)Guids.GUID_CBELE_METADATA_DSC00F_RO, request);
                         writer.Write(true);
                         break;
                     case "DoWriteMioConfigAsync":
-                        ByteArrays[(uint)Guids.GUID_CBELE_METADATA_DSC010_RO] = request;
+                        Device.SetBinary((uint)Guids.GUID_CBELE_METADATA_DSC010_RO, request);
                         writer.Write(true);
                         break;
                     case "DoResetBatteryStatisticConfigAsync":
-                        ByteArrays[(uint)Guids.GUID_CBELE_METADATA_DSC011_RO] = request;
+                        Device.SetBinary((uint)Guids.GUID_CBELE_METADATA_DSC011_RO, request);
                         writer.Write(true);
                         break;
                     case "ReadByteArrayFromSystem":
-                        if (ByteArrays.TryGetValue(reader.ReadUInt32(), out var bytes))
+                        var bytes = Device.GetBinary(reader.ReadUInt32());
+                        if (bytes != null)
                             writer.Write(bytes);
                         break;
                     case "WriteByteArrayToSystem":
-                        ByteArrays[reader.ReadUInt32()] = reader.ReadBytes(request.Length - 4);
+                        Device.SetBinary(reader.ReadUInt32(), reader.ReadBytes(request.Length - 4));
                         writer.Write(true);
                         break;
                     case "ReadFileAsync":
                         var wanted = Serializer.Deserialize<FileData>(new MemoryStream(request));
-                        if (Files.TryGetValue(wanted.fileName, out var file))
+                        var file = Device.GetFile(wanted.fileName);
+                        if (file != null)
                             Serializer.Serialize(output, new FileData { fileName = wanted.fileName, data = file, totalSize = file.Length });
                         break;
                     case "WriteFileAsync":
                         var written = Serializer.Deserialize<FileData>(new MemoryStream(request));
-                        Files[written.fileName] = written.data;
+                        Device.AddFile(written.fileName, written.data);
                         writer.Write(true);
                         break;
                     case "GetMonitorValues":
                         var monitors = Serializer.Deserialize<MonitorDataBulk>(new MemoryStream(request));
                         foreach (var monitor in monitors.MonitorData)
-                            monitor.Data = Monitors.TryGetValue(monitor.Guid, out var monitorValue) ? monitorValue : null;
+                            monitor.Data = Device.TryGetValue(monitor.Guid, out var monitorValue) ? BitConverter.GetBytes(monitorValue) : null;
                         monitors.Ok = true;
                         Serializer.Serialize(output, monitors);
                         break;
                     case "IsFileExisting":
-                        writer.Write(Files.ContainsKey(Encoding.UTF8.GetString(request)));
+                        writer.Write(Device.Exists(Encoding.UTF8.GetString(request)));
                         break;
                     case "DeleteFileAsync":
-                        writer.Write(Files.Remove(Encoding.UTF8.GetString(request)));
+                        writer.Write(Device.DeleteFile(Encoding.UTF8.GetString(request)));
                         break;
                     case "SetSystemProgrammerState":
-                        ProgrammerState = reader.ReadInt32();
-                        writer.Write(true);
+                        writer.Write(Device.SetProgrammerTrigger(reader.ReadUInt32()));
                         break;
                     case "GetSystemProgrammerState":
-                        writer.Write(ProgrammerState);
+                        Device.TryGetValue((uint)Guids.GUID_X1_PROGRAMMER_ACCESS_STATUS_RO, out var state);
+                        writer.Write((int)state);
                         break;
                     case "IsDirectoryExisting":
-                        writer.Write(Directories.Contains(Encoding.UTF8.GetString(request)));
+                        writer.Write(Device.Exists(Encoding.UTF8.GetString(request)));
                         break;
                     case "MakeDirectory":
-                        writer.Write(Directories.Add(Encoding.UTF8.GetString(request)));
+                        writer.Write(Device.MakeDirectory(Encoding.UTF8.GetString(request)));
                         break;
                     case "RemoveDirectory":
-                        writer.Write(Directories.Remove(Encoding.UTF8.GetString(request)));
+                        writer.Write(Device.RemoveDirectory(Encoding.UTF8.GetString(request)));
                         break;
                     case "SendMediaFile":
                         MediaFileReceived?.Invoke(this, Serializer.Deserialize<FileData>(new MemoryStream(request)));
@@ -269,6 +255,7 @@ namespace RemoteParty
         {
             channel.Close();
             connection.Close();
+            Device.Dispose();
         }
     }
 }

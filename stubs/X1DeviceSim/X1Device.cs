@@ -3,9 +3,10 @@
 // (single, bulk and binary reads and writes) and file transfer (open, read, write, close, exists,
 // list, delete, make and remove directory) on an in-memory file system, and the programmer access
 // state machine (a trigger written to its command value sets the state its status value reads,
-// starting in Normal). Its values and
-// files are the caller's (SetValue, SetBinary, AddFile). A GUID it does not hold is answered with
-// error code 1 (bulk reads leave it out of the answer); Silent makes it answer nothing.
+// starting in Normal). Its values and files are the caller's (SetValue, SetBinary, AddFile), who
+// can also work them directly, as the remote party stand-in does (SetProgrammerTrigger, Exists,
+// DeleteFile, MakeDirectory, RemoveDirectory). A GUID it does not hold is answered with error
+// code 1 (bulk reads leave it out of the answer); Silent makes it answer nothing.
 namespace X1DeviceSim
 {
     using System;
@@ -112,6 +113,58 @@ namespace X1DeviceSim
             }
         }
 
+        /// <summary>
+        /// Sets the programmer access state a trigger leads to; false for a trigger it does not know.
+        /// </summary>
+        public bool SetProgrammerTrigger(uint trigger)
+        {
+            lock (_values)
+            {
+                if (!StateByTrigger.TryGetValue(trigger, out var state))
+                {
+                    return false;
+                }
+
+                _values[(uint)Guids.GUID_X1_PROGRAMMER_ACCESS_STATUS_RO] = state;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Whether a file or a directory of that path is held.
+        /// </summary>
+        public bool Exists(string path)
+        {
+            lock (_files)
+            {
+                return _files.ContainsKey(path) || _directories.Contains(path);
+            }
+        }
+
+        public bool DeleteFile(string path)
+        {
+            lock (_files)
+            {
+                return _files.Remove(path);
+            }
+        }
+
+        public bool MakeDirectory(string path)
+        {
+            lock (_files)
+            {
+                return _directories.Add(path);
+            }
+        }
+
+        public bool RemoveDirectory(string path)
+        {
+            lock (_files)
+            {
+                return _directories.Remove(path);
+            }
+        }
+
         public void Dispose()
         {
             _stream.Dispose();
@@ -187,9 +240,8 @@ namespace X1DeviceSim
                     var answer = new X1Gobex { guid = gobex.guid };
                     if (gobex.guid == (uint)Guids.GUID_X1_PROGRAMMER_ACCESS_CMD_WO)
                     {
-                        if (gobex.simple_valSpecified && StateByTrigger.TryGetValue(gobex.simple_val, out var state))
+                        if (gobex.simple_valSpecified && SetProgrammerTrigger(gobex.simple_val))
                         {
-                            _values[(uint)Guids.GUID_X1_PROGRAMMER_ACCESS_STATUS_RO] = state;
                             answer.simple_val = gobex.simple_val;
                         }
                         else
@@ -306,16 +358,16 @@ namespace X1DeviceSim
                     answer.handle = request.handle;
                     break;
                 case EFiletransferCommand.EE_FILETRANSFER_COMMAND_IS_EXISTING:
-                    ok = path != null && (_files.ContainsKey(path) || _directories.Contains(path));
+                    ok = path != null && Exists(path);
                     break;
                 case EFiletransferCommand.EE_FILETRANSFER_COMMAND_MAKE_DIRECTORY:
-                    ok = path != null && _directories.Add(path);
+                    ok = path != null && MakeDirectory(path);
                     break;
                 case EFiletransferCommand.EE_FILETRANSFER_COMMAND_REMOVE_DIRECTORY:
-                    ok = path != null && _directories.Remove(path);
+                    ok = path != null && RemoveDirectory(path);
                     break;
                 case EFiletransferCommand.EE_FILETRANSFER_COMMAND_FILE_DELETE:
-                    ok = path != null && _files.Remove(path);
+                    ok = path != null && DeleteFile(path);
                     break;
                 case EFiletransferCommand.EE_FILETRANSFER_COMMAND_LIST:
                     var prefix = (path ?? string.Empty).TrimEnd('/') + "/";

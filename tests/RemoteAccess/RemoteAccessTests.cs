@@ -52,9 +52,9 @@ namespace DORRIFEN.Tests.RemoteAccess
             using (var chair = new ChairSide(broker, channelName, "secret"))
             using (var client = new RemoteClient(new RemoteClientSettings()))
             {
-                chair.Strings[0x1234] = "X1-0042";
-                chair.Files["/ERRORS/SYSEXC01.XL"] = new byte[] { 1, 2, 3 };
-                chair.Monitors[0x77] = new byte[] { 4, 5 };
+                chair.Device.SetBinary(0x1234, Encoding.UTF8.GetBytes("X1-0042\0"));
+                chair.Device.AddFile("/ERRORS/SYSEXC01.XL", new byte[] { 1, 2, 3 });
+                chair.Device.SetValue(0x77, 0x0504);
                 string chairGot = null, clientGot = null;
                 var chatArrived = new ManualResetEventSlim();
                 chair.ChatMessageReceived += (s, e) => chairGot = e;
@@ -70,7 +70,7 @@ namespace DORRIFEN.Tests.RemoteAccess
                 Assert.AreEqual("X1-0042", values[0x1234]);
                 Assert.IsNull(values[0x9999]);
                 Assert.IsTrue(client.WriteByteArrayToSystem(0x55, new byte[] { 9, 8 }).Result);
-                CollectionAssert.AreEqual(new byte[] { 9, 8 }, chair.ByteArrays[0x55]);
+                CollectionAssert.AreEqual(new byte[] { 9, 8 }, chair.Device.GetBinary(0x55));
                 CollectionAssert.AreEqual(new byte[] { 1, 2, 3 }, client.ReadFileAsync("/ERRORS/SYSEXC01.XL", null, false).Result);
                 var monitorValue = new byte[2];
                 Assert.IsTrue(client.GetMonitorValue(0x77, monitorValue));
@@ -90,8 +90,8 @@ namespace DORRIFEN.Tests.RemoteAccess
             using (var chair = new ChairSide(broker, channelName, "secret"))
             using (var client = new RemoteClient(new RemoteClientSettings()))
             {
-                chair.Values[0x80CD0001] = BitConverter.GetBytes(1234);
-                chair.Values[0x80CD0002] = BitConverter.GetBytes(-5);
+                chair.Device.SetValue(0x80CD0001, 1234);
+                chair.Device.SetValue(0x80CD0002, unchecked((uint)-5));
                 chair.Language = (uint)Jalvetia.Drarodex.Output.ELanguage.EE_LANGUAGE_DEUTSCH;
                 client.OpenChannel(broker, channelName, "secret");
                 Assert.AreEqual(ConnectError.Ok, client.ConnectAsync().Result);
@@ -107,7 +107,8 @@ namespace DORRIFEN.Tests.RemoteAccess
                     var written = new TaskCompletionSource<bool>();
                     gobex.DoWriteGobexValue(param, (sender, ok) => written.SetResult(ok));
                     Assert.IsTrue(written.Task.Wait(5000) && written.Task.Result);
-                    CollectionAssert.AreEqual(BitConverter.GetBytes(77), chair.Values[0x80CD0001]);
+                    Assert.IsTrue(chair.Device.TryGetValue(0x80CD0001, out var value));
+                    Assert.AreEqual(77u, value);
 
                     var bulk = new TaskCompletionSource<Dictionary<uint, byte[]>>();
                     gobex.DoReadGobexBulkValuesAsync(new List<BaseParameter> { NewInt32(0x80CD0001), NewInt32(0x80CD0002), NewInt32(0x80CD0003) }, null,
