@@ -5,6 +5,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using DORRIFEN.Tests.Comm;
 using ch.jalvetia.econ.Resx;
+using Core.Logic.ProgrammerAccess;
+using DORRIFEN.Communication.RemoteAccess;
+using DORRIFEN.Logic;
+using Jalvetia.Drarodex.Output;
 using System.Collections.Generic;
 using DORRIFEN.Data;
 using Jalvetia.Econ.Core.Comm;
@@ -125,6 +129,32 @@ namespace DORRIFEN.Tests.RemoteAccess
                 }
                 finally
                 {
+                    GobexHandlerInstance.Uninstall();
+                }
+            }
+        }
+
+        [Test]
+        public void TheProgrammerStateOfTheChairChangesThroughTheSession()
+        {
+            using (var chair = new ChairSide(broker, channelName, "secret"))
+            using (var client = new RemoteClient(new RemoteClientSettings()))
+            {
+                client.OpenChannel(broker, channelName, "secret");
+                Assert.AreEqual(ConnectError.Ok, client.ConnectAsync().Result);
+                var proxy = new RemoteProxy();
+                typeof(RemoteProxy).GetProperty(nameof(RemoteProxy.Gobex)).SetValue(proxy, GobexHandlerInstance.Install(("_remoteAccess", client)));
+                var handler = ProgrammerStateMachineHandler.CreateHandler(proxy);
+                try
+                {
+                    Assert.IsTrue(handler.DoChangeProgrammerStateAsync(EAccessMode.EE_ACCESS_MODE_CONFIGURABLE).Result);
+                    Assert.AreEqual(State.Configurable, handler.GetActualProgrammerState());
+                    Assert.IsTrue(chair.Device.TryGetValue((uint)Jalvetia.Drarodex.Output.Guids.GUID_X1_PROGRAMMER_ACCESS_STATUS_RO, out var state));
+                    Assert.AreEqual((uint)State.Configurable, state);
+                }
+                finally
+                {
+                    handler.Dispose();
                     GobexHandlerInstance.Uninstall();
                 }
             }
