@@ -101,8 +101,7 @@ namespace DORRIFEN.Tests.RemoteAccess
                 Assert.AreEqual(ConnectError.Ok, client.ConnectAsync().Result);
                 Assert.AreEqual(Jalvetia.Drarodex.Output.ELanguage.EE_LANGUAGE_DEUTSCH, client.EconRLanguage);
 
-                // RemoteProxy.CreateInterface joins the session's client to the program's GobexHandler.
-                var gobex = GobexHandlerInstance.Install(("_remoteAccess", client));
+                var gobex = Joined(client).Gobex;
                 try
                 {
                     var param = NewInt32(0x80CD0001);
@@ -142,9 +141,7 @@ namespace DORRIFEN.Tests.RemoteAccess
             {
                 client.OpenChannel(broker, channelName, "secret");
                 Assert.AreEqual(ConnectError.Ok, client.ConnectAsync().Result);
-                var proxy = new RemoteProxy();
-                typeof(RemoteProxy).GetProperty(nameof(RemoteProxy.Gobex)).SetValue(proxy, GobexHandlerInstance.Install(("_remoteAccess", client)));
-                var handler = ProgrammerStateMachineHandler.CreateHandler(proxy);
+                var handler = ProgrammerStateMachineHandler.CreateHandler(Joined(client));
                 try
                 {
                     Assert.IsTrue(handler.DoChangeProgrammerStateAsync(EAccessMode.EE_ACCESS_MODE_CONFIGURABLE).Result);
@@ -226,6 +223,18 @@ namespace DORRIFEN.Tests.RemoteAccess
         private class QuickPingSettings : RemoteClientSettings
         {
             public override int PingResponseTimeout => 500;
+        }
+
+        /// <summary>
+        /// The session's proxy as RemoteProxy.CreateInterface joins it: the client and the program's GobexHandler
+        /// reading and writing through it (made without the constructor that asks the WPF App for services).
+        /// </summary>
+        private static RemoteProxy Joined(RemoteClient client)
+        {
+            var proxy = new RemoteProxy();
+            typeof(RemoteProxy).GetProperty(nameof(RemoteProxy.Interface)).SetValue(proxy, client);
+            typeof(RemoteProxy).GetProperty(nameof(RemoteProxy.Gobex)).SetValue(proxy, GobexHandlerInstance.Install(("_remoteAccess", client)));
+            return proxy;
         }
 
         private static Int32Parameter NewInt32(uint guid)
