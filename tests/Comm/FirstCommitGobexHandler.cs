@@ -14,5 +14,11 @@ namespace DORRIFEN.Tests.Comm
         {
             GobexHandlerInstance.Install();
         }
+
+        [AssemblyCleanup]
+        public static void NoHandler()
+        {
+            GobexHandlerInstance.Uninstall();
+        }
     }
 }
