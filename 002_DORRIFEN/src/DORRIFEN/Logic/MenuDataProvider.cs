@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using DORRIFEN.Extensions.Parameter;
 using DORRIFEN.Models.ParameterSettings;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.DataModel;
@@ -34,14 +35,7 @@ namespace DORRIFEN.Logic
         /// </summary>
         public static string GetParameterAccessLevel(BaseParameter parameter)
         {
-            BaseParameterType type = parameter switch
-            {
-                Float32Parameter p => p.Float32ParamTypeRef,
-                Int32Parameter p => p.Int32ParamTypeRef,
-                EnumParameter p => p.EnumParamTypeRef,
-                StringParameter p => p.StringTypeRef,
-                _ => null
-            };
+            var type = parameter.GetParameterType();
             if (type == null)
             {
                 return string.Empty;

@@ -95,7 +95,16 @@ namespace DORRIFEN.Extensions.Parameter
         /// </summary>
         public static EAccessLevel GetWriteAccessLevel(this BaseParameter parameter)
         {
-            BaseParameterType type = parameter switch
+            var type = parameter.GetParameterType();
+            return type == null ? EAccessLevel.UNKNOWN : (EAccessLevel)type.WriteAccessGroup;
+        }
+
+        /// <summary>
+        /// The parameter's type, null for null and for a parameter kind without one.
+        /// </summary>
+        public static BaseParameterType GetParameterType(this BaseParameter parameter)
+        {
+            return parameter switch
             {
                 Float32Parameter p => p.Float32ParamTypeRef,
                 Int32Parameter p => p.Int32ParamTypeRef,
@@ -103,7 +112,6 @@ namespace DORRIFEN.Extensions.Parameter
                 StringParameter p => p.StringTypeRef,
                 _ => null
             };
-            return type == null ? EAccessLevel.UNKNOWN : (EAccessLevel)type.WriteAccessGroup;
         }
     }
 }
