@@ -73,7 +73,6 @@ namespace CloudServer
         public List<CloudUser> Users { get; } = new List<CloudUser>();
         public List<ConfigurationFile> ConfigurationFiles { get; } = new List<ConfigurationFile>();
         public List<JsonObject> Diagnostics { get; } = new List<JsonObject>();
-        public List<JsonObject> ConnectionLog { get; } = new List<JsonObject>();
         public Dictionary<string, ConnectionLogSession> Sessions { get; } = new Dictionary<string, ConnectionLogSession>();
 
         /// <summary>
@@ -273,7 +272,6 @@ namespace CloudServer
                         }).ToArray());
                     return answer;
                 case "connectionLog":
-                    ConnectionLog.Add(json);
                     return Legacy("LOG_ADD_SUCCESS", null);
                 case "connectionLogSession":
                     var sessionId = Guid.NewGuid().ToString();

@@ -53,7 +53,10 @@ namespace RemoteParty
         /// </summary>
         public uint Language { get; set; }
 
-        public UserInfo User { get; set; } = new UserInfo { UserId = "0", AccessLevel = "Service", Name = "Chair" };
+        /// <summary>
+        /// The chair-side user, set by the caller; the chair accepts an authentication only when one is set.
+        /// </summary>
+        public UserInfo User { get; set; }
 
         /// <summary>
         /// The simulated X1 whose values, binaries and files the chair answers from.
@@ -115,9 +118,10 @@ namespace RemoteParty
                         Serializer.Serialize(output, new RemoteSettings { ProtocolVersion = ProtocolVersion, Language = Language });
                         break;
                     case "Authenticate":
-                        writer.Write((int)AuthenticationResult.successful);
+                        writer.Write((int)(User == null ? AuthenticationResult.failed : AuthenticationResult.successful));
                         writer.Flush();
-                        Serializer.Serialize(output, User);
+                        if (User != null)
+                            Serializer.Serialize(output, User);
                         break;
                     case "ReadGobexStringsBulk":
                         while (reader.BaseStream.Position < request.Length)

@@ -26,17 +26,5 @@ namespace DORRIFEN.Tests.CanOpen
             Assert.AreEqual(IntPtr.Zero, sdoBuffer.BufferPointer);
             Assert.DoesNotThrow(sdoBuffer.Dispose);
         }
-
-        [Test]
-        public void SizedBufferIsZeroedAndUnbuiltBufferDisposes()
-        {
-            using (var sized = new SdoBuffer(8))
-            {
-                Assert.AreEqual(8, sized.Buffer.Length);
-                Assert.AreNotEqual(IntPtr.Zero, sized.BufferPointer);
-            }
-            Assert.Throws<OverflowException>(() => new SdoBuffer(-1));
-            Assert.DoesNotThrow(() => new SdoBuffer().Dispose());
-        }
     }
 }

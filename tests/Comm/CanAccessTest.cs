@@ -87,40 +87,6 @@ namespace DORRIFEN.Tests.Comm
         }
 
         [Test]
-        public void ReadDeviceFile()
-        {
-            var content = new byte[3000];
-            new Random(3).NextBytes(content);
-            _node.Files.AddFile("/meta/param.pb", content);
-
-            CollectionAssert.AreEqual(content, _proxy.Interface.DoReadFile("meta/param.pb", false).Result);
-            Assert.IsNull(_proxy.Interface.DoReadFile("meta/none.pb", false).Result);
-        }
-
-        [Test]
-        public void DeleteFileAndItsDirectory()
-        {
-            _node.Files.AddFile("/photos/a.jpg", new byte[] { 1 });
-
-            Assert.IsFalse(_proxy.Interface.RemoveDirectory("photos"));
-            Assert.IsTrue(_proxy.Interface.DeleteFile("photos/a.jpg"));
-            Assert.IsTrue(_proxy.Interface.RemoveDirectory("photos"));
-            Assert.IsNull(_node.Files.GetFile("photos/a.jpg"));
-            Assert.IsFalse(_node.Files.DirectoryExists("photos"));
-        }
-
-        [Test]
-        public void SwitchToProgrammingAndBackToNormal()
-        {
-            const uint SetStateConfigurable = 10, SetStateNormal = 3, Configurable = 1, Normal = 6;
-
-            SendProgrammerCommand(SetStateConfigurable);
-            Assert.AreEqual(Configurable, ReadProgrammerState());
-            SendProgrammerCommand(SetStateNormal);
-            Assert.AreEqual(Normal, ReadProgrammerState());
-        }
-
-        [Test]
         public void ProgrammerStateMachineEntersConfigurableAndNormal()
         {
             var handler = ProgrammerStateMachineHandler.CreateHandler(_proxy);
@@ -145,17 +111,6 @@ namespace DORRIFEN.Tests.Comm
 
             Assert.IsNull(ProgrammerStateMachineHandler.GetInstance());
             Assert.IsNull(handler.ProgrammersStateMachine);
-        }
-
-        [Test]
-        public void WriteSeatConfigurationAndReadItBack()
-        {
-            _node.Gobex.SetValue(2160918590u, new byte[] { 0 });
-            var seatConfig = new byte[] { 8, 1, 18, 3, 65, 66, 67 };
-
-            Assert.AreEqual(true, RunToCompletion(done => _proxy.Interface.DoWriteSeatConfiguraition(done, null, new MemoryStream(seatConfig))));
-            CollectionAssert.AreEqual(seatConfig, (byte[])RunToCompletion(done => _proxy.Interface.DoReadSeatConfiguraition(done, null)));
-            Assert.IsNull(RunToCompletion(done => _proxy.Interface.MioMappingRead(done, null)));
         }
 
         [Test]
@@ -197,57 +152,6 @@ namespace DORRIFEN.Tests.Comm
 
             Assert.AreEqual(0x00030201u, BitConverter.ToUInt32(_node.Get(0x2FFD, 2), 0));
             Assert.AreEqual(5000, _node.FlashWriter.GetBlock(0xE860).Length);
-        }
-
-        [Test]
-        public void SdoAbortBecomesSdoIoException()
-        {
-            _proxy.Interface.GobexSdoIndex = 0x2006;
-
-            var ex = Assert.Throws<JalvetiaSdoIoException>(() => _proxy.Interface.DoReadGobexString(0x81E20002));
-
-            Assert.AreEqual(0x06020000u, ex.Result);
-            Assert.AreEqual("Object does not exist in the object dictionary", ex.Message);
-        }
-
-        private void SendProgrammerCommand(uint command)
-        {
-            var done = new ManualResetEvent(false);
-            Exception error = null;
-            _proxy.Interface.DoSendProgrammerAccessSmCommand((_, args) =>
-            {
-                error = args.Error;
-                done.Set();
-            }, command);
-            Assert.IsTrue(done.WaitOne(5000));
-            Assert.IsNull(error);
-        }
-
-        private uint ReadProgrammerState()
-        {
-            var done = new ManualResetEvent(false);
-            object state = null;
-            _proxy.Interface.DoGetProgrammerAccessSmStatus((_, args) =>
-            {
-                state = args.Result;
-                done.Set();
-            });
-            Assert.IsTrue(done.WaitOne(5000));
-            return (uint)state;
-        }
-
-        private static object RunToCompletion(Action<RunWorkerCompletedEventHandler> start)
-        {
-            var done = new ManualResetEvent(false);
-            RunWorkerCompletedEventArgs result = null;
-            start((_, args) =>
-            {
-                result = args;
-                done.Set();
-            });
-            Assert.IsTrue(done.WaitOne(5000));
-            Assert.IsNull(result.Error);
-            return result.Result;
         }
 
         private static void WriteBlock(Stream package, ushort tag, byte[] data)

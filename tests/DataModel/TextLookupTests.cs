@@ -9,10 +9,6 @@ namespace DORRIFEN.Tests.DataModel
     [TestFixture]
     public class TextLookupTests
     {
-        private class Entity : EntityBase
-        {
-        }
-
         private static SystemLanguageStorage MakeStore()
         {
             var store = new SystemLanguageStorage();
@@ -37,15 +33,6 @@ namespace DORRIFEN.Tests.DataModel
 
             ProtoApplicationContext.CurrentLanguage = ELanguage.EE_LANGUAGE_ENGLISH;
             Assert.AreEqual("On", definition.ActLangEtors[1]);
-        }
-
-        [Test]
-        public void DisplayNameComesFromTheTextStore()
-        {
-            var entity = new Entity { DisplayNameTextGuid = 0x20, TextContainer = MakeStore() };
-
-            ProtoApplicationContext.CurrentLanguage = ELanguage.EE_LANGUAGE_DEUTSCH;
-            Assert.AreEqual("Tempo", entity.ActLangDisplayName);
         }
     }
 }

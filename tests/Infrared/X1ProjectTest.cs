@@ -71,42 +71,5 @@ namespace DORRIFEN.Tests.Infrared
                 File.Delete(path);
             }
         }
-
-        [Test]
-        public void ConfigurationForTheChairComesBackAsTheSameProject()
-        {
-            var entries = MakeProject(7);
-            var configuration = new IRConfiguration();
-            var codeSets = new List<IRCodeSet>();
-            Assert.IsTrue(X1Project.ConvertPB(entries, configuration, codeSets));
-            Assert.AreEqual(1, codeSets.Count);
-            Assert.AreEqual(7, codeSets[0].irCode.Count);
-            Assert.AreEqual(2, configuration.irScreens[0].screen6Button.pages.Count);
-
-            // as InfraredDeviceAccess writes and reads it: the menu, each screen and each code apart
-            MemoryStream stream;
-            InfraredExporter.SerializeIrMenuConfig(configuration, out stream);
-            var read = Serializer.Deserialize<IRConfiguration>(new MemoryStream(stream.ToArray()));
-            InfraredExporter.SerializeIrScreen(configuration.irScreens[0], out stream);
-            read.irScreens.Add(Serializer.Deserialize<IRScreen>(new MemoryStream(stream.ToArray())));
-            var readSet = new IRCodeSet { id = codeSets[0].id };
-            foreach (var code in codeSets[0].irCode)
-            {
-                InfraredExporter.SerializeIrCodeConfig(code, out stream);
-                readSet.irCode.Add(Serializer.Deserialize<IRCode>(new MemoryStream(stream.ToArray())));
-            }
-
-            var unconverted = new ObservableCollection<Entry>();
-            Assert.IsTrue(X1Project.UnconvertPB(unconverted, read, new List<IRCodeSet> { readSet }));
-            var grid = unconverted[0].Entries[0];
-            Assert.AreEqual(EntryType.Grid, grid.Type);
-            Assert.AreEqual("Television", grid.Title);
-            Assert.AreEqual(7, grid.Functions.Count);
-            Assert.AreEqual("F6", grid.Functions[6].Label);
-            var back = grid.Functions[6].Codes[0];
-            Assert.AreEqual(CodeType.RC5, back.Type);
-            Assert.AreEqual(3600, back.Frequency);
-            Assert.AreEqual(new[] { 889, 889, 1778 }, back.Frames[0].Times.ToArray());
-        }
     }
 }

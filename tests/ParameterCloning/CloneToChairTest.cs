@@ -5,7 +5,9 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Core.Logic.XPAHandler;
+using Core.Logic.XPAHandler.Data;
 using DORRIFEN.Logic;
+using DORRIFEN.Models.ParameterSettings;
 using DORRIFEN.Tests.Comm;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.Comm;
@@ -17,9 +19,9 @@ using NUnit.Framework;
 namespace DORRIFEN.Tests.ParameterCloning
 {
     /// <summary>
-    /// A file cloned onto the connected chair at an access level: the main window picks the menu tree of the
-    /// level (CloneStringTable.AccessLevelMap) and hands their parameters to ParameterCloneHandler, which writes through
-    /// GobexHandler to the simulated X1 node and keeps the clone log.
+    /// A file cloned onto the connected chair at an access level: the menu tree of the level, as the
+    /// program picks it (ParameterSettingsModel.GetMetaData), handed to ParameterCloneHandler, which
+    /// writes through GobexHandler to the simulated X1 node and keeps the clone log.
     /// </summary>
     [TestFixture]
     public class CloneToChairTest
@@ -49,15 +51,15 @@ namespace DORRIFEN.Tests.ParameterCloning
             };
             var texts = new SystemLanguageStorage();
             texts.SetDispTextDict("ENU", new Dictionary<uint, string> { { 0x20, "Drive" } });
-            ParameterValueTree.CreateParamDict(chair);
-            var nodes = menuTree.Where(x => (CloneStringTable.AccessLevelMap[(int)EAccessLevel.EE_AL_DEALER] & (1 << (int)x.Key)) > 0)
-                .Select(x => ParameterValueTree.BuildSubNodesList(x.Value, texts)).First();
+            XpaDataContainer.getInstance().Add(new XpaContainerItem { Identifier = "OnlineSystem.XPA", Modelroot = chair, TextContainer = texts });
+            XpaDataContainerBase.ActiveContainerName = "OnlineSystem.XPA";
 
             try
             {
-                // What WriteMetaDataToDevice does once the user confirmed.
-                var guids = nodes.SelectMany(node => node.GetAllParameters()).Select(parameter => parameter.Guid).Distinct();
-                Assert.IsTrue(Write(new ParameterCloneHandler(null, source, chair, null), guids, true, true));
+                var nodes = ParameterSettingsModel.GetMetaData(EAccessLevel.EE_AL_DEALER, menuTree);
+                // WriteMetaDataToDevice (it takes a WPF owner window) once the user confirmed: the parameters of the nodes, written.
+                var guids = typeof(ParameterCloneHandler).GetMethod("Guids", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { nodes });
+                Assert.IsTrue(Write(new ParameterCloneHandler(null, source, chair, null), (IEnumerable<uint>)guids, true, true));
 
                 CollectionAssert.AreEqual(BitConverter.GetBytes(40), sim.Node.Gobex.GetValue(0x61));
                 CollectionAssert.AreEqual(BitConverter.GetBytes(5), sim.Node.Gobex.GetValue(0x62));
@@ -69,6 +71,8 @@ namespace DORRIFEN.Tests.ParameterCloning
             }
             finally
             {
+                XpaDataContainer.getInstance().Remove("OnlineSystem.XPA");
+                XpaDataContainerBase.ActiveContainerName = string.Empty;
                 Directory.Delete(logFolder, true);
             }
         }

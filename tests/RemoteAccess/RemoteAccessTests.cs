@@ -20,6 +20,7 @@ using NUnit.Framework;
 using RabbitMQ.Client;
 using ChairSide = party::RemoteParty.ChairSide;
 using ChairFileData = party::Jalvetia.Econ.Core.Comm.RemoteAccess.FileData;
+using ChairUserInfo = party::Jalvetia.Econ.Core.Comm.RemoteAccess.UserInfo;
 
 namespace DORRIFEN.Tests.RemoteAccess
 {
@@ -59,6 +60,7 @@ namespace DORRIFEN.Tests.RemoteAccess
                 chair.Device.SetBinary(0x1234, Encoding.UTF8.GetBytes("X1-0042\0"));
                 chair.Device.AddFile("/ERRORS/SYSEXC01.XL", new byte[] { 1, 2, 3 });
                 chair.Device.SetValue(0x77, 0x0504);
+                chair.User = new ChairUserInfo { UserId = "0", AccessLevel = "Service", Name = "Chair" };
                 string chairGot = null, clientGot = null;
                 var chatArrived = new ManualResetEventSlim();
                 chair.ChatMessageReceived += (s, e) => chairGot = e;

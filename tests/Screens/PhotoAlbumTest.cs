@@ -1,24 +1,26 @@
 using System.Collections.Generic;
 using System.Linq;
 using belviVel;
+using DORRIFEN.Models.PhotoAlbum;
+using DORRIFEN.Tests.Comm;
 using Jalvetia.Econ.Core.Logic;
 using NUnit.Framework;
 
 namespace DORRIFEN.Tests.Screens
 {
     /// <summary>
-    /// The photo album on the chair as PhotoAlbumManagerModel keeps it: PhotoDownloadHandler on the
-    /// simulated device.
+    /// The photo album on the chair as PhotoAlbumManagerModel keeps it: PhotoDownloadHandler through the
+    /// program's PhotoAlbumDeviceAccess and GobexHandler on the simulated CAN bus.
     /// </summary>
     [TestFixture]
     public class PhotoAlbumTest 
     {
-        private SimDevicePhotoAccess _device;
+        private SimCanGobex _device;
 
         [SetUp]
         public void SetUp()
         {
-            _device = new SimDevicePhotoAccess();
+            _device = new SimCanGobex();
         }
 
         [TearDown]
@@ -29,7 +31,7 @@ namespace DORRIFEN.Tests.Screens
 
         private PhotoDownloadHandler NewHandler()
         {
-            return new PhotoDownloadHandler { DeviceAccess = _device, SetPhotoAlbumPath = "\\PHOTOS\\" };
+            return new PhotoDownloadHandler { DeviceAccess = new PhotoAlbumDeviceAccess(), SetPhotoAlbumPath = "\\PHOTOS\\" };
         }
 
         private List<ImageData> ReadBack()

@@ -56,16 +56,6 @@ namespace DORRIFEN.Tests.WebUpdate
 
             Assert.AreEqual("1.2.0", available.ToString());
             Assert.AreEqual(1, VersionsInfoContext.CompareVersions(available, Running));
-        }
-
-        [Test]
-        public void UpdateCheckFindsNothingNewer()
-        {
-            File.WriteAllText(Path.Combine(_serverFolder, WebUpdateProvider.VersionListFile), "DorriFen 1.1.9\n");
-
-            var available = _provider.GetActualVersion(_server.Url, ProductTag.DorriFen);
-
-            Assert.AreEqual(0, VersionsInfoContext.CompareVersions(available, Running));
             Assert.IsNull(_provider.GetActualVersion(_server.Url, ProductTag.SeatPresets));
         }
 

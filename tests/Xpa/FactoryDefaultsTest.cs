@@ -3,16 +3,16 @@ using System.Text;
 using Core.Logic.XPAHandler.Data;
 using Core.Logic.XPAHandler.Logic;
 using DORRIFEN.Logic;
-using DORRIFEN.Tests.Screens;
+using DORRIFEN.Tests.Comm;
 using NUnit.Framework;
 
 namespace DORRIFEN.Tests.Xpa
 {
     /// <summary>
     /// Return to factory defaults: the chair names its defaults file in its preload infos, the
-    /// program reads that file and opens it as the "FactoryDefaults.XPA" tab. The program reads
-    /// through GobexHandler, whose constructor needs the WPF App, so the test reads one step lower,
-    /// from the simulated chair over CAN.
+    /// program reads that file and opens it as the "FactoryDefaults.XPA" tab. Both are read through
+    /// GobexHandler from the simulated chair over CAN, as the connector's MetaInfosFromSystem and the
+    /// main window's ReadFileAsync read them.
     /// </summary>
     [TestFixture]
     public class FactoryDefaultsTest
@@ -22,13 +22,14 @@ namespace DORRIFEN.Tests.Xpa
         {
             // Master.xpa is written by the program's XPA writer before the tests run (MetaTestData).
             byte[] file = File.ReadAllBytes(Path.Combine(MetaTestData.TestDataFolder("DORRIFEN/Test"), "..", "Master.xpa"));
-            using (var chair = new SimDevicePhotoAccess())
+            using (var chair = new SimCanGobex())
             {
                 chair.Node.Files.AddFile("/DEFAULTS/FactoryDefaults.XPA", file);
                 chair.Node.Gobex.SetValue(0x81E20010, Encoding.UTF8.GetBytes("/DEFAULTS/FactoryDefaults.XPA\0"));
 
-                string path = chair.Can.DoReadGobexString(0x81E20010);
-                byte[] rawData = chair.ReadFileAsync(path, null, false).Result;
+                var gobex = GobexHandler.GetInstance();
+                string path = gobex.ReadGobexString(0x81E20010)?.TrimEnd('\0');
+                byte[] rawData = gobex.ReadFileAsync(path, null, false).Result;
 
                 var handler = new ParameterHandler(string.Empty);
                 Assert.IsTrue(handler.LoadXpaFromRawData(rawData));

@@ -455,11 +455,6 @@ namespace prineNia
 
         internal SystemLanguageStorage TextContainer { get; private set; }
 
-        /// <summary>
-        /// Row of the condition in the threshold table that shows it (not sent).
-        /// </summary>
-        public int ConditionId { get; set; }
-
         internal void InitializeDataModel(X1MetaStore metaStore, SystemLanguageStorage textContainer)
         {
             MetaDefStore = metaStore;

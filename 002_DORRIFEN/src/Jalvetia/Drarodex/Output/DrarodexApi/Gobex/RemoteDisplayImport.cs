@@ -1,5 +1,5 @@
 // Stand-in for the native remote display libraries (the display engine of each chair display
-// type, drawn into a window), which are not rebuilt: it keeps what the remote display model hands
+// type, drawn into a window), which are not rebuilt: it takes what the remote display model hands
 // it and draws nothing, so the mirror shows its last frame.
 using System;
 using DORRIFEN.Models.RemoteDisplay;
@@ -11,18 +11,9 @@ namespace Jalvetia.Drarodex.Output.DrarodexApi.Gobex
     /// </summary>
     public class RemoteDisplayImport
     {
-        private byte[] _viewTable;
-
         public RemoteDisplayImport(RemoteDisplayImportTypeEnum importType)
         {
-            ImportType = importType;
         }
-
-        public RemoteDisplayImportTypeEnum ImportType { get; }
-
-        public DispConfig Config { get; private set; }
-
-        public string TextPath { get; private set; }
 
         public void Init(IntPtr hwnd, IntPtr hinstance, uint devUID, int posX, int posY, int sizeX, int sizeY)
         {
@@ -30,7 +21,6 @@ namespace Jalvetia.Drarodex.Output.DrarodexApi.Gobex
 
         public void Close()
         {
-            _viewTable = null;
         }
 
         /// <summary>
@@ -38,19 +28,15 @@ namespace Jalvetia.Drarodex.Output.DrarodexApi.Gobex
         /// </summary>
         public int UpdateViewTable(byte[] data, int len)
         {
-            _viewTable = new byte[len];
-            Array.Copy(data, _viewTable, len);
             return len;
         }
 
         public void SetConfig(DispConfig dc)
         {
-            Config = dc;
         }
 
         public void SetTextPath(byte[] data, int len)
         {
-            TextPath = System.Text.Encoding.ASCII.GetString(data, 0, len);
         }
 
         /// <summary>

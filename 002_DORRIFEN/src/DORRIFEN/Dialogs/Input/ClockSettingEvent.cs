@@ -1,7 +1,0 @@
-namespace DORRIFEN.Dialogs.Input
-{
-    /// <summary>
-    /// Reports the clock-setting command the user chose.
-    /// </summary>
-    public delegate void ClockSettingEvent(ClockSettingControlCommandTyps settingType);
-}
