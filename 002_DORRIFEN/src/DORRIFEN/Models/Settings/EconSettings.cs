@@ -498,6 +498,9 @@ namespace DORRIFEN.Models.Settings
                 case nameof(CurrentLanguage):
                     ProtoApplicationContext.CurrentLanguage = CurrentLanguage;
                     ApplicationStettingsProvider.SetCurrentGuiLanguage(CurrentLanguage);
+                    // The open files and the online-system tab take the new language. A copy read
+                    // from the settings file has no aggregator and tells nobody.
+                    _eventAggregator?.GetEvent<DataTypes.Events.LanguageChangedEvent>().Publish(new DataTypes.Events.LanguageChangedEventArgs { Language = CurrentLanguage });
                     // A null property name tells WPF that every property changed, so all bindings
                     // re-read the newly localized text.
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(null));
