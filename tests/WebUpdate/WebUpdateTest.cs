@@ -7,10 +7,15 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Core.Logic.WebUpdater;
+using DORRIFEN.Logic;
+using DORRIFEN.Logic.Branded;
 using DORRIFEN.Utilities;
 using galvitix.econ.Core.Utilities;
+using Jalvetia.Econ.Branding.Logic.AccessLevel;
+using Jalvetia.Econ.Branding.Logic.Process;
 using Jalvetia.Econ.Core.Utilities;
 using NUnit.Framework;
+using Prism.Events;
 using X1FlashWriterLib.Core;
 
 namespace DORRIFEN.Tests.WebUpdate
@@ -48,11 +53,25 @@ namespace DORRIFEN.Tests.WebUpdate
         }
 
         [Test]
-        public void UpdateCheckFindsNewerProgram()
+        public void UpdateCheckAtTheSettingsAddressFindsNewerProgram()
         {
             File.WriteAllText(Path.Combine(_serverFolder, WebUpdateProvider.VersionListFile), "DorriFen 1.2.0\nFwPackage 2.3.4\n");
+            // The settings file names the stand-in; the update screen takes the address from the brand's process.
+            var savedPath = ApplicationStettingsProvider.SettingsFilePath;
+            var events = new EventAggregator();
+            var brand = new BrandManager(events, new AccessLevelModel(), new ProcessManager(), null);
+            try
+            {
+                ApplicationStettingsProvider.SettingsFilePath = Path.Combine(_serverFolder, "EconSettings.xml");
+                File.WriteAllText(ApplicationStettingsProvider.SettingsFilePath, $"<EconSettings><WebUpdateUri>{_server.Url}</WebUpdateUri></EconSettings>");
+                ApplicationStettingsProvider.ApplicationConfigLoad(events, brand);
+            }
+            finally
+            {
+                ApplicationStettingsProvider.SettingsFilePath = savedPath;
+            }
 
-            var available = _provider.GetActualVersion(_server.Url, ProductTag.DorriFen);
+            var available = _provider.GetActualVersion(brand.CurrentProcess.WebUpdateUri(), ProductTag.DorriFen);
 
             Assert.AreEqual("1.2.0", available.ToString());
             Assert.AreEqual(1, VersionsInfoContext.CompareVersions(available, Running));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DORRIFEN.Logic;
 using Jalvetia.Econ.Core.DataModel;
 using jalvetia_ex1_branding_PB;
 
@@ -30,7 +31,7 @@ namespace Jalvetia.Econ.Branding.Logic.Process
         public string WebUpdateUri()
         {
             // No brand-specific update address; the settings' address applies.
-            return null;
+            return ApplicationStettingsProvider.ApplicationSettings?.WebUpdateUri;
         }
 
         public bool IsSeatPresetUpdateEnabled()
