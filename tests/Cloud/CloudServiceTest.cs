@@ -43,8 +43,11 @@ namespace DORRIFEN.Tests.Cloud
 
             _dataFolder = Path.Combine(Path.GetTempPath(), "cloudtest-" + Guid.NewGuid());
             UsersStorageWrapper.DataFolder = _dataFolder;
+            // Built at start with the default address, as AppRegistrations does; then the main
+            // window's address box points the program at the stand-in.
+            CloudServiceClientBase.Url = null;
+            _cloud = new LegacyCloudService(new UsersStorageWrapper());
             CloudServiceClientBase.Url = $"http://127.0.0.1:{port}/";
-            _cloud = new LegacyCloudService(new UsersStorageWrapper(), CloudServiceClientBase.Url);
         }
 
         [TearDown]

@@ -17,7 +17,6 @@ using Jalvetia.Econ.Branding.Logic.Process;
 using Jalvetia.Econ.Cloud.Models.DataStorage;
 using Jalvetia.Econ.Cloud.Services;
 using Jalvetia.Econ.Cloud.Services.OidcClientService;
-using Jalvetia.Econ.Core.Logic.CloudClient;
 using Jalvetia.Econ.Core.Utilities.Caching;
 using Prism.Ioc;
 using Prism.Regions;
@@ -33,7 +32,7 @@ namespace DORRIFEN
         {
             var usersStorage = new UsersStorageWrapper();
             containerRegistry.RegisterInstance<IUsersStorageWrapper>(usersStorage);
-            containerRegistry.RegisterInstance<ICloudService>(new LegacyCloudService(usersStorage, CloudServiceClientBase.Url));
+            containerRegistry.RegisterInstance<ICloudService>(new LegacyCloudService(usersStorage));
             containerRegistry.RegisterInstance<IOidcClientService>(new StandInOidcClientService(usersStorage));
 
             containerRegistry.RegisterSingleton<MainWindowCommandParam>();

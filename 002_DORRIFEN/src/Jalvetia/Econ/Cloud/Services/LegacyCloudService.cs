@@ -8,6 +8,7 @@ using Jalvetia.Econ.Cloud.DataTypes.Enums;
 using Jalvetia.Econ.Cloud.Models.DataStorage;
 using Jalvetia.Econ.Cloud.Models.Request;
 using Jalvetia.Econ.Cloud.Models.Response;
+using Jalvetia.Econ.Core.Logic.CloudClient;
 using Jalvetia.Econ.Core.Utilities.Logging;
 
 namespace Jalvetia.Econ.Cloud.Services
@@ -23,18 +24,18 @@ namespace Jalvetia.Econ.Cloud.Services
             Converters = { new JsonStringEnumConverter() }
         };
 
-        private readonly HttpClient _httpClient;
+        private readonly HttpClient _httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         private readonly IUsersStorageWrapper _usersStorage;
 
-        /// <param name="baseAddress">The cloud's API address, a setting of the program.</param>
-        public LegacyCloudService(IUsersStorageWrapper usersStorage, string baseAddress = "http://127.0.0.1:5080/")
+        public LegacyCloudService(IUsersStorageWrapper usersStorage)
         {
             _usersStorage = usersStorage;
-            ApiUrl = baseAddress.EndsWith("/") ? baseAddress : baseAddress + "/";
-            _httpClient = new HttpClient { BaseAddress = new Uri(ApiUrl), Timeout = TimeSpan.FromSeconds(30) };
         }
 
-        public string ApiUrl { get; }
+        /// <summary>
+        /// The cloud's API address, read on each call: CloudServiceClientBase.Url, which the main window's address box sets.
+        /// </summary>
+        public string ApiUrl => CloudServiceClientBase.Url.EndsWith("/") ? CloudServiceClientBase.Url : CloudServiceClientBase.Url + "/";
         public UserDetailsResponse CurrentUserDetails { get; set; }
         public bool HasOfflineTime { get; private set; }
 
@@ -42,7 +43,7 @@ namespace Jalvetia.Econ.Cloud.Services
         {
             try
             {
-                using (var response = await _httpClient.GetAsync("status"))
+                using (var response = await _httpClient.GetAsync(ApiUrl + "status"))
                 {
                     return response.IsSuccessStatusCode;
                 }
@@ -129,7 +130,7 @@ namespace Jalvetia.Econ.Cloud.Services
         {
             try
             {
-                using (var response = await _httpClient.GetAsync(url.TrimStart('/')))
+                using (var response = await _httpClient.GetAsync(ApiUrl + url.TrimStart('/')))
                 {
                     var text = await response.Content.ReadAsStringAsync();
                     return JsonSerializer.Deserialize<FeatureAccessResponse>(text, JsonOptions) ?? throw new JsonException("Empty answer");
@@ -158,7 +159,7 @@ namespace Jalvetia.Econ.Cloud.Services
         {
             try
             {
-                using (var response = await _httpClient.PostAsync(path, JsonContent.Create(body, body.GetType(), options: JsonOptions)))
+                using (var response = await _httpClient.PostAsync(ApiUrl + path, JsonContent.Create(body, body.GetType(), options: JsonOptions)))
                 {
                     var text = await response.Content.ReadAsStringAsync();
                     return JsonSerializer.Deserialize<T>(text, JsonOptions) ?? throw new JsonException("Empty answer");
