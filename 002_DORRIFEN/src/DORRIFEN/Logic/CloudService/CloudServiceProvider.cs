@@ -675,9 +675,7 @@ namespace DORRIFEN.Logic.CloudService
                 var iAssistAccess = CurrentUserDetails.FindAccess(_currentBrandId);
                 if (iAssistAccess != null)
                 {
-                    // The expiration is written as "MMM dd HH:mm:ss yyyy", but
-                    // GetIAssistSubscriptionEnd parses "dd.MM.yyyy" or "MM-dd-yyyy".
-                    var iAssistSubscriptionEnd = iAssistAccess.AccessLevelExpiration.ToString("MMM dd HH:mm:ss yyyy");
+                    var iAssistSubscriptionEnd = iAssistAccess.AccessLevelExpiration.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture);
                     SetIAssistSubscriptionEnd(iAssistSubscriptionEnd ?? "");
                     EconLogger.Log.Debug("Subs end date: " + iAssistSubscriptionEnd);
                 }
