@@ -241,7 +241,7 @@ namespace DORRIFEN.Utilities
                         {
                             // Opens the exported file with the application associated with its
                             // extension.
-                            Process.Start(dlg.FileName);
+                            Process.Start(new ProcessStartInfo(dlg.FileName) { UseShellExecute = true });
                         }
                     });
                 }

@@ -143,7 +143,7 @@ namespace DORRIFEN.Dialogs.FirmwareUpdate
         {
             if (File.Exists(EconEnvironment.EconSeatPresetsPdfFilePath))
             {
-                Process.Start(new Uri(EconEnvironment.EconSeatPresetsPdfFilePath).ToString());
+                Process.Start(new ProcessStartInfo(new Uri(EconEnvironment.EconSeatPresetsPdfFilePath).ToString()) { UseShellExecute = true });
             }
         }
         #endregion

@@ -58,7 +58,7 @@ namespace DORRIFEN.Logic.CloudService
             {
                 // The URL is opened by the shell in the default browser. Failures are logged and
                 // passed to the caller.
-                Process.Start(registrationUrl);
+                Process.Start(new ProcessStartInfo(registrationUrl) { UseShellExecute = true });
             }
             catch (Exception e)
             {

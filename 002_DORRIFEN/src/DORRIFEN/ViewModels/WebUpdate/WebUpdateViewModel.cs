@@ -523,7 +523,7 @@ namespace DORRIFEN.ViewModels.WebUpdate
             if (File.Exists(EconEnvironment.EconFirmwarePackagePdfFilePath) &&
                 EconEnvironment.EconFirmwarePackagePdfFilePath != null)
             {
-                Process.Start(new Uri(EconEnvironment.EconFirmwarePackagePdfFilePath).ToString());
+                Process.Start(new ProcessStartInfo(new Uri(EconEnvironment.EconFirmwarePackagePdfFilePath).ToString()) { UseShellExecute = true });
             }
         }
 
@@ -532,7 +532,7 @@ namespace DORRIFEN.ViewModels.WebUpdate
             if (File.Exists(EconEnvironment.EconSeatPresetsPdfFilePath) &&
                 EconEnvironment.EconSeatPresetsPdfFilePath != null)
             {
-                Process.Start(new Uri(EconEnvironment.EconSeatPresetsPdfFilePath).ToString());
+                Process.Start(new ProcessStartInfo(new Uri(EconEnvironment.EconSeatPresetsPdfFilePath).ToString()) { UseShellExecute = true });
             }
         }
 
@@ -613,7 +613,7 @@ namespace DORRIFEN.ViewModels.WebUpdate
             if (File.Exists(EconEnvironment.EconSetupPdfFilePath) &&
                 EconEnvironment.EconSetupPdfFilePath != null)
             {
-                Process.Start(new Uri(EconEnvironment.EconSetupPdfFilePath).ToString());
+                Process.Start(new ProcessStartInfo(new Uri(EconEnvironment.EconSetupPdfFilePath).ToString()) { UseShellExecute = true });
             }
         }
 
