@@ -2,6 +2,7 @@ namespace DORRIFEN
 {
     /// <summary>
     /// The build variant, chosen by compilation symbols: CLOUD_DEVELOPER (factory build),
+    /// CLOUD_DISABLED (build without cloud login, which checks for a web update at start),
     /// OEM, SIGNING_DISABLED and DEBUG. Without them this is the generic cloud build.
     /// </summary>
     public static class EconConditional
@@ -12,7 +13,11 @@ namespace DORRIFEN
         public static bool IsCloudModeDeveloper => false;
 #endif
 
+#if CLOUD_DISABLED
+        public static bool IsCloudMode => false;
+#else
         public static bool IsCloudMode => !IsCloudModeDeveloper;
+#endif
 
 #if OEM
         public static bool IsOemMode => true;
