@@ -1,5 +1,7 @@
 using System.Collections.ObjectModel;
 using DORRIFEN.Data;
+using DORRIFEN.Dialogs.Input;
+using DORRIFEN.Logic;
 using Jalvetia.Econ.Core.Logic.RemoteControl;
 using Jalvetia.RemoteControl;
 using NUnit.Framework;
@@ -8,7 +10,8 @@ namespace DORRIFEN.Tests.Screens
 {
     /// <summary>
     /// The rules the infrared configurator's editing and upload rest on: the limits of the chair,
-    /// unsaved changes and the six-button pages (InfraredConfiguratorDataContext).
+    /// unsaved changes and the six-button pages (InfraredConfiguratorDataContext), and the screen's
+    /// button command into InfraredDialogPresenter.
     /// </summary>
     [TestFixture]
     public class InfraredConfiguratorTest
@@ -72,6 +75,25 @@ namespace DORRIFEN.Tests.Screens
             Assert.AreEqual("Volume up", keys.Functions[7].Label);
             data.DeleteFunctionOnActivePage(1);
             Assert.AreEqual(string.Empty, keys.Functions[7].Label);
+        }
+
+        [Test]
+        public void DeleteButtonRemovesTheSelectedEntryThroughThePresenter()
+        {
+            var presenter = new InfraredDialogPresenter(null, false, null);
+            var data = presenter.DataContext;
+            var room = new Entry("Living room", 9);
+            var tv = new Entry("TV", 9, "", room);
+            room.Entries.Add(tv);
+            data.MenuEntries.Add(room);
+            data.SelectedItem = tv;
+            var command = data.InfraredConfiguratorControlCommandParameter.ControlCommand;
+
+            Assert.IsTrue(command.CanExecute(InfraredConfiguratorControlCommandTypes.Delete));
+            command.Execute(InfraredConfiguratorControlCommandTypes.Delete);
+
+            Assert.IsEmpty(room.Entries);
+            Assert.AreEqual(1, data.MenuEntries.Count);
         }
     }
 }
