@@ -110,6 +110,23 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
             OnRemoveReferenceFunction(e);
         }
 
+        /// <summary>
+        /// Joins the row view to this list's handlers; an event on a view of this assembly inside a
+        /// template can't be set in XAML. A row loaded again is joined only once.
+        /// </summary>
+        private void CombinedFunctionRow_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var row = (CombinedFunctionObjectView)((System.Windows.Controls.ContentControl)sender).Content;
+            row.AddCombinedFunction -= CombinedFunctionObjectView_OnAddCombinedFunction;
+            row.AddCombinedFunction += CombinedFunctionObjectView_OnAddCombinedFunction;
+            row.RemoveCombinedFunction -= CombinedFunctionObjectView_OnRemoveCombinedFunction;
+            row.RemoveCombinedFunction += CombinedFunctionObjectView_OnRemoveCombinedFunction;
+            row.AddReferenceFunction -= CombinedFunctionObjectView_OnAddReferenceFunction;
+            row.AddReferenceFunction += CombinedFunctionObjectView_OnAddReferenceFunction;
+            row.RemoveReferenceFunction -= CombinedFunctionObjectView_OnRemoveReferenceFunction;
+            row.RemoveReferenceFunction += CombinedFunctionObjectView_OnRemoveReferenceFunction;
+        }
+
         public event EventHandler AddCombinedFunction;
         protected virtual void OnAddCombinedFunction()
         {
