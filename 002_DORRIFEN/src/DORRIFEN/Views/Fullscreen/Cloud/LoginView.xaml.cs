@@ -79,6 +79,14 @@ namespace DORRIFEN.Views.Fullscreen.Cloud
 			OfflineLoginPinGrid.RowDefinitions[0].MaxHeight = totalHeight;
 		}
 
+		/// <summary>
+		/// Hands the PIN box to the view model's command held in its Tag.
+		/// </summary>
+		private void PinBoxPasswordChanged(object sender, RoutedEventArgs e)
+		{
+			((sender as FrameworkElement)?.Tag as System.Windows.Input.ICommand)?.Execute(sender);
+		}
+
 		private void OfflineUsersDataGrid_Loaded(object sender, RoutedEventArgs e)
 		{
 			UpdateOfflineEntryPosition();
