@@ -36,6 +36,8 @@ namespace DORRIFEN.Views.Fullscreen.Settings
 			// The text is refreshed once loaded because a bound SelectedDate may arrive before the
 			// template exists.
 			Loaded += (_, _) => UpdateDatePickerText();
+			// Stops the view model's chair clock reading once the dialog is closed.
+			Unloaded += (_, _) => ViewModel.UnloadedDelegateCommand.Execute(null);
 		}
 
 		private SystemClockSettingsViewModel ViewModel => (SystemClockSettingsViewModel)DataContext;
