@@ -421,6 +421,13 @@ namespace Core.Logic.XPAHandler.Logic
         /// </summary>
         private bool LoadXpa( XpaProvider aXpaProvider )
             {
+            // The shared block streams are those of the package read last. A block this package
+            // lacks must not keep an earlier package's stream, or saving it writes that one.
+            FilePreloadContentProvider.MenuTreeStream = null;
+            FilePreloadContentProvider.MonitorTreeStream = null;
+            FilePreloadContentProvider.MetaDataStream = null;
+            FilePreloadContentProvider.MetaMonitorDataStream = null;
+            FilePreloadContentProvider.SeatPresetsStream = null;
             if ( aXpaProvider.HeaderDataBlock != null )
                 {
                 _XpaHeaderDataBlock = aXpaProvider.HeaderDataBlock;
@@ -653,7 +660,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private static TextDataBlock CreateDefaultTextDataBlock( )
             {
-            if ( FilePreloadContentProvider.DefaultTextStream == null )
+            if ( FilePreloadContentProvider.DefaultTextStream == null || FilePreloadContentProvider.DefaultTextStream.Length == 0 )
                 {
                 return null;
                 }
@@ -669,7 +676,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private static TextDataBlock CreateDefaultHelpTextDataBlock()
             {
-            if (FilePreloadContentProvider.DefaultHelpStream == null)
+            if (FilePreloadContentProvider.DefaultHelpStream == null || FilePreloadContentProvider.DefaultHelpStream.Length == 0)
                 {
                 return null;
                 }
@@ -685,7 +692,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private static TextDataBlock CreateActiveTextDataBlock( )
             {
-            if ( FilePreloadContentProvider.TextStream == null )
+            if ( FilePreloadContentProvider.TextStream == null || FilePreloadContentProvider.TextStream.Length == 0 )
                 {
                 return null;
                 }
@@ -701,7 +708,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private static TextDataBlock CreateActiveHelpTextDataBlock()
             {
-            if (FilePreloadContentProvider.HelpStream == null)
+            if (FilePreloadContentProvider.HelpStream == null || FilePreloadContentProvider.HelpStream.Length == 0)
                 {
                 return null;
                 }
@@ -718,7 +725,7 @@ namespace Core.Logic.XPAHandler.Logic
         private static TextDataBlock CreateTextDataBlock( ELanguage language )
             {
             MemoryStream ms;
-            if ( !FilePreloadContentProvider.AdditionalTextStreams.TryGetValue( language, out ms ) )
+            if ( !FilePreloadContentProvider.AdditionalTextStreams.TryGetValue( language, out ms ) || ms.Length == 0 )
                 {
                 return null;
                 }
@@ -735,7 +742,7 @@ namespace Core.Logic.XPAHandler.Logic
         private static TextDataBlock CreateHelpTextDataBlock( ELanguage language)
             {
             MemoryStream ms;
-            if (!FilePreloadContentProvider.AdditionalHelpStreams.TryGetValue(language, out ms))
+            if (!FilePreloadContentProvider.AdditionalHelpStreams.TryGetValue(language, out ms) || ms.Length == 0)
                 {
                 return null;
                 }
@@ -751,7 +758,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private static ConcreteDataBlock CreateMenuTreeDataBlock( )
             {
-            if ( FilePreloadContentProvider.MenuTreeStream == null )
+            if ( FilePreloadContentProvider.MenuTreeStream == null || FilePreloadContentProvider.MenuTreeStream.Length == 0 )
                 {
                 return null;
                 }
@@ -766,7 +773,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private static ConcreteDataBlock CreateMonitorTreeDataBlock()
             {
-            if (FilePreloadContentProvider.MonitorTreeStream == null)
+            if (FilePreloadContentProvider.MonitorTreeStream == null || FilePreloadContentProvider.MonitorTreeStream.Length == 0)
                 {
                 return null;
                 }
@@ -781,7 +788,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private ConcreteDataBlock CreateMetaDataBlock()
             {
-            if ( FilePreloadContentProvider.MetaDataStream == null )
+            if ( FilePreloadContentProvider.MetaDataStream == null || FilePreloadContentProvider.MetaDataStream.Length == 0 )
                 {
                 return null;
                 }
@@ -796,7 +803,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private ConcreteDataBlock CreateMonitorMetaDataBlock( )
             {
-            if ( FilePreloadContentProvider.MetaMonitorDataStream == null )
+            if ( FilePreloadContentProvider.MetaMonitorDataStream == null || FilePreloadContentProvider.MetaMonitorDataStream.Length == 0 )
                 {
                 return null;
                 }
@@ -811,7 +818,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private ConcreteDataBlock CreateSeatPresetsStoreBlock()
             {
-            if (FilePreloadContentProvider.SeatPresetsStream == null)
+            if (FilePreloadContentProvider.SeatPresetsStream == null || FilePreloadContentProvider.SeatPresetsStream.Length == 0)
                 {
                 return null;
                 }
