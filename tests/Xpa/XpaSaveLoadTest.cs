@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using belviVel;
 using Core.Logic.XPAHandler;
 using Core.Logic.XPAHandler.Data;
 using Core.Logic.XPAHandler.Logic;
@@ -6,6 +8,7 @@ using DORRIFEN.Logic;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
 using NUnit.Framework;
+using prineNia;
 
 namespace DORRIFEN.Tests.Xpa
 {
@@ -49,6 +52,34 @@ namespace DORRIFEN.Tests.Xpa
             };
             Assert.IsTrue(new ParameterHandler("test").SaveXpaFile(contents, TempFile(name)));
             return TempFile(name);
+        }
+
+        [Test]
+        public void ASeatConfigurationAndAnMioMappingSavedWithTheFileOpenWithIt()
+        {
+            XpaContainerItem item = Open(MasterFile);
+            var seat = new SeatConfig { PresetIdReference = 4 };
+            seat.actuators.Add(new Actuator { logicalActuatorId = 1, cutoutCurrent = 12 });
+            seat.actuators.Add(new Actuator { logicalActuatorId = 2 });
+            var mio = new MappedIoConfig();
+            mio.mappedIo.Add(new MappedIo { inputId = 7, outputID = 12 });
+            mio.mappedIo.Add(new MappedIo { inputId = 2161311843, outputID = 14 });
+            // As the seat and MIO screens leave them in the open item before it is saved.
+            item.SeatConfiguration = seat;
+            item.MioConfig = mio;
+
+            Assert.IsTrue(XpaDataContainer.getInstance().Save(item, TempFile("seat_mio.xpa"), false));
+            XpaContainerItem opened = Open(TempFile("seat_mio.xpa"));
+
+            Assert.IsTrue(seat.Compare(opened.SeatConfiguration));
+            Assert.IsTrue(seat.Compare(opened.SeatConfigurationOriginal));
+            CollectionAssert.AreEqual(new[] { "7>12", "2161311843>14" }, opened.MioConfig.mappedIo.Select(io => io.inputId + ">" + io.outputID));
+            // The seat step of the view model's data binding (XpaDataBinding), for this item and
+            // for one opened from a file that has no seat configuration.
+            opened.SeatConfiguration.InitializeDataModel(opened.MetaStore, opened.TextContainer);
+            XpaContainerItem plain = Open(MasterFile);
+            plain.SeatConfiguration.InitializeDataModel(plain.MetaStore, plain.TextContainer);
+            Assert.IsNull(plain.MioConfig);
         }
 
         /// <summary>

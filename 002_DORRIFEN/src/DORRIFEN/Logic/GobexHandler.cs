@@ -49,9 +49,9 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
     /// </summary>
     private const int DefaultBulkSize = 32;
 
-    private const uint MioConfigListGuid = 2160918598u;
-    private const uint SeatConfigGuid = 2160918590u;
-    private const uint BatterySoHSoCDataGuid = 2160918599u;
+    internal const uint MioConfigListGuid = 2160918598u;
+    internal const uint SeatConfigGuid = 2160918590u;
+    internal const uint BatterySoHSoCDataGuid = 2160918599u;
     private const uint ProcessorArchitectureGuid = 2179006470u;
     private const uint ProductNumberGuid = 2179006466u;
     private const uint ActivErrorGuid = 2162819075u;

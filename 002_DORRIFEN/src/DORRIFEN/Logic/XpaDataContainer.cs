@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using belviVel;
 using Core.Logic.XPAHandler;
 using Core.Logic.XPAHandler.Data;
 using Core.Logic.XPAHandler.Logic;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
 using jalvetia.x1menutree.v00;
+using jalvetia_ex1_bbc_battery_statistic;
+using prineNia;
+using ProtoBuf;
 
 namespace DORRIFEN.Logic
 {
@@ -28,7 +33,9 @@ namespace DORRIFEN.Logic
 
         /// <summary>
         /// An item holding what the handler has loaded from a file, with the texts of the program's
-        /// language; the identifier is left for the caller to set.
+        /// language; the identifier is left for the caller to set. The seat configuration, MIO
+        /// mapping and battery statistics come from the file's buffers, under the guids the chair
+        /// keeps them by; a file without a seat configuration gets an empty one, as a chair does.
         /// </summary>
         public static XpaContainerItem CreateDataContainerItem(ParameterHandler handler, string version)
         {
@@ -38,8 +45,17 @@ namespace DORRIFEN.Logic
             handler.GetMetaData?.SetTextContainer(textContainer);
             handler.GetMonitorData?.SetTextContainer(textContainer);
 
+            var buffers = handler.ByteArrays ?? new Dictionary<uint, MemoryStream>();
+            SeatConfig seatConfiguration = buffers.TryGetValue(GobexHandler.SeatConfigGuid, out MemoryStream seatBuffer)
+                ? handler.DeserializeSeatConfiguration(seatBuffer.ToArray())
+                : new SeatConfig();
+
             return new XpaContainerItem
             {
+                SeatConfiguration = seatConfiguration,
+                SeatConfigurationOriginal = seatConfiguration.Clone(),
+                MioConfig = ReadBuffer<MappedIoConfig>(buffers, GobexHandler.MioConfigListGuid),
+                BatteryStatistics = ReadBuffer<BatteryStatisticData>(buffers, GobexHandler.BatterySoHSoCDataGuid),
                 Version = version,
                 XpaHeaderData = handler.GetXpaHeaderData,
                 Modelroot = handler.GetMetaData,
@@ -63,6 +79,36 @@ namespace DORRIFEN.Logic
             };
         }
 
+        private static T ReadBuffer<T>(Dictionary<uint, MemoryStream> buffers, uint guid) where T : class
+        {
+            return buffers.TryGetValue(guid, out MemoryStream buffer) ? Serializer.Deserialize<T>(new MemoryStream(buffer.ToArray())) : null;
+        }
+
+        /// <summary>
+        /// The item's seat configuration, MIO mapping and battery statistics as the file's buffers;
+        /// one that is missing or encodes to nothing (empty) is left out, as a missing block is.
+        /// </summary>
+        private static Dictionary<uint, MemoryStream> WriteBuffers(XpaContainerItem item)
+        {
+            var buffers = new Dictionary<uint, MemoryStream>();
+            var data = new Dictionary<uint, object>
+            {
+                { GobexHandler.SeatConfigGuid, item.SeatConfiguration },
+                { GobexHandler.MioConfigListGuid, item.MioConfig },
+                { GobexHandler.BatterySoHSoCDataGuid, item.BatteryStatistics }
+            };
+            foreach (var entry in data.Where(entry => entry.Value != null))
+            {
+                var buffer = new MemoryStream();
+                Serializer.NonGeneric.Serialize(buffer, entry.Value);
+                if (buffer.Length > 0)
+                {
+                    buffers.Add(entry.Key, buffer);
+                }
+            }
+            return buffers;
+        }
+
         /// <summary>
         /// Writes the item to an XPA file; the patch values go with it only when includePatch is
         /// set. The item's streams (texts, trees, meta) become the shared ones for the writing.
@@ -83,6 +129,7 @@ namespace DORRIFEN.Logic
                 ParameterValueDataContainer = item.ParameterValueData,
                 PatchParameterValueDataContainer = includePatch ? item.PatchParameterValueData : null,
                 MonitorValueDataContainer = item.MonitorValueData,
+                ByteArrays = WriteBuffers(item),
                 Exceptions = item.ExceptionData,
                 Version = EconEnvironment.GetVersionsInfo,
                 TextContainer = item.TextContainer

@@ -959,7 +959,7 @@ namespace Core.Logic.XPAHandler.Logic
             return new X1TopoDevice( aRawData );
             }
 
-        private SeatConfig DeserializeSeatConfiguration( byte[] aRawdata )
+        internal SeatConfig DeserializeSeatConfiguration( byte[] aRawdata )
             {
             var ms = new MemoryStream( aRawdata );
             return Serializer.Deserialize<SeatConfig>( ms );
