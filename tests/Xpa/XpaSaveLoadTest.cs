@@ -5,6 +5,9 @@ using Core.Logic.XPAHandler;
 using Core.Logic.XPAHandler.Data;
 using Core.Logic.XPAHandler.Logic;
 using DORRIFEN.Logic;
+using DORRIFEN.Tests.Comm;
+using jalvetia.x1metav00;
+using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic;
 using NUnit.Framework;
@@ -21,9 +24,22 @@ namespace DORRIFEN.Tests.Xpa
     [TestFixture]
     public class XpaSaveLoadTest
     {
+        private const uint TextGuid = 0x131;
+
         // Master.xpa is written by the program's XPA writer before the tests run (MetaTestData):
         // parameter meta and values only, no texts, monitor or seat presets.
         private static readonly string MasterFile = Path.Combine(MetaTestData.TestDataFolder("DORRIFEN/Test"), "..", "Master.xpa");
+
+        /// <summary>
+        /// The provider's language collections are shared: no language is left for later tests.
+        /// </summary>
+        [TearDown]
+        public void DropLanguages()
+        {
+            FilePreloadContentProvider.AdditionalLanguages.Clear();
+            FilePreloadContentProvider.AdditionalTextStreams.Clear();
+            FilePreloadContentProvider.AdditionalHelpStreams.Clear();
+        }
 
         private static string TempFile(string name) => Path.Combine(Path.GetTempPath(), name);
 
@@ -32,6 +48,13 @@ namespace DORRIFEN.Tests.Xpa
             var handler = new ParameterHandler("test");
             Assert.IsTrue(handler.LoadXpaFile(path, out bool crcOk) && crcOk);
             return XpaDataContainer.CreateDataContainerItem(handler, "1.0.0");
+        }
+
+        private static byte[] TextFile(string language, string text)
+        {
+            var store = new X1DraftGuidToTextStore { major_version = 0, minor_version = 4112, language = language };
+            store.g2t.Add(new X1DraftGuidToText { guid = TextGuid, text = text });
+            return MetaTestData.NewGenFile((uint)Magic.TextMagic.TextMagicV1, Magic.ProtoTextsMagic, 1, MetaTestData.Proto(store));
         }
 
         /// <summary>
@@ -101,6 +124,44 @@ namespace DORRIFEN.Tests.Xpa
             Assert.IsNull(handler.GetMonitorTree);
             Assert.IsNull(handler.SeatPresetStore);
             Assert.AreEqual(25.5f, handler.GetParameterValueData.DataBlockFloatContainer[0].ActualValue);
+        }
+
+        /// <summary>
+        /// A second language read from the chair's text and help files, as LoadLanguageFromSystem
+        /// takes it into the open item, is saved with the file and opens with texts and help apart.
+        /// </summary>
+        [Test]
+        public void ASecondLanguageFromTheChairKeepsItsTextsAndHelpApart()
+        {
+            const ELanguage german = ELanguage.EE_LANGUAGE_DEUTSCH;
+            XpaContainerItem item = Open(WriteFile("texts.xpa", () =>
+            {
+                FilePreloadContentProvider.GetGuidTextData(TextFile("ENU", "Gain"), true);
+                FilePreloadContentProvider.GetHelptextData(TextFile("ENU", "Gain (help)"), true);
+            }));
+            using (var chair = new SimCanGobex())
+            {
+                chair.Node.Files.AddFile("/TEXT/TXT_GER.XTX", TextFile("GER", "Gain (text GER)"));
+                chair.Node.Files.AddFile("/TEXT/HLP_GER.XHL", TextFile("GER", "Gain (help GER)"));
+                byte[] txtRawData = GobexHandler.GetInstance().ReadFileAsync("/TEXT/TXT_GER.XTX", null, true).Result;
+                byte[] hlpRawData = GobexHandler.GetInstance().ReadFileAsync("/TEXT/HLP_GER.XHL", null, true).Result;
+
+                // LoadLanguageFromSystem for a language other than the program's: the item shares
+                // the provider's language collections, then the readers fill them.
+                item.FilePreloadContentContainer.AdditionalLanguages = FilePreloadContentProvider.AdditionalLanguages;
+                item.FilePreloadContentContainer.AdditionalTextStreams = FilePreloadContentProvider.AdditionalTextStreams;
+                item.FilePreloadContentContainer.AdditionalHelpStreams = FilePreloadContentProvider.AdditionalHelpStreams;
+                item.AdditionalText[german] = FilePreloadContentProvider.GetGuidTextData(txtRawData, german);
+                item.AdditionalHelp[german] = FilePreloadContentProvider.GetHelptextData(hlpRawData, german);
+            }
+
+            Assert.IsTrue(XpaDataContainer.getInstance().Save(item, TempFile("languages.xpa"), false));
+            var handler = new ParameterHandler("test");
+
+            Assert.IsTrue(handler.LoadXpaFile(TempFile("languages.xpa"), out _));
+            Assert.AreEqual("Gain (text GER)", handler.GetAdditionalTextData[german][TextGuid]);
+            Assert.AreEqual("Gain (help GER)", handler.GetAdditionalHelpData[german][TextGuid]);
+            Assert.AreEqual("Gain", handler.GetDefaultTextData[TextGuid]);
         }
     }
 }

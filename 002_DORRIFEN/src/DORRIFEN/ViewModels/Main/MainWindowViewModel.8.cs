@@ -503,7 +503,7 @@ public partial class MainWindowViewModel : DisposableBaseViewModel
             dataContainer.FilePreloadContentContainer.AdditionalHelpStreams = FilePreloadContentProvider.AdditionalHelpStreams;
         }
         var textData = FilePreloadContentProvider.GetGuidTextData(txtRawData, language);
-        var helpData = FilePreloadContentProvider.GetGuidTextData(hlpRawData, language);
+        var helpData = FilePreloadContentProvider.GetHelptextData(hlpRawData, language);
         // The indexer overwrites earlier text and help data for this language on every call.
         dataContainer.AdditionalText[language] = textData;
         dataContainer.AdditionalHelp[language] = helpData;
