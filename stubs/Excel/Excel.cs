@@ -1,9 +1,13 @@
 // Stands in for Microsoft.Office.Interop.Excel (Excel is a host program, not rebuilt here): the
-// members the parameter export calls. It keeps the values written to cells in memory, so they can be
-// read back; it reads no template and writes no file.
+// members the parameter export calls. A workbook added from a template has the template's sheets,
+// empty; it keeps the values written to cells in memory, so they can be read back, and writes no file.
 namespace Microsoft.Office.Interop.Excel
 {
+    using System;
     using System.Collections.Generic;
+    using System.IO.Compression;
+    using System.Linq;
+    using System.Xml.Linq;
 
     public enum XlSaveAsAccessMode
     {
@@ -31,13 +35,28 @@ namespace Microsoft.Office.Interop.Excel
     public class Workbooks : List<Workbook>
     {
         /// <summary>
-        /// Adds an empty workbook; the template is only remembered.
+        /// Adds a workbook with the sheets of the template file (an .xltx, a zip whose
+        /// xl/workbook.xml names them), empty.
         /// </summary>
         public Workbook Add(object template)
         {
             var workbook = new Workbook { Template = template };
+            foreach (var name in SheetNames((string)template))
+            {
+                workbook.Sheets.Add(name);
+            }
+
             base.Add(workbook);
             return workbook;
+        }
+
+        private static string[] SheetNames(string path)
+        {
+            using (var package = ZipFile.OpenRead(path))
+            using (var stream = package.GetEntry("xl/workbook.xml").Open())
+            {
+                return XDocument.Load(stream).Descendants().Where(e => e.Name.LocalName == "sheet").Select(e => (string)e.Attribute("name")).ToArray();
+            }
         }
     }
 
@@ -67,22 +86,22 @@ namespace Microsoft.Office.Interop.Excel
         private readonly Dictionary<string, Worksheet> _sheets = new Dictionary<string, Worksheet>();
 
         /// <summary>
-        /// The sheet of that name; an empty one is made on first use.
+        /// The sheet of that name; like Excel, a name the workbook lacks throws.
         /// </summary>
         public Worksheet this[object name]
         {
             get
             {
-                var key = name.ToString();
-                if (!_sheets.TryGetValue(key, out var sheet))
+                if (!_sheets.TryGetValue(name.ToString(), out var sheet))
                 {
-                    sheet = new Worksheet(key);
-                    _sheets[key] = sheet;
+                    throw new ArgumentException("The workbook has no sheet " + name);
                 }
 
                 return sheet;
             }
         }
+
+        internal void Add(string name) => _sheets[name] = new Worksheet(name);
     }
 
     public class PageSetup

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using Core.Logic.XPAHandler.Data;
 using DORRIFEN.Logic;
@@ -13,9 +15,9 @@ using NUnit.Framework;
 namespace DORRIFEN.Tests.Parameter
 {
     /// <summary>
-    /// The spreadsheet export (ParamValTextExport) into the Excel stand-in. CreateReport first asks
-    /// for a file name in a WPF dialog, so the test hands the menu of the current access level to
-    /// the rows it writes, one step lower.
+    /// The spreadsheet export (ParamValTextExport) into the Excel stand-in, on a workbook from the
+    /// shipped template. CreateReport first asks for a file name in a WPF dialog, so the test hands
+    /// the menu of the current access level to the rows it writes, one step lower.
     /// </summary>
     [TestFixture]
     public class ParameterExportTest
@@ -54,7 +56,10 @@ namespace DORRIFEN.Tests.Parameter
             var nodes = ParameterValueTree.BuildSubNodesList(menuTrees[(uint)EAccessLevel.EE_AL_DEALER], texts);
 
             var export = new ParamValTextExport(null, null);
-            var sheet = new Application().Workbooks.Add(null).Sheets["Parameters"];
+            // The template the program ships beside itself, as CreateReport opens it.
+            var workbook = new Application().Workbooks.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ParamExpTemplate.xltx"));
+            Assert.IsNotNull(workbook.Sheets["SystemInfo"]);
+            var sheet = workbook.Sheets["Parameters"];
             typeof(ParamValTextExport).GetField("_menuTrees", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(export, menuTrees);
             typeof(ParamValTextExport).GetMethod("AddParamRows", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(export, new object[] { sheet, nodes });
 
