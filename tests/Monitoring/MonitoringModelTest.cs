@@ -7,6 +7,7 @@ using DORRIFEN.Logic;
 using DORRIFEN.Models.Monitoring;
 using DORRIFEN.ViewModels.Main;
 using jalvetia.x1menutree.v00;
+using jalvetia.x1meta;
 using Jalvetia.Econ.Core.DataModel;
 using NUnit.Framework;
 
@@ -38,12 +39,17 @@ namespace DORRIFEN.Tests.Monitoring
         /// </summary>
         private static MonitoringModel OpenOffline(params BaseParameter[] values)
         {
+            return OpenOffline(new XpaHeaderDataBlock { Programmertype = ProgrammerType.DorriFen, Major = 3 }, values);
+        }
+
+        private static MonitoringModel OpenOffline(XpaHeaderDataBlock header, params BaseParameter[] values)
+        {
             var block = new FunctionalBlock { Guid = 1, ParamsByGuid = values.ToDictionary(v => v.Guid) };
             var root = new MonitorRoot { FuncBlocksAndArraysByGuid = new Dictionary<uint, EntityBase> { { 1, block } } };
             XpaDataContainer.getInstance().Add(new XpaContainerItem
             {
                 Identifier = FileName,
-                XpaHeaderData = new XpaHeaderDataBlock { Programmertype = ProgrammerType.DorriFen, Major = 3 },
+                XpaHeaderData = header,
                 Monitorroot = root
             });
             XpaDataContainerBase.ActiveContainerName = FileName;
@@ -67,6 +73,27 @@ namespace DORRIFEN.Tests.Monitoring
 
             Assert.AreEqual("01:02:05", model.MonitoredParameterList.Single().Value);
             Assert.IsFalse(model.MonitoringLogFileAvailable);
+        }
+
+        /// <summary>
+        /// A file of an older chair (XCL up to 2.23) holds raw readings: they are decoded by the
+        /// monitor's CAN type and conversion factor.
+        /// </summary>
+        [Test]
+        public void AnOlderChairsFileShowsItsRawMonitorValuesDecodedOffline()
+        {
+            var voltage = Value(0x74);
+            voltage.CANDataType = MonitorDataType.Data_Type_Int16;
+            voltage.conversationFactor = 0.5f;
+            var model = OpenOffline(new XpaHeaderDataBlock { Programmertype = ProgrammerType.XCL, Major = 2, Minor = 23 }, voltage);
+            var stored = new ParameterValueDataContainer();
+            stored.DataBlockInt32Container.Add(new DataBlockInt32 { Guid = 0x74, ActualValue = 49 });
+            MonitorValueHandler.InitMonitorValues((MonitorRoot)XpaDataContainerBase.Current().Monitorroot, stored);
+
+            model.AddParameterToMonitoredParameterList(new MonitorModelParam { ChildGuid = 0x74, Param = voltage });
+            model.UpdateMonitoredParameterList();
+
+            Assert.AreEqual("24", model.MonitoredParameterList.Single().Value);
         }
 
         [Test]

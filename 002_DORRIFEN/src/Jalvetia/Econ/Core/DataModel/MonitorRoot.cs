@@ -1,3 +1,5 @@
+using System;
+
 namespace Jalvetia.Econ.Core.DataModel
 {
     /// <summary>
@@ -22,6 +24,32 @@ namespace Jalvetia.Econ.Core.DataModel
             if (target != null && target.DataType == monitor.DataType)
             {
                 target.GetValues(monitor);
+            }
+        }
+
+        /// <summary>
+        /// The raw value of a monitor value, as ModelRoot.GetSimpleParametersValue gives it for a
+        /// parameter: an int or enum as its uint, a float as the uint of its bits, scaled back by
+        /// its target scale (the inverse of SetMonitorValue)
+        /// </summary>
+        public static object GetSimpleParametersValue(BaseMonitorValue monitor)
+        {
+            switch (monitor)
+            {
+                case Int32MonitorValue int32Monitor:
+                    return unchecked((uint)int32Monitor.ActualValue);
+                case EnumMonitorValue enumMonitor:
+                    return enumMonitor.ActualValue;
+                case Float32MonitorValue floatMonitor:
+                    float value = floatMonitor.ActualValue;
+                    float targetScale = floatMonitor.Float32ParamTypeRef.TargetScale;
+                    if (targetScale != 0f && targetScale != 1f)
+                    {
+                        value /= targetScale;
+                    }
+                    return BitConverter.SingleToUInt32Bits(value);
+                default:
+                    return GetSimpleParametersValue((BaseParameter)monitor);
             }
         }
     }
