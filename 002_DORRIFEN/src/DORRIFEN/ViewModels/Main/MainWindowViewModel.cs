@@ -249,6 +249,11 @@ namespace DORRIFEN.ViewModels.Main
             set => SetProperty(ref _commandParam, value);
         }
 
+        /// <summary>
+        /// The enabled flags of the menu and toolbar items, bound by the main window.
+        /// </summary>
+        public IMainToolBarViewModel ToolBarViewModel => _toolBarViewModel;
+
         public FeaturesViewModel FeaturesVisibilityModel
         {
             get => _featuresVisibilityModel;
