@@ -1,7 +1,9 @@
 using System;
 using System.Windows;
 using DORRIFEN.DataTypes.Enums.Dialogs;
+using DORRIFEN.DataTypes.Interfaces.Composite;
 using DORRIFEN.DataTypes.Interfaces.Dialogs;
+using DORRIFEN.ViewModels.Fullscreen;
 using DORRIFEN.ViewModels.Notification;
 using Prism.Events;
 using Prism.Services.Dialogs;
@@ -16,6 +18,7 @@ namespace DORRIFEN.ViewModels.BaseDialog
     {
         private Type _displayingView;
         private UIElement _displayingViewObject;
+        private ICompositeParent _compositeParent;
 
         public BaseDialogViewModel(IEventAggregator eventAggregator) : base(eventAggregator)
         {
@@ -57,6 +60,14 @@ namespace DORRIFEN.ViewModels.BaseDialog
                 // them.
                 DisplayingViewObject = App.ResolveInstance(this, DisplayingView);
 
+                // A full-screen child shown here closes through its parent: the parent's close
+                // closes this dialog.
+                _compositeParent = ((DisplayingViewObject as FrameworkElement)?.DataContext as ChildFullscreenViewModel)?.CompositeParent;
+                if (_compositeParent != null)
+                {
+                    _compositeParent.RequestClose += CloseWithCompositeParent;
+                }
+
                 if (DisplayingViewObject is IDialogView dialogView)
                 {
                     // Removing before adding keeps one subscription per event even if the same
@@ -96,9 +107,19 @@ namespace DORRIFEN.ViewModels.BaseDialog
             YesButtonIsEnabled = e;
         }
 
+        private void CloseWithCompositeParent()
+        {
+            CloseDialog(ButtonResult.None);
+        }
+
         public override void OnDialogClosed()
         {
             base.OnDialogClosed();
+
+            if (_compositeParent != null)
+            {
+                _compositeParent.RequestClose -= CloseWithCompositeParent;
+            }
 
             // Detaching here lets the view report button state to this dialog only while it is
             // open.

@@ -16,6 +16,11 @@ namespace DORRIFEN.ViewModels.Fullscreen
 
         public DelegateCommand CloseCommand { get; }
 
+        /// <summary>
+        /// The parent the close command closes; a dialog that shows this view closes with it.
+        /// </summary>
+        public ICompositeParent CompositeParent => Parent;
+
         public ChildFullscreenViewModel(ICompositeParent parent)
         {
             CloseCommand = new DelegateCommand(CloseAll, CanCloseAll);

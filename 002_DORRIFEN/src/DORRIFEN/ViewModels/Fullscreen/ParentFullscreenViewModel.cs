@@ -40,6 +40,9 @@ namespace DORRIFEN.ViewModels.Fullscreen
 
         public void Close()
         {
+            // A closed parent stops listening, so it acts on no later close of another full screen.
+            CurrentEventAggregator?.GetEvent<CloseFullscreenEvent>().Unsubscribe(OnCloseFullscreen);
+
             // Children are told first so they can react before the view leaves the region.
             RequestClose?.Invoke();
 
