@@ -360,7 +360,7 @@ namespace DORRIFEN.ViewModels.Main
             CommandParam.ApplicationFunctionParams.XPAFileLoaded = false;
             CommandParam.ApplicationFunctionParams.ConnectBthTooltip = AppResources.Msg_DisConnect_info;
             CommandParam.ApplicationFunctionParams.ConnectCanTooltip = AppResources.Msg_DisConnect_info;
-            AddXpaTabSheet("OnlineSystem.XPA");
+            AddXpaTabSheet("OnlineSystem.XPA", false, true);
             CommandParam.ApplicationFunctionParams.DisplayOnline = true;
             EnableApplicationFunctions();
 
