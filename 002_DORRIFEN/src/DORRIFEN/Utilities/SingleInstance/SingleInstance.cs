@@ -50,9 +50,10 @@ namespace DORRIFEN.Utilities.SingleInstance
                     pipe.Connect(3000);
                     using (var writer = new StreamWriter(pipe))
                     {
+                        // A file is sent with its full path: the first instance runs in a folder of its own.
                         foreach (var arg in commandLineArgs)
                         {
-                            writer.WriteLine(arg);
+                            writer.WriteLine(File.Exists(arg) ? Path.GetFullPath(arg) : arg);
                         }
                     }
                 }
