@@ -70,6 +70,8 @@ namespace DORRIFEN.Models.Settings
             _configType = CanDriverApi.CsVCI2_1;
             EnableWebUpdateCheck = true;
             EnableTargetUpdateCheck = true;
+            // The web update server, until the settings file names another.
+            _webUpdateUri = Jalvetia.Econ.Core.Comm.RemoteAccess.Server.ServerSettings.UpdateServerUrl;
             XpaLanguages = new ObservableCollection<ELanguage>();
             // Starts as empty rather than null, so bindings and Copy get a string.
             RemoteChannel = string.Empty;
@@ -498,6 +500,9 @@ namespace DORRIFEN.Models.Settings
                 case nameof(CurrentLanguage):
                     ProtoApplicationContext.CurrentLanguage = CurrentLanguage;
                     ApplicationStettingsProvider.SetCurrentGuiLanguage(CurrentLanguage);
+                    // The open files and the online-system tab take the new language. A copy read
+                    // from the settings file has no aggregator and tells nobody.
+                    _eventAggregator?.GetEvent<DataTypes.Events.LanguageChangedEvent>().Publish(new DataTypes.Events.LanguageChangedEventArgs { Language = CurrentLanguage });
                     // A null property name tells WPF that every property changed, so all bindings
                     // re-read the newly localized text.
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(null));
