@@ -5,6 +5,7 @@ using DORRIFEN.Logic.Branded;
 using DORRIFEN.Logic.CloudService;
 using DORRIFEN.Logic.VarType;
 using DORRIFEN.Models.MainWindow;
+using DORRIFEN.ViewModels.DeviceList;
 using DORRIFEN.ViewModels.Features;
 using DORRIFEN.Models.WebUpdate;
 using DORRIFEN.ViewModels.Fullscreen;
@@ -51,6 +52,13 @@ namespace DORRIFEN
             containerRegistry.RegisterSingleton<BrandManager>();
             containerRegistry.RegisterSingleton<IVarTypeService, VarTypeService>();
             containerRegistry.RegisterSingleton<IFeatureVisibilityService, FeatureVisibilityService>();
+            containerRegistry.RegisterSingleton<ICloudFeatureVisibilityService, CloudFeatureVisibilityService>();
+            // One translator of each kind, as their static Instance: the screens and checks share them.
+            containerRegistry.RegisterSingleton<FeatureVisibilityTranslator>();
+            containerRegistry.RegisterSingleton<FeatureVisibilityTranslatorCollapsed>();
+            containerRegistry.RegisterSingleton<FeatureEnabledTranslator>();
+            // The device list screen resolves its view model, fills it, then its layout, which takes the same one.
+            containerRegistry.RegisterSingleton<DeviceListViewModel>();
             containerRegistry.RegisterSingleton<MainSeatFeaturesEvaluations>();
             containerRegistry.RegisterSingleton<SpecificSeatFeaturesEvaluations>();
             containerRegistry.RegisterSingleton<FeaturesViewModel>();
