@@ -519,8 +519,10 @@ namespace DORRIFEN.ViewModels.Main
 
         private Task<SystemWritingResponse> WriteMioConfig()
         {
-            // The editor model is cleaned up before it is written.
-            MappedIoConfig config = App.ResolveInstance<EsmMioViewModel>().CleanUpModel();
+            // The editor model is cleaned up before it is written: the one the ESM/MIO screen of the
+            // active file edited, or, when that screen was not opened, a new one read from the file.
+            EsmMioViewModel esmMioViewModel = _componentContainerList.Find(container => container.Control is EsmMioConfigurator && container.Identifier == XpaDataContainerBase.ActiveContainerName)?.Control.DataContext as EsmMioViewModel;
+            MappedIoConfig config = (esmMioViewModel ?? App.ResolveInstance<EsmMioViewModel>()).CleanUpModel();
             return SendMIOConfigToTargetAsync(config, false);
         }
 
