@@ -19,6 +19,7 @@ using DORRIFEN.ViewModels.BatteryStatistics;
 using DORRIFEN.ViewModels.Main;
 using DORRIFEN.ViewModels.PhotoAlbum;
 using DORRIFEN.ViewModels.SystemConfigurations;
+using DORRIFEN.ViewModels.WebUpdate;
 using DORRIFEN.Views;
 using DORRIFEN.Views.Main;
 using DORRIFEN.Views.BaseDialog;
@@ -122,6 +123,7 @@ namespace DORRIFEN
             ViewModelLocationProvider.Register(typeof(PhotoAlbumManagerView), typeof(PhotoAlbumManagerViewModel));
             ViewModelLocationProvider.Register(typeof(BatteryStatisticsView), typeof(BatteryStatisticsViewModel));
             ViewModelLocationProvider.Register(typeof(SystemConfigurationsView), typeof(SystemConfigurationsViewModel));
+            ViewModelLocationProvider.Register(typeof(WebUpdateView), typeof(WebUpdateViewModel));
 
             // The stored settings are loaded before the shell is built, with the services their
             // access levels come from.
