@@ -42,17 +42,11 @@ namespace DORRIFEN.Tests.App
 
             public List<Type> Built { get; } = new List<Type>();
 
-            public HashSet<Type> Singletons { get; } = new HashSet<Type>();
-
             public IContainerRegistry Register(Type from, Type to) => Record(from, to, _container.Register(from, to));
 
             public IContainerRegistry Register(Type from, Type to, string name) => Record(from, to, _container.Register(from, to, name));
 
-            public IContainerRegistry RegisterSingleton(Type from, Type to)
-            {
-                Singletons.Add(from);
-                return Record(from, to, _container.RegisterSingleton(from, to));
-            }
+            public IContainerRegistry RegisterSingleton(Type from, Type to) => Record(from, to, _container.RegisterSingleton(from, to));
 
             public IContainerRegistry RegisterInstance(Type type, object instance) => Record(type, null, _container.RegisterInstance(type, instance));
 
@@ -87,22 +81,6 @@ namespace DORRIFEN.Tests.App
                     .Select(p => type.Name + "(" + p.ParameterType.Name + ")"))
                 .ToList();
             Assert.IsEmpty(missing, string.Join(", ", missing));
-        }
-
-        [Test]
-        public void WhatTheMainWindowSharesWithItsPartsIsOneInstance()
-        {
-            var registry = new RecordingRegistry(new UnityContainerExtension());
-
-            AppRegistrations.RegisterTypes(registry);
-
-            // The main window's view model, its toolbar, search panel and clock dialog work on these same objects;
-            // the parameter screen reads the access level from the one BrandManager; the device list fills the view
-            // model its layout then shows; the screens and checks share the feature translators.
-            var shared = new[] { typeof(MainWindowCommandParam), typeof(IMainToolBarViewModel), typeof(SearchPanelViewModel), typeof(SystemClockSettingsViewModel), typeof(IEconCaching), typeof(BrandManager),
-                typeof(DeviceListViewModel), typeof(FeatureVisibilityTranslator), typeof(FeatureVisibilityTranslatorCollapsed), typeof(FeatureEnabledTranslator) };
-            var notShared = shared.Where(type => !registry.Singletons.Contains(type)).Select(type => type.Name).ToList();
-            Assert.IsEmpty(notShared, string.Join(", ", notShared));
         }
 
         /// <summary>

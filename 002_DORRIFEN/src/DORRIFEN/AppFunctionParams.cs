@@ -77,9 +77,6 @@ namespace DORRIFEN
             }
         }
 
-        private bool _loggedToCloudService;
-        public bool LoggedToCloudService { get => _loggedToCloudService; set => SetProperty(ref _loggedToCloudService, value); }
-
         private bool _webIsAvailable;
         public bool WebIsAvailable { get => _webIsAvailable; set => SetProperty(ref _webIsAvailable, value); }
 
@@ -125,15 +122,6 @@ namespace DORRIFEN
         private bool _cloudOnlineActivated;
         public bool CloudOnlineActivated { get => _cloudOnlineActivated; set => SetProperty(ref _cloudOnlineActivated, value); }
 
-        private bool _setCANConnectEnabled;
-        public bool SetCANConnectEnabled { get => _setCANConnectEnabled; set => SetProperty(ref _setCANConnectEnabled, value); }
-
-        private bool _setBthConnectEnabled;
-        public bool SetBthConnectEnabled { get => _setBthConnectEnabled; set => SetProperty(ref _setBthConnectEnabled, value); }
-
-        private bool _remoteConnectEnabled;
-        public bool RemoteConnectEnabled { get => _remoteConnectEnabled; set => SetProperty(ref _remoteConnectEnabled, value); }
-
         private bool _setDisconnectEnabled;
         public bool SetDisconnectEnabled { get => _setDisconnectEnabled; set => SetProperty(ref _setDisconnectEnabled, value); }
 
@@ -157,42 +145,6 @@ namespace DORRIFEN
 
         private bool _setAccessLevelEnabled;
         public bool SetAccessLevelEnabled { get => _setAccessLevelEnabled; set => SetProperty(ref _setAccessLevelEnabled, value); }
-
-        private bool _setParameterEnabled;
-        public bool SetParameterEnabled { get => _setParameterEnabled; set => SetProperty(ref _setParameterEnabled, value); }
-
-        private bool _setMonitoringEnabled;
-        public bool SetMonitoringEnabled { get => _setMonitoringEnabled; set => SetProperty(ref _setMonitoringEnabled, value); }
-
-        private bool _setDeviceListEnabled;
-        public bool SetDeviceListEnabled { get => _setDeviceListEnabled; set => SetProperty(ref _setDeviceListEnabled, value); }
-
-        private bool _setFirmwareUpdateEnabled;
-        public bool SetFirmwareUpdateEnabled { get => _setFirmwareUpdateEnabled; set => SetProperty(ref _setFirmwareUpdateEnabled, value); }
-
-        private bool _setMioSupportEnabled;
-        public bool SetMioSupportEnabled { get => _setMioSupportEnabled; set => SetProperty(ref _setMioSupportEnabled, value); }
-
-        private bool _setPatchEnabled;
-        public bool SetPatchEnabled { get => _setPatchEnabled; set => SetProperty(ref _setPatchEnabled, value); }
-
-        private bool _setInfraredEnabled;
-        public bool SetInfraredEnabled { get => _setInfraredEnabled; set => SetProperty(ref _setInfraredEnabled, value); }
-
-        private bool _setBatteryStatisticsEnabled;
-        public bool SetBatteryStatisticsEnabled { get => _setBatteryStatisticsEnabled; set => SetProperty(ref _setBatteryStatisticsEnabled, value); }
-
-        private bool _setRemoteDisplayEnabled;
-        public bool SetRemoteDisplayEnabled { get => _setRemoteDisplayEnabled; set => SetProperty(ref _setRemoteDisplayEnabled, value); }
-
-        private bool _setChatViewEnabled;
-        public bool SetChatViewEnabled { get => _setChatViewEnabled; set => SetProperty(ref _setChatViewEnabled, value); }
-
-        private bool _setAccessLogEnabled;
-        public bool SetAccessLogEnabled { get => _setAccessLogEnabled; set => SetProperty(ref _setAccessLogEnabled, value); }
-
-        private bool _photoAlbumManagerEnabled;
-        public bool PhotoAlbumManagerEnabled { get => _photoAlbumManagerEnabled; set => SetProperty(ref _photoAlbumManagerEnabled, value); }
 
         private bool _deleteCacheEnabled;
         public bool DeleteCacheEnabled { get => _deleteCacheEnabled; set => SetProperty(ref _deleteCacheEnabled, value); }
@@ -269,9 +221,6 @@ namespace DORRIFEN
         private string _cloudUserTimeout;
         public string CloudUserTimeout { get => _cloudUserTimeout; set => SetProperty(ref _cloudUserTimeout, value); }
 
-        private Visibility _eE_AL_CLOUD_Visibility;
-        public Visibility EE_AL_CLOUD_Visibility { get => _eE_AL_CLOUD_Visibility; set => SetProperty(ref _eE_AL_CLOUD_Visibility, value); }
-
         private Visibility _eE_AL_DEVELOPER_Visibility;
         public Visibility EE_AL_DEVELOPER_Visibility { get => _eE_AL_DEVELOPER_Visibility; set => SetProperty(ref _eE_AL_DEVELOPER_Visibility, value); }
 
@@ -283,9 +232,6 @@ namespace DORRIFEN
 
         private SolidColorBrush _programmerAccessStateColor;
         public SolidColorBrush ProgrammerAccessStateColor { get => _programmerAccessStateColor; set => SetProperty(ref _programmerAccessStateColor, value); }
-
-        private IEnumerable<string> _languageItems;
-        public IEnumerable<string> LanguageItems { get => _languageItems; set => SetProperty(ref _languageItems, value); }
 
         private FirmwareRecoveryStateEnum _firmwareRecoveryMode;
         public FirmwareRecoveryStateEnum FirmwareRecoveryMode { get => _firmwareRecoveryMode; set => SetProperty(ref _firmwareRecoveryMode, value); }
