@@ -152,7 +152,7 @@ namespace DORRIFEN
         private bool _systemConfigEnabled;
         public bool SystemConfigEnabled { get => _systemConfigEnabled; set => SetProperty(ref _systemConfigEnabled, value); }
 
-        private bool _xpaLanguagesEnabled;
+        private bool _xpaLanguagesEnabled = true;
         public bool XpaLanguagesEnabled { get => _xpaLanguagesEnabled; set => SetProperty(ref _xpaLanguagesEnabled, value); }
 
         private bool _recentFilesEnabled;

@@ -428,6 +428,7 @@ namespace DORRIFEN.ViewModels.Main
                     DoClockSetting();
                     break;
                 case MainWindowCommandType.XpaLanguages:
+                    DoXpaLanguages();
                     await XpaLanguagesChanged();
                     break;
                 case MainWindowCommandType.Devicelist:

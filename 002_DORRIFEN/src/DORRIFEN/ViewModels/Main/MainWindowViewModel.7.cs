@@ -719,6 +719,14 @@ namespace DORRIFEN.ViewModels.Main
             _notificationDialogService.ShowSystemClockDialog();
         }
 
+        private void DoXpaLanguages()
+        {
+            var languages = Enum.GetNames(typeof(ELanguage)).Select(name => name.Replace("EE_LANGUAGE_", string.Empty));
+            XpaLanguageSettingsDialog dialog = new XpaLanguageSettingsDialog(languages);
+            dialog.Owner = _mainWindowDialog.CurrentWindow;
+            dialog.ShowDialog();
+        }
+
         private SolidColorBrush SetProgrammerAccessStateColor(StateInfo aStateInfo)
         {
             switch (aStateInfo.TriggeredState)
