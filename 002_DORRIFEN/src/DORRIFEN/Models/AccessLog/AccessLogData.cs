@@ -110,8 +110,7 @@ namespace DORRIFEN.Models.AccessLog
         }
 
         /// <summary>
-        /// Raises no change for itself; bindings learn of the new value only through the
-        /// UserTooltip change.
+        /// Also rebuilds the tooltip, which shows the email.
         /// </summary>
         public string UserEmail
         {
@@ -122,12 +121,13 @@ namespace DORRIFEN.Models.AccessLog
                 {
                     _email = value;
                     UpdateTooltip();
+                    RaisePropertyChanged(nameof(UserEmail));
                 }
             }
         }
 
         /// <summary>
-        /// Like UserEmail, this raises no change of its own and only refreshes the tooltip.
+        /// Like UserEmail, this also refreshes the tooltip.
         /// </summary>
         public string UserAccessLevel
         {
@@ -138,6 +138,7 @@ namespace DORRIFEN.Models.AccessLog
                 {
                     _userAccessLevel = value;
                     UpdateTooltip();
+                    RaisePropertyChanged(nameof(UserAccessLevel));
                 }
             }
         }
