@@ -42,13 +42,23 @@ namespace DORRIFEN.Tests.App
 
             public List<Type> Built { get; } = new List<Type>();
 
+            public HashSet<Type> OneInstance { get; } = new HashSet<Type>();
+
             public IContainerRegistry Register(Type from, Type to) => Record(from, to, _container.Register(from, to));
 
             public IContainerRegistry Register(Type from, Type to, string name) => Record(from, to, _container.Register(from, to, name));
 
-            public IContainerRegistry RegisterSingleton(Type from, Type to) => Record(from, to, _container.RegisterSingleton(from, to));
+            public IContainerRegistry RegisterSingleton(Type from, Type to)
+            {
+                OneInstance.Add(from);
+                return Record(from, to, _container.RegisterSingleton(from, to));
+            }
 
-            public IContainerRegistry RegisterInstance(Type type, object instance) => Record(type, null, _container.RegisterInstance(type, instance));
+            public IContainerRegistry RegisterInstance(Type type, object instance)
+            {
+                OneInstance.Add(type);
+                return Record(type, null, _container.RegisterInstance(type, instance));
+            }
 
             public IContainerRegistry Register(Type type, Func<IContainerProvider, object> factoryMethod) => Record(type, null, _container.Register(type, factoryMethod));
 
@@ -81,6 +91,22 @@ namespace DORRIFEN.Tests.App
                     .Select(p => type.Name + "(" + p.ParameterType.Name + ")"))
                 .ToList();
             Assert.IsEmpty(missing, string.Join(", ", missing));
+        }
+
+        /// <summary>
+        /// The main window gets its clock view model injected, the clock dialog's view gets its own
+        /// through the view-model locator, both from the container: as no single instance, each is
+        /// built anew, so the main window's stopping its timer leaves the dialog's reading the chair.
+        /// (The view model's constructor calls kernel32, so it is not built here.)
+        /// </summary>
+        [Test]
+        public void TheClockDialogAndTheMainWindowGetDifferentClockViewModels()
+        {
+            var registry = new RecordingRegistry(new UnityContainerExtension());
+
+            AppRegistrations.RegisterTypes(registry);
+
+            Assert.That(registry.OneInstance, Has.No.Member(typeof(SystemClockSettingsViewModel)));
         }
 
         /// <summary>

@@ -61,7 +61,8 @@ namespace DORRIFEN
             containerRegistry.RegisterSingleton<MainSeatFeaturesEvaluations>();
             containerRegistry.RegisterSingleton<SpecificSeatFeaturesEvaluations>();
             containerRegistry.RegisterSingleton<FeaturesViewModel>();
-            containerRegistry.RegisterSingleton<SystemClockSettingsViewModel>();
+            // The main window and each clock dialog get their own: the main window stops its one's chair-clock reading.
+            containerRegistry.Register<SystemClockSettingsViewModel, SystemClockSettingsViewModel>();
             containerRegistry.RegisterSingleton<WebUpdateModel>();
 
             containerRegistry.Register<ParentFullscreenViewModel, ParentFullscreenViewModel>();
