@@ -5,6 +5,7 @@ using DORRIFEN.DataTypes.Interfaces.Composite;
 using DORRIFEN.DataTypes.Interfaces.Dialogs;
 using DORRIFEN.ViewModels.Fullscreen;
 using DORRIFEN.ViewModels.Notification;
+using DORRIFEN.ViewModels.WebUpdate;
 using Prism.Events;
 using Prism.Services.Dialogs;
 
@@ -66,6 +67,12 @@ namespace DORRIFEN.ViewModels.BaseDialog
                 if (_compositeParent != null)
                 {
                     _compositeParent.RequestClose += CloseWithCompositeParent;
+                }
+
+                // The web update view's own OK closes this dialog, and no full screen underneath.
+                if ((DisplayingViewObject as FrameworkElement)?.DataContext is WebUpdateViewModel webUpdateViewModel)
+                {
+                    webUpdateViewModel.DialogClose = () => CloseDialog(ButtonResult.OK);
                 }
 
                 if (DisplayingViewObject is IDialogView dialogView)

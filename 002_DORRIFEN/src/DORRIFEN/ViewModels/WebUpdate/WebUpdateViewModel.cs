@@ -80,6 +80,11 @@ namespace DORRIFEN.ViewModels.WebUpdate
             get => _model;
             set => SetProperty(ref _model, value);
         }
+
+        /// <summary>
+        /// Set by the dialog that shows this view: OK then closes that dialog, not a full screen.
+        /// </summary>
+        public Action DialogClose { get; set; }
         
 
         public string SelectedFile
@@ -648,7 +653,14 @@ namespace DORRIFEN.ViewModels.WebUpdate
         {
             Dispose();
 
-            _parent?.Close();
+            if (DialogClose != null)
+            {
+                DialogClose();
+            }
+            else
+            {
+                _parent?.Close();
+            }
         }
 
         /// <summary>
