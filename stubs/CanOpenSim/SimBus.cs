@@ -50,7 +50,7 @@ namespace CanOpenSim
         /// </summary>
         public static SimNode AddX1Node(uint nodeId)
         {
-            var node = new SimNode(nodeId);
+            var node = new SimNode();
             node.Attach(SimNode.GobexSdoIndex, node.Gobex);
             node.Attach(SimNode.FileTransferSdoIndex, node.Files);
             node.Attach(SimNode.StartmanagerSdoIndex, node.FlashWriter);
@@ -106,9 +106,8 @@ namespace CanOpenSim
         private readonly Dictionary<uint, SortedDictionary<uint, byte[]>> _entries = new Dictionary<uint, SortedDictionary<uint, byte[]>>();
         private readonly Dictionary<uint, ISdoServer> _servers = new Dictionary<uint, ISdoServer>();
 
-        public SimNode(uint nodeId)
+        public SimNode()
         {
-            NodeId = nodeId;
             State = PreOperational;
             Gobex = new GobexServer();
             Files = new FileTransferServer();
@@ -116,8 +115,6 @@ namespace CanOpenSim
             ProgrammerAccess = new ProgrammerAccessServer();
             SetIdentity(0, 0, 0, 0);
         }
-
-        public uint NodeId { get; }
 
         /// <summary>
         /// NMT state byte; pre-operational after boot-up.

@@ -72,7 +72,6 @@ namespace CloudServer
 
         public List<CloudUser> Users { get; } = new List<CloudUser>();
         public List<ConfigurationFile> ConfigurationFiles { get; } = new List<ConfigurationFile>();
-        public List<JsonObject> Diagnostics { get; } = new List<JsonObject>();
         public Dictionary<string, ConnectionLogSession> Sessions { get; } = new Dictionary<string, ConnectionLogSession>();
 
         /// <summary>
@@ -257,7 +256,6 @@ namespace CloudServer
             switch (path)
             {
                 case "diagnostics":
-                    Diagnostics.Add(json);
                     return Legacy("UPLOAD_DIAGNOSTIC_SUCCESS", null);
                 case "getData":
                     var ids = (json["listOfUsers"] as JsonArray ?? new JsonArray()).Select(item => Text(item as JsonObject, "userId")).ToList();

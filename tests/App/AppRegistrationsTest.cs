@@ -10,11 +10,7 @@ using System.Reflection.PortableExecutable;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using DORRIFEN.Logic.Branded;
-using DORRIFEN.Models.MainWindow;
 using DORRIFEN.ViewModels.DeviceList;
-using DORRIFEN.ViewModels.Fullscreen.Settings;
-using DORRIFEN.ViewModels.Main;
-using Jalvetia.Econ.Core.Utilities.Caching;
 using NUnit.Framework;
 using Prism.Events;
 using Prism.Ioc;
@@ -42,11 +38,17 @@ namespace DORRIFEN.Tests.App
 
             public List<Type> Built { get; } = new List<Type>();
 
+            public HashSet<Type> Singletons { get; } = new HashSet<Type>();
+
             public IContainerRegistry Register(Type from, Type to) => Record(from, to, _container.Register(from, to));
 
             public IContainerRegistry Register(Type from, Type to, string name) => Record(from, to, _container.Register(from, to, name));
 
-            public IContainerRegistry RegisterSingleton(Type from, Type to) => Record(from, to, _container.RegisterSingleton(from, to));
+            public IContainerRegistry RegisterSingleton(Type from, Type to)
+            {
+                Singletons.Add(from);
+                return Record(from, to, _container.RegisterSingleton(from, to));
+            }
 
             public IContainerRegistry RegisterInstance(Type type, object instance) => Record(type, null, _container.RegisterInstance(type, instance));
 
@@ -126,6 +128,21 @@ namespace DORRIFEN.Tests.App
         }
 
         /// <summary>
+        /// What the program shares between two resolves is one instance: the device list view model
+        /// that its screen fills and its layout takes, and each feature translator. (The visibility
+        /// translators' WPF values do not load here, so the registrations are read.)
+        /// </summary>
+        [Test]
+        public void WhatTheProgramSharesIsOneInstance()
+        {
+            var registry = new RecordingRegistry(new UnityContainerExtension());
+
+            AppRegistrations.RegisterTypes(registry);
+
+            Assert.That(registry.Singletons, Is.SupersetOf(new[] { typeof(DeviceListViewModel), typeof(FeatureEnabledTranslator), typeof(FeatureVisibilityTranslator), typeof(FeatureVisibilityTranslatorCollapsed) }));
+        }
+
+        /// <summary>
         /// The constructor graph of the program's types as Unity walks it: a registered type is built
         /// as what it is mapped to; an unregistered class by its longest constructor whose parameters
         /// each have a default, are registered or are classes; anything else cannot be built.
@@ -180,13 +197,7 @@ namespace DORRIFEN.Tests.App
             /// </summary>
             public IEnumerable<Type> AutoWiredViews()
             {
-                var folder = new DirectoryInfo(AppContext.BaseDirectory);
-                while (!File.Exists(Path.Combine(folder.FullName, "DORRIFEN.sln")))
-                {
-                    folder = folder.Parent;
-                }
-
-                return Directory.GetFiles(Path.Combine(folder.FullName, "002_DORRIFEN", "src"), "*.xaml", SearchOption.AllDirectories)
+                return Directory.GetFiles(Sources, "*.xaml", SearchOption.AllDirectories)
                     .Select(File.ReadAllText)
                     .Where(xaml => xaml.Contains("ViewModelLocator.AutoWireViewModel=\"True\""))
                     .Select(xaml => _program.GetType(Regex.Match(xaml, "x:Class=\"([^\"]+)\"").Groups[1].Value))
@@ -194,14 +205,29 @@ namespace DORRIFEN.Tests.App
             }
 
             /// <summary>
-            /// The view model an auto-wired view gets: by the locator's convention, else the one App
-            /// registers for it (named like the view, with Model added).
+            /// The view model an auto-wired view gets from the locator: the one App registers for it,
+            /// else the one of the convention (".Views." as ".ViewModels.", with Model added).
             /// </summary>
             public Type ViewModelOf(Type view)
             {
-                return _program.GetType(view.FullName.Replace(".Views.", ".ViewModels.") + "Model")
-                    ?? _program.GetTypes().SingleOrDefault(type => type.Name == view.Name + "Model")
+                var registered = Regex.Match(File.ReadAllText(Path.Combine(Sources, "DORRIFEN", "App.xaml.cs")),
+                    @"ViewModelLocationProvider\.Register\(typeof\(" + view.Name + @"\), typeof\((\w+)\)\)").Groups[1].Value;
+                return (registered != "" ? _program.GetTypes().Single(type => type.Name == registered) : _program.GetType(view.FullName.Replace(".Views.", ".ViewModels.") + "Model"))
                     ?? throw new AssertionException(view.Name + " gets no view model");
+            }
+
+            private static string Sources
+            {
+                get
+                {
+                    var folder = new DirectoryInfo(AppContext.BaseDirectory);
+                    while (!File.Exists(Path.Combine(folder.FullName, "DORRIFEN.sln")))
+                    {
+                        folder = folder.Parent;
+                    }
+
+                    return Path.Combine(folder.FullName, "002_DORRIFEN", "src");
+                }
             }
 
             /// <summary>

@@ -18,8 +18,7 @@ namespace DORRIFEN.Tests.Branding
     /// The connectors' access check asks the feature translators whether the signed-in user may
     /// use the feature. The enabled translator answers, through the cloud feature service the
     /// program's container builds, from the user's cloud feature access at the level the brand
-    /// gives. (The check itself and the visibility translator use WPF types, which do not load
-    /// here: tests/Wpf goes through the check.)
+    /// gives.
     /// </summary>
     [TestFixture]
     public class CloudFeatureAccessTest
@@ -34,9 +33,9 @@ namespace DORRIFEN.Tests.Branding
             AppRegistrations.RegisterTypes(container);
             var cloud = container.Resolve<ICloudService>();
             var brandManager = container.Resolve<BrandManager>();
-            // The enabled translator with what the container gives it, but for the local visibility list,
-            // which it does not read and whose WPF type does not load here.
-            var check = new FeatureEnabledTranslator(container.Resolve<IEventAggregator>(), null, container.Resolve<ICloudFeatureVisibilityService>());
+            // The local visibility list, which the enabled translator does not read, holds WPF values that do not load here.
+            container.Register(typeof(IFeatureVisibilityService), _ => null);
+            var check = container.Resolve<FeatureEnabledTranslator>();
 
             Assert.IsFalse(check[FeatureType.Diagnostic], "no user signed in");
 

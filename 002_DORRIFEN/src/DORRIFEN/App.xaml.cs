@@ -25,7 +25,6 @@ using DORRIFEN.Views.Main;
 using DORRIFEN.Views.BaseDialog;
 using DORRIFEN.Views.DisclaimerDialog;
 using DORRIFEN.Views.RemoteConnection;
-using Jalvetia.Econ.Core.Utilities.Caching;
 using MessageHandler;
 using Prism;
 using Prism.Events;
@@ -47,8 +46,6 @@ namespace DORRIFEN
         public static MessageDistributer GlobalMessageDistributer { get; } = CreateGlobalMessageDistributer();
 
         public static string Title => EconEnvironment.GetApplicationInfo;
-
-        public static IEconCaching EconCaching => ResolveInstance<IEconCaching>();
 
         public static IEventAggregator ResolveEventAggregator => ResolveInstance<IEventAggregator>();
 

@@ -101,8 +101,6 @@ namespace Prism.Events
     {
         public SubscriptionToken Subscribe(Action action) => InternalSubscribe(action);
 
-        public void Unsubscribe(Action action) => InternalUnsubscribe(action);
-
         public void Publish()
         {
             foreach (Action action in Subscribers())

@@ -44,8 +44,6 @@ namespace DORRIFEN.Logic
 
         public uint SeatPresetsUpdateNo { get; set; }
 
-        public string AvailableLanguages { get; set; }
-
         public string DefaultParamsPath { get; set; }
 
         public string PhotoAlbumPath { get; set; }

@@ -5,16 +5,8 @@ namespace DORRIFEN.Logic
     /// </summary>
     public static class SearchTrigger
     {
-        private static string _searchItem = string.Empty;
-
-        public static string SetSearchItem
-        {
-            set { _searchItem = value ?? string.Empty; }
-        }
-
         public static void Reset()
         {
-            _searchItem = string.Empty;
         }
     }
 }

@@ -663,7 +663,6 @@ namespace DORRIFEN.Logic.Connector
                 MioConfig = mioConfig,
                 BatteryStatistics = batteryStatistics,
                 MetaStore = metaStore,
-                AvailableLanguages = PreloadInfos?.AvailLangs,
                 DefaultParamsPath = PreloadInfos?.DefaultParams,
                 PhotoAlbumPath = PhotoAlbumPath,
                 BaudRate = BaudRate

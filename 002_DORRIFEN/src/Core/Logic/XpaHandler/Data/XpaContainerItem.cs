@@ -64,26 +64,6 @@ namespace Core.Logic.XPAHandler.Data
         public Dictionary<ELanguage, Dictionary<uint, string>> AdditionalHelp { get; set; }
         public FilePreloadContentContainer FilePreloadContentContainer { get; set; }
 
-        public ModelRoot GetMetaData
-        {
-            get { return Modelroot; }
-        }
-
-        public Dictionary<uint, List<X1MenuNode>> GetMenuTreeData
-        {
-            get { return MenuTree; }
-        }
-
-        public Dictionary<uint, string> GetActiveTextData
-        {
-            get { return TextContainer?.GetCurrentTextDict; }
-        }
-
-        public Dictionary<uint, string> GetActiveHelpData
-        {
-            get { return TextContainer?.GetCurrentHelpDict; }
-        }
-
         /// <summary>
         /// Takes the values of the model (numbers and strings) into this item, to be saved with it.
         /// </summary>

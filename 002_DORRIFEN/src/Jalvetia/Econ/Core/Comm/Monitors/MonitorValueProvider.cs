@@ -23,11 +23,6 @@ namespace Jalvetia.Econ.Core.Comm.Monitors
         /// </summary>
         public class MonitorGobex
         {
-            public uint DeviceId { get; set; }
-
-            public uint Guid { get; set; }
-
-            public bool Activate { get; set; }
         }
 
         /// <summary>
@@ -47,7 +42,7 @@ namespace Jalvetia.Econ.Core.Comm.Monitors
 
         public Task<bool> ActivateMonitor(bool activate, uint deviceId, uint guid)
         {
-            return _communication.WriteGobex(new MonitorGobex { DeviceId = deviceId, Guid = guid, Activate = activate });
+            return _communication.WriteGobex(new MonitorGobex());
         }
 
         /// <summary>
