@@ -12,8 +12,8 @@ namespace DORRIFEN.Tests.DataModel
         private static SystemLanguageStorage MakeStore()
         {
             var store = new SystemLanguageStorage();
-            store.SetDispTextDict("ENU", new Dictionary<uint, string> { { 0x10, "Off" }, { 0x11, "On" }, { 0x20, "Speed" } });
-            store.SetDispTextDict("GER", new Dictionary<uint, string> { { 0x10, "Aus" }, { 0x11, "Ein" }, { 0x20, "Tempo" } });
+            store.SetDispTextDict("ENU", new Dictionary<uint, string> { { 0x10, "Off" }, { 0x11, "On" } });
+            store.SetDispTextDict("GER", new Dictionary<uint, string> { { 0x10, "Aus" }, { 0x11, "Ein" } });
             return store;
         }
 

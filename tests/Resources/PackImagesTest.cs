@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Resources;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using NUnit.Framework;
 
 namespace DORRIFEN.Tests.Resources
@@ -10,26 +13,18 @@ namespace DORRIFEN.Tests.Resources
     public class PackImagesTest
     {
         /// <summary>
-        /// The images the program loads by pack URI (ESM/MIO side menu, remote display, splash,
-        /// monitoring window button, notification icons), looked up as WPF looks them up: in the
-        /// resources "&lt;assembly&gt;.g" of the assembly the URI names, under the lower-case path.
+        /// The images the program's code and XAML name by a whole pack URI, looked up as WPF looks
+        /// them up: in the resources "&lt;assembly&gt;.g" of the assembly the URI names, under the
+        /// lower-case path.
         /// </summary>
         [Test]
         public void EveryImageAPackUriNamesIsShippedInTheAssemblyItNames()
         {
-            var uris = new[]
-            {
-                "pack://application:,,,/EconResource;component/Images/MappedIO/ESM/ESM.png",
-                "pack://application:,,,/EconResource;component/Images/MappedIO/MIO/MIO.png",
-                "pack://application:,,,/EconResource;component/Images/ApplicationLogo.png",
-                "pack://application:,,,/DORRIFEN;component/Images/logo.png",
-                "pack://application:,,,/EconResource;component/Images/Window/FloatingWindowOpen.png",
-                "pack://application:,,,/EconResource;component/Images/Window/FloatingWindowClose.png",
-                "pack://application:,,,/EconResource;component/Images/Information_1069.png",
-                "pack://application:,,,/EconResource;component/Images/SuccessIcon_1056.png",
-                "pack://application:,,,/EconResource;component/Images/NormalAlert_1048.png",
-                "pack://application:,,,/EconResource;component/Images/HighAlert_563.png",
-            };
+            var uris = Directory.GetFiles(Sources(), "*.*", SearchOption.AllDirectories)
+                .Where(file => file.EndsWith(".cs") || file.EndsWith(".xaml"))
+                .SelectMany(file => Regex.Matches(File.ReadAllText(file), @"pack://application:,,,/\w+;component/[^""']+\.png").Select(match => match.Value))
+                .ToList();
+            Assert.That(uris, Has.Count.GreaterThan(9));
             var missing = new List<string>();
             foreach (var uri in uris)
             {
@@ -44,6 +39,11 @@ namespace DORRIFEN.Tests.Resources
             }
 
             Assert.IsEmpty(missing, string.Join(", ", missing));
+        }
+
+        private static string Sources([CallerFilePath] string thisFile = "")
+        {
+            return Path.Combine(Path.GetDirectoryName(thisFile), "../../002_DORRIFEN/src");
         }
     }
 }

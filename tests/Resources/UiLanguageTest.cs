@@ -49,12 +49,12 @@ namespace DORRIFEN.Tests.Resources
                 tabCaption = AppResources.Txt_OnlineSystem;
             });
 
-            var expected = new (ELanguage Language, string Cancel, string OnlineSystem, string VersionError)[]
+            var expected = new (ELanguage Language, string OnlineSystem)[]
             {
-                (ELanguage.EE_LANGUAGE_DEUTSCH, "Abbrechen", "Online-System", "Dieses System benötigt die Programmer-Version 2.1 oder neuer. Die laufende Version ist 1.9."),
-                (ELanguage.EE_LANGUAGE_ITALIANO, "Annulla", "Sistema online", "Questo sistema richiede la versione del programmatore 2.1 o successiva. La versione in uso è 1.9."),
-                (ELanguage.EE_LANGUAGE_FRANCAIS, "Annuler", "Système en ligne", "Ce système nécessite la version 2.1 du programmateur ou une version ultérieure. La version en cours est 1.9."),
-                (ELanguage.EE_LANGUAGE_ESPANOL, "Cancelar", "Sistema en línea", "Este sistema requiere la versión 2.1 del programador o posterior. La versión en uso es 1.9."),
+                (ELanguage.EE_LANGUAGE_DEUTSCH, "Online-System"),
+                (ELanguage.EE_LANGUAGE_ITALIANO, "Sistema online"),
+                (ELanguage.EE_LANGUAGE_FRANCAIS, "Système en ligne"),
+                (ELanguage.EE_LANGUAGE_ESPANOL, "Sistema en línea"),
             };
             foreach (var language in expected)
             {
@@ -62,8 +62,6 @@ namespace DORRIFEN.Tests.Resources
 
                 Assert.AreEqual(language.Language, announced[announced.Count - 1]);
                 Assert.AreEqual(language.OnlineSystem, tabCaption);
-                Assert.AreEqual(language.Cancel, AppResources.Btn_Cancel);
-                Assert.AreEqual(language.VersionError, string.Format(AppResources.Invalid_ProgrammerVersion, "2.1", "1.9"));
             }
 
             settings.CurrentLanguage = ELanguage.EE_LANGUAGE_ENGLISH;

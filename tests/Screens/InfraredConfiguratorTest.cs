@@ -78,7 +78,7 @@ namespace DORRIFEN.Tests.Screens
         }
 
         [Test]
-        public void DeleteButtonRemovesTheSelectedEntryThroughThePresenter()
+        public void DeleteCommandRemovesTheSelectedEntryThroughThePresenter()
         {
             var presenter = new InfraredDialogPresenter(null, false, null);
             var data = presenter.DataContext;
