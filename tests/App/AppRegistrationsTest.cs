@@ -10,11 +10,8 @@ using System.Reflection.PortableExecutable;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using DORRIFEN.Logic.Branded;
-using DORRIFEN.Models.MainWindow;
 using DORRIFEN.ViewModels.DeviceList;
 using DORRIFEN.ViewModels.Fullscreen.Settings;
-using DORRIFEN.ViewModels.Main;
-using Jalvetia.Econ.Core.Utilities.Caching;
 using NUnit.Framework;
 using Prism.Events;
 using Prism.Ioc;
@@ -42,7 +39,7 @@ namespace DORRIFEN.Tests.App
 
             public List<Type> Built { get; } = new List<Type>();
 
-            public HashSet<Type> OneInstance { get; } = new HashSet<Type>();
+            public HashSet<Type> Singletons { get; } = new HashSet<Type>();
 
             public IContainerRegistry Register(Type from, Type to) => Record(from, to, _container.Register(from, to));
 
@@ -50,13 +47,13 @@ namespace DORRIFEN.Tests.App
 
             public IContainerRegistry RegisterSingleton(Type from, Type to)
             {
-                OneInstance.Add(from);
+                Singletons.Add(from);
                 return Record(from, to, _container.RegisterSingleton(from, to));
             }
 
             public IContainerRegistry RegisterInstance(Type type, object instance)
             {
-                OneInstance.Add(type);
+                Singletons.Add(type);
                 return Record(type, null, _container.RegisterInstance(type, instance));
             }
 
@@ -91,22 +88,6 @@ namespace DORRIFEN.Tests.App
                     .Select(p => type.Name + "(" + p.ParameterType.Name + ")"))
                 .ToList();
             Assert.IsEmpty(missing, string.Join(", ", missing));
-        }
-
-        /// <summary>
-        /// The main window gets its clock view model injected, the clock dialog's view gets its own
-        /// through the view-model locator, both from the container: as no single instance, each is
-        /// built anew, so the main window's stopping its timer leaves the dialog's reading the chair.
-        /// (The view model's constructor calls kernel32, so it is not built here.)
-        /// </summary>
-        [Test]
-        public void TheClockDialogAndTheMainWindowGetDifferentClockViewModels()
-        {
-            var registry = new RecordingRegistry(new UnityContainerExtension());
-
-            AppRegistrations.RegisterTypes(registry);
-
-            Assert.That(registry.OneInstance, Has.No.Member(typeof(SystemClockSettingsViewModel)));
         }
 
         /// <summary>
@@ -149,6 +130,24 @@ namespace DORRIFEN.Tests.App
             // A full-screen child takes its view model in its constructor or wires it up; else its screen binds to nothing.
             var withoutViewModel = fullscreenChildren.Where(child => !autoWired.Contains(child) && !child.GetConstructors().Any(c => c.GetParameters().Any(p => p.ParameterType.Name.EndsWith("ViewModel")))).Select(child => child.Name).ToList();
             Assert.IsEmpty(withoutViewModel, string.Join(", ", withoutViewModel));
+        }
+
+        /// <summary>
+        /// What the program shares between two resolves is one instance: the device list view model
+        /// that its screen fills and its layout takes, and each feature translator. The clock view
+        /// model is none: the main window stops its own one's timer, the clock dialog gets its own.
+        /// (The visibility translators' WPF values and the clock's kernel32 calls do not load here,
+        /// so the registrations are read.)
+        /// </summary>
+        [Test]
+        public void WhatTheProgramSharesIsOneInstanceAndTheClockDialogGetsItsOwn()
+        {
+            var registry = new RecordingRegistry(new UnityContainerExtension());
+
+            AppRegistrations.RegisterTypes(registry);
+
+            Assert.That(registry.Singletons, Is.SupersetOf(new[] { typeof(DeviceListViewModel), typeof(FeatureEnabledTranslator), typeof(FeatureVisibilityTranslator), typeof(FeatureVisibilityTranslatorCollapsed) }));
+            Assert.That(registry.Singletons, Has.No.Member(typeof(SystemClockSettingsViewModel)));
         }
 
         /// <summary>
@@ -206,13 +205,7 @@ namespace DORRIFEN.Tests.App
             /// </summary>
             public IEnumerable<Type> AutoWiredViews()
             {
-                var folder = new DirectoryInfo(AppContext.BaseDirectory);
-                while (!File.Exists(Path.Combine(folder.FullName, "DORRIFEN.sln")))
-                {
-                    folder = folder.Parent;
-                }
-
-                return Directory.GetFiles(Path.Combine(folder.FullName, "002_DORRIFEN", "src"), "*.xaml", SearchOption.AllDirectories)
+                return Directory.GetFiles(Sources, "*.xaml", SearchOption.AllDirectories)
                     .Select(File.ReadAllText)
                     .Where(xaml => xaml.Contains("ViewModelLocator.AutoWireViewModel=\"True\""))
                     .Select(xaml => _program.GetType(Regex.Match(xaml, "x:Class=\"([^\"]+)\"").Groups[1].Value))
@@ -220,14 +213,29 @@ namespace DORRIFEN.Tests.App
             }
 
             /// <summary>
-            /// The view model an auto-wired view gets: by the locator's convention, else the one App
-            /// registers for it (named like the view, with Model added).
+            /// The view model an auto-wired view gets from the locator: the one App registers for it,
+            /// else the one of the convention (".Views." as ".ViewModels.", with Model added).
             /// </summary>
             public Type ViewModelOf(Type view)
             {
-                return _program.GetType(view.FullName.Replace(".Views.", ".ViewModels.") + "Model")
-                    ?? _program.GetTypes().SingleOrDefault(type => type.Name == view.Name + "Model")
+                var registered = Regex.Match(File.ReadAllText(Path.Combine(Sources, "DORRIFEN", "App.xaml.cs")),
+                    @"ViewModelLocationProvider\.Register\(typeof\(" + view.Name + @"\), typeof\((\w+)\)\)").Groups[1].Value;
+                return (registered != "" ? _program.GetTypes().Single(type => type.Name == registered) : _program.GetType(view.FullName.Replace(".Views.", ".ViewModels.") + "Model"))
                     ?? throw new AssertionException(view.Name + " gets no view model");
+            }
+
+            private static string Sources
+            {
+                get
+                {
+                    var folder = new DirectoryInfo(AppContext.BaseDirectory);
+                    while (!File.Exists(Path.Combine(folder.FullName, "DORRIFEN.sln")))
+                    {
+                        folder = folder.Parent;
+                    }
+
+                    return Path.Combine(folder.FullName, "002_DORRIFEN", "src");
+                }
             }
 
             /// <summary>
