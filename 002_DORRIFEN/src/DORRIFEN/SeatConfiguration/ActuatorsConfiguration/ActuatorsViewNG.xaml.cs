@@ -74,11 +74,20 @@ namespace DORRIFEN.SeatConfiguration.ActuatorsConfiguration
             OnSelectedOne(e);
         }
 
-        private void AddRow_OnClick(object sender, RoutedEventArgs e) => ActuatorObjectView_OnAddNew(sender, (Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.ActuatorData)((FrameworkElement)sender).DataContext);
+        private void AddRow_OnClick(object sender, RoutedEventArgs e)
+        {
+            ActuatorObjectView_OnAddNew(sender, (Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.ActuatorData)((FrameworkElement)sender).DataContext);
+        }
 
-        private void RemoveRow_OnClick(object sender, RoutedEventArgs e) => ActuatorObjectView_OnRemoveOne(sender, (Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.ActuatorData)((FrameworkElement)sender).DataContext);
+        private void RemoveRow_OnClick(object sender, RoutedEventArgs e)
+        {
+            ActuatorObjectView_OnRemoveOne(sender, (Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.ActuatorData)((FrameworkElement)sender).DataContext);
+        }
 
-        private void ValueTable_OnSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e) => ActuatorObjectView_OnSelectedOne(sender, ValueTable.SelectedItem as Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.ActuatorData);
+        private void ValueTable_OnSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            ActuatorObjectView_OnSelectedOne(sender, ValueTable.SelectedItem as Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model.ActuatorData);
+        }
 
         /// <summary>
         /// Raises with null so the handler creates the new actuator itself.

@@ -50,9 +50,15 @@ namespace DORRIFEN.SeatConfiguration.MappingConfiguration
             CheckPlusButtonVisibility();
         }
 
-        private void AddRow_OnClick(object sender, RoutedEventArgs e) => MappingView_OnAddNew(sender, (HardwareAssignmentData)((FrameworkElement)sender).DataContext);
+        private void AddRow_OnClick(object sender, RoutedEventArgs e)
+        {
+            MappingView_OnAddNew(sender, (HardwareAssignmentData)((FrameworkElement)sender).DataContext);
+        }
 
-        private void RemoveRow_OnClick(object sender, RoutedEventArgs e) => MappingView_OnRemoveOne(sender, (HardwareAssignmentData)((FrameworkElement)sender).DataContext);
+        private void RemoveRow_OnClick(object sender, RoutedEventArgs e)
+        {
+            MappingView_OnRemoveOne(sender, (HardwareAssignmentData)((FrameworkElement)sender).DataContext);
+        }
 
         /// <summary>
         /// Null payload signals an add from the empty state rather than from an existing row.

@@ -88,11 +88,20 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
             RemoveCondition?.Invoke(this, e);
         }
 
-        private void RemoveRestriction_OnClick(object sender, RoutedEventArgs e) => RestrictionObjectView_OnRemoveRestriction(sender, (RestrictionData)((FrameworkElement)sender).DataContext);
+        private void RemoveRestriction_OnClick(object sender, RoutedEventArgs e)
+        {
+            RestrictionObjectView_OnRemoveRestriction(sender, (RestrictionData)((FrameworkElement)sender).DataContext);
+        }
 
-        private void AddCondition_OnClick(object sender, RoutedEventArgs e) => RestrictionObjectView_OnAddNewCondition(sender, (RestrictionData)((FrameworkElement)sender).DataContext);
+        private void AddCondition_OnClick(object sender, RoutedEventArgs e)
+        {
+            RestrictionObjectView_OnAddNewCondition(sender, (RestrictionData)((FrameworkElement)sender).DataContext);
+        }
 
-        private void RemoveCondition_OnClick(object sender, RoutedEventArgs e) => RestrictionObjectView_OnRemoveCondition(sender, (ConditionsData)((FrameworkElement)sender).DataContext);
+        private void RemoveCondition_OnClick(object sender, RoutedEventArgs e)
+        {
+            RestrictionObjectView_OnRemoveCondition(sender, (ConditionsData)((FrameworkElement)sender).DataContext);
+        }
 
         /// <summary>
         /// Hidden keeps the button's layout slot, so the list row does not shift when it
