@@ -45,7 +45,9 @@ namespace DORRIFEN.Tests.Seat
             tilt.InitializeDataModel(meta, null);
             tilt.SetDefaults();
             config.actuators.Add(tilt);
-            new ActuatorData(tilt, config).ActuatorId.ActualValue = 1;
+            var tiltRow = new ActuatorData(tilt, config);
+            tiltRow.ActuatorId.ActualValue = 1;
+            tiltRow.CutoutCurrent.ActualValue = 12;
             config.UpdateBasicFunctions();
             new BasicFunctionsData { BasicFunctionModel = config.basicSeatFunctions.Single(f => f.referencedActuatorId == 1) }.MaxSpeed.ActualValue = 80;
 
@@ -67,6 +69,7 @@ namespace DORRIFEN.Tests.Seat
             Assert.IsFalse(sent.Compare(preset.Config));
             Assert.AreEqual(7u, sent.PresetIdReference);
             CollectionAssert.AreEqual(new uint[] { 2, 1 }, sent.actuators.Select(a => a.logicalActuatorId).ToArray());
+            Assert.AreEqual(12u, sent.actuators[1].cutoutCurrent);
             var tiltFunction = sent.basicSeatFunctions.Single(f => f.referencedActuatorId == 1);
             Assert.AreEqual((uint)FunctionIds.SeatTilt, tiltFunction.common.functionId);
             Assert.AreEqual(80u, tiltFunction.maxSpeed);

@@ -24,12 +24,18 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
 
         /// <summary>
         /// Raised both by the user and by the Loaded handler setting SelectedIndex, so existing
-        /// data must survive a repeated pass.
+        /// data must survive a repeated pass. The editor below shows the restriction the choice
+        /// left in place.
         /// </summary>
         private void RestrictionType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ComboBox selector = sender as ComboBox;
             UpdateSelectedRestrictionType(selector);
+            RestrictionData data = DataContext as RestrictionData;
+            if (data != null)
+            {
+                RestrictionDetails.Content = (object)data.FunctionRestriction ?? (object)data.DriveRestriction ?? data.ActuatorRestriction;
+            }
         }
 
         /// <summary>
