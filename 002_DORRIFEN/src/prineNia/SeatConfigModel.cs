@@ -345,7 +345,6 @@ namespace prineNia
                 common = new SeatFunctionCommon();
             }
             common.InitializeDataModel(metaStore, textContainer);
-            basicSeatFunctionReferences.ForEach(reference => reference.InitializeDataModel(metaStore, textContainer));
         }
 
         /// <summary>
@@ -359,11 +358,11 @@ namespace prineNia
 
     public partial class BasicSeatFunctionReference
     {
-        public EnumParameterType FunctionIdType { get; private set; }
-
+        /// <summary>
+        /// A reference holds no value of a meta type: nothing to set up.
+        /// </summary>
         internal void InitializeDataModel(X1MetaStore metaStore, SystemLanguageStorage textContainer)
         {
-            FunctionIdType = SeatMetaTypes.Enum(SeatMetaTypeGuids.FunctionId, metaStore, textContainer);
         }
 
         /// <summary>

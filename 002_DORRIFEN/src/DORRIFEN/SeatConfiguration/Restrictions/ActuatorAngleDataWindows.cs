@@ -13,14 +13,11 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
             : base(model.AngleType, model.lowerAngle, model.upperAngle)
         {
             Model = model;
-            AvailableActuatorsIds = availableActuatorsIds;
             ActuatorId = new X1SeatTypeEnum { Paramtype = model.ActuatorIdType, ActualValue = model.actuatorId };
             ActuatorId.PropertyChanged += (sender, e) => Model.actuatorId = ActuatorId.ActualValue;
         }
 
         public ActuatorAngle Model { get; }
-
-        public List<uint> AvailableActuatorsIds { get; }
 
         public X1SeatTypeEnum ActuatorId { get; }
 

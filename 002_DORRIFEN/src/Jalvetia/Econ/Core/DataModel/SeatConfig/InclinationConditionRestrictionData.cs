@@ -16,7 +16,6 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration
         {
             RestrictionModel = restrictionModel;
             SeatConfiguration = seatConfiguration;
-            IsFallback = isFallback;
             if (restrictionModel.seatRestriction != null)
             {
                 FunctionRestriction = new SeatFunctionRestrictionData(restrictionModel.seatRestriction, seatConfiguration);
@@ -34,8 +33,6 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration
         public Restriction RestrictionModel { get; }
 
         public SeatConfig SeatConfiguration { get; }
-
-        public bool IsFallback { get; }
 
         public ConditionsData Condition { get; set; }
 

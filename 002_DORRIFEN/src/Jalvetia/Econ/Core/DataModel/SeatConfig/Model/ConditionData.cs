@@ -74,10 +74,7 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model
         public InclinationSensorDataWindows(InclinationSensorAngle model, bool isFallback)
             : base(model)
         {
-            IsFallback = isFallback;
         }
-
-        public bool IsFallback { get; }
     }
 
     /// <summary>
@@ -88,7 +85,6 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model
         public ActuatorPositionData(ActuatorPosition model, List<uint> availableActuatorsIds)
         {
             Model = model;
-            AvailableActuatorsIds = availableActuatorsIds;
             ActuatorId = new X1SeatTypeEnum { Paramtype = model.ActuatorIdType, ActualValue = model.actuatorId };
             ActuatorId.PropertyChanged += (sender, e) => Model.actuatorId = ActuatorId.ActualValue;
             Position = new X1SeatTypeEnum { Paramtype = model.PositionType, ActualValue = model.position };
@@ -96,8 +92,6 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model
         }
 
         public ActuatorPosition Model { get; }
-
-        public List<uint> AvailableActuatorsIds { get; }
 
         public X1SeatTypeEnum ActuatorId { get; }
 
