@@ -217,6 +217,16 @@ namespace DORRIFEN.Controls
                 InvokeParameterChanged();
         }
 
+        private void SwitchOffPressed(object sender, MouseButtonEventArgs e)
+        {
+            GetDataContext.IsOnButtonActive = false;
+        }
+
+        private void SwitchOnPressed(object sender, MouseButtonEventArgs e)
+        {
+            GetDataContext.IsOnButtonActive = true;
+        }
+
         private void DoClose(object sender, MouseButtonEventArgs e)
         {
             OnCloseParameterScreen?.Invoke(true);

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Jalvetia.Econ.Core.DataModel;
@@ -186,6 +187,10 @@ namespace DORRIFEN.Controls
       this.EnumValue.Items.Clear();
       foreach (string str in displayNames)
         this.EnumValue.Items.Add(str);
+      // Clearing the items drops the bound selection, so the current value is shown again; the
+      // selection change this makes is programmatic too.
+      this._init = true;
+      this.EnumValue.GetBindingExpression(Selector.SelectedIndexProperty)?.UpdateTarget();
       // The background only shows the Default or AsConnect look here, since ModifiedDiffAsConnect
       // has no branch in ModifyState.
       ValueModifiedState aValueModifiedState = parameter.WasModified ? ValueModifiedState.ModifiedDiffAsConnect : ValueModifiedState.Default;
@@ -250,7 +255,11 @@ namespace DORRIFEN.Controls
       // The write is posted to the dispatcher so it runs after the selection change has finished
       // and the bound ActualValue has been updated.
       if (!this._init && !this._undo)
+      {
+        // A user pick: the binding writes the picked value (SelectedIndex) into the parameter.
+        this.EnumValue.GetBindingExpression(Selector.SelectedIndexProperty)?.UpdateSource();
         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(this.SetNewItem));
+      }
       this._undo = false;
       this._init = false;
       if (this.GetDataContext == null)
