@@ -106,14 +106,19 @@ namespace DORRIFEN.Tests.Xpa
         }
 
         /// <summary>
-        /// A file without monitor meta, monitor tree and seat presets, opened after one that has a
-        /// monitor meta, is saved without those blocks and opens again.
+        /// A file without texts, help, monitor meta, monitor tree and seat presets, opened after one
+        /// that has texts, help and a monitor meta, is saved without those and opens again.
         /// </summary>
         [Test]
         public void BlocksAFileLacksStayMissingWhenItIsSaved()
         {
-            Open(WriteFile("with_monitor.xpa", () => FilePreloadContentProvider.GetMonitorData(MetaTestData.NewGenFile(Magic.MonitorMetaMagic,
-                Magic.MonitorProtoMetaMagic, 1, MetaTestData.Proto(MetaTestData.MonitorMeta())), out _)));
+            Open(WriteFile("with_monitor.xpa", () =>
+            {
+                FilePreloadContentProvider.GetMonitorData(MetaTestData.NewGenFile(Magic.MonitorMetaMagic,
+                    Magic.MonitorProtoMetaMagic, 1, MetaTestData.Proto(MetaTestData.MonitorMeta())), out _);
+                FilePreloadContentProvider.GetGuidTextData(TextFile("ENU", "Gain"), true);
+                FilePreloadContentProvider.GetHelptextData(TextFile("ENU", "Gain (help)"), true);
+            }));
             XpaContainerItem item = Open(MasterFile);
 
             Assert.IsTrue(XpaDataContainer.getInstance().Save(item, TempFile("plain_saved.xpa"), false));
@@ -123,12 +128,15 @@ namespace DORRIFEN.Tests.Xpa
             Assert.IsNull(handler.GetMonitorData);
             Assert.IsNull(handler.GetMonitorTree);
             Assert.IsNull(handler.SeatPresetStore);
+            Assert.IsNull(handler.GetDefaultTextData);
+            CollectionAssert.IsEmpty(handler.GetDefaultHelpData);
             Assert.AreEqual(25.5f, handler.GetParameterValueData.DataBlockFloatContainer[0].ActualValue);
         }
 
         /// <summary>
         /// A second language read from the chair's text and help files, as LoadLanguageFromSystem
-        /// takes it into the open item, is saved with the file and opens with texts and help apart.
+        /// takes it into the open item, is saved with the file and opens with texts and help apart,
+        /// also when the file has no default help.
         /// </summary>
         [Test]
         public void ASecondLanguageFromTheChairKeepsItsTextsAndHelpApart()
@@ -137,7 +145,8 @@ namespace DORRIFEN.Tests.Xpa
             XpaContainerItem item = Open(WriteFile("texts.xpa", () =>
             {
                 FilePreloadContentProvider.GetGuidTextData(TextFile("ENU", "Gain"), true);
-                FilePreloadContentProvider.GetHelptextData(TextFile("ENU", "Gain (help)"), true);
+                // No default help, which the program saves as an empty block.
+                FilePreloadContentProvider.DefaultHelpStream = new MemoryStream();
             }));
             using (var chair = new SimCanGobex())
             {
@@ -162,6 +171,7 @@ namespace DORRIFEN.Tests.Xpa
             Assert.AreEqual("Gain (text GER)", handler.GetAdditionalTextData[german][TextGuid]);
             Assert.AreEqual("Gain (help GER)", handler.GetAdditionalHelpData[german][TextGuid]);
             Assert.AreEqual("Gain", handler.GetDefaultTextData[TextGuid]);
+            CollectionAssert.IsEmpty(handler.GetDefaultHelpData);
         }
     }
 }

@@ -428,6 +428,10 @@ namespace Core.Logic.XPAHandler.Logic
             FilePreloadContentProvider.MetaDataStream = null;
             FilePreloadContentProvider.MetaMonitorDataStream = null;
             FilePreloadContentProvider.SeatPresetsStream = null;
+            FilePreloadContentProvider.DefaultTextStream = null;
+            FilePreloadContentProvider.TextStream = null;
+            FilePreloadContentProvider.DefaultHelpStream = null;
+            FilePreloadContentProvider.HelpStream = null;
             if ( aXpaProvider.HeaderDataBlock != null )
                 {
                 _XpaHeaderDataBlock = aXpaProvider.HeaderDataBlock;
@@ -676,7 +680,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private static TextDataBlock CreateDefaultHelpTextDataBlock()
             {
-            if (FilePreloadContentProvider.DefaultHelpStream == null || FilePreloadContentProvider.DefaultHelpStream.Length == 0)
+            if (FilePreloadContentProvider.DefaultHelpStream == null)
                 {
                 return null;
                 }
@@ -708,7 +712,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private static TextDataBlock CreateActiveHelpTextDataBlock()
             {
-            if (FilePreloadContentProvider.HelpStream == null || FilePreloadContentProvider.HelpStream.Length == 0)
+            if (FilePreloadContentProvider.HelpStream == null)
                 {
                 return null;
                 }
@@ -742,7 +746,7 @@ namespace Core.Logic.XPAHandler.Logic
         private static TextDataBlock CreateHelpTextDataBlock( ELanguage language)
             {
             MemoryStream ms;
-            if (!FilePreloadContentProvider.AdditionalHelpStreams.TryGetValue(language, out ms) || ms.Length == 0)
+            if (!FilePreloadContentProvider.AdditionalHelpStreams.TryGetValue(language, out ms))
                 {
                 return null;
                 }
@@ -818,7 +822,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         private ConcreteDataBlock CreateSeatPresetsStoreBlock()
             {
-            if (FilePreloadContentProvider.SeatPresetsStream == null || FilePreloadContentProvider.SeatPresetsStream.Length == 0)
+            if (FilePreloadContentProvider.SeatPresetsStream == null)
                 {
                 return null;
                 }
