@@ -78,8 +78,6 @@ namespace DORRIFEN.Tests.Infra
             Assert.AreEqual(105, settings.CanChannel);
             Assert.IsTrue(settings.EnableWebUpdateCheck);
             Assert.IsFalse(settings.DisclaimerConfirmed);
-            // The update screen and the remote connect take the web update address from the brand's process.
-            Assert.AreEqual(Jalvetia.Econ.Core.Comm.RemoteAccess.Server.ServerSettings.UpdateServerUrl, new StandardProcess().WebUpdateUri());
         }
 
         [Test]

@@ -13,6 +13,7 @@ using DORRIFEN.Utilities;
 using galvitix.econ.Core.Utilities;
 using Jalvetia.Econ.Branding.Logic.AccessLevel;
 using Jalvetia.Econ.Branding.Logic.Process;
+using Jalvetia.Econ.Core.Comm.RemoteAccess.Server;
 using Jalvetia.Econ.Core.Utilities;
 using NUnit.Framework;
 using Prism.Events;
@@ -56,7 +57,7 @@ namespace DORRIFEN.Tests.WebUpdate
         public void UpdateCheckAtTheSettingsAddressFindsNewerProgram()
         {
             File.WriteAllText(Path.Combine(_serverFolder, WebUpdateProvider.VersionListFile), "DorriFen 1.2.0\nFwPackage 2.3.4\n");
-            // The settings file names the stand-in; the update screen takes the address from the brand's process.
+            // A test version checks at the settings' address (WebUpdateViewModel.WebUpdateUri): the settings file names the stand-in.
             var savedPath = ApplicationStettingsProvider.SettingsFilePath;
             var events = new EventAggregator();
             var brand = new BrandManager(events, new AccessLevelModel(), new ProcessManager(), null);
@@ -71,11 +72,13 @@ namespace DORRIFEN.Tests.WebUpdate
                 ApplicationStettingsProvider.SettingsFilePath = savedPath;
             }
 
-            var available = _provider.GetActualVersion(brand.CurrentProcess.WebUpdateUri(), ProductTag.DorriFen);
+            var available = _provider.GetActualVersion(ApplicationStettingsProvider.ApplicationSettings.WebUpdateUri, ProductTag.DorriFen);
 
             Assert.AreEqual("1.2.0", available.ToString());
             Assert.AreEqual(1, VersionsInfoContext.CompareVersions(available, Running));
             Assert.IsNull(_provider.GetActualVersion(_server.Url, ProductTag.SeatPresets));
+            // A release checks at the brand's address, the update server's, whatever the settings name (not called here).
+            Assert.AreEqual(ServerSettings.UpdateServerUrl, brand.CurrentProcess.WebUpdateUri());
         }
 
         [Test]

@@ -70,8 +70,6 @@ namespace DORRIFEN.Models.Settings
             _configType = CanDriverApi.CsVCI2_1;
             EnableWebUpdateCheck = true;
             EnableTargetUpdateCheck = true;
-            // The web update server, until the settings file names another.
-            _webUpdateUri = Jalvetia.Econ.Core.Comm.RemoteAccess.Server.ServerSettings.UpdateServerUrl;
             XpaLanguages = new ObservableCollection<ELanguage>();
             // Starts as empty rather than null, so bindings and Copy get a string.
             RemoteChannel = string.Empty;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DORRIFEN.Logic;
+using Jalvetia.Econ.Core.Comm.RemoteAccess.Server;
 using Jalvetia.Econ.Core.DataModel;
 using jalvetia_ex1_branding_PB;
 
@@ -30,8 +30,8 @@ namespace Jalvetia.Econ.Branding.Logic.Process
 
         public string WebUpdateUri()
         {
-            // No brand-specific update address; the settings' address applies.
-            return ApplicationStettingsProvider.ApplicationSettings?.WebUpdateUri;
+            // No brand-specific update address; the update server's address applies.
+            return ServerSettings.UpdateServerUrl;
         }
 
         public bool IsSeatPresetUpdateEnabled()
