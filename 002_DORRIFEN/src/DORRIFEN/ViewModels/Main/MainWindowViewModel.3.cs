@@ -521,7 +521,9 @@ namespace DORRIFEN.ViewModels.Main
         {
             // The editor model is cleaned up before it is written: the one the ESM/MIO screen of the
             // active file edited, or, when that screen was not opened, a new one read from the file.
-            EsmMioViewModel esmMioViewModel = _componentContainerList.Find(container => container.Control is EsmMioConfigurator && container.Identifier == XpaDataContainerBase.ActiveContainerName)?.Control.DataContext as EsmMioViewModel;
+            EsmMioViewModel esmMioViewModel =
+                _componentContainerList.Find(container => container.Control is EsmMioConfigurator && container.Identifier == XpaDataContainerBase.ActiveContainerName)
+                    ?.Control.DataContext as EsmMioViewModel;
             MappedIoConfig config = (esmMioViewModel ?? App.ResolveInstance<EsmMioViewModel>()).CleanUpModel();
             return SendMIOConfigToTargetAsync(config, false);
         }
