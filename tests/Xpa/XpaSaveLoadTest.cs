@@ -5,7 +5,6 @@ using Core.Logic.XPAHandler;
 using Core.Logic.XPAHandler.Data;
 using Core.Logic.XPAHandler.Logic;
 using DORRIFEN.Logic;
-using DORRIFEN.Tests.Comm;
 using jalvetia.x1metav00;
 using Jalvetia.Drarodex.Output;
 using Jalvetia.Econ.Core.DataModel;
@@ -134,12 +133,12 @@ namespace DORRIFEN.Tests.Xpa
         }
 
         /// <summary>
-        /// A second language read from the chair's text and help files, as LoadLanguageFromSystem
-        /// takes it into the open item, is saved with the file and opens with texts and help apart,
-        /// also when the file has no default help.
+        /// A second language taken into the open item is saved with the file and opens with texts
+        /// and help apart, also when the file has no default help. (LoadLanguageFromSystem, which
+        /// reads it from the chair, needs the registry and WPF: only the save and load are checked.)
         /// </summary>
         [Test]
-        public void ASecondLanguageFromTheChairKeepsItsTextsAndHelpApart()
+        public void ASecondLanguageKeepsItsTextsAndHelpApart()
         {
             const ELanguage german = ELanguage.EE_LANGUAGE_DEUTSCH;
             XpaContainerItem item = Open(WriteFile("texts.xpa", () =>
@@ -148,21 +147,11 @@ namespace DORRIFEN.Tests.Xpa
                 // No default help, which the program saves as an empty block.
                 FilePreloadContentProvider.DefaultHelpStream = new MemoryStream();
             }));
-            using (var chair = new SimCanGobex())
-            {
-                chair.Node.Files.AddFile("/TEXT/TXT_GER.XTX", TextFile("GER", "Gain (text GER)"));
-                chair.Node.Files.AddFile("/TEXT/HLP_GER.XHL", TextFile("GER", "Gain (help GER)"));
-                byte[] txtRawData = GobexHandler.GetInstance().ReadFileAsync("/TEXT/TXT_GER.XTX", null, true).Result;
-                byte[] hlpRawData = GobexHandler.GetInstance().ReadFileAsync("/TEXT/HLP_GER.XHL", null, true).Result;
-
-                // LoadLanguageFromSystem for a language other than the program's: the item shares
-                // the provider's language collections, then the readers fill them.
-                item.FilePreloadContentContainer.AdditionalLanguages = FilePreloadContentProvider.AdditionalLanguages;
-                item.FilePreloadContentContainer.AdditionalTextStreams = FilePreloadContentProvider.AdditionalTextStreams;
-                item.FilePreloadContentContainer.AdditionalHelpStreams = FilePreloadContentProvider.AdditionalHelpStreams;
-                item.AdditionalText[german] = FilePreloadContentProvider.GetGuidTextData(txtRawData, german);
-                item.AdditionalHelp[german] = FilePreloadContentProvider.GetHelptextData(hlpRawData, german);
-            }
+            item.FilePreloadContentContainer.AdditionalLanguages = FilePreloadContentProvider.AdditionalLanguages;
+            item.FilePreloadContentContainer.AdditionalTextStreams = FilePreloadContentProvider.AdditionalTextStreams;
+            item.FilePreloadContentContainer.AdditionalHelpStreams = FilePreloadContentProvider.AdditionalHelpStreams;
+            item.AdditionalText[german] = FilePreloadContentProvider.GetGuidTextData(TextFile("GER", "Gain (text GER)"), german);
+            item.AdditionalHelp[german] = FilePreloadContentProvider.GetHelptextData(TextFile("GER", "Gain (help GER)"), german);
 
             Assert.IsTrue(XpaDataContainer.getInstance().Save(item, TempFile("languages.xpa"), false));
             var handler = new ParameterHandler("test");
