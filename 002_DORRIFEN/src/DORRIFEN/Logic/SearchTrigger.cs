@@ -1,7 +1,8 @@
 namespace DORRIFEN.Logic
 {
     /// <summary>
-    /// The text the user searches the menu and monitor trees for; cleared when the shown data changes.
+    /// Told when the shown data changes (Reset); the search text itself is the search panel's, which
+    /// keeps no search to clear here.
     /// </summary>
     public static class SearchTrigger
     {

@@ -19,7 +19,8 @@ namespace Jalvetia.Econ.Core.Comm.Monitors
         private readonly bool _bulkEnabled;
 
         /// <summary>
-        /// Switches one monitor of one device on or off.
+        /// The request to switch a monitor on or off; the Gobex link reads each monitor by its guid
+        /// when asked, so the request carries nothing (MonitorCommunication.WriteGobex).
         /// </summary>
         public class MonitorGobex
         {
