@@ -28,6 +28,7 @@ namespace DORRIFEN.Tests.Seat
             store.par_types_i32.Add(IntegerType(SeatMetaTypeGuids.MaxSpeed, 0, 100));
             store.par_types_i32.Add(IntegerType(SeatMetaTypeGuids.DriveLimit, 0, 50));
             store.par_types_i32.Add(IntegerType(SeatMetaTypeGuids.Angle, -30, 30));
+            store.par_types_f32.Add(new X1MetaParamTypeF32 { pt_common = new X1MetaParamTypeCommon { type_guid = (uint)SeatMetaTypeGuids.CutoutCurrentF32 }, abs_maximum = 20, f32_kind = X1DM_F32_KIND.X1F32K_ONE_DEC });
             return store;
         }
 
@@ -36,7 +37,7 @@ namespace DORRIFEN.Tests.Seat
         {
             var meta = MetaStore();
             var preset = new SeatPreset { Id = 7, Config = new SeatConfig() };
-            preset.Config.actuators.Add(new Actuator { logicalActuatorId = 2 });
+            preset.Config.actuators.Add(new Actuator { logicalActuatorId = 2, cutoutCurrentF32 = 1.5f });
 
             var config = preset.Config.CloneToNew();
             config.PresetIdReference = preset.Id;
@@ -48,17 +49,23 @@ namespace DORRIFEN.Tests.Seat
             var tiltRow = new ActuatorData(tilt, config);
             tiltRow.ActuatorId.ActualValue = 1;
             tiltRow.CutoutCurrent.ActualValue = 12;
+            new ActuatorData(config.actuators[0], config).CutoutCurrentF32.ActualValue = 4.5f;
             config.UpdateBasicFunctions();
             new BasicFunctionsData { BasicFunctionModel = config.basicSeatFunctions.Single(f => f.referencedActuatorId == 1) }.MaxSpeed.ActualValue = 80;
 
             var restriction = new Restriction { RestrictionId = 3, driveRestriction = new DriveRestriction() };
             var condition = new Condition { Name = "Condition 1", tiltTreshold = new InclinationSensorAngle() };
+            var switchCondition = new Condition { Name = "Condition 2", endSwitch = new Switch() };
             restriction.conditions.Add(condition);
+            restriction.conditions.Add(switchCondition);
             restriction.InitializeDataModel(meta, null, false);
             restriction.driveRestriction.SetDefaults();
             condition.tiltTreshold.SetDefaults();
             new DriveRestrictionData(restriction.driveRestriction, config).DriveLimit.ActualValue = 20;
             new InclinationSensorData(condition.tiltTreshold).LowerAngle.ActualValue = 10;
+            var switchRow = new SwitchData { SwitchModel = switchCondition.endSwitch };
+            switchRow.EndSwitchId.ActualValue = 3;
+            switchRow.State.ActualValue = 1;
             config.restrictions.Add(restriction);
 
             MemoryStream stream;
@@ -70,14 +77,17 @@ namespace DORRIFEN.Tests.Seat
             Assert.AreEqual(7u, sent.PresetIdReference);
             CollectionAssert.AreEqual(new uint[] { 2, 1 }, sent.actuators.Select(a => a.logicalActuatorId).ToArray());
             Assert.AreEqual(12u, sent.actuators[1].cutoutCurrent);
+            Assert.AreEqual(4.5f, sent.actuators[0].cutoutCurrentF32);
             var tiltFunction = sent.basicSeatFunctions.Single(f => f.referencedActuatorId == 1);
             Assert.AreEqual((uint)FunctionIds.SeatTilt, tiltFunction.common.functionId);
             Assert.AreEqual(80u, tiltFunction.maxSpeed);
             Assert.AreEqual((uint)FunctionIds.SeatRecline, sent.basicSeatFunctions.Single(f => f.referencedActuatorId == 2).common.functionId);
             Assert.AreEqual(20u, sent.restrictions.Single().driveRestriction.driveLimit);
-            Assert.AreEqual("Condition 1", sent.restrictions[0].conditions.Single().Name);
+            Assert.AreEqual("Condition 1", sent.restrictions[0].conditions[0].Name);
             Assert.AreEqual(10, sent.restrictions[0].conditions[0].tiltTreshold.lowerAngle);
             Assert.AreEqual(30, sent.restrictions[0].conditions[0].tiltTreshold.upperAngle);
+            Assert.AreEqual(3u, sent.restrictions[0].conditions[1].endSwitch.assignedlogicalEndSwitchId);
+            Assert.AreEqual(1u, sent.restrictions[0].conditions[1].endSwitch.switchState);
         }
 
         [Test]

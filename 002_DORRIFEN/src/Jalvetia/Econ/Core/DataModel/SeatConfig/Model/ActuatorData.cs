@@ -17,6 +17,8 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model
             ActuatorId.PropertyChanged += ActuatorIdOnPropertyChanged;
             CutoutCurrent = new X1SeatTypeInt32 { Paramtype = actuatorModel.CutoutCurrentType, ActualValue = (int)actuatorModel.cutoutCurrent };
             CutoutCurrent.PropertyChanged += CutoutCurrentOnPropertyChanged;
+            CutoutCurrentF32 = new X1SeatTypeF32 { Paramtype = actuatorModel.CutoutCurrentTypeF32, ActualValue = actuatorModel.cutoutCurrentF32 };
+            CutoutCurrentF32.PropertyChanged += CutoutCurrentF32OnPropertyChanged;
         }
 
         public Actuator ActuatorModel { get; }
@@ -26,6 +28,11 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model
         public X1SeatTypeEnum ActuatorId { get; }
 
         public X1SeatTypeInt32 CutoutCurrent { get; }
+
+        /// <summary>
+        /// The cut-out current as a float, for actuators whose float kind is not Absolute.
+        /// </summary>
+        public X1SeatTypeF32 CutoutCurrentF32 { get; }
 
         /// <summary>
         /// Whether the brand lets the cut-out current and the rescue drive direction of the row be
@@ -45,6 +52,11 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model
         {
             ActuatorModel.cutoutCurrent = (uint)CutoutCurrent.ActualValue;
             ActuatorModel.cutoutCurrentSpecified = true;
+        }
+
+        private void CutoutCurrentF32OnPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            ActuatorModel.cutoutCurrentF32 = CutoutCurrentF32.ActualValue;
         }
     }
 }

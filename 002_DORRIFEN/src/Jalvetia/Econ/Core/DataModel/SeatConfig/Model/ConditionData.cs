@@ -101,13 +101,34 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration.Model
     }
 
     /// <summary>
-    /// An end switch condition; the end switches offered are the bound ones of the seat.
+    /// An end switch condition: which end switch in which state; the bound end switches of the
+    /// seat are kept beside it.
     /// </summary>
     public class SwitchData : INotifyPropertyChanged
     {
+        private Switch _switchModel;
+
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public Switch SwitchModel { get; set; }
+        /// <summary>
+        /// Setting the model builds the end switch and state settings, whose changes write it.
+        /// </summary>
+        public Switch SwitchModel
+        {
+            get => _switchModel;
+            set
+            {
+                _switchModel = value;
+                EndSwitchId = new X1SeatTypeEnum { Paramtype = value.EndSwitchIdType, ActualValue = value.assignedlogicalEndSwitchId };
+                EndSwitchId.PropertyChanged += (sender, e) => SwitchModel.assignedlogicalEndSwitchId = EndSwitchId.ActualValue;
+                State = new X1SeatTypeEnum { Paramtype = value.SwitchStateType, ActualValue = value.switchState };
+                State.PropertyChanged += (sender, e) => SwitchModel.switchState = State.ActualValue;
+            }
+        }
+
+        public X1SeatTypeEnum EndSwitchId { get; private set; }
+
+        public X1SeatTypeEnum State { get; private set; }
 
         public List<EndswitchBinding> Endswitches { get; set; }
 
