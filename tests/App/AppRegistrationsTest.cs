@@ -219,7 +219,7 @@ namespace DORRIFEN.Tests.App
             public Type ViewModelOf(Type view)
             {
                 var registered = Regex.Match(File.ReadAllText(Path.Combine(Sources, "DORRIFEN", "App.xaml.cs")),
-                    @"ViewModelLocationProvider\.Register\(typeof\(" + view.Name + @"\), typeof\((\w+)\)\)").Groups[1].Value;
+                    @"^\s*ViewModelLocationProvider\.Register\(typeof\(" + view.Name + @"\), typeof\((\w+)\)\)", RegexOptions.Multiline).Groups[1].Value;
                 return (registered != "" ? _program.GetTypes().Single(type => type.Name == registered) : _program.GetType(view.FullName.Replace(".Views.", ".ViewModels.") + "Model"))
                     ?? throw new AssertionException(view.Name + " gets no view model");
             }

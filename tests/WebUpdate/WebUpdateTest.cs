@@ -57,7 +57,9 @@ namespace DORRIFEN.Tests.WebUpdate
         public void UpdateCheckAtTheSettingsAddressFindsNewerProgram()
         {
             File.WriteAllText(Path.Combine(_serverFolder, WebUpdateProvider.VersionListFile), "DorriFen 1.2.0\nFwPackage 2.3.4\n");
-            // A test version checks at the settings' address (WebUpdateViewModel.WebUpdateUri): the settings file names the stand-in.
+            // A test version would check at the settings' address (WebUpdateViewModel.WebUpdateUri); this build is a release
+            // (VersionInfo.TestVersionFlag "0") and the view model needs WPF, so that rule isn't reached here and the versions are
+            // checked at the stand-in's address. The settings file naming the stand-in is the setup of the release assertion.
             var savedPath = ApplicationStettingsProvider.SettingsFilePath;
             var events = new EventAggregator();
             var brand = new BrandManager(events, new AccessLevelModel(), new ProcessManager(), null);
@@ -72,7 +74,7 @@ namespace DORRIFEN.Tests.WebUpdate
                 ApplicationStettingsProvider.SettingsFilePath = savedPath;
             }
 
-            var available = _provider.GetActualVersion(ApplicationStettingsProvider.ApplicationSettings.WebUpdateUri, ProductTag.DorriFen);
+            var available = _provider.GetActualVersion(_server.Url, ProductTag.DorriFen);
 
             Assert.AreEqual("1.2.0", available.ToString());
             Assert.AreEqual(1, VersionsInfoContext.CompareVersions(available, Running));

@@ -1125,7 +1125,8 @@ namespace DORRIFEN.Controls
          _parameterTableControl.DetailPanel.Children.Clear();
          _parameterTableControl.DetailPanel.Children.Add(tmp as UIElement);
          // The detail panel's Default and Undo buttons run the editor's own command handlers.
-         _parameterTableControl.DetailDefault.CommandTarget = _parameterTableControl.DetailUndo.CommandTarget = tmp as IInputElement;
+         _parameterTableControl.DetailDefault.CommandTarget = tmp as IInputElement;
+         _parameterTableControl.DetailUndo.CommandTarget = tmp as IInputElement;
          ShowHelpText(_parameterControlList?[tmp].HelpText);
 
          // invokeSetValue is true when a cell was edited directly. The new value is written right

@@ -414,7 +414,7 @@ public partial class MainWindowViewModel : DisposableBaseViewModel
     }
 
     /// <summary>
-    /// Loads the languages chosen in the XpaLanguageSettingsDialog (File ▸ XPA languages)
+    /// Loads languages set by "Select Languages" Setting button
     /// </summary>
     /// <returns></returns>
     private async Task XpaLanguagesChanged()

@@ -417,7 +417,7 @@ namespace Core.Logic.XPAHandler.Logic
 
         /// <summary>
         /// Only blocks present in the package replace the stored values; any part that is missing
-        /// keeps the value from before.
+        /// keeps the value from before, except the shared block streams, which are cleared first.
         /// </summary>
         private bool LoadXpa( XpaProvider aXpaProvider )
             {
