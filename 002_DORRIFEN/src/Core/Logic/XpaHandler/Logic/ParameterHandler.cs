@@ -454,6 +454,7 @@ namespace Core.Logic.XPAHandler.Logic
                 _defaultTextData = FilePreloadContentProvider.GetGuidTextData(buffer, true);
                 
                 _additionalTextData = new Dictionary<ELanguage, Dictionary<uint, string>>();
+                _activeTextData = null;
                 for (int i = 1; i < aXpaProvider.GuidTextList.Count; i++)
                     {
                     buffer = aXpaProvider.GuidTextList[i].Data;
@@ -487,6 +488,7 @@ namespace Core.Logic.XPAHandler.Logic
                 byte[] buffer = aXpaProvider.HelpTextList[ 0 ].Data;
                 _defaultHelpData = FilePreloadContentProvider.GetHelptextData( buffer, true );
                 _additionalHelpData = new Dictionary<ELanguage, Dictionary<uint, string>>();
+                _activeHelpData = null;
                 for ( int i = 1; i < aXpaProvider.HelpTextList.Count; i++ )
                     {
 
