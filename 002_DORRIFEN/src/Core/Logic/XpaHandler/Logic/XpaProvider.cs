@@ -244,7 +244,14 @@ namespace Core.Logic.XPAHandler.Logic
 		{
 			try
 			{
-				ReadXpaFile(aXpaFileName);
+				if (!ReadXpaFile(aXpaFileName))
+				{
+					if (OnXpaErrorMessage != null)
+					{
+						OnXpaErrorMessage($"{"Could not read file"}: {aXpaFileName}");
+					}
+					return;
+				}
 			}
 			catch (System.Exception anX)
 			{
@@ -252,6 +259,7 @@ namespace Core.Logic.XPAHandler.Logic
 				{
 					OnXpaErrorMessage($"{"Could not read file"}: {aXpaFileName} cause: {anX.Message}");
 				}
+				return;
 			}
 			foreach (SpecificDataBlock aDataBlock in _specificDataBlock)
 			{
