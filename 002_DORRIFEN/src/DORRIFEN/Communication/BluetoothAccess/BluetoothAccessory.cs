@@ -334,7 +334,7 @@ namespace DORRIFEN.Communication.BluetoothAccess
         {
             StartReadByteArrayFromAccessory(baseParameter.Guid, progress, (sender, args) =>
             {
-                if (args.Result != null)
+                if (!args.Cancelled && args.Error == null && args.Result != null)
                 {
                     if (baseParameter is StringParameter stringParameter)
                     {
@@ -431,9 +431,8 @@ namespace DORRIFEN.Communication.BluetoothAccess
             var ret = false;
             FileIoCommand(filePath, EFiletransferCommand.FindDirectory, (sender, args) =>
             {
-                // Result is unboxed to bool, so a worker error that leaves Result unset throws
-                // inside this callback and the wait below never ends.
-                if (!args.Cancelled && (bool) args.Result)
+                // Result is unboxed to bool only when the worker finished without error.
+                if (!args.Cancelled && args.Error == null && (bool) args.Result)
                 {
                     ret = true;
                 }
@@ -494,8 +493,8 @@ namespace DORRIFEN.Communication.BluetoothAccess
         private void FileIoCommand(string path, EFiletransferCommand command, RunWorkerCompletedEventHandler completed)
         {
             _usersCompleted = completed;
-            // With no stream the callback never runs, so DoDirectoryExist and the other blocking
-            // file calls wait forever.
+            // With no stream the callback is run at once as cancelled, so DoDirectoryExist and the
+            // other blocking file calls return.
             if (BthStream != null)
             {
                 var gobexReaderFunc = new BackgroundBthFileIOWorker(BthStream, path, command);
@@ -504,6 +503,10 @@ namespace DORRIFEN.Communication.BluetoothAccess
                 gobexReaderFunc.RunWorkerCompleted += WorkerCompleted;
                 gobexReaderFunc.WorkerReportsProgress = false;
                 gobexReaderFunc.RunWorkerAsync();
+            }
+            else
+            {
+                completed?.Invoke(this, new RunWorkerCompletedEventArgs(false, null, true));
             }
         }
 
@@ -888,7 +891,13 @@ namespace DORRIFEN.Communication.BluetoothAccess
             {
                 try
                 {
-                    completed?.Invoke(this, new RunWorkerCompletedEventArgs(!args.Cancelled, null, args.Cancelled));
+                    if (args.Error != null)
+                    {
+                        EconLogger.Log.Error(args.Error);
+                    }
+                    // As the remote client reports it: a failure is a false result, never an error
+                    // or a cancel, so callers that read Result directly do not throw.
+                    completed?.Invoke(this, new RunWorkerCompletedEventArgs(!args.Cancelled && args.Error == null, null, false));
                     evnt.Set();
                 }
                 catch (Exception ex)
@@ -900,7 +909,7 @@ namespace DORRIFEN.Communication.BluetoothAccess
                 }
             });
             // Waits up to 50 seconds for the bulk write, and the completed callback passes
-            // !Cancelled as the result.
+            // success (not cancelled and no error) as the result.
             if (!evnt.WaitOne(50000))
             {
                 EconLogger.Log.Debug("GetGobexValues worker timout");
