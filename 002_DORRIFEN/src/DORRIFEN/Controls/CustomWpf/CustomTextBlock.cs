@@ -61,9 +61,9 @@ namespace DORRIFEN.Controls.CustomWpf
                 // Deriving MouseWheel event args and updating default
                 // might be a better way to implement bidirectional scrolling. 
                 var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
-                // The copy must use the preview routed event so the parent sees it as tunnelling
-                // input.
-                eventArg.RoutedEvent = PreviewMouseWheelEvent;
+                // The copy must use the bubbling routed event, since the original bubbling pass
+                // is suppressed once the preview is handled.
+                eventArg.RoutedEvent = MouseWheelEvent;
 
                 // my custom change
                 uiParent?.RaiseEvent(eventArg);
