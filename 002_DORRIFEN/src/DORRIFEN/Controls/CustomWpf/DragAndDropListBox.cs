@@ -59,10 +59,13 @@ namespace DORRIFEN.Controls.CustomWpf
 
         private void Move(int sourceIndex, int targetIndex)
         {
-            // Only an ObservableCollection of strings is reordered; any other source leaves the
+            // Only an ObservableCollection of T is reordered; any other source leaves the
             // order unchanged.
-            ObservableCollection<string> list = this.ItemsSource as ObservableCollection<string>;
-            list?.Move(sourceIndex, targetIndex);
+            ObservableCollection<T> list = this.ItemsSource as ObservableCollection<T>;
+            if (list != null && sourceIndex >= 0 && targetIndex >= 0)
+            {
+                list.Move(sourceIndex, targetIndex);
+            }
             this.Items.Refresh();
         }
     }
