@@ -234,11 +234,12 @@ namespace DORRIFEN.Controls
       if (this.GetDataContext == null)
         return;
       EnumParameter parameter = this.GetDataContext.Parameter;
-      // Picking the connect value again records no pending write and marks the context as
+      // Picking the connect value again resets the pending write to it and marks the context as
       // unchanged from connect.
       if (parameter.ActualValue == parameter.ConnectValue)
       {
-        parameter.WasModified = true;
+        parameter.PendingWriteValue = parameter.ActualValue;
+        parameter.WasModified = false;
         this.GetDataContext.WasModified = false;
         this.GetDataContext.Modified = ValueModifiedState.AsConnect;
       }
