@@ -19,7 +19,7 @@ namespace DORRIFEN.Controls
 
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(object), typeof(ErrorHistoryListControl), new PropertyMetadata(null));
 
-        public static readonly DependencyProperty DetailViewVisibleProperty = DependencyProperty.Register("DetailViewVisible", typeof(bool), typeof(ErrorHistoryListControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty DetailViewVisibleProperty = DependencyProperty.Register("DetailViewVisible", typeof(bool), typeof(ErrorHistoryListControl), new PropertyMetadata(false));
 
         public ErrorHistoryListControl()
         {
