@@ -204,10 +204,18 @@ namespace DORRIFEN.Controls
         {
             base.OnPropertyChanged(e);
 
-            // Reacts only to a non-null DataContext. Clearing the DataContext, as Dispose does,
-            // skips initialisation.
+            // Initialises only for a non-null DataContext. Clearing the DataContext, as Dispose
+            // does, skips initialisation.
             if (e.Property.Name == "DataContext")
             {
+                var oldContext = e.OldValue as ParameterDataContext;
+                if (oldContext != null)
+                {
+                    if (oldContext.Parameter != null)
+                        oldContext.Parameter.PropertyChanged -= ParameterPropChanged;
+                    oldContext.PropertyChanged -= OnPropertyOfDataContextChanged;
+                }
+
                 if (DataContext != null)
                 {
                     var context = DataContext as ParameterDataContext;
@@ -217,8 +225,8 @@ namespace DORRIFEN.Controls
                         // parameter is assigned again.
                         context.Parameter.PropertyChanged -= ParameterPropChanged;
                         context.Parameter.PropertyChanged += ParameterPropChanged;
-                        // This handler is added without a matching removal, so each DataContext
-                        // assignment adds one more subscription on that context.
+                        // Removing before adding keeps a single subscription on that context.
+                        context.PropertyChanged -= OnPropertyOfDataContextChanged;
                         context.PropertyChanged += OnPropertyOfDataContextChanged;
                     }
 
@@ -293,9 +301,9 @@ namespace DORRIFEN.Controls
                 if (ParameterDataContext.HasActualValueChanged())
                 {
                     ParameterDataContext.UndoValue.ActualValue = ParameterDataContext.Parameter.ActualValue;
-                    // Uses reference-style inequality on object-typed values. This is unlike the
+                    // Uses value equality on object-typed values. This is unlike the
                     // tolerance comparison used for floats elsewhere.
-                    ParameterDataContext.WasModified = ParameterDataContext.Parameter.ActualValue != ParameterDataContext.Parameter.ConnectValue;
+                    ParameterDataContext.WasModified = !Equals(ParameterDataContext.Parameter.ActualValue, ParameterDataContext.Parameter.ConnectValue);
                     InvokeParameterChanged();                    
                 }
             }
@@ -345,7 +353,7 @@ namespace DORRIFEN.Controls
             {
                 // Snapshot moves to the new value so the same change is not reported twice.
                 ParameterDataContext.UndoValue.ActualValue = ParameterDataContext.Parameter.ActualValue;
-                ParameterDataContext.WasModified = ParameterDataContext.Parameter.ActualValue != ParameterDataContext.Parameter.ConnectValue;
+                ParameterDataContext.WasModified = !Equals(ParameterDataContext.Parameter.ActualValue, ParameterDataContext.Parameter.ConnectValue);
                 InvokeParameterChanged();
             }
         }
@@ -423,7 +431,7 @@ namespace DORRIFEN.Controls
                         }
                         else
                         {
-                            ParameterDataContext.WasModified = ParameterDataContext.Parameter.ActualValue != ParameterDataContext.Parameter.ConnectValue;
+                            ParameterDataContext.WasModified = !Equals(ParameterDataContext.Parameter.ActualValue, ParameterDataContext.Parameter.ConnectValue);
                         }
                         ParameterDataContext.Modified = ParameterDataContext.WasModified ? ValueModifiedState.ModifiedAndWritten : ValueModifiedState.Modified;
                         InitializeParameterSlider(ValueSlider, ParameterDefinition);
@@ -451,6 +459,7 @@ namespace DORRIFEN.Controls
         {
             if (disposing)
             {
+                debounceTimer.Stop();
                 var param = DataContext as ParameterDataContext;
                 if ((param != null) && (param.Parameter != null))
                     param.Parameter.PropertyChanged -= ParameterPropChanged;
