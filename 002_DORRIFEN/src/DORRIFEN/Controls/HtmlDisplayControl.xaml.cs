@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.Web.WebView2.Core;
 
@@ -11,6 +12,8 @@ namespace DORRIFEN.Controls
         /// its whole lifetime.
         /// </summary>
         private CoreWebView2Environment _webView2Environment;
+
+        private Task<CoreWebView2Environment> _webView2EnvironmentTask;
 
         public static readonly DependencyProperty HtmlTextProperty = DependencyProperty.Register("HtmlText", typeof(string), typeof(HtmlDisplayControl), new PropertyMetadata(new PropertyChangedCallback(HtmlTextChanged)));
 
@@ -52,8 +55,12 @@ namespace DORRIFEN.Controls
                     // A WebView instance can only be associated with a single Microsoft.Web.WebView2.Core.CoreWebView2Environment instance
                     // for its lifetime. Associating more than one Microsoft.Web.WebView2.Core.CoreWebView2Environment instances to the
                     // same web view will result in an exception.
-                    _webView2Environment = await CoreWebView2Environment.CreateAsync(null /* use the installed WebView2 runtime (Evergreen WebView2) */,
-                                                                                     EconEnvironment.EconLocalAppDataPath);
+                    if (_webView2EnvironmentTask == null)
+                    {
+                        _webView2EnvironmentTask = CoreWebView2Environment.CreateAsync(null /* use the installed WebView2 runtime (Evergreen WebView2) */,
+                                                                                       EconEnvironment.EconLocalAppDataPath);
+                    }
+                    _webView2Environment = await _webView2EnvironmentTask;
                 }
 
                 if (WebView2 != null)
