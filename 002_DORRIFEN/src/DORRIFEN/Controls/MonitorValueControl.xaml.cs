@@ -73,9 +73,9 @@ namespace DORRIFEN.Controls
                 return;
             }
 
-            // Once EnumList is set, the value is treated as an index into it. This throws if
-            // EnumList was never set.
-            if (_EnumList.Length != 0)
+            // Once EnumList is set, the value is treated as an index into it. Without an
+            // EnumList the value is shown as is.
+            if (_EnumList != null && _EnumList.Length != 0)
             {
                 int index = GetIndex(value);
                 // An out-of-range index leaves the previous text on screen instead of showing the
