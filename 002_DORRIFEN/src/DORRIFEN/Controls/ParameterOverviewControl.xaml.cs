@@ -273,7 +273,12 @@ namespace DORRIFEN.Controls
             }
             else
             {
-               tmp.Children.Add(DoRefreshParameterVisualizer(item));
+               // A leaf of an Unknown data type has no tile; a panel takes no null child.
+               var visualizer = DoRefreshParameterVisualizer(item);
+               if (visualizer != null)
+               {
+                  tmp.Children.Add(visualizer);
+               }
             }
          }
 
@@ -347,10 +352,10 @@ namespace DORRIFEN.Controls
          {
             // GetParameterControl returns null for an Unknown data type.
             result = GetParameterControl(parameterData.Param, parameterData.Refresh);
-            result.MouseDown -= ParamItemControlSelectionLogic;
-            result.MouseDown += ParamItemControlSelectionLogic;
             if (result != null)
             {
+               result.MouseDown -= ParamItemControlSelectionLogic;
+               result.MouseDown += ParamItemControlSelectionLogic;
                var writeAccessLevel = parameterData.Param.GetWriteAccessLevel();
                var accessLevelOk = writeAccessLevel == EAccessLevel.UNKNOWN ||
                                    writeAccessLevel <= ApplicationStettingsProvider.ApplicationSettings?.AccessLevel;
@@ -463,14 +468,14 @@ namespace DORRIFEN.Controls
          _paramBeingEdited = true;
          var param = data.Parameter;
          uint editedGuid = 0;
-         // mustBreak is filled in but not read here. Only the result of DoChangeProgrammerState
-         // decides whether the edit is undone.
+         // mustBreak holds the user's answer. A declined confirmation or a failed
+         // DoChangeProgrammerState decides that the edit is undone.
          if (ProgrammerStateIsToChange(param, out var mustBreak))
          {
-            // When the access-state switch fails, the edited value returns to the parameter's
-            // actual value and the detail table item is repointed. The write below still runs for
-            // the same parameter.
-            if (param != null && !await DoChangeProgrammerState(param))
+            // When the user declines or the access-state switch fails, the edited value returns to
+            // the parameter's actual value and the detail table item is repointed. The write below
+            // still runs for the same parameter.
+            if (param != null && (!mustBreak || !await DoChangeProgrammerState(param)))
             {
                UndoContextValue(data);
                data.Update();
@@ -806,7 +811,10 @@ namespace DORRIFEN.Controls
          {
             if (con.Value.Parameter.Guid == parameter.Guid)
             {
-               RefreshParameterData(parameter);
+               if (ParameterValueHandler.ParameterValueData != null)
+               {
+                  RefreshParameterData(parameter);
+               }
                RefreshModelRoot(parameter);
                VisualizeParameterValue(parameter, con.Value);
                return;
