@@ -157,8 +157,10 @@ namespace DORRIFEN.Controls {
                 // Consumes the cached index once, so the selection restored after a cancel does
                 // not run the callback a second time.
                 if (_menuItemSelectionCanceledCurrentIndex != null) {
+                    bool isRestoring = _menuItemSelectionCanceledCurrentIndex == selectedIndex;
                     _menuItemSelectionCanceledCurrentIndex = null;
-                    return;
+                    if (isRestoring)
+                        return;
                 }
 
                 // On refusal, the index is reset only when some item was marked Selected before;
