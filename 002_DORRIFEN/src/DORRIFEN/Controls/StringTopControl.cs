@@ -354,13 +354,13 @@ namespace DORRIFEN.Controls
         private void ParameterChanged()
         {
             // The change is reported only outside edit mode and not right after a reset or undo,
-            // and only when the last click was inside a TextBox; a click on a button or elsewhere
-            // suppresses the event.
+            // and not when the last click was on a button, whose command reports the value
+            // itself.
             if (GetDataContext != null && !GetDataContext.IsInEditMode && !_undo)
             {
                 Dispatcher?.Invoke(() =>
                 {
-                    if (this.FindParent<TextBox>(lastClickedElement) != null)
+                    if (this.FindParent<Button>(lastClickedElement) == null)
                     {
                         OnParameterHasChanged?.Invoke((ParameterDataContext)DataContext, true, RefreshTrigger);
                     }
@@ -427,6 +427,8 @@ namespace DORRIFEN.Controls
         private void TextEditor_GotFocus(object sender, RoutedEventArgs e)
         {
             GetDataContext.IsInEditMode = true;
+            _init = false;
+            lastClickedElement = null;
         }
 
         private void TextEditor_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
