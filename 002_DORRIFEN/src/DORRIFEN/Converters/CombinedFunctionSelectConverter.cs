@@ -15,6 +15,9 @@ namespace DORRIFEN.Converters {
 
             DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration.CombinedFunctionsData combinedFunction =
                  values[1] as DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration.CombinedFunctionsData;
+            if (availableKombinedFunctionen == null || combinedFunction == null) {
+                return combinedFunctionsForThisSeat.Values;
+            }
 
             foreach (KeyValuePair<uint, string> kombiF in availableKombinedFunctionen) {
                 // Key 0 is always kept, even when it is marked as used, so the seat can still
