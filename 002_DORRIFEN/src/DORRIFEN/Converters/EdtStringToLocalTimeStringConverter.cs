@@ -9,8 +9,6 @@ namespace DORRIFEN.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var stringValue = value as string;
-            // Checked before the day and zone tokens are stripped below.
-            var isDst = stringValue != null && stringValue.Contains("EDT");
 
             if (stringValue != null)
             {

@@ -18,9 +18,6 @@ namespace DORRIFEN.Converters.DateTimeConverter
             if (value is string dateString)
             {
                 DateTime parsedResult;
-                // EDT is detected before the markers are stripped, because the stripped string can
-                // no longer tell EDT from EST.
-                var isInDaylightSavingsTime = dateString.Contains("EDT");
 
                 //extracting time zone
                 var timeZoneSourceString = "UTC";
@@ -73,11 +70,6 @@ namespace DORRIFEN.Converters.DateTimeConverter
                 var convertedTime = TimeZoneInfo.ConvertTime(parsedResult, // the source
                     TimeZoneInfo.FindSystemTimeZoneById(timeZoneSourceString), // source timezone
                     TimeZoneInfo.Local); // destination timezone
-
-                // For EDT strings one extra hour is added on top of the zone conversion.
-                convertedTime = isInDaylightSavingsTime
-                                    ? convertedTime.AddHours(1)
-                                    : convertedTime;
 
                 return convertedTime.ToString(new CultureInfo("en-US"));
             }
