@@ -12,6 +12,17 @@ namespace DORRIFEN.CustomWpfControlls
     {
         public bool DisableMouseWheelEvent { get; set; }
 
+        protected override void OnPreviewMouseWheel(MouseWheelEventArgs e)
+        {
+            // The grid's inner scroll viewer handles the bubbling event first, so redirect
+            // while the event is still tunnelling.
+            if (DisableMouseWheelEvent)
+            {
+                OnMouseWheel(e);
+            }
+            base.OnPreviewMouseWheel(e);
+        }
+
         protected override void OnMouseWheel(MouseWheelEventArgs e)
         {
             var parent = Parent as UIElement;
