@@ -54,9 +54,13 @@ namespace DORRIFEN.CustomWpfControlls
 
         private void Move(int sourceIndex, int targetIndex)
         {
-            // Only an ObservableCollection<string> source is reordered; any other source leaves
+            // Only an ObservableCollection<T> source is reordered; any other source leaves
             // the list unchanged.
-            ObservableCollection<string> aCollection = ItemsSource as ObservableCollection<string>;
+            ObservableCollection<T> aCollection = ItemsSource as ObservableCollection<T>;
+            if (sourceIndex < 0 || targetIndex < 0)
+            {
+                return;
+            }
             aCollection?.Move(sourceIndex, targetIndex);
         }
     }
