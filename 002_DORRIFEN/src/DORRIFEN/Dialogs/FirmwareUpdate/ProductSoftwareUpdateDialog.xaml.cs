@@ -72,12 +72,22 @@ namespace DORRIFEN.Dialogs.FirmwareUpdate
 
             // The device reports the destination path itself; reading it before the file keeps the
             // write aimed where the controller expects the presets.
-            string targetPath = await X1Access.ReadGobexStringAsync(0x81E2000C);
-            byte[] presetBytes = File.ReadAllBytes(EconEnvironment.EconSeatPresetsBinFilePath);
+            string targetPath = null;
+            bool result;
+            try
+            {
+                targetPath = await X1Access.ReadGobexStringAsync(0x81E2000C);
+                byte[] presetBytes = File.ReadAllBytes(EconEnvironment.EconSeatPresetsBinFilePath);
 
-            // Progress callbacks may arrive off the UI thread, which is why DisplayProgress
-            // marshals through the dispatcher.
-            bool result = await X1Access.WriteFileAsync(targetPath, presetBytes, DisplayProgress);
+                // Progress callbacks may arrive off the UI thread, which is why DisplayProgress
+                // marshals through the dispatcher.
+                result = await X1Access.WriteFileAsync(targetPath, presetBytes, DisplayProgress);
+            }
+            catch (Exception ex)
+            {
+                EconEnvironment.EconMessage(MessageType.DEBUG_MESSAGE, ex.Message);
+                result = false;
+            }
             
             // Forces the bar to full on both success and failure so the user sees the operation
             // has ended.
