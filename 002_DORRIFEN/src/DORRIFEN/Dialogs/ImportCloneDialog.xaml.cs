@@ -154,11 +154,17 @@ namespace DORRIFEN.Dialogs
                 {
                     LogFactory.Log.Error(ex);
                     // After an abort, errors are logged and swallowed; without an abort the
-                    // exception is rethrown and faults the unobserved task, so the dialog-closing
-                    // step below is skipped.
+                    // failure is reported to listeners and the dialog closes with a false result.
                     if (!_cancel)
                     {
-                        throw;
+                        CloningDone(false);
+                        await Application.Current.Dispatcher.InvokeAsync(
+                            () =>
+                            {
+                                DialogResult = false;
+                                Close();
+                            });
+                        return;
                     }
                 }
 
