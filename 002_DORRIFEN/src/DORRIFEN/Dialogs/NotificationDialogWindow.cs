@@ -21,7 +21,16 @@ namespace DORRIFEN.Dialogs
         {
             // Owner is taken when the window is constructed, so a window built before MainWindow
             // exists has no owner and cannot centre on it.
-            this.Owner = System.Windows.Application.Current.MainWindow;
+            if (System.Windows.Application.Current.MainWindow != this)
+            {
+                this.Owner = System.Windows.Application.Current.MainWindow;
+            }
+            else
+            {
+                // WPF has made this first window the main window. Like the splash screen it must
+                // not stay one: with ShutdownMode OnMainWindowClose, closing it would end the program.
+                System.Windows.Application.Current.MainWindow = null;
+            }
             this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
         }
 
