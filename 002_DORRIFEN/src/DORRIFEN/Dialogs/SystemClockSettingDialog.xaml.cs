@@ -56,8 +56,12 @@ namespace DORRIFEN.Dialogs
         {
             if (e.Key == Key.Up || e.Key == Key.Down)
             {
-                // Parse throws if the box is empty or not numeric.
-                int myVal = int.Parse((sender as TextBox).Text);
+                // The arrow keys do nothing if the box is empty or not numeric.
+                int myVal;
+                if (!int.TryParse((sender as TextBox).Text, out myVal))
+                {
+                    return;
+                }
                 if (e.Key == Key.Up)
                 {
                     myVal++;
@@ -111,7 +115,11 @@ namespace DORRIFEN.Dialogs
         {
             if (e.Key == Key.Up || e.Key == Key.Down)
             {
-                int myVal = int.Parse((sender as TextBox).Text);
+                int myVal;
+                if (!int.TryParse((sender as TextBox).Text, out myVal))
+                {
+                    return;
+                }
                 if (e.Key == Key.Up)
                 {
                     myVal++;
