@@ -99,9 +99,9 @@ namespace DORRIFEN.Extensions.Parameter
                                             {
                                                 foreach (var mainMenuLeaf in mainFolder.Leafs)
                                                 {
-                                                    // Unlike the folder leafs below, Param is not
+                                                    // As with the folder leafs below, Param is
                                                     // checked for null here.
-                                                    if (entityBase.Guid == mainMenuLeaf.Param.Guid)
+                                                    if (mainMenuLeaf.Param != null && entityBase.Guid == mainMenuLeaf.Param.Guid)
                                                     {
                                                         // Hidden-node match yields a three-part path such as
                                                         // "file/folder/node".
