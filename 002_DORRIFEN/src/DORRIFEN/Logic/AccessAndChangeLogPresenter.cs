@@ -328,14 +328,20 @@ namespace DORRIFEN.Logic
             if (param == null || val == null)
                 return "";
 
-            // The value is unboxed as UInt32, so any other boxed type throws here, outside the
-            // try. For floating point the same four bytes are reinterpreted as a float, so
-            // 0x3F800000 shows as "1".
-            byte[] aryBytes = BitConverter.GetBytes((UInt32)val);
-            UInt32 lclVal = BitConverter.ToUInt32(aryBytes, 0);
+            // Non-text values are unboxed as UInt32 inside the try, so any other boxed type yields
+            // an empty string. For floating point the same four bytes are reinterpreted as a float,
+            // so 0x3F800000 shows as "1".
+            byte[] aryBytes = null;
+            UInt32 lclVal = 0;
 
             try
             {
+                if (param.DataType != ParameterDataType.text)
+                {
+                    aryBytes = BitConverter.GetBytes((UInt32)val);
+                    lclVal = BitConverter.ToUInt32(aryBytes, 0);
+                }
+
                 switch (param.DataType)
                 {
                     case ParameterDataType.enumeration:
@@ -348,8 +354,7 @@ namespace DORRIFEN.Logic
                         rc = lclVal.ToString();
                         break;
                     case ParameterDataType.text:
-                        // This cast is only reached after the UInt32 unbox above has succeeded, so
-                        // a string value throws before getting here. On any failure inside the
+                        // Text values skip the UInt32 unbox above. On any failure inside the
                         // try, an empty string is returned.
                         rc = (string)val;
                         break;
