@@ -181,7 +181,7 @@ namespace DORRIFEN.Logic.CloudService
                 var authResponse = await _oidcClientService.GetAuthorization();
                 if (authResponse.StatusCode == ResponseStatusCode.Success)
                 {
-                    userDetails = await _oidcClientService.GetUserDetails();
+                    userDetails = await _oidcClientService.GetUserDetails() ?? new UserDetailsResponse { StatusCode = ResponseStatusCode.InternalFailure };
                     if (userDetails != null && userDetails.StatusCode == ResponseStatusCode.Success)
                     {
                        // A successful user lookup is replaced by the feature-loaded result. That
