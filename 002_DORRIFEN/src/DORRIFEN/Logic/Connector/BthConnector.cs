@@ -116,6 +116,7 @@ namespace DORRIFEN.Logic.Connector
             if(InTheHand.Net.Bluetooth.BluetoothRadio.PrimaryRadio != null)
             {
                 _btAccess = new BthProxy();
+                _isDisconnected = false;
                 _btAccess.CreateInterface(InTheHand.Net.Bluetooth.BluetoothRadio.PrimaryRadio, OnBthCloseSession, Caching, NotificationDialogService);
                 DeviceAccess = _btAccess;
                 try
@@ -235,8 +236,9 @@ namespace DORRIFEN.Logic.Connector
         private void LoadGobexCompleted(object sender, RunWorkerCompletedEventArgs runWorkerCompletedEventArgs)
         {
             // A cancelled load or a load without a result keeps the previous DataModel.
-            if (runWorkerCompletedEventArgs.Result != null
-                && runWorkerCompletedEventArgs.Cancelled == false)
+            if (runWorkerCompletedEventArgs.Cancelled == false
+                && runWorkerCompletedEventArgs.Error == null
+                && runWorkerCompletedEventArgs.Result != null)
             {
                 if (runWorkerCompletedEventArgs.Result is ModelRoot dataModel)
                 {
