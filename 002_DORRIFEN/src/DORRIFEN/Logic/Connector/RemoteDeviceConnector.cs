@@ -136,8 +136,8 @@ namespace DORRIFEN.Logic.Connector
                         UserId = _cloudService.CurrentUserDetails.Id.ToString(), 
                         AccessLevel = _cloudService.CurrentUserDetails.Access.FirstOrDefault()?.AccessLevel.ToString(), 
                         Name = _cloudService.CurrentUserDetails.FirstName + (!string.IsNullOrEmpty(_cloudService.CurrentUserDetails.LastName) ? $" {_cloudService.CurrentUserDetails.LastName}" : string.Empty), 
-                        Email = _cloudService.CurrentUserDetails.LastName, 
-                        EmailSpecified = !string.IsNullOrEmpty(_cloudService.CurrentUserDetails.LastName)
+                        Email = _cloudService.CurrentUserCloudLogin.Username, 
+                        EmailSpecified = !string.IsNullOrEmpty(_cloudService.CurrentUserCloudLogin.Username)
                     };
                     // This initial value is replaced inside the Task.Run lambda. It only makes the
                     // variable definitely assigned for the compiler.
@@ -324,7 +324,7 @@ namespace DORRIFEN.Logic.Connector
                         EconLogger.Log.Trace($"LogMasterSN = {connectionLog.LogicalMasterSn} LogMasterModel = {connectionLog.LogicalMasterModel}");
                         EconLogger.Log.Trace($"PowerBaseSN = {connectionLog.PowerbaseSn} PowerBaseModel = {connectionLog.PowerbaseModel} WheelchairSN = {connectionLog.WheelchairSn}");
                         // An exception thrown here is not caught locally. It reaches the outer
-                        // handler, which logs it, and Connect still returns ERROR_OK.
+                        // handler, which logs it, and Connect returns ERROR_UNKNOWN.
                         await _cloudService.AddConnectionLogEntryAsync(connectionLog);
                     }
                 }
@@ -346,16 +346,16 @@ namespace DORRIFEN.Logic.Connector
             catch (Exception ex)
             {
                 EconLogger.Log.Error(ex);
+                return EConConnectError.ERROR_UNKNOWN;
             }
             
-            // Every exception that reaches the outer handler also ends here, so callers receive
-            // ERROR_OK after an unexpected failure.
+            // Only a run without an unexpected failure ends here, so callers receive ERROR_OK.
             return EConConnectError.ERROR_OK;
         }
 
         /// <summary>
-        /// This handler is async void, so the caller never observes an exception from
-        /// EndConnectionLogSessionAsync. The token is cancelled first so that running operations
+        /// This handler is async void, so an exception from EndConnectionLogSessionAsync is
+        /// logged here instead of reaching the caller. The token is cancelled first so that running operations
         /// stop even if ending the log session fails.
         /// </summary>
         private async void SessionDisconnected(object sender, EventArgs e)
@@ -363,14 +363,21 @@ namespace DORRIFEN.Logic.Connector
             // Make sure we stop fw flashing or other operation on disconnect
             CancelConnection.Cancel();
 
-            // Mark the end of this econ session
-            var endSession = new ConnectionLogSessionEnd
+            try
             {
-                SessionID = RemoteProxy.Interface.SessionId,
-                ConnectionTermination = "SessionDisconnected"
-            };
-            // The session id sent here may be null when the fallback log path ran.
-            await _cloudService.EndConnectionLogSessionAsync(endSession);
+                // Mark the end of this econ session
+                var endSession = new ConnectionLogSessionEnd
+                {
+                    SessionID = RemoteProxy.Interface.SessionId,
+                    ConnectionTermination = "SessionDisconnected"
+                };
+                // The session id sent here may be null when the fallback log path ran.
+                await _cloudService.EndConnectionLogSessionAsync(endSession);
+            }
+            catch (Exception ex)
+            {
+                EconLogger.Log.Error(ex);
+            }
         }
 
         public Task DoRefreshErrorHistory()
@@ -572,7 +579,13 @@ namespace DORRIFEN.Logic.Connector
                     {
                         RemoteProxy.Interface.SendMetaFilesLoadedMessage();
                     }
-                });
+                })
+                .ContinueWith(task =>
+                {
+                    EconLogger.Log.Error(task.Exception);
+                    SetConnectedState(ConnectState.Disconnected);
+                    InvokeErrorEvent(AppResources.Txt_ErrorConnectio);
+                }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         protected override Task MetaInfosFromSystem()
