@@ -36,7 +36,7 @@ namespace DORRIFEN.Logic
         /// <summary>
         /// One more than the controller's entry limit, because the factory entry also sits in the
         /// list; LoadFileListAsync resets it to maxNumberOfEntries + 1, and WriteFileListAsync
-        /// writes this value back as maxNumberOfEntries.
+        /// writes this value less one back as maxNumberOfEntries.
         /// </summary>
         private uint _maxNumFiles = 11;
 
@@ -158,7 +158,7 @@ namespace DORRIFEN.Logic
 
             var fileList = new XpaFileList();
             fileList.xpaFileInfoList.AddRange(fList);
-            fileList.maxNumberOfEntries = _maxNumFiles;
+            fileList.maxNumberOfEntries = _maxNumFiles - 1;
             fileList.magic = XpaFileListMagic.CURRENT;
 
             var ms = new MemoryStream();
