@@ -3,6 +3,7 @@ using Jalvetia.Econ.Core.Utilities.Logging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace DORRIFEN.Logic
 {
@@ -31,9 +32,9 @@ namespace DORRIFEN.Logic
         public List<FilePreloadContent> GenerateErrorHandlerPreloadList(string aPreloadPath)
         {
             List<FilePreloadContent> preloadList =  new List<FilePreloadContent>();
-            // The replace is case-sensitive, so the pattern must be in upper case to leave just
+            // The replace ignores case, so the pattern may be in any case; it leaves just
             // the folder.
-            string path = aPreloadPath.Replace("SYSEXC*.XL", string.Empty);
+            string path = Regex.Replace(aPreloadPath, Regex.Escape("SYSEXC*.XL"), string.Empty, RegexOptions.IgnoreCase);
 
             //create 10 entries
             for(int i = 0; i < 10; i++)
