@@ -540,9 +540,9 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
         parameters.RemoveAll(parameter => parameter == null);
         // Clone the list so that it is independent from the one being modified by the caller...
         var parametersCopy = parameters.Select(parameter => parameter.Clone()).ToList();
-        // The transport reads by the GUIDs of the caller's list. The values are written only into
+        // The transport reads by the GUIDs of the clones. The values are written only into
         // the clones.
-        Task.Run(() => ReadGobexBulk(parameters, progress,
+        Task.Run(() => ReadGobexBulk(parametersCopy, progress,
             (sender, readBulk) =>
             {
                 foreach (var paramKeyPair in readBulk)
@@ -589,6 +589,7 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
         catch (Exception e)
         {
             EconLogger.Log.Error(e);
+            completed?.Invoke(this, new Dictionary<uint, byte[]>());
         }
     }
 
@@ -766,9 +767,8 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
     /// <param name="completed">The completed.</param>
     public void DoWriteGobexValue(BaseParameter param, EventHandler<bool>? completed)
     {
-        // These fields hold only the most recent call's handler and parameter. WriteGobexCompleted
-        // reports through them, so with two overlapping writes the first completion notifies the
-        // second caller and clears its pending flag.
+        // These fields hold only the most recent call's handler and parameter. The callbacks below
+        // report through this call's own handler and parameter instead.
         _gobexWriteCompleted = completed;
         _parameter = param;
         Task.Run(() =>
@@ -807,7 +807,7 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
                             return;
                         }
 
-                        WriteGobexCompleted(sender, args);
+                        CompleteGobexWrite(sender, args, param, completed);
                     }, null);
                 }
                 else if (_btAccess != null)
@@ -819,7 +819,7 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
                             return;
                         }
 
-                        WriteGobexCompleted(sender, args);
+                        CompleteGobexWrite(sender, args, param, completed);
                     }, null);
                 }
                 else if (_remoteAccess != null)
@@ -864,20 +864,31 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
 
     private void WriteGobexCompleted(object? sender, RunWorkerCompletedEventArgs args)
     {
+        var completed = _gobexWriteCompleted;
+        _gobexWriteCompleted = null;
+        CompleteGobexWrite(sender, args, _parameter, completed);
+    }
+
+    private void CompleteGobexWrite(object? sender, RunWorkerCompletedEventArgs args, BaseParameter? param,
+        EventHandler<bool>? completed)
+    {
         // A failed access starts a full connection cleanup, unless a disconnect has already been
         // seen.
-        if (!GobexAccessWorkerCompleted(sender, args) && !_disconnected)
+        var accessOk = GobexAccessWorkerCompleted(sender, args);
+        if (!accessOk && !_disconnected)
         {
             EconLogger.Log.Error("Error While Accessing Gobex in Accessory --- Gobex write/read Values");
             CleanupConnection();
         }
 
-        var result = !args.Cancelled;
-        _gobexWriteCompleted?.Invoke(this, result);
-        _gobexWriteCompleted = null;
-        if (_parameter is not null)
+        // The CAN check passes any sender that is not a BackgroundGobexWorker, so a refused or
+        // failed write is also judged by the args.
+        var result = accessOk && !args.Cancelled && args.Error == null;
+
+        completed?.Invoke(this, result);
+        if (param is not null)
         {
-            _parameter.WriteValuePending = false;
+            param.WriteValuePending = false;
         }
     }
 
@@ -946,21 +957,23 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
                 }
                 else if (_remoteAccess != null)
                 {
-                    // The remote write is started but not awaited. Completion is reported straight
-                    // away as not cancelled.
-                    _remoteAccess.DoWriteGobexValueAsync(param);
-                    try
+                    // Completion is reported once the remote write has finished, with its outcome.
+                    _remoteAccess.DoWriteGobexValueAsync(param).ContinueWith(writeTask =>
                     {
-                        GobexAccessWorkerCompleted(this, new RunWorkerCompletedEventArgs(param, null, false));
-                    }
-                    catch (Exception ex)
-                    {
-                        EconLogger.Log.Error(ex);
-                    }
-                    finally
-                    {
-                        completion.TrySetResult(true);
-                    }
+                        try
+                        {
+                            var failed = writeTask.IsFaulted || writeTask.IsCanceled || !writeTask.Result;
+                            GobexAccessWorkerCompleted(this, new RunWorkerCompletedEventArgs(param, writeTask.Exception?.GetBaseException(), failed));
+                        }
+                        catch (Exception ex)
+                        {
+                            EconLogger.Log.Error(ex);
+                        }
+                        finally
+                        {
+                            completion.TrySetResult(true);
+                        }
+                    }, TaskScheduler.Default);
                 }
                 else
                 {
@@ -1405,7 +1418,7 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
 
             // The disconnect is published on every path, including when the cleanup lock was not
             // taken. DisconnectedChanged sets _disconnected from this event, which in turn stops
-            // WriteGobexCompleted from starting another cleanup.
+            // CompleteGobexWrite from starting another cleanup.
             App.ResolveEventAggregator?.GetEvent<DisconnectedEvent>().Publish(new DisconnectedEventArgs { ApplicationLevel = false});
         }
     }
