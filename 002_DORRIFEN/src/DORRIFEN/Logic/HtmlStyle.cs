@@ -36,6 +36,10 @@ namespace DORRIFEN.Logic
                         textHTML = aHtmlText.Insert(index, "<link rel=\"stylesheet\" type=\"text/css\" href=\"&ApplicationPath&/style.css\">");
                     }
                 }
+                else
+                {
+                    textHTML = aHtmlText;
+                }
             }
 
             // The placeholder is swapped for the folder of the executing assembly, so style.css is
