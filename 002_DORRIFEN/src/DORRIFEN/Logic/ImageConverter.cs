@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
@@ -160,16 +161,27 @@ namespace DORRIFEN.Logic
         public const int MAX_IMAGE_NAME_LENGTH = 32;
 
         /// <summary>
-        /// The HBITMAP from GetHbitmap is not released here; only the copied Bitmap is disposed.
+        /// The HBITMAP from GetHbitmap is deleted after conversion, and the copied Bitmap is disposed.
         /// </summary>
         public static ImageSource ConvertImageToWpfImage(System.Drawing.Image image)
         {
             var bitmap = new Bitmap(image);
 
-            var source = Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-            bitmap.Dispose();
-            return source;
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            try
+            {
+                return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+                bitmap.Dispose();
+            }
         }
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         public static void WriteToFile(byte[] aRawData, String aFileName)
         {
