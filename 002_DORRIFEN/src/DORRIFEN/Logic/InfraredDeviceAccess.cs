@@ -96,7 +96,8 @@ namespace DORRIFEN.Logic
             List<IRCodeSet> irCodes = new List<IRCodeSet>();
             bool operationOk = X1Project.ConvertPB(entries, irConfig, irCodes);
 
-            if (operationOk && _programmerStateMachineHandler.ProgrammersStateMachine.EnterStatePowerCycleRequired(false))
+            operationOk = operationOk && _programmerStateMachineHandler.ProgrammersStateMachine.EnterStatePowerCycleRequired(false);
+            if (operationOk)
             {
                 // Systems below revision 2 keep screens inside the config file, and no separate
                 // screen files are written for them.
@@ -200,8 +201,8 @@ namespace DORRIFEN.Logic
 
                                 if (operationOk && (set.irCode != null) && (set.irCode.Count > 0))
                                 {
-                                    // A failed code write is logged and the loop goes on with
-                                    // later codes of the same set; the set loop stops after that.
+                                    // A failed code write is logged and stops both the code loop
+                                    // and the set loop.
                                     foreach (var element in set.irCode)
                                     {
                                         _filesDone++;
@@ -219,6 +220,11 @@ namespace DORRIFEN.Logic
                                         {
                                             EconEnvironment.EconMessage(NotificationType.Trace, "Exception in WriteFileAsync: path=" + irCodeFilePath + ", message=" + ex.Message);
                                             operationOk = false;
+                                        }
+
+                                        if (!operationOk)
+                                        {
+                                            break;
                                         }
                                     }
                                 }
