@@ -538,15 +538,16 @@ namespace DORRIFEN.Logic
                 {
                     // The index is taken before removal, while the entry still hangs under its
                     // parent.
-                    int parentIndex = entry.Parent.Parent.Entries.IndexOf(entry.Parent) + 1;
+                    Jalvetia.RemoteControl.Entry grandParent = entry.Parent.Parent;
+                    int parentIndex = grandParent.Entries.IndexOf(entry.Parent) + 1;
                     DeleteMenuItem(entry);
-                    if (parentIndex > DataContext.SelectedItem.Parent.Entries.Count)
+                    if (parentIndex > grandParent.Entries.Count)
                     {
-                        DataContext.SelectedItem.Parent.Entries.Add(entry);
+                        grandParent.Entries.Add(entry);
                     }
                     else
                     {
-                        DataContext.SelectedItem.Parent.Entries.Insert(parentIndex, entry);
+                        grandParent.Entries.Insert(parentIndex, entry);
                     }
                 }
                 else
@@ -592,6 +593,10 @@ namespace DORRIFEN.Logic
                         if (entry.Parent.Entries[indexOfEntry].IsScreen && entry.Parent.Entries[indexOfEntry].HasCode)
                         {
                             AddNewEntry();
+                            if (DataContext.SelectedItem == entry)
+                            {
+                                return;
+                            }
                             // AddNewEntry has changed SelectedItem to the new node, which receives
                             // the entry on the next line.
                             DeleteMenuItem(entry);
