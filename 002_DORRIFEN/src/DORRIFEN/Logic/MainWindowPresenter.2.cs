@@ -101,6 +101,8 @@ namespace DORRIFEN.Logic
             };
             dialog.Show();
 
+            try
+            {
             List<X1TopoDevice> deviceList = new List<X1TopoDevice>();
             bool readOk = true;
 
@@ -162,6 +164,12 @@ namespace DORRIFEN.Logic
             if (readOk)
             {
                 await _cloudProvider.SendDiagnostics(deviceList, _exceptionData, power_base_serial);
+            }
+            }
+            catch (Exception ex)
+            {
+                EconLogger.Log.Error(ex);
+                EconEnvironment.EconMessage(MessageType.Error, ex.ToString());
             }
 
             dialog.Close();
@@ -498,11 +506,13 @@ namespace DORRIFEN.Logic
             GetDataContext.ApplicationFunctionParams.DefaultSetsActivated = true;
 
             GetDataContext.ApplicationFunctionParams.ToolBarEnabled = false;
-            // The toolbar stays disabled and DefaultSetsActivated stays set when this early return
-            // is taken, because the reset at the end is not reached.
+            // The toolbar and DefaultSetsActivated are reset before this early return, because the
+            // reset at the end is not reached.
             if (_programmerStateMachineHandler == null)
             {
                 EconEnvironment.EconMessage(MessageType.Error, string.Format("State error. {0} ", AppResources.Msg_MappedIoWriteError));
+                GetDataContext.ApplicationFunctionParams.DefaultSetsActivated = false;
+                GetDataContext.ApplicationFunctionParams.ToolBarEnabled = true;
                 return SystemWritingResponse.Error;
             }
 
