@@ -146,7 +146,7 @@ namespace DORRIFEN.Logic
             var xpaFileData = _xpaDataContainer.Search(xpaFileName);
             // Offline: a file that is not open is loaded, given the new config, saved and removed
             // from the container again, so the file is not left open. An open file is saved under
-            // its active name without asking for a new one.
+            // its own name without asking for a new one.
             if (!onlineSystem)
             {
                 if (xpaFileData == null)
@@ -179,7 +179,7 @@ namespace DORRIFEN.Logic
                 else
                 {
                     xpaFileData.SeatConfiguration = config;
-                    await AssignToSaveXpaFileAs(false);
+                    await SaveToXpa(xpaFileData, xpaFileName);
                 }
             }
             else
@@ -322,8 +322,8 @@ namespace DORRIFEN.Logic
                     containerItem.Monitorroot, _cloudProvider, _isOnlineSystem);
 
                 var monitorData = GetMonitorData(ApplicationStettingsProvider.ApplicationSettings.AccessLevel);
-                // If no monitor data is returned, no container is created and "container" stays
-                // null when it is shown below.
+                // If no monitor data is returned, no container is created and nothing is shown
+                // below.
                 if (monitorData != null)
                 {
                     container = new ComponentContainer
@@ -344,7 +344,10 @@ namespace DORRIFEN.Logic
             {
                 _monitorItemPresenter.StartDispatcherTimer();
             }
-            _mainWindowDialog.DisplayInDetailScreen(container.Control);
+            if (container != null)
+            {
+                _mainWindowDialog.DisplayInDetailScreen(container.Control);
+            }
         }
         private void DisplayParameter()
         {
