@@ -167,8 +167,8 @@ namespace DORRIFEN.Logic
                 }
 
                 ParameterValueTree.CreateParamDict(onlSystemXpaItem.Modelroot);
-                // If no menu tree exists for this access level the result is null, and the foreach
-                // loops over it further down would throw.
+                // If no menu tree exists for this access level the result is null, and the clone
+                // returns false further down.
                 List<MenuModelNode> onlSystemMetaData = onlSystemXpaItem.MenuTree?.Where(mt => (mt.Key == (uint)aAccessLevel)).Select(mt => mt.Value).ToList().FirstOrDefault();
                 #endregion // read Modelroot from file actually online system
 
@@ -227,6 +227,10 @@ namespace DORRIFEN.Logic
                     else
                     {
                         info = AppResources.Txt_AllowToOverride_AboveAccessLevel;
+                    }
+                    if (cloneMetaData is null || onlSystemMetaData is null)
+                    {
+                        return false;
                     }
                     var sourceParams = new List<BaseParameter>();
                     // Parameters are gathered from every menu node, so one that appears in several
