@@ -54,26 +54,34 @@ namespace DORRIFEN.Logic
                 // The remote side is switched back to normal mode and the session end is logged
                 // only while the link is still usable, which is why both steps are skipped when
                 // turnedOff is true.
-                if (_remoteConnected && !turnedOff)
+                try
                 {
-                    SwitchToNormalMode();
-                }
-
-                if (_remoteConnected && !turnedOff)
-                {
-                    var entry = new ConnectionLogSessionEnd {SessionID = _remoteProxy.Interface.SessionId, ConnectionTermination = "Disconnected by ECON-W user"};
-
-                    if (_cloudProvider != null)
+                    if (_remoteConnected && !turnedOff)
                     {
-                        // Blocks until the cloud session-end log is written, so the SessionId read
-                        // above is still valid when it is sent. Running it on the thread pool
-                        // avoids resuming on a captured context that may be the one waiting here.
-                        Task.Run(async () => { await _cloudProvider.EndConnectionLogSessionAsync(entry); }).Wait();
+                        SwitchToNormalMode();
                     }
 
-                    // Cleared after the log entry is built, so a later disconnect or reconnect
-                    // never reports the old session id.
-                    _remoteProxy.Interface.SessionId = null;
+                    if (_remoteConnected && !turnedOff)
+                    {
+                        var entry = new ConnectionLogSessionEnd {SessionID = _remoteProxy.Interface.SessionId, ConnectionTermination = "Disconnected by ECON-W user"};
+
+                        if (_cloudProvider != null)
+                        {
+                            // Blocks until the cloud session-end log is written, so the SessionId read
+                            // above is still valid when it is sent. Running it on the thread pool
+                            // avoids resuming on a captured context that may be the one waiting here.
+                            Task.Run(async () => { await _cloudProvider.EndConnectionLogSessionAsync(entry); }).Wait();
+                        }
+
+                        // Cleared after the log entry is built, so a later disconnect or reconnect
+                        // never reports the old session id.
+                        _remoteProxy.Interface.SessionId = null;
+                    }
+                }
+                catch (System.Exception ex)
+                {
+                    EconLogger.Log.Error(ex);
+                    EconEnvironment.EconMessage(MessageType.Critical, string.Format("MainWindowPresenter.DoDisconnect {0}", ex));
                 }
 
                 _isOnlineSystem = false;
@@ -638,6 +646,9 @@ namespace DORRIFEN.Logic
             Task.Delay(200).ContinueWith(
                                          delegate
                                          {
+                                             _mainWindowDialog.CurrentWindow.Dispatcher.Invoke(
+                                             delegate
+                                             {
                                              using (var dlg = new MessageDialog(AppResources.Btn_OK, AppResources.Btn_Cancel)
                                                               {
                                                                   MessageText = message,
@@ -663,6 +674,8 @@ namespace DORRIFEN.Logic
                                                      DoDisconnect(false);
                                                  }
                                              }
+                                             }
+                                             );
                                          }
                                         );
         }
