@@ -780,9 +780,9 @@ namespace DORRIFEN.Logic
 			if (parameterHandler.GetMenuTree != null)
 			{
 				// Only the OEMProtected tree is used to collect parameter ids. If that tree is
-				// missing, FirstOrDefault gives null and the loop below throws.
+				// missing, no ids are collected.
 				menutreenodes = parameterHandler.GetMenuTree.Where(menutree => menutree.Key == (uint)EAccessLevel.OEMProtected).
-					Select(menutree => menutree.Value.BuildSubNodesList(textContainer)).FirstOrDefault();
+					Select(menutree => menutree.Value.BuildSubNodesList(textContainer)).FirstOrDefault() ?? new List<MenuModelNode>();
 			}
 
 			List<uint> guids = new List<uint>();
