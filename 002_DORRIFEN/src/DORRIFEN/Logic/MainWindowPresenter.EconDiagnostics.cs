@@ -286,18 +286,21 @@ public partial class MainWindowPresenter
         // The receive handlers come from the remote connection, so the window is opened or the tab
         // is switched through the application dispatcher before the message is handed to the
         // dialog.
-        if (_chatDialog == null || (_chatDialog != null && !_chatDialog.IsVisible))
+        Application.Current.Dispatcher?.Invoke(new Action(() =>
         {
-            Application.Current.Dispatcher?.Invoke(new Action(() => DisplayChatWindow(true)));
-        }
-        else if (_chatDialog.IsVisible)
-        {
-           Application.Current.Dispatcher?.Invoke(() => _chatDialog.TabControl.SelectedItem = _chatDialog.TabItemChat);
-        }
+            if (_chatDialog == null || (_chatDialog != null && !_chatDialog.IsVisible))
+            {
+                Application.Current.Dispatcher?.Invoke(new Action(() => DisplayChatWindow(true)));
+            }
+            else if (_chatDialog.IsVisible)
+            {
+               Application.Current.Dispatcher?.Invoke(() => _chatDialog.TabControl.SelectedItem = _chatDialog.TabItemChat);
+            }
 
-        // The dialog is passed the message after the synchronous Invoke has created it, which is
-        // why the null check still lets a first message through.
-        _chatDialog?.ChatMessageReceived(e);
+            // The dialog is passed the message after the synchronous Invoke has created it, which is
+            // why the null check still lets a first message through.
+            _chatDialog?.ChatMessageReceived(e);
+        }));
     }
 
     /// <summary>
