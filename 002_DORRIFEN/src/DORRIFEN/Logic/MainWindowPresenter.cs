@@ -309,10 +309,9 @@ namespace DORRIFEN.Logic
 	        bool isOnline = true;
             if (_cloudProvider != null)
             {
-                // The connectivity check runs fire-and-forget and is not awaited. The return
-                // statement below therefore reads isOnline while it still holds its initial true,
-                // unless the task has already finished.
-                Task.Run(async () => { isOnline = await _cloudProvider.HasInternetConnection();} );
+                // The connectivity check runs on a worker thread and is waited for, so the return
+                // statement below reads its result.
+                isOnline = Task.Run(async () => await _cloudProvider.HasInternetConnection()).Result;
             }
 
             // Remote access is only offered while no local CAN or Bluetooth link is active, the
