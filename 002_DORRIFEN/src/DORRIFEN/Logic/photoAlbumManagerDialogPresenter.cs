@@ -279,17 +279,17 @@ namespace DORRIFEN.Logic
                 // 3.jpg.
                 index++; //added second to beginning so begin with one
                 Photo picture = new Photo { fileName = $@"{index}.jpg", displayText = iDataIme.ImageName };
-                // The internal name is overwritten so the data blocks built in the second loop use
-                // the same names as the header entries.
-                iDataIme.InternalFileName = picture.fileName; //change fileName for device
+                // The data blocks built in the second loop take their names from this list, so
+                // they match the header entries.
                 photoList.Add(picture);
             }
             var value = photoList;
             ((ConcreteDataBlock)headerData).Data = PhotoDownloadHandler.DoSerializePhotoalbumInfoData(value);
             XphContents XphContents = new XphContents { XphHeaderDataBlock = headerData, PhotoAlbumData = new List<SpecificDataBlock>() };
+            int blockIndex = 0;
             foreach (EconImageData iDataIme in _dataContext.ImageDataList)
             {
-                SpecificDataBlock dataBlock = new SpecificDataBlock { SpecificName = iDataIme.InternalFileName };
+                SpecificDataBlock dataBlock = new SpecificDataBlock { SpecificName = photoList[blockIndex++].fileName };
                 ((ConcreteDataBlock)dataBlock).Data = iDataIme.RawData;
                 XphContents.PhotoAlbumData.Add(dataBlock);
             }
