@@ -214,6 +214,7 @@ namespace DORRIFEN.Models.Monitoring
         {
             // Lazy query, re-evaluated on each loop pass, so it shrinks as entries are removed;
             // each removal must take an entry out of the list or the loop never ends.
+            if (_monitoredParameterList == null) return;
             IEnumerable<MonitoredParameter> unavailables = _monitoredParameterList.Where(x => x.Availability == false);
 
             while (unavailables.Any())
