@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
@@ -610,7 +611,8 @@ namespace DORRIFEN.Models.PhotoAlbum
                 if (Message(Jalvetia.Econ.Resource.Localization.AppResources.Msg_Synchronize_Question))
                 {
                     // if images are added, update complete Photo album
-                    if (_downloadHandler.FileInfoData.Count != Data.ImageDataList.Count)
+                    if (_downloadHandler.FileInfoData.Count != Data.ImageDataList.Count ||
+                        Data.ImageDataList.Any(i => i.IsEnabled))
                     {
                         await WritePhotoAlbumToDevice();
                     }
