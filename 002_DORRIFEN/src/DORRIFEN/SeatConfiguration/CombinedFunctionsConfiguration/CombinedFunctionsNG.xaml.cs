@@ -18,9 +18,16 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
             // hear about new bindings on ValueTable.
             var fooDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.ItemsControl.ItemsSourceProperty, typeof(System.Windows.Controls.ListBox));
             
-            // The descriptor keeps a strong reference to this handler, so this control stays
-            // reachable while ValueTable exists.
+            // The descriptor keeps a strong reference to this handler, so it is removed on unload
+            // and added again on load.
             fooDescriptor?.AddValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);  
+            Unloaded += CombinedFunctionsNG_Unloaded;
+        }
+
+        private void CombinedFunctionsNG_Unloaded(object sender, RoutedEventArgs e)
+        {
+            var fooDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.ItemsControl.ItemsSourceProperty, typeof(System.Windows.Controls.ListBox));
+            fooDescriptor?.RemoveValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
         }
 
         private void ThisIsCalledWhenPropertyIsChanged(object sender, EventArgs e)
@@ -164,6 +171,9 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
         /// </summary>
         private void CombinedFunctionsNG_Loaded(object sender, RoutedEventArgs e)
         {
+           var fooDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.ItemsControl.ItemsSourceProperty, typeof(System.Windows.Controls.ListBox));
+           fooDescriptor?.RemoveValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
+           fooDescriptor?.AddValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
            CheckPlusButtonVisibility();
         }
 
