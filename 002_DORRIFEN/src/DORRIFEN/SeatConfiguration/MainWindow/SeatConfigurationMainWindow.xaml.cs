@@ -1517,8 +1517,13 @@ namespace DORRIFEN.SeatConfiguration.MainWindow
         {
             base.OnRender(drawingContext);
             SetSeatConfigName();
-            // OnRender can run more than once, and each run creates another timer. Only the last
-            // one is kept for disposal.
+            // OnRender can run more than once, so an earlier timer is stopped and disposed before
+            // another one is created.
+            if (_TiteTimer != null)
+            {
+                _TiteTimer.Stop();
+                _TiteTimer.Dispose();
+            }
             _TiteTimer = new Timer(1000) {AutoReset = true};
             _TiteTimer.Start();
             _TiteTimer.Elapsed += (sender, args) =>
