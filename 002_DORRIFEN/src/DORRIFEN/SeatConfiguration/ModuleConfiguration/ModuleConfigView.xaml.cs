@@ -31,11 +31,11 @@ namespace DORRIFEN.SeatConfiguration.ModuleConfiguration
 		{
 			ViewModel = new ModuleViewModel { ModuleConfiguration = moduleConfig };
 			// Uses the ModuleConfiguration property rather than the moduleConfig argument; a null
-			// config throws here. FirstOrDefault leaves a module null when the type id is absent.
-			ViewModel.AamModule = ModuleConfiguration.modules.FirstOrDefault(module => module.assignedModuleTypeId == 0x8001000Bu);
-			ViewModel.Am1Module = ModuleConfiguration.modules.FirstOrDefault(module => module.assignedModuleTypeId == 0x80010016u);
-			ViewModel.Am2Module = ModuleConfiguration.modules.FirstOrDefault(module => module.assignedModuleTypeId == 0x80010017u);
-			ViewModel.LamModule = ModuleConfiguration.modules.FirstOrDefault(module => module.assignedModuleTypeId == 0x80010018u);
+			// config leaves every module null. FirstOrDefault leaves a module null when the type id is absent.
+			ViewModel.AamModule = ModuleConfiguration?.modules.FirstOrDefault(module => module.assignedModuleTypeId == 0x8001000Bu);
+			ViewModel.Am1Module = ModuleConfiguration?.modules.FirstOrDefault(module => module.assignedModuleTypeId == 0x80010016u);
+			ViewModel.Am2Module = ModuleConfiguration?.modules.FirstOrDefault(module => module.assignedModuleTypeId == 0x80010017u);
+			ViewModel.LamModule = ModuleConfiguration?.modules.FirstOrDefault(module => module.assignedModuleTypeId == 0x80010018u);
 
 			// Only the grid is rebound, so the control's own DataContext is left to the parent.
 			ConfigurationGrid.DataContext = ViewModel;
