@@ -13,9 +13,11 @@ namespace DORRIFEN.SeatConfiguration {
         /// Converts Module list to boolean
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
-            // A value that is not a List<Module>, including null, becomes null here and then
-            // throws inside hasModule.
+            // A value that is not a List<Module>, including null, becomes null here and
+            // converts to false.
             var modules = value as List<Module>;
+            if (modules == null)
+                return false;
             // The binding's ConverterParameter names the module; only "LAM", "AAM", "AM-1" and
             // "AM-2" can ever match.
             var moduleString = parameter as string;
