@@ -10,18 +10,29 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
     /// </summary>
     public partial class RestrictionsViewNG : UserControl
     {
+        private readonly DependencyPropertyDescriptor descriptor;
+
         public RestrictionsViewNG()
         {
             InitializeComponent();
 
             // this is a form of Property Changed Notifier for a ListBox or ComboBox
             // When the ItemsSource has been changed, then this event is fired.
-            var descriptor = DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(ListBox));
+            descriptor = DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(ListBox));
             // FromProperty can return null; skipping registration then only means the add button
             // is not refreshed on ItemsSource changes.
             if (descriptor != null)
             {
                 descriptor.AddValueChanged(RestrictionsTableTable, ThisIsCalledWhenPropertyIsChanged);
+            }
+            Unloaded += RestrictionsViewNG_OnUnloaded;
+        }
+
+        private void RestrictionsViewNG_OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (descriptor != null)
+            {
+                descriptor.RemoveValueChanged(RestrictionsTableTable, ThisIsCalledWhenPropertyIsChanged);
             }
         }
 
@@ -174,6 +185,11 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
         /// </summary>
         private void RestrictionsViewNG_OnLoaded(object sender, RoutedEventArgs e)
         {
+            if (descriptor != null)
+            {
+                descriptor.RemoveValueChanged(RestrictionsTableTable, ThisIsCalledWhenPropertyIsChanged);
+                descriptor.AddValueChanged(RestrictionsTableTable, ThisIsCalledWhenPropertyIsChanged);
+            }
             CheckPlusButtonVisibility();
         }
     }
