@@ -253,10 +253,10 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
                         ConditionModel.tiltTreshold.InitializeDataModel(ConditionModel.MetaDefStore,
                             ConditionModel.TextContainer);
                         ConditionModel.tiltTreshold.SetDefaults();
-                        // Unlike the constructor path, this new object gets no RestrictionId or
-                        // PresetId; they arrive only when those properties are set again
-                        // afterwards.
-                        InclinationCondition = new InclinationSensorDataWindows(ConditionModel.tiltTreshold, IsFallback);
+                        // As in the constructor path, this new object gets the current
+                        // RestrictionId and PresetId.
+                        InclinationCondition = new InclinationSensorDataWindows(ConditionModel.tiltTreshold, IsFallback)
+                        { RestrictionId = RestrictionId, PresetId = PresetId };
                     }
                 }
                 else if (item.Equals(AppResources.Seat_Actuator_Condition))
