@@ -546,6 +546,7 @@ namespace DORRIFEN.Test
         public void TestMonitorValues()
         {
 
+            ParameterPatching.DisableBackAngle = false;
             Assert.IsTrue(ParameterPatching.TrySetMonitorPathValue((int)90, ParameterPatching.LmAam1InclinationSensorTiltAngleXZ) == (int)180);
             Assert.IsTrue(ParameterPatching.TrySetMonitorPathValue((int)90, ParameterPatching.LmtAm1InclinationSensorTiltAngleXZ) == (int)180);
 
