@@ -89,8 +89,9 @@ namespace DORRIFEN.Test
         [Test]
         public void ReadXphFileTest()
         {
-            // Needs test.xph written by SaveXphFileTest beforehand; without it there is no photo
-            // entry to read.
+            // Needs test.xph written by SaveXphFileTest; it is written here first so there is a
+            // photo entry to read whatever order the tests run in.
+            SaveXphFileTest();
             var xphFilePath = Path.Combine(GetTestResultPath(), "test.xph");
             PhotoAlbumDataProvider provider = new PhotoAlbumDataProvider();
             provider.LoadXphFile(xphFilePath);
