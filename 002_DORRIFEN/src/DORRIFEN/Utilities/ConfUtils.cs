@@ -117,14 +117,14 @@ namespace DORRIFEN.Utilities
         public static bool LoadUInt64Setting(string valueName, out ulong integerVal, ulong defaultVal)
         {
             // As with the int version, integerVal keeps the default unless the value comes back as
-            // a ulong.
+            // a QWord (a long).
             integerVal = defaultVal;
 
             // Grab value from the registry and return it.
             var val = RegistryUtils.ReadRegistryValue("UInt64Set", valueName, null);
-            if (val is ulong val1)
+            if (val is long val1)
             {
-                integerVal = val1;
+                integerVal = unchecked((ulong)val1);
                 return true;
             }
             return false;
