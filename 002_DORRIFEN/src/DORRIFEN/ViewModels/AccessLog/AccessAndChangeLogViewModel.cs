@@ -307,8 +307,12 @@ namespace DORRIFEN.ViewModels.AccessLog
             if (param == null || val == null)
                 return "";
 
-            // The unboxing cast requires val to be a boxed uint, otherwise it throws outside the
-            // try; Float32 reuses the same four bytes, so 0x3F800000 shows as "1".
+            // A string parameter's value is shown as text before any unboxing.
+            if (param.DataType == ParameterDataType.String)
+                return val.ToString();
+
+            // For other types the unboxing cast requires val to be a boxed uint, otherwise it
+            // throws outside the try; Float32 reuses the same four bytes, so 0x3F800000 shows as "1".
             byte[] rawBytes = BitConverter.GetBytes((uint)val);
             uint intVal = BitConverter.ToUInt32(rawBytes, 0);
             try
@@ -325,9 +329,8 @@ namespace DORRIFEN.ViewModels.AccessLog
                         valStr = intVal.ToString();
                         break;
                     case ParameterDataType.String:
-                        // Reached only with a boxed uint, so this cast throws and is logged,
-                        // leaving the string empty.
-                        valStr = (string)val;
+                        // String values are returned as text before the switch.
+                        valStr = val.ToString();
                         break;
                 }
             }
