@@ -84,6 +84,8 @@ namespace DORRIFEN.ViewModels.ESM
 
         private System.Collections.Generic.ICollection<MappedIo> _canceledSeatSnapshot;
 
+        private bool _lastWriteSucceeded;
+
         #endregion
 
         #endregion
@@ -194,8 +196,8 @@ namespace DORRIFEN.ViewModels.ESM
 
         public virtual void UpdateEsmMenuItems(int itemCount)
         {
-            var esmNode = SideMenuNodeControls.First();
-            if ((int)esmNode?.NodeModel == SideMenuNodeModelEsm) //<Esm>
+            var esmNode = SideMenuNodeControls.FirstOrDefault();
+            if (esmNode != null && (int)esmNode.NodeModel == SideMenuNodeModelEsm) //<Esm>
             {
                 // The items are rebuilt only when the page count differs, labelled "Page 1" to
                 // "Page n" with an invariant number format.
@@ -495,8 +497,8 @@ namespace DORRIFEN.ViewModels.ESM
                                    ? Visibility.Collapsed : Visibility.Visible;
             // Assumes the ESM node, if created, is the first node. When only MIO is enabled, the
             // NodeModel check keeps the MIO node untouched.
-            var esmNode = SideMenuNodeControls.First();
-            if ((int)esmNode?.NodeModel == SideMenuNodeModelEsm) //<Esm>
+            var esmNode = SideMenuNodeControls.FirstOrDefault();
+            if (esmNode != null && (int)esmNode.NodeModel == SideMenuNodeModelEsm) //<Esm>
             {
                 esmNode.Visibility = visibility;
             }
@@ -750,15 +752,11 @@ namespace DORRIFEN.ViewModels.ESM
                 MioCombinedFunctionData = EsmData.MioCombinedFunctionData,
                 MioMappedIoConfig = model.mappedIo
             };
-            // The baseline is replaced before sending, regardless of whether the write succeeds.
-            // The view therefore reads as unmodified once the send starts.
-            if (WriteMioParamList != null)
+            // The new baseline is taken before sending and applied only if the write succeeds.
+            var sentConfiguration = new List<MappedIo>();
+            foreach (var mappedIo in cleanUpData.MioMappingData)
             {
-                _mioConfigurationOriginal = new List<MappedIo>();
-                foreach (var mappedIo in cleanUpData.MioMappingData)
-                {
-                    _mioConfigurationOriginal.Add(mappedIo.Clone());
-                }
+                sentConfiguration.Add(mappedIo.Clone());
             }
             // cleanUpData shares model.mappedIo, so CleanUp modifies the list that is sent. It is
             // applied only in the double-function modes.
@@ -767,12 +765,16 @@ namespace DORRIFEN.ViewModels.ESM
             if (WriteMioParamList != null)
             {
                 await SendDataToSystem(model);
+                if (_lastWriteSucceeded)
+                {
+                    _mioConfigurationOriginal = sentConfiguration;
+                    _saved = true;
+                }
             }
 
             // The editors are re-enabled after the awaited send, whatever its result.
             UiModel.MioConfiguratorIsEnabled = true;
             UiModel.EsmConfigViewIsEnabled = true;
-            _saved = true;
         }
         private async Task SendDataToSystem(MappedIoConfig mappedIoList)
         {
@@ -790,6 +792,7 @@ namespace DORRIFEN.ViewModels.ESM
             {
                 callResult = await WriteMioParamList(mappedIoList, UiModel.IsConnected, UiModel.TargetTab);
             }
+            _lastWriteSucceeded = callResult;
 
             // The saved label is set only on a successful write. A failed write leaves the label
             // to the timer.
@@ -855,25 +858,27 @@ namespace DORRIFEN.ViewModels.ESM
 
             // Releases what LoadedConfigurationInterface subscribed, with Unloaded paired to
             // Loaded.
-            _disconnectedSubscription.Dispose();
+            _disconnectedSubscription?.Dispose();
             _disconnectedSubscription = null;
-            _closeTabSubscription.Dispose();
+            _closeTabSubscription?.Dispose();
             _closeTabSubscription = null;
         }
 
         private void CheckMioConfiguration(object state)
         {
-            ExecuteOnGuiThread(UpdateEsmMioUiState);
+            if (EsmData != null)
+            {
+                ExecuteOnGuiThread(UpdateEsmMioUiState);
+            }
         }
 
         protected virtual void ExecuteOnGuiThread(Action<bool> callback)
         {
-            // The comparison runs on the timer thread. Only the UI update is marshalled to the
-            // dispatcher, synchronously.
-            bool isIdentical = !CheckIfModified();
-
+            // The comparison and the UI update are both marshalled to the dispatcher,
+            // synchronously.
             Application.Current?.Dispatcher?.Invoke(() =>
             {
+                bool isIdentical = !CheckIfModified();
                 callback?.Invoke(isIdentical);
             });
         }
