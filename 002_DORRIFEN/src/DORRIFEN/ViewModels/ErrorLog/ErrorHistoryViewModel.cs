@@ -230,7 +230,7 @@ namespace DORRIFEN.ViewModels.ErrorLog
                         DeviceName = deviceName,
                         TimeStamp = timestampDateTime,
                         DeviceSerialNumber = exception.DeviceSerialNumber,
-                        AdditionalInfo = string.Format(exception.AdditionalInfo)
+                        AdditionalInfo = exception.AdditionalInfo ?? string.Empty
                     };
 
                     var exceptionParam = GetExceptionHandlerParam(exception.ID);
