@@ -236,6 +236,11 @@ namespace DORRIFEN.ViewModels.Fullscreen.Cloud
           Password = passwordBox.Password;
         }
 
+        if (IsNewOfflinePinEnabled && !CheckOfflineUserPin())
+        {
+          return;
+        }
+
         IsLoginEnabled = false;
 
         CloudUserLogin cloudLogin = new CloudUserLogin
@@ -255,8 +260,8 @@ namespace DORRIFEN.ViewModels.Fullscreen.Cloud
           return;
         }
 
-        // Runs only after a successful login. With a PIN that fails the checks, the hashed value
-        // is empty and that empty value is still passed to SaveOfflineUser.
+        // Runs only after a successful login. A PIN that fails the checks was already rejected
+        // before the login request.
         if (IsNewOfflinePinEnabled)
         {
           _cloudServiceProvider.SaveOfflineUser(GetOfflineUserPin());
