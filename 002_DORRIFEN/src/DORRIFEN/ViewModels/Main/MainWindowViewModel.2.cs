@@ -685,9 +685,9 @@ namespace DORRIFEN.ViewModels.Main
         private bool SaveBeforeLanguageChange()
         {
             // dont have to save Mother Ship (no file to save)
-            var nonConnectedTabsToZap = XpaInfoProvider.GetXpaTabs.Where(x => !IsOnlineSystemTab(x.FileName));
-            // DeleteXPATab changes the tab list while this lazy query is being enumerated, which
-            // can throw or skip tabs.
+            var nonConnectedTabsToZap = XpaInfoProvider.GetXpaTabs.Where(x => !IsOnlineSystemTab(x.FileName)).ToList();
+            // The tabs are copied first because DeleteXPATab changes the tab list during the
+            // loop.
             foreach (var tab in nonConnectedTabsToZap)
             {
                 if (DeleteXPATab(tab.FileName))
