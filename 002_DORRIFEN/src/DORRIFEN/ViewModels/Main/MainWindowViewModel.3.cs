@@ -66,6 +66,9 @@ namespace DORRIFEN.ViewModels.Main
             Progress dialog = new Progress { Owner = _mainWindowDialog.CurrentWindow };
             dialog.Show();
 
+            try
+            {
+
             List<X1TopoDevice> deviceList = new List<X1TopoDevice>();
             bool isSuccessful = true;
             string userName = EconEnvironment.GetUserName();
@@ -122,6 +125,11 @@ namespace DORRIFEN.ViewModels.Main
             if (isSuccessful)
             {
                 await _cloudServiceProvider.SendDiagnostics(deviceList, _exceptionData, batteryPackSerNr);
+            }
+            }
+            catch (Exception e)
+            {
+                EconLogger.Log.Error(e);
             }
 
             dialog.Close();
@@ -381,11 +389,13 @@ namespace DORRIFEN.ViewModels.Main
             CommandParam.ApplicationFunctionParams.DefaultSetsActivated = true;
             CommandParam.ApplicationFunctionParams.ToolBarEnabled = false;
 
-            // This early return leaves DefaultSetsActivated true and ToolBarEnabled false, because
+            // This early return restores DefaultSetsActivated and ToolBarEnabled itself, because
             // the reset at the end of the method is skipped.
             if (_programmerStateMachineHandler == null)
             {
                 EconLogger.Log.Error(@$"State error! {AppResources.Msg_MappedIoWriteError}");
+                CommandParam.ApplicationFunctionParams.DefaultSetsActivated = false;
+                CommandParam.ApplicationFunctionParams.ToolBarEnabled = true;
                 return SystemWritingResponse.Failed;
             }
 
@@ -477,10 +487,9 @@ namespace DORRIFEN.ViewModels.Main
                         return true;
                     }
                     currentDataContainer.MioConfig = mioMapping;
-                    // An open container is saved through the save-as flow; its result is ignored
-                    // and true is returned.
-                    AssignToSaveXpaFileAs(false);
-                    return true;
+                    // An open container is saved through the save-as flow; its result is
+                    // returned.
+                    return AssignToSaveXpaFileAs(false);
                 }
                 catch (Exception e)
                 {
