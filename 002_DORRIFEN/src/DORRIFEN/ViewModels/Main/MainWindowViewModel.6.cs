@@ -433,11 +433,14 @@ namespace DORRIFEN.ViewModels.Main
 
 			var dlg = new SelectBluetoothDeviceDialog {ForceAuthentication = true};
 
-			// A cancelled selection is only logged. Connect still runs with whatever
-			// SelectedDevice returns.
+			// A cancelled selection is logged and the connect attempt is abandoned.
 			if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK)
 			{
 				EconLogger.Log.Error(AppResources.Msg_SelDeviceCanceled);
+				bthConnector.Dispose();
+				RefreshConnectFeatures(true);
+				CommandParam.ApplicationFunctionParams.MainMenuEnabled = true;
+				return false;
 			}
 
 			var bluetoothDeviceInfo = dlg.SelectedDevice;
