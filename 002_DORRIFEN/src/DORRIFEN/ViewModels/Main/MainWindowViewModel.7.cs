@@ -204,6 +204,7 @@ namespace DORRIFEN.ViewModels.Main
                 // Add 'OnlineSystem.XPA' to be able to update the application firmware.
                 XpaContainerItem foundXpaContainerItem = new()
                 {
+                    Identifier = "OnlineSystem.XPA",
                     DeviceList = new List<Jalvetia.Econ.Core.DataModel.X1TopoDevice>(_netTopoDevs.Count),
                 };
 
