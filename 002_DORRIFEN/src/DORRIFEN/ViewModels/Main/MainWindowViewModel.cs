@@ -677,12 +677,12 @@ namespace DORRIFEN.ViewModels.Main
             var isOnline = true;
             if(_cloudServiceProvider != null)
             {
-                // The internet check is started and not awaited. isOnline usually still holds true
-                // when it is read below, so the return value does not wait for the check's result.
-                Task.Run(async () =>
+                // The internet check runs on the thread pool, and its result is waited for before
+                // isOnline is read below.
+                isOnline = Task.Run(async () =>
                 {
-                    isOnline = await _cloudServiceProvider.HasInternetConnection();
-                });
+                    return await _cloudServiceProvider.HasInternetConnection();
+                }).GetAwaiter().GetResult();
             }
             // Remote access also needs no active Bluetooth or CAN connection. In cloud developer
             // mode it additionally needs the subscription end to lie in the future.
