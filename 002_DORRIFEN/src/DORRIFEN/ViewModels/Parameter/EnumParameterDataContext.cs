@@ -42,8 +42,8 @@ namespace DORRIFEN.ViewModels.Parameter
 			{
 				base.Parameter = value;
 				// Caches the enumerator values, and a null parameter gives an empty list. A
-				// parameter without a type reference leaves the cache null.
-				_enumeratorValues = value != null ? value.EnumParamTypeRef?.EnumDispTypeRef?.EnumeratorValues : new List<uint>();
+				// parameter without a type reference also gives an empty list.
+				_enumeratorValues = (value != null ? value.EnumParamTypeRef?.EnumDispTypeRef?.EnumeratorValues : null) ?? new List<uint>();
 				OnAllPropertiesChanged();
 			}
 		}
@@ -115,10 +115,10 @@ namespace DORRIFEN.ViewModels.Parameter
 				throw new ArgumentNullException("param");
 			}
 			
-			string[] displayNames = Parameter.EnumParamTypeRef.EnumDispTypeRef.DisplayNames;
+			string[] displayNames = Parameter.EnumParamTypeRef?.EnumDispTypeRef?.DisplayNames;
 			// Only a two-entry enum gets switch texts: index 0 is the off text and index 1 the on
 			// text.
-			if (displayNames.Length == 2) 
+			if (displayNames != null && displayNames.Length == 2) 
 			{
 				TxtEnabled = displayNames[1];
 				TxtDisabled = displayNames[0];
