@@ -44,17 +44,17 @@ namespace DORRIFEN.ViewModels.Parameter
         public override BaseParameter Parameter {
             get { return base.Parameter; }
             set {
+                // Detaches from the old parameter so it no longer drives this view model once
+                // replaced.
+                if (base.Parameter != null) {
+                    base.Parameter.PropertyChanged -= ActualValueChanged;
+                }
+
                 // Unsubscribing before subscribing keeps a single handler when the same parameter
                 // is assigned again.
                 if (value != null) {
                     value.PropertyChanged -= ActualValueChanged;
                     value.PropertyChanged += ActualValueChanged;
-                }
-
-                // Detaches from the old parameter so it no longer drives this view model once
-                // replaced.
-                if (base.Parameter != null) {
-                    base.Parameter.PropertyChanged -= ActualValueChanged;
                 }
 
                 base.Parameter = value;
@@ -191,7 +191,7 @@ namespace DORRIFEN.ViewModels.Parameter
                         OnAllPropertiesChanged();
                     }
                 }
-                else if (patched is StringParameter sparam)
+                else if (Parameter is StringParameter sparam)
                 {
                     sparam.ActualValue = value;
                 }
