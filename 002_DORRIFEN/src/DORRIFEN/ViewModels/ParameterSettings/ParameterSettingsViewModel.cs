@@ -340,15 +340,16 @@ namespace DORRIFEN.ViewModels.ParameterSettings
         private Task RefreshMenuTreeAsync(MenuModelNode currentMenuNode, int index, bool refreshMenuStructure)
         {
             var tcs = new TaskCompletionSource<object>();
-            // The flag is set before the early return, so on that path it stays true and blocks
-            // menu clicks until a later completed read clears it.
-            _readVisibilityParams = true;
 
             if (!refreshMenuStructure || _sideMenuNodeControls == null)
             {
                 tcs.SetResult(new object());
                 return tcs.Task;
             }
+
+            // The flag is set only when a read starts; it blocks menu clicks until the completed
+            // read clears it.
+            _readVisibilityParams = true;
 
             ReadVisibilityOptionParameter(new EventHandler((sender, args) =>
             {
@@ -401,8 +402,8 @@ namespace DORRIFEN.ViewModels.ParameterSettings
                     }
                 }
                 // If the previous item is no longer listed (for example now hidden), the first
-                // item is selected instead. This throws if the group's list is empty.
-                if (!itemFound) sideMenuNodeControl.SideMenuItemList[0].Selected = true;
+                // item is selected instead. Nothing is selected if the group's list is empty.
+                if (!itemFound && sideMenuNodeControl.SideMenuItemList.Count > 0) sideMenuNodeControl.SideMenuItemList[0].Selected = true;
             }
 
             nextMenuItem = eventArgs.Value.Key;
