@@ -2,6 +2,7 @@ using DORRIFEN.Models.RemoteDisplay;
 using Prism.Commands;
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
@@ -152,7 +153,7 @@ namespace DORRIFEN.ViewModels.RemoteDisplay
             string param = o as string;
             // A missing or unparsable parameter keeps the factor at 1, restoring the native size;
             // for example "1.5" on a 240 by 320 display gives 360 by 480.
-            if (param != null && double.TryParse(param, out double f))
+            if (param != null && double.TryParse(param, NumberStyles.Float, CultureInfo.InvariantCulture, out double f))
             {
                 scalingFactor = f;
                 
