@@ -887,6 +887,7 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
 
                 // Cleared while handlers may still observe the data model. SetSeatConfigName and
                 // CheckActuators check for null.
+                SeatConfigurationDataModel.PropertyChanged -= OnDataModelPropertyChanged;
                 SeatConfigurationDataModel.DisplayedSeatConfiguration = null;
 
                 SeatConfigurationDataModel?.CombinedFunctionsTableSource?.Clear();
@@ -1067,10 +1068,10 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
         /// </summary>
         private void SeatConfigurationChanged()
         {
-            // With no actuators, the actuator table is not replaced and keeps its previous rows.
+            // The actuator table is always replaced, so with no actuators it is left empty.
+            SeatConfigurationDataModel.ActuatorsViewModel.ActuatorTableSource = new ObservableCollection<ActuatorData>();
             if (SeatConfigurationDataModel.DisplayedSeatConfiguration.actuators.Count > 0)
             {
-                SeatConfigurationDataModel.ActuatorsViewModel.ActuatorTableSource = new ObservableCollection<ActuatorData>();
                 foreach (Actuator actuatorModel in SeatConfigurationDataModel.DisplayedSeatConfiguration.actuators)
                 {
                     // Each actuator model is initialised with the current meta store and text
@@ -1430,8 +1431,8 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
                         // A fresh copy of the preset, initialised like the displayed
                         // configuration, so the comparison below can detect edits made since the
                         // preset was applied.
-                        SeatConfig copyConfig = systemPreset.Config.CloneToNew();
-                        copyConfig.InitializeDataModel(SeatConfigurationDataModel.MetaStore, SeatConfigurationDataModel.TextContainer);
+                        SeatConfig copyConfig = systemPreset.Config?.CloneToNew();
+                        copyConfig?.InitializeDataModel(SeatConfigurationDataModel.MetaStore, SeatConfigurationDataModel.TextContainer);
                         var currentPreset = SeatConfigurationDataModel.SystemSeatPresets.Presets.FirstOrDefault(seatPreset =>
                                 SeatConfigurationDataModel.DisplayedSeatConfiguration != null &&
                                 seatPreset.Id == SeatConfigurationDataModel.DisplayedSeatConfiguration
@@ -1520,7 +1521,7 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
             else
             {
                 isSaveSeatConfigurationEnabled = SeatConfigurationDataModel?.CurrentSystemSeatConfiguration == null &&
-                                                 SeatConfigurationDataModel != null && !SeatConfigurationDataModel.SeatConfigurationOriginal.Compare(SeatConfigurationDataModel.DisplayedSeatConfiguration);
+                                                 SeatConfigurationDataModel?.SeatConfigurationOriginal != null && !SeatConfigurationDataModel.SeatConfigurationOriginal.Compare(SeatConfigurationDataModel.DisplayedSeatConfiguration);
             }
             IsSaveSeatConfigurationEnabled = isSaveSeatConfigurationEnabled;
         }
@@ -1652,8 +1653,8 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
                         break;
                     case ButtonResult.No:
                         // "No" discards the edits by restoring a clone of the system
-                        // configuration.
-                        SeatConfigurationDataModel.DisplayedSeatConfiguration = SeatConfigurationDataModel.CurrentSystemSeatConfiguration.Clone();
+                        // configuration, or of the original when no system copy exists.
+                        SeatConfigurationDataModel.DisplayedSeatConfiguration = SeatConfigurationDataModel.CurrentSystemSeatConfiguration?.Clone() ?? SeatConfigurationDataModel.SeatConfigurationOriginal.Clone();
                         break;
                 }
             }
