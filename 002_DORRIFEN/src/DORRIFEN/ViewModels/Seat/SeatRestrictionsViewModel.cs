@@ -58,7 +58,8 @@ namespace DORRIFEN.ViewModels.Seat
             {
                 // This re-attaches the renumbering to whichever collection was just stored; the
                 // setter has already detached it from the previous one.
-                RestrictionTableSource.CollectionChanged += CreateRestrictionAutomationIds;
+                if (_restrictionTableSource != null)
+                    _restrictionTableSource.CollectionChanged += CreateRestrictionAutomationIds;
             }
         }
 
