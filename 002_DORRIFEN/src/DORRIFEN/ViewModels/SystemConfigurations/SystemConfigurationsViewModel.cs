@@ -338,6 +338,12 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
                     }
                 }
             }
+            catch (Exception ex)
+            {
+                var exMessage = ex.InnerException == null ? ex.Message : ex.InnerException.Message;
+                EconLogger.Log.Error("Loading XPA file from the system failed: " + exMessage);
+                EconEnvironment.EconMessage(NotificationType.Error, AppResources.DefSet_MsgDownloadFailed);
+            }
             finally
             {
                 DataModel.BtnEnabled = true;
