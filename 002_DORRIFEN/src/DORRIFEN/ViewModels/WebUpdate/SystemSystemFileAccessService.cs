@@ -41,14 +41,12 @@ namespace DORRIFEN.ViewModels.WebUpdate
         public SystemSystemFileAccessService()
         {
             X1Access = GobexHandler.GetInstance();
-            // The handler unsubscribes itself on the first disconnect, so only one disconnect per
-            // instance resets the flags.
+            // The handler stays subscribed, so every disconnect resets the flags.
             App.ResolveEventAggregator.GetEvent<DisconnectedEvent>().Subscribe(SystemDisconnected);
         }
 
         private void SystemDisconnected(DisconnectedEventArgs disconnectedEventArgs)
         {
-            App.ResolveEventAggregator.GetEvent<DisconnectedEvent>().Unsubscribe(SystemDisconnected);
             _seatPresetsNotAvailable = false;
             _xfwListNotAvailable = false;
         }
@@ -359,6 +357,7 @@ namespace DORRIFEN.ViewModels.WebUpdate
         {
             if (localFiles)
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(listPath));
                 File.WriteAllBytes(listPath, xfwListData);
             }
             else
