@@ -118,7 +118,7 @@ namespace DORRIFEN.ViewModels.WebUpdate
             var deviceList = XpaDataContainerBase.Current().DeviceList;
             // This runs even when the device list is empty, because it sits before the device
             // check.
-            var isPatchApplicable = IsPatchApplicable();
+            var isPatchApplicable = deviceList != null && IsPatchApplicable();
 
             // The user is asked only when devices are listed and a patch job matches one of them;
             // otherwise the update runs without asking.
@@ -251,7 +251,7 @@ namespace DORRIFEN.ViewModels.WebUpdate
                         }
                     }
                 }
-                applyPatch = patchApplicableDevices.Count > 0;
+                applyPatch = applyPatch || patchApplicableDevices.Count > 0;
             }
 
             return applyPatch;
