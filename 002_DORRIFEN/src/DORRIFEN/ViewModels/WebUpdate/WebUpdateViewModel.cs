@@ -813,6 +813,7 @@ namespace DORRIFEN.ViewModels.WebUpdate
                 catch (Exception e)
                 {
                     EconLogger.Log.Error(e);
+                    success = false;
                 }
             }
 
@@ -938,6 +939,7 @@ namespace DORRIFEN.ViewModels.WebUpdate
                 catch (Exception e)
                 {
                     EconLogger.Log.Error(e);
+                    success = false;
                 }
             }
 
