@@ -31,6 +31,8 @@ namespace DORRIFEN.Views.ESM
         protected override void OnDrop(DragEventArgs e)
         {
             System.Collections.IList collection = this.ItemsSource as System.Collections.IList;
+            DragDropEffects effects = e.Effects;
+            e.Effects = DragDropEffects.None;
 
             if (e.Data.GetData(typeof(jalvetia.x1meta.FunctionDefinition)) is jalvetia.x1meta.FunctionDefinition fun)
             {
@@ -83,6 +85,7 @@ namespace DORRIFEN.Views.ESM
                         if (this.Items[idx] is belviVel.MappedIo mappedIo2)
                         {
                             mappedIo2.FunctionReference = fun;
+                            e.Effects = effects;
                         }
                     }
                 }
@@ -123,6 +126,7 @@ namespace DORRIFEN.Views.ESM
                             if (!isRCLRO && !isRCFLRO)
                             {
                                 mappedIo.FunctionReference = doubleFunction.FunctionOne;
+                                e.Effects = effects;
 
                                 if (this.Items[tester + 4] is belviVel.MappedIo mappedIo4)
                                 {
