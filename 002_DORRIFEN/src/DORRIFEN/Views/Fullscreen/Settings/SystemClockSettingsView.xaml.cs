@@ -107,9 +107,9 @@ namespace DORRIFEN.Views.Fullscreen.Settings
 			{
 				if (e.Key == Key.Up || e.Key == Key.Down)
 				{
-					// This throws if the box is empty or holds non-digits; the preview input
+					// An empty or non-numeric box is read as 0; the preview input
 					// handlers keep it to digits but do not keep it non-empty.
-					var val = int.Parse(tb.Text);
+					int.TryParse(tb.Text, out var val);
 
 					if (e.Key == Key.Up)
 					{
@@ -168,7 +168,7 @@ namespace DORRIFEN.Views.Fullscreen.Settings
 			{
 				if (e.Key == Key.Up || e.Key == Key.Down)
 				{
-					var val = int.Parse(tb.Text);
+					int.TryParse(tb.Text, out var val);
 
 					if (e.Key == Key.Up)
 					{
