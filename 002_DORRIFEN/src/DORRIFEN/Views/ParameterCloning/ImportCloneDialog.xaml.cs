@@ -156,10 +156,10 @@ namespace DORRIFEN.Views.ParameterCloning
                     EconLogger.Log.Error(ex);
                     // Once a disconnect has set _cancel, failures from the broken connection are
                     // expected. They are only logged, so the aborted run ends quietly. Any other
-                    // failure is rethrown and faults the background task.
+                    // failure is reported as an unsuccessful clone and the dialog then closes.
                     if (!_cancel)
                     {
-                        throw;
+                        CloningDone(false, true);
                     }
                 }
                 await Application.Current.Dispatcher.InvokeAsync(() =>
