@@ -123,12 +123,12 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
                         : payload.gobexbulk.guidlist.Count - i;
                     // fix the issue trying to read one more param than in total
                     
-                    if (
+                    if (sendNumber > 1 &&
                         typeof(MonitorCANObjectGuids).GetAllPublicConstantValues<uint>().Contains(
                             payload.gobexbulk.guidlist[i + sendNumber - 1]))
                     {
-                        // A monitor id in the last slot of a batch is left out of this request and
-                        // becomes the first id of the next one. With 40 ids and a monitor id at
+                        // A monitor id in the last slot of a batch of more than one id is left out
+                        // of this request and becomes the first id of the next one. With 40 ids and a monitor id at
                         // position 30, the batches are 0-29, 30-39.
                         sendNumber--;
                     }
