@@ -100,7 +100,9 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
                     {
                         CloseFile(handle);
                         //now we read it, lets save it
-                        if (!_IsFromCache && !_CachingDisabled && ms.Length != 0)
+                        // A chunk of null (a reply without data) ends the read early; the file is
+                        // then incomplete and not cached.
+                        if (!_IsFromCache && !_CachingDisabled && ms.Length != 0 && tmpBattery != null && !CancellationPending)
                         {
                             ms.Position = 0;
                             ms.SaveMetaFileToFs(Path);
@@ -188,8 +190,8 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
         }
 
         /// <summary>
-        /// Returns the last buffer the callback filled. That buffer is never reset here, so a reply
-        /// without data hands back the previous chunk again.
+        /// Returns the buffer the callback filled for this request. It is reset first, so a reply
+        /// without data returns null.
         /// </summary>
         private byte[] ReadFile(uint handle)
         {
@@ -202,6 +204,7 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
             // Each read asks for at most 256 bytes.
             payload.filetrans.size = 256u;
 
+            _Buff = null;
             ActionFileReadResponse = CallbackReadFile;
             if (SendProtoCommand(payload) && !CancellationPending)
             {
