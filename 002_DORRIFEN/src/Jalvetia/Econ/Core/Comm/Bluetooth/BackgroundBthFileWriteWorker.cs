@@ -101,7 +101,8 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
                         written = WriteFile(handle, buffer);
                         // Percentage from the stream position after the read, e.g. 512 of 600
                         // gives 85.33, reported as 85.
-                        progress = ((double)this.DataStream.Position / this.DataStream.Length) * 100;
+                        progress = this.DataStream.Length > 0 ?
+                            ((double)this.DataStream.Position / this.DataStream.Length) * 100 : 100;
                         if (this.WorkerReportsProgress)
                         {
                             this.ReportProgress(Convert.ToInt32(progress));
@@ -198,8 +199,8 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
                 this.ReadBthMessages_Runner(null);
             }
 
-            // Successful as long as nothing was cancelled
-            ret = !this.CancellationPending;
+            // Successful only if the reply confirmed the write and nothing was cancelled
+            ret = ret && !this.CancellationPending;
 
             // Clean up event
             if (this.ActionFileWriteResponse != null)
