@@ -134,23 +134,23 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
         }
 
         /// <summary>
-        /// Cancels the worker and releases any wait. The timer disposes itself here, so later Stop
-        /// or Start calls on TimeoutTimer reach a disposed timer.
+        /// Cancels the worker and releases any wait. The timer disposes itself here only when it is
+        /// no longer the worker's TimeoutTimer, so later Stop or Start calls stay valid.
         /// </summary>
         private void ResponseTimedOut(object sender, ElapsedEventArgs elapsedEventArgs)
         {
             try
             {
+                this.CancelAsync();
                 lock (BthIOWorkerLock)
                 {
-                    this.CancelAsync();
                     this.ResponseWait = false;
                 }
             }
             finally
             {
                 var t = sender as System.Timers.Timer;
-                if (t != null)
+                if (t != null && t != this.TimeoutTimer)
                 {
                     t.Dispose();
                 }
