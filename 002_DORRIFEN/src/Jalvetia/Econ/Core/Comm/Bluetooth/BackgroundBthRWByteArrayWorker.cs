@@ -128,9 +128,8 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
             }
 
 
-            // This overwrites the Cancel set on a failed send, so a send failure alone does not
-            // report as cancelled.
-            doWorkEventArgs.Cancel = CancellationPending;
+            // A failed send or a cancel (also by the timeout) reports as cancelled.
+            doWorkEventArgs.Cancel = CancellationPending || !bSendOk;
             if (DataBytes == null)
                 DataBytes = new byte[0];
 
@@ -140,7 +139,7 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
 
         /// <summary>
         /// A write never sets ResponseWait, so the runner does not wait for a reply. It returns
-        /// true even when the send threw an IOException.
+        /// true only if SendProtoCommand reports success, and false on an IOException.
         /// </summary>
         private bool WriteBinaryValue(uint guid, byte[] dataBytes)
         {
@@ -158,12 +157,11 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
 
                 try
                 {
-                    SendProtoCommand(bthProtobufCmdBase);
+                    rtc = SendProtoCommand(bthProtobufCmdBase);
                 }
                 catch (IOException)
                 {
                 }
-                rtc = true;
             }
             return rtc;
         }
