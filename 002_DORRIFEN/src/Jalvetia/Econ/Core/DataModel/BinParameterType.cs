@@ -15,6 +15,7 @@ namespace Jalvetia.Econ.Core.DataModel
                 DefaultValue = oldType.DefaultValue;
                 MaxLen = oldType.MaxLen;
                 MinLen = oldType.MinLen;
+                Unit = oldType.Unit;
         }
         public BinParameterType() { }
         
