@@ -23,6 +23,7 @@ namespace Jalvetia.Econ.Core.DataModel
         {
             // This assumes ActualValue and _ConnectValue are non-null on oldParam.
             // PendingWriteValue is left to the base copy constructor.
+            _ParameterType = oldParam._ParameterType;
             ActualValue = new byte[oldParam.ActualValue.Length];
             Buffer.BlockCopy(oldParam.ActualValue, 0, ActualValue, 0, ActualValue.Length);
 
