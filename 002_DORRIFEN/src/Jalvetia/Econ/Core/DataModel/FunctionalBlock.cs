@@ -35,11 +35,11 @@ namespace Jalvetia.Econ.Core.DataModel
             ParamsByGuid = new System.Collections.Generic.Dictionary<uint, BaseParameter>();
             foreach (var param in oldFuncktionalblock.ParamsByGuid)
             {
-                // FbtRef is not copied here and stays shared or unset, depending on the base
-                // constructor.
+                // FbtRef is not cloned; the copy shares the source block's type reference.
                 this.ParamsByGuid.Add(param.Key, param.Value.Clone());
             }
             SelectionMarker = oldFuncktionalblock.SelectionMarker;
+            FbtRef = oldFuncktionalblock.FbtRef;
         }
 
         public FunctionalBlock()
