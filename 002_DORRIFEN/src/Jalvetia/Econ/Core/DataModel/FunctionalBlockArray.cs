@@ -28,6 +28,7 @@ namespace Jalvetia.Econ.Core.DataModel
             // The dictionary is new, but it holds the same FunctionalBlock instances, so changing
             // a block also changes it in the source array.
             this.FnBlocksByGuid = new Dictionary<uint, FunctionalBlock>(oldFunctionalBlockArray.FnBlocksByGuid);
+            this.BaseFbtRef = oldFunctionalBlockArray.BaseFbtRef;
         }
         /// <summary>
         /// The default constructor leaves the block dictionary null.
