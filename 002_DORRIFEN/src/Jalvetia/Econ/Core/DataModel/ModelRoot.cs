@@ -415,9 +415,21 @@ namespace Jalvetia.Econ.Core.DataModel
                 switch (parameter.DataType)
                 {
                     case ParameterDataType.Enum:
-                        result = ((EnumParameter)parameter).ActualValue;
+                        if (parameter is EnumMonitorValue)
+                            result = ((EnumMonitorValue)parameter).ActualValue;
+                        else
+                            result = ((EnumParameter)parameter).ActualValue;
                         break;
                     case ParameterDataType.Float:
+                        if (parameter is Float32MonitorValue)
+                        {
+                            var mParam = (Float32MonitorValue)parameter;
+                            var mF = mParam.ActualValue;
+                            if (mParam.Float32ParamTypeRef.TargetScale != 0 && mParam.Float32ParamTypeRef.TargetScale != 1f)
+                                mF = mF / mParam.Float32ParamTypeRef.TargetScale;
+                            result = BitConverter.ToUInt32(BitConverter.GetBytes(mF), 0);
+                            break;
+                        }
                         var lParam = ((Float32Parameter)parameter);
                         var F = lParam.ActualValue;
 
@@ -436,7 +448,10 @@ namespace Jalvetia.Econ.Core.DataModel
                     case ParameterDataType.Int32:
                         // Negative integers wrap to their two's-complement uint, so -1 becomes
                         // 4294967295. Callers that need the signed value must cast back to int.
-                        result = (uint)((Int32Parameter)parameter).ActualValue;
+                        if (parameter is Int32MonitorValue)
+                            result = (uint)((Int32MonitorValue)parameter).ActualValue;
+                        else
+                            result = (uint)((Int32Parameter)parameter).ActualValue;
                         break;
                     case ParameterDataType.String:
                         result = ((StringParameter)parameter).ActualValue;
@@ -627,7 +642,10 @@ namespace Jalvetia.Econ.Core.DataModel
                     {
                         case ParameterDataType.Int32:
                             {
-                                var guidRefTemp = (guidRef as Int32Parameter).Int32ParamTypeRef;
+                                var int32Param = guidRef as Int32Parameter;
+                                if (int32Param == null)
+                                    break;
+                                var guidRefTemp = int32Param.Int32ParamTypeRef;
                                 if ((Int32)guidRef.ActualValue > guidRefTemp.AbsoluteMaximum || (Int32)guidRef.ActualValue < guidRefTemp.AbsoluteMinimum)
                                 {
                                     result = false;
@@ -651,7 +669,10 @@ namespace Jalvetia.Econ.Core.DataModel
                             break;
                         case ParameterDataType.Enum:
                             {
-                                var guidRefTemp = (guidRef as EnumParameter).EnumParamTypeRef;
+                                var enumParam = guidRef as EnumParameter;
+                                if (enumParam == null)
+                                    break;
+                                var guidRefTemp = enumParam.EnumParamTypeRef;
                                 // The raw value must be one of the defined enumerator values.
                                 if (!guidRefTemp.EnumDispTypeRef.EnumeratorValues.Contains((uint)guidRef.ActualValue))
                                 {
@@ -663,7 +684,10 @@ namespace Jalvetia.Econ.Core.DataModel
                             break;
                         case ParameterDataType.Float:
                             {
-                                var guidRefTemp = (guidRef as Float32Parameter).Float32ParamTypeRef;
+                                var float32Param = guidRef as Float32Parameter;
+                                if (float32Param == null)
+                                    break;
+                                var guidRefTemp = float32Param.Float32ParamTypeRef;
                                 // ClipDigits trims to the precision of Float32Kind first, so float
                                 // noise below the shown decimals does not trigger a deviation.
                                 var clippedValue = VariableParameterConverter.ClipDigits((Single)guidRef.ActualValue, guidRefTemp.Float32Kind);
