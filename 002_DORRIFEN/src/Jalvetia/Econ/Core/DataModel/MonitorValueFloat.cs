@@ -79,8 +79,8 @@ namespace Jalvetia.Econ.Core.DataModel
             }
             else if (canDataType.Equals(jalvetia.x1meta.MonitorDataType.Data_Type_Int8))
             {
-                // Int8 reads one byte without sign, so 0xFF shows as 255, not -1.
-                double tempActualValue = data[0];
+                // Int8 reads one byte with sign, so 0xFF shows as -1, not 255.
+                double tempActualValue = (sbyte)data[0];
                 if (conversionFactor != 0)
                 {
                     tempActualValue = conversionFactor * tempActualValue;
