@@ -202,11 +202,15 @@ namespace Jalvetia.Econ.Core.DataModel.SeatConfiguration
                 string basicSeatFunctionName;
                 
                 Dependencies.BasicSeatFunctionIds.TryGetValue(BasicFunctionModel.common.functionId, out basicSeatFunctionName);
-                // A name equal to the default is not stored, so userText stays unset and the
-                // default still applies. A null value throws here.
+                // A name equal to the default is not stored; userText is cleared so the
+                // default applies. A null value throws here.
                 if (!value.Equals(basicSeatFunctionName))
                 {
                     BasicFunctionModel.common.userText = value;
+                }
+                else
+                {
+                    BasicFunctionModel.common.userText = null;
                 }
             }
         }
