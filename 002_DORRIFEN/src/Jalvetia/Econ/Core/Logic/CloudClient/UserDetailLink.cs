@@ -80,13 +80,13 @@ namespace Jalvetia.Econ.Core.Logic.CloudClient
 
             PaddedBufferedBlockCipher cipher = new PaddedBufferedBlockCipher(new BlowfishEngine());
             var builder = new StringBuilder();
-            KeyParameter keyParameter = new KeyParameter(Encoding.UTF8.GetBytes(key));
+            KeyParameter keyParameter = new KeyParameter(Convert.FromBase64String(key));
             cipher.Init(false, keyParameter);
             var input = Convert.FromBase64String(data);
             var output = new byte[cipher.GetOutputSize(input.Length)];
             var length = cipher.ProcessBytes(input, 0, input.Length, output, 0);
-            cipher.DoFinal(output, length);
-            return BitConverter.ToString(output); ;
+            length += cipher.DoFinal(output, length);
+            return Encoding.UTF8.GetString(output, 0, length);
         }
     }
 }
