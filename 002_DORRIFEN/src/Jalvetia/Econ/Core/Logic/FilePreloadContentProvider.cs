@@ -281,6 +281,11 @@ namespace Jalvetia.Econ.Core.Logic
         public static MonitorRoot DoDeserializeMonitorFileToDataModel(out X1MetaStore metaStore)
         {
             var monitorFile = GetPreloadContentByKey(MONMETA_KEY);
+            if (!MenuDataValid(monitorFile))
+            {
+                metaStore = null;
+                return null;
+            }
             return GetMonitorData(monitorFile.Content, out metaStore);
         }
 
