@@ -63,11 +63,10 @@ namespace Jalvetia.Econ.Core.Logic
                     {
                         string itemName = textContainer.GetTextFromDictionary(mainEntry.textguid);
                         itemName = !matchCase ? itemName.ToUpper() : itemName;
-                        // In pattern mode the pattern itself is upper cased too, which also
-                        // changes character classes such as \d into \D; an invalid pattern throws
+                        // In pattern mode the pattern keeps its case and case is ignored through
+                        // the regex options; an invalid pattern throws
                         // from Regex.IsMatch.
-                        searchItem = !matchCase ? searchItem.ToUpper() : searchItem;
-                        if (Regex.IsMatch(itemName, searchItem))
+                        if (Regex.IsMatch(itemName, searchItem, !matchCase ? RegexOptions.IgnoreCase : RegexOptions.None))
                         {
                             resultMenuTree.Add(mainEntry);
                             continue;
@@ -176,8 +175,7 @@ namespace Jalvetia.Econ.Core.Logic
             else if (expression)
             {
                 comparer = !matchCase ? comparer.ToUpper() : comparer;
-                searchItem = !matchCase ? searchItem.ToUpper() : searchItem;
-                if (Regex.IsMatch(comparer, searchItem))
+                if (Regex.IsMatch(comparer, searchItem, !matchCase ? RegexOptions.IgnoreCase : RegexOptions.None))
                 {
                     return true;
                 }
