@@ -120,9 +120,13 @@ namespace Jalvetia.Econ.Core.Logic.RemoteControl
             if (entries != null)
             {
                 X1Project project = new X1Project();
-                // Conversion and copying still run when Load fails, so entries are replaced by
+                // Conversion and copying run only when Load succeeds; entries are then replaced by
                 // whatever the project holds.
                 ok = project.Load(path, menuOnly);
+                if (!ok)
+                {
+                    return ok;
+                }
                 project.ConvertEntriesTypeToX1(); // convert entries to standard type of X1
                 // Filled in place so bindings to the caller's collection stay attached.
                 entries.Clear();
@@ -440,6 +444,7 @@ namespace Jalvetia.Econ.Core.Logic.RemoteControl
 
                         // Before each page the function list is padded up to six times the page
                         // index, so a page that left buttons unset still starts at the right slot.
+                        bool gridOk = true;
                         int count = 0;
                         foreach (var page in screen6Button.pages)
                         {
@@ -450,15 +455,16 @@ namespace Jalvetia.Econ.Core.Logic.RemoteControl
                             }
 
                             // UnconvertButton6 adds no function for a missing or text-less button;
-                            // once ok is false, the remaining buttons are skipped.
-                            ok = ok && UnconvertButton6(page.button1, entry);
-                            ok = ok && UnconvertButton6(page.button2, entry);
-                            ok = ok && UnconvertButton6(page.button3, entry);
-                            ok = ok && UnconvertButton6(page.button4, entry);
-                            ok = ok && UnconvertButton6(page.button5, entry);
-                            ok = ok && UnconvertButton6(page.button6, entry);
+                            // once one fails, the remaining buttons of this grid are skipped.
+                            gridOk = gridOk && UnconvertButton6(page.button1, entry);
+                            gridOk = gridOk && UnconvertButton6(page.button2, entry);
+                            gridOk = gridOk && UnconvertButton6(page.button3, entry);
+                            gridOk = gridOk && UnconvertButton6(page.button4, entry);
+                            gridOk = gridOk && UnconvertButton6(page.button5, entry);
+                            gridOk = gridOk && UnconvertButton6(page.button6, entry);
                             count += 6;
                         }
+                        ok = ok && gridOk;
                     }
                     else
                     if (entry.Type == (int)EntryType.Remote &&
