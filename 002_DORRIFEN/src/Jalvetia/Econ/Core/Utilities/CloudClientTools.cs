@@ -14,7 +14,6 @@ namespace Jalvetia.Econ.Core.Utilities
             }
 
             string timeZoneId = string.Empty;
-            bool daylightSaving = false;
             if (dateText.Contains("UTC"))
             {
                 timeZoneId = "UTC";
@@ -26,12 +25,10 @@ namespace Jalvetia.Econ.Core.Utilities
             else if (dateText.Contains("EDT"))
             {
                 timeZoneId = "Eastern Standard Time";
-                daylightSaving = true;
             }
             else if (dateText.Contains("GMT"))
             {
-                timeZoneId = "GMT Standard Time";
-                daylightSaving = false;
+                timeZoneId = "UTC";
             }
 
             string cleanedText = dateText.Replace(" UTC", "")
@@ -53,7 +50,7 @@ namespace Jalvetia.Econ.Core.Utilities
                     result = TimeZoneInfo.ConvertTime(result, TimeZoneInfo.FindSystemTimeZoneById(timeZoneId), TimeZoneInfo.Local);
                 }
 
-                return daylightSaving ? result.AddHours(1) : result;
+                return result;
             }
             catch (FormatException ex)
             {
