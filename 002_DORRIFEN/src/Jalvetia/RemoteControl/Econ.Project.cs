@@ -348,7 +348,12 @@ namespace Jalvetia.RemoteControl
                 if (level == 1)
                     Entries.Add(entry);
                 else if (level > 1)
-                    Entries[Entries.Count - 1].Entries.Add(entry);
+                {
+                    var parent = Entries[Entries.Count - 1];
+                    for (int i = 2; i < level; i++)
+                        parent = parent.Entries[parent.Entries.Count - 1];
+                    parent.Entries.Add(entry);
+                }
             }
 
             entry.Type = EntryType.Menu;
@@ -453,7 +458,7 @@ namespace Jalvetia.RemoteControl
 
                             if (level > 1)
                             {
-                                if (level < entryHierarchy.Count)
+                                if (level <= entryHierarchy.Count)
                                 {
                                     entryHierarchy[level - 1] = entry;
                                     for (int i = entryHierarchy.Count; i > level; i--)
