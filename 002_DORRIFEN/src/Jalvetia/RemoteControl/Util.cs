@@ -69,6 +69,7 @@ namespace Jalvetia.RemoteControl
                 var function = (Function) Xml.Read(path, GetType());
 
                 Label = function.Label;
+                Repetition = function.Repetition;
                 Codes.Clear();
                 foreach(var code in function.Codes)
                 {
@@ -421,7 +422,7 @@ namespace Jalvetia.RemoteControl
 
         private CodeType GetCodeType()
         {
-            Frame f = Frames[0];
+            Frame f = Frames.Count > 0 ? Frames[0] : null;
             if (Frames.Count == 1)
             {
                 var c = f.Times.Count;
@@ -501,7 +502,7 @@ namespace Jalvetia.RemoteControl
 
         public CPF(string path)
         {
-            data = File.ReadAllText(path, Encoding.UTF8);
+            data = File.ReadAllText(path, Encoding.GetEncoding("ISO-8859-1"));
         }
 
         public static int ParseIR(string path, ObservableCollection<Entry> entries)
@@ -763,6 +764,10 @@ namespace Jalvetia.RemoteControl
             {
                 entry = screens[kind];
                 entry.Name = name;
+                if(parent.Name != null)
+                {
+                    entry.Parent = parent;
+                }
                 parent.Entries.Add(entry);
             }
             else if( child != 65535)
@@ -826,12 +831,12 @@ namespace Jalvetia.RemoteControl
 
         private string GetHexString(string data)
         {
-            return BitConverter.ToString(Encoding.UTF8.GetBytes(data)).Replace("-", string.Empty);
+            return BitConverter.ToString(Encoding.GetEncoding("ISO-8859-1").GetBytes(data)).Replace("-", string.Empty);
         }
 
         private int GetByteValues(string data, int pos, int len = 1)
         {
-            var bytes = Encoding.UTF8.GetBytes(data.Substring(pos, len));
+            var bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(data.Substring(pos, len));
             int value = bytes[0];
             var faktor = 256;
             for (int i = 1; i < len; i++)
