@@ -178,9 +178,9 @@ namespace Jalvetia.Utilities
                     if (key != null)
                     {
                         object value = key.GetValue(integerPersistName, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
-                        if (value is ulong)
+                        if (value is long)
                         {
-                            integerVal = (ulong)value;
+                            integerVal = unchecked((ulong)(long)value);
                             return true;
                         }
                     }
