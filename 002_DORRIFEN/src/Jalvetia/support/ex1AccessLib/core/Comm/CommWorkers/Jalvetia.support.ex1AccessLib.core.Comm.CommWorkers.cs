@@ -390,21 +390,20 @@ namespace Jalvetia.support.ex1AccessLib.core.Comm.CommWorkers
                                 return false;
                         }
                     }
-                    // Flushes the final partial batch. A failure here sets e.Cancel instead of
-                    // returning false.
+                    // Flushes the final partial batch. A failure here returns false.
                     if (todoBulk.Count > 0)
                     {
                         if (!DoBulkRead(todoBulk))
-                            e.Cancel = true;
+                            return false;
                     }
                 }
                 else
-                    e.Cancel = true;
+                    return false;
             }
             else
-                e.Cancel = true;
+                return false;
 
-            // Returns false only when the poll fails or a batch read inside a block fails.
+            // Returns false when the poll, a batch read, or the data model or block map is missing.
             return true;
         }
         private bool DoInitFbParamValuesUsingBulk(Dictionary<uint, BaseParameter> padic, List<BaseParameter> todoBulk)
