@@ -27,8 +27,8 @@ namespace DORRIFEN.CustomWpfControlls
         }
 
         /// <summary>
-        /// The preview event is forwarded too, so ancestors that listen to PreviewMouseWheel still
-        /// receive it while the original is marked handled.
+        /// The preview event is forwarded too, as a bubbling event, since marking the preview
+        /// handled suppresses the original bubbling pass.
         /// </summary>
         protected override void OnPreviewMouseWheel(MouseWheelEventArgs e)
         {
@@ -37,8 +37,8 @@ namespace DORRIFEN.CustomWpfControlls
             {
                 e.Handled = true;
                 var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
-                // Uses the preview routed event so the copy tunnels as the original did.
-                eventArg.RoutedEvent = PreviewMouseWheelEvent;
+                // Uses the bubbling routed event, which the parent's scroll viewer handles.
+                eventArg.RoutedEvent = MouseWheelEvent;
                 parent?.RaiseEvent(eventArg);
             }
 
