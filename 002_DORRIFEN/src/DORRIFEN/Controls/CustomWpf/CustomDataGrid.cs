@@ -16,6 +16,17 @@ namespace DORRIFEN.Controls.CustomWpf
         public bool DisableMouseWheelEvent
         { get; set; }
 
+        protected override void OnPreviewMouseWheel(MouseWheelEventArgs e)
+        {
+            // The grid's inner scroll viewer handles the bubbling event first, so redirect
+            // while the event is still tunnelling.
+            if (DisableMouseWheelEvent)
+            {
+                OnMouseWheel(e);
+            }
+            base.OnPreviewMouseWheel(e);
+        }
+
         /// <summary>
         /// The parent is the logical parent only, so a grid placed by a template may have no parent
         /// and the wheel is simply swallowed.
