@@ -21,8 +21,8 @@ namespace DORRIFEN.Converters
                 }
                 else if (stringValue.Contains("EST"))
                 {
-                    // EST and EDT both use the Windows Eastern zone; for EDT an hour is added
-                    // afterwards.
+                    // EST and EDT both use the Windows Eastern zone, whose rules apply daylight
+                    // saving by date.
                     sysTimeZone = "Eastern Standard Time";
                 }
                 else if (stringValue.Contains("EDT"))
@@ -61,7 +61,6 @@ namespace DORRIFEN.Converters
 
                 var dateTime = TimeZoneInfo.ConvertTime(sysDateTime, TimeZoneInfo.FindSystemTimeZoneById(sysTimeZone),
                     TimeZoneInfo.Local);
-                dateTime = isDst ? dateTime.AddHours(1) : dateTime;
 
                 return dateTime.ToString(new CultureInfo("en-US"));
             }
