@@ -28,7 +28,6 @@ namespace Jalvetia.Econ.Core.Logic.CloudClient
             if (dateText != null)
             {
                 string timezone = null;
-                bool summerTime = false;
                 // The zone is detected before the tokens are stripped, because after the Replace
                 // chain the text no longer says which zone it came from.
                 if (dateText.Contains("UTC"))
@@ -41,10 +40,9 @@ namespace Jalvetia.Econ.Core.Logic.CloudClient
                 }
                 else if (dateText.Contains("EDT"))
                 {
-                    // EDT is handled as Eastern Standard Time plus one hour, which the summerTime
-                    // flag adds after the conversion.
+                    // EDT uses the same Eastern zone; its rules already apply daylight saving to a
+                    // summer date, so no hour is added.
                     timezone = "Eastern Standard Time";
-                    summerTime = true;
                 }
 
                 // The weekday and zone tokens are removed so that the text is left in the "MMM dd
@@ -58,9 +56,6 @@ namespace Jalvetia.Econ.Core.Logic.CloudClient
                     // the source zone. For example, 12:00 UTC becomes 13:00 on a UTC+1 machine.
                     dateTime = TimeZoneInfo.ConvertTime(dateTime, TimeZoneInfo.FindSystemTimeZoneById(timezone), TimeZoneInfo.Local);
                 }
-                // This runs after the conversion, so 12:00 EDT is treated as 12:00 EST and then
-                // pushed back to 13:00 local EST-equivalent, which equals the real instant.
-                dateTime = summerTime ? dateTime.AddHours(1) : dateTime;
                 return dateTime;
             }
             return new DateTime();
