@@ -55,7 +55,7 @@ namespace DORRIFEN.Models.Monitoring
                 txt = string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
             }
             else
-                if (_EnumList.Length > 0)
+                if (_EnumList != null && _EnumList.Length > 0)
                 {
                 int index = GetIndex(value);
 
