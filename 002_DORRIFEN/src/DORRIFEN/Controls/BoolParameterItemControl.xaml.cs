@@ -44,6 +44,12 @@ namespace DORRIFEN.Controls
             // null.
             if (e.Property.Name == "DataContext")
             {
+                // The old context no longer drives this control.
+                if (e.OldValue is INotifyPropertyChanged oldContext)
+                {
+                    oldContext.PropertyChanged -= OnPropertyOfDataContextChanged;
+                    oldContext.PropertyChanged -= ParameterPropertyChanged;
+                }
                 if (DataContext != null)
                 {
                     (DataContext as INotifyPropertyChanged).PropertyChanged += OnPropertyOfDataContextChanged;
@@ -234,8 +240,8 @@ namespace DORRIFEN.Controls
 
         protected virtual void Dispose(bool disposing)
         {
-            // Only the handler added by InitializeControls is removed here.
-            // OnPropertyOfDataContextChanged stays attached.
+            // The handler added by InitializeControls is removed here; clearing the DataContext
+            // below also detaches OnPropertyOfDataContextChanged.
             if (GetDataContext != null)
                 GetDataContext.PropertyChanged -= ParameterPropertyChanged;
 
