@@ -173,6 +173,10 @@ namespace DORRIFEN.Controls
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
+            if (e.Property.Name == "DataContext" && e.OldValue is INotifyPropertyChanged oldContext)
+            {
+                oldContext.PropertyChanged -= OnPropertyOfDataContextChanged;
+            }
             if (e.Property.Name == "DataContext" && DataContext != null)
             {
                 (DataContext as INotifyPropertyChanged).PropertyChanged += OnPropertyOfDataContextChanged;
