@@ -73,10 +73,9 @@ namespace Jalvetia.Econ.Core.Comm.RemoteAccess.Client
                                                 if (subModel != null && subModel.Leafs != null)
                                                     foreach (MenuModelParam leaf in subModel.Leafs)
                                                     {
-                                                        // Hidden-node leafs are compared without a null
-                                                        // check on Param; a null one throws, and the catch
-                                                        // keeps the name found so far.
-                                                        if (param.Guid == leaf.Param.Guid)
+                                                        // As with the direct leafs below, a leaf without
+                                                        // Param is skipped.
+                                                        if (leaf.Param != null && param.Guid == leaf.Param.Guid)
                                                         {
                                                             // One path is appended per matching subnode, so a
                                                             // parameter found in several places gets several
