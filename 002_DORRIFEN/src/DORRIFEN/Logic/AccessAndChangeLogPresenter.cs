@@ -275,7 +275,7 @@ namespace DORRIFEN.Logic
                                                 if (painfulEcon != null && painfulEcon.Leafs != null)
                                                     foreach (MenuModelParam leaf in painfulEcon.Leafs)
                                                     {
-                                                        if (param.Guid == leaf.Param.Guid)
+                                                        if (leaf.Param != null && param.Guid == leaf.Param.Guid)
                                                         {
                                                             rc = (rc + " //" + rootItem);
 
