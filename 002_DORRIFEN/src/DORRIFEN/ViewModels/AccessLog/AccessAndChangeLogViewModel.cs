@@ -249,7 +249,7 @@ namespace DORRIFEN.ViewModels.AccessLog
                                                     {
                                                         foreach (MenuModelParam childVm in hNode.Leafs)
                                                         {
-                                                            if (param.Guid == childVm.Param.Guid)
+                                                            if (childVm.Param != null && param.Guid == childVm.Param.Guid)
                                                             {
                                                                 name += " //" + parentNodeName + "/" + childNodeied + "/" + hNode.Name;
                                                                 break;
