@@ -32,7 +32,7 @@ namespace DORRIFEN.Logic
 
             // Strips the wildcard file pattern so only the directory prefix remains for building
             // concrete file names.
-            string path = aPreloadPath.Replace("SYSEXC*.XL", string.Empty);
+            string path = aPreloadPath.Replace("SYSEXC*.XL", string.Empty, StringComparison.OrdinalIgnoreCase);
 
             // The device keeps up to ten history files, SYSEXC01.XL to SYSEXC10.XL. The index is
             // formatted with two digits, so 1 becomes "01".
