@@ -24,7 +24,7 @@ namespace DORRIFEN.Logic
                 else if (aHtmlText.Contains("style.css") == false)
                 {
                     // The link goes right after the first "<head>", or after "<html>" when there
-                    // is no head. A full document with neither tag leaves the result empty.
+                    // is no head. A full document with neither tag is returned unchanged.
                     if (aHtmlText.Contains("<head>"))
                     {
                         int index = aHtmlText.IndexOf("<head>", StringComparison.Ordinal) + "<head>".Length;
@@ -34,6 +34,10 @@ namespace DORRIFEN.Logic
                     {
                         int index = aHtmlText.IndexOf("<html>", StringComparison.Ordinal) + "<html>".Length;
                         textHTML = aHtmlText.Insert(index, "<link rel=\"stylesheet\" type=\"text/css\" href=\"&ApplicationPath&/style.css\">");
+                    }
+                    else
+                    {
+                        textHTML = aHtmlText;
                     }
                 }
                 else
