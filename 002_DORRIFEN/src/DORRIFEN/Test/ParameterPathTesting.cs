@@ -54,6 +54,7 @@ namespace DORRIFEN.Test
         [TestMethod]
         public void PathModelRootTestApplicableParameters()
         {
+            ParameterPatching.DisableBackAngle = false;
             // All four parameters share the back-angle id and have no type reference. This checks
             // that the value shift depends only on the parameter id.
             var testModelRoot = new ModelRoot() { ParameterReferences =
@@ -210,6 +211,7 @@ namespace DORRIFEN.Test
         [TestMethod]
         public void SetParameterInt32PathTest()
         {
+            ParameterPatching.DisableBackAngle = false;
             // Int32Parameter with other guid nothing to do
             var p = new Int32Parameter() { Guid = 0, ActualValue = 0};
             // Neither the id nor the type matches, so the value must not be shifted.
@@ -400,6 +402,7 @@ namespace DORRIFEN.Test
         [TestMethod]
         public void RemoveParameterInt32PathTest()
         {
+            ParameterPatching.DisableBackAngle = false;
             // Int32Parameter with other guid nothing to do
             var p = new Int32Parameter() { Guid = 0, ActualValue = 90};
             // No matching id or type, so the value must stay at 90.
@@ -432,6 +435,7 @@ namespace DORRIFEN.Test
         [TestMethod]
         public void RemoveParameterFloat32PathTest()
         {
+            ParameterPatching.DisableBackAngle = false;
             // Float32Parameter with other guid nothing to do
             var p = new Float32Parameter() { Guid = 0, ActualValue = 90 };
             p.Float32ParamTypeRef = new Float32ParameterType() { Guid = 1, AbsoluteMinimum = 0, AbsoluteMaximum = 90 };
