@@ -276,7 +276,7 @@ namespace DORRIFEN.Logic
                         DeviceName = deviceName,
                         TimeStamp = time,
                         DeviceSerialNumber = expItem.DeviceSerialNumber,
-                        AdditionalInfo = string.Format(expItem.AdditionalInfo)
+                        AdditionalInfo = expItem.AdditionalInfo ?? string.Empty
                     };
 
                     // An unknown ID gets a bare params object, so the row still shows its ID. That
