@@ -354,9 +354,9 @@ namespace DORRIFEN.Logic
                         rc = lclVal.ToString();
                         break;
                     case ParameterDataType.text:
-                        // Text values skip the UInt32 unbox above. On any failure inside the
-                        // try, an empty string is returned.
-                        rc = (string)val;
+                        // Text values skip the UInt32 unbox above and are shown as text,
+                        // whether boxed as a string or as a number.
+                        rc = val.ToString();
                         break;
                     default:
                         break;
