@@ -622,11 +622,11 @@ namespace DORRIFEN.Logic
                     }
                     else
                     {
-                        // For an open file the mapping is stored on the item and written through
-                        // the regular save-as flow.
+                        // For an open file the mapping is stored on the item and the item is
+                        // saved under its own name.
                         item.MioConfig = mioMapping;
 
-                        await AssignToSaveXpaFileAs(false);
+                        await SaveToXpa(item, xpaFileName);
 
                         return true;
                     }
