@@ -283,8 +283,8 @@ namespace DORRIFEN.ViewModels.Main
                 // by guid; _modelRoot is rebuilt as well because it was replaced above.
                 ParameterValueTree.CreateParamDict(onlineSystemContainerItem.Modelroot);
                 // Bit n of the access-level mask selects menu-tree key n; only the first matching
-                // tree is taken, so if no key matches the result is null and the foreach below
-                // would throw.
+                // tree is taken, so if no key matches the result is null and the clone returns
+                // false below.
                 var destinationMenuModelNodes = onlineSystemContainerItem.MenuTree.Where(x => (CloneStringTable.AccessLevelMap[(int)accessLevel]
                     & (1 << (int)x.Key)) > 0).Select(x => ParameterValueTree.BuildSubNodesList(x.Value, onlineSystemContainerItem.TextContainer)).FirstOrDefault();
                 XpaContainerItem? activeFileContainerItem = _xpaDataContainer.Search(XpaDataContainerBase.ActiveContainerName);
@@ -330,6 +330,11 @@ namespace DORRIFEN.ViewModels.Main
                 // permits only those above the access level.
                 string accessLevelInfo = accessLevelClone ? AppResources.Txt_AllowToOverride
                     : AppResources.Txt_AllowToOverride_AboveAccessLevel;
+
+                if (destinationMenuModelNodes == null || sourceMenuModelNodes == null)
+                {
+                    return false;
+                }
 
                 List<BaseParameter> destinationWriteableParams = new();
 
@@ -424,6 +429,8 @@ namespace DORRIFEN.ViewModels.Main
         {
             lock (DisconnectLock)
             {
+                try
+                {
                 if (RemoteConnected && !turnedOff)
                 {
                     SwitchToNormalMode();
@@ -445,6 +452,11 @@ namespace DORRIFEN.ViewModels.Main
                     }
 
                     _remoteProxy.Interface.SessionId = null;
+                }
+                }
+                catch (Exception e)
+                {
+                    EconLogger.Log.Error(e);
                 }
 
                 _isOnlineSystem = false;
