@@ -463,8 +463,8 @@ namespace DORRIFEN.Models.PhotoAlbum
         }
 
         /// <summary>
-        /// Renames each image in list order to "1.jpg", "2.jpg" and so on, and writes those names
-        /// back to the images so the header entries and the data blocks match.
+        /// Names each image in the file in list order "1.jpg", "2.jpg" and so on; the images keep
+        /// their device names, and the data blocks take the names from the header entries.
         /// </summary>
         public void SavePhotoAlbumToFile(string fileName)
         {
@@ -487,8 +487,6 @@ namespace DORRIFEN.Models.PhotoAlbum
                     displayText = infoData.ImageName
                 };
 
-                infoData.InternalFileName = p.fileName;
-
                 infoList.Add(p);
             }
 
@@ -503,13 +501,14 @@ namespace DORRIFEN.Models.PhotoAlbum
                 PhotoAlbumData = new List<SpecificDataBlock>()
             };
 
-            // Second pass, after all names are assigned, pairs each image's raw data with its new
-            // internal name.
+            // Second pass, after all names are assigned, pairs each image's raw data with its name
+            // in the file.
+            int index = 0;
             foreach (var imageData in Data.ImageDataList)
             {
                 SpecificDataBlock photo = new SpecificDataBlock
                 {
-                    SpecificName = imageData.InternalFileName,
+                    SpecificName = infoList[index++].fileName,
                     Data = imageData.RawData
                 };
 
