@@ -605,9 +605,10 @@ namespace DORRIFEN.Logic
                         (_hasSynchronized == false && _dataContext.ImageDataList.Count > 0) || _removeList.Count > 0 || imageChanged) &&
                         IsMessageConfirmed(AppResources.Msg_Synchronize_Question))
             {
-                // A pure rename or deletion does not trigger an upload here. Only a count mismatch
-                // does.
-                if (_downloadHandler.FileInfoData.Count != _dataContext.ImageDataList.Count)
+                // A pure rename or deletion does not trigger an upload here. A count mismatch or
+                // an image not yet on the card does.
+                if (_downloadHandler.FileInfoData.Count != _dataContext.ImageDataList.Count ||
+                    _dataContext.ImageDataList.Any(i => i.IsEnabled))
                 {
                     await DownloadImageFile();
                 }
