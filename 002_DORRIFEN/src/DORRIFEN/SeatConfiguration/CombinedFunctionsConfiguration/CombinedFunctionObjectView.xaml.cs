@@ -55,6 +55,15 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
             observableCollection?.AddValueChanged(
                 this.ReferenceTable,
                 ThisIsCalledWhenPropertyIsChanged);
+
+            // The descriptor keeps a strong reference to the handler, so it is removed on unload
+            // and added again on load.
+            this.Loaded += (sender, e) =>
+            {
+                observableCollection?.RemoveValueChanged(this.ReferenceTable, ThisIsCalledWhenPropertyIsChanged);
+                observableCollection?.AddValueChanged(this.ReferenceTable, ThisIsCalledWhenPropertyIsChanged);
+            };
+            this.Unloaded += (sender, e) => observableCollection?.RemoveValueChanged(this.ReferenceTable, ThisIsCalledWhenPropertyIsChanged);
         }
 
         private void AddCombFunction(object sender, RoutedEventArgs e)
