@@ -51,6 +51,15 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
             observableCollection?.AddValueChanged(
                 this.ValueTable,
                 ThisIsCalledWhenPropertyIsChanged);
+
+            // The descriptor keeps a strong reference to the handler, so it is removed on unload
+            // and added again on load.
+            this.Loaded += (sender, e) =>
+            {
+                observableCollection?.RemoveValueChanged(this.ValueTable, ThisIsCalledWhenPropertyIsChanged);
+                observableCollection?.AddValueChanged(this.ValueTable, ThisIsCalledWhenPropertyIsChanged);
+            };
+            this.Unloaded += (sender, e) => observableCollection?.RemoveValueChanged(this.ValueTable, ThisIsCalledWhenPropertyIsChanged);
         }
 
         private void ThisIsCalledWhenPropertyIsChanged(object sender, EventArgs e)
