@@ -464,7 +464,7 @@ namespace DORRIFEN.Communication.BluetoothAccess
             var continueEvent = new AutoResetEvent(false);
             var ret = false;
             FileIoCommand(directory, EFiletransferCommand.RemoveDirectory, (sender,args) => {
-                if (!args.Cancelled && (bool) args.Result)
+                if (!args.Cancelled && args.Error == null && (bool) args.Result)
                 {
                     ret = true;
                 }
@@ -480,7 +480,7 @@ namespace DORRIFEN.Communication.BluetoothAccess
             var ret = false;
             FileIoCommand(directoryPath, EFiletransferCommand.MakeDirectory, (sender, args) =>
             {
-                if (!args.Cancelled && (bool) args.Result)
+                if (!args.Cancelled && args.Error == null && (bool) args.Result)
                 {
                     ret = true;
                 }
