@@ -757,6 +757,7 @@ public sealed class GobexHandler : IDisposable, Jalvetia.Econ.Core.Logic.IGobexH
         catch (Exception ex)
         {
             EconLogger.Log.Error(ex);
+            completed?.Invoke(this, new RunWorkerCompletedEventArgs(false, null, false));
         }
     }
 
