@@ -127,6 +127,8 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
                 }
             }
 
+            // A timeout (no reply, e.g. after a failed send) cancels the worker: report it.
+            e.Cancel = CancellationPending;
             // Returns the input dictionary as given; reply contents never change it.
             e.Result = _Values;
         }
