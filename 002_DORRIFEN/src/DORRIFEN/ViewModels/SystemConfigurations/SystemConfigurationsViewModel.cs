@@ -397,6 +397,11 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
                     }
                 }
             }
+            catch (Exception ex)
+            {
+                var exMessage = ex.InnerException == null ? ex.Message : ex.InnerException.Message;
+                EconLogger.Log.Error("Deleting XPA file from the system failed: " + exMessage);
+            }
             finally
             {
                 DataModel.BtnEnabled = true;
