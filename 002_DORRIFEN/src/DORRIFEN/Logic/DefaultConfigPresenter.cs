@@ -256,6 +256,10 @@ namespace DORRIFEN.Logic
                     EconEnvironment.EconMessage(MessageHandler.MessageType.ERROR, Jalvetia.Econ.Resource.Localization.AppResources.DefSet_MsgDownloadFailed);
                 }
             }
+            catch (Exception)
+            {
+                EconEnvironment.EconMessage(MessageHandler.MessageType.ERROR, Jalvetia.Econ.Resource.Localization.AppResources.DefSet_MsgDownloadFailed);
+            }
             finally
             {
                 _dataContext.BtnEnabled = true;
