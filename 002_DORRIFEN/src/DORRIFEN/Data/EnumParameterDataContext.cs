@@ -22,7 +22,7 @@ namespace DORRIFEN.Data
                 {
                     // Caches the allowed raw values so the selected index maps to a raw value by
                     // position in this list.
-                    _enumeratorValues = _parameter.EnumParamTypeRef.EnumDispTypeRef.EnumeratorValues;
+                    _enumeratorValues = _parameter.EnumParamTypeRef?.EnumDispTypeRef?.EnumeratorValues ?? new List<uint>();
                 }
                 else
                 {
