@@ -497,12 +497,13 @@ namespace DORRIFEN.Logic.Connector
         /// <summary>
         /// Each job is matched against every device by model number and by the hardware and
         /// state-manager version relations. A matching job disconnects, flashes the matching
-        /// devices and asks for a reconnect. The return value reports whether the last job checked
-        /// matched any device.
+        /// devices and asks for a reconnect. The return value reports whether any job matched a
+        /// device.
         /// </summary>
         private bool ExecutePatchJobs(List<X1NetTopoDevice> devs)
         {
             var onDevices = new List<string>();
+            var anyJobMatched = false;
             var pjMgr = new EmFwUpload();
             var jobs = pjMgr.ReadPatchJobs();
 
@@ -583,6 +584,7 @@ namespace DORRIFEN.Logic.Connector
                     continue;
                 }
 
+                anyJobMatched = true;
                 EconLogger.Log.Trace("Disconnecting from the system to apply patch!");
                 // The connection is closed before flashing, because the flash writer opens the bus
                 // itself using the same driver and channel.
@@ -611,8 +613,8 @@ namespace DORRIFEN.Logic.Connector
                 CurrentEventAggregator.GetEvent<ReconnectCanEvent>().Publish(new ReconnectCanEventArgs());
             }
 
-            // onDevices is cleared for each job, so only the last job decides the result.
-            return onDevices.Count != 0;
+            // A job that matched earlier still counts when a later job matches no device.
+            return anyJobMatched;
         }
 
         private bool DoPatchFw(PatchJob job, List<string> toDevices)
