@@ -261,6 +261,8 @@ namespace DORRIFEN.Dialogs.ESM
         {
             // get the listbox's item collection
             var source = ItemsSource as IList;
+            var effects = e.Effects;
+            e.Effects = DragDropEffects.None;
 
             
             if (e.Data.GetData(typeof(FunctionDefinition)) is FunctionDefinition)
@@ -341,6 +343,7 @@ namespace DORRIFEN.Dialogs.ESM
                             if (mappedIO != null)
                             {
                                 mappedIO.FunctionReference = functionDefinition;
+                                e.Effects = effects;
                             }
                         }
                     }
@@ -407,6 +410,7 @@ namespace DORRIFEN.Dialogs.ESM
                                     }
 
                                     twoPostionIO.FunctionReference = combinedFunctionDef.FunctionOne;
+                                    e.Effects = effects;
                                 }
                             }
                         }
