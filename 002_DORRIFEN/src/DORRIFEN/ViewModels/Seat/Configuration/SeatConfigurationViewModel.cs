@@ -1622,7 +1622,7 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
             {
                 DoSave();
             }
-            else if (SeatConfigurationDataModel.CurrentSystemSeatConfiguration == null && !SeatConfigurationDataModel.SeatConfigurationOriginal.Compare(SeatConfigurationDataModel.DisplayedSeatConfiguration))
+            else if (SeatConfigurationDataModel.CurrentSystemSeatConfiguration == null && SeatConfigurationDataModel.SeatConfigurationOriginal != null && !SeatConfigurationDataModel.SeatConfigurationOriginal.Compare(SeatConfigurationDataModel.DisplayedSeatConfiguration))
             {
                 DoSave();
             }
