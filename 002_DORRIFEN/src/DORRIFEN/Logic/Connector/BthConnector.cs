@@ -444,7 +444,12 @@ namespace DORRIFEN.Logic.Connector
                 // Ready is reported last.
                 FirmwareDataLoaded(DataModel, MonitorModel, SeatConfig, LoadedMenuLevels, LoadedMonitorLevels, SystemFunctionData, MioConfig, BatteryStatisticData, MetaStore);
                 SetConnectedState(ConnectState.Ready);
-            });
+            }).ContinueWith(task =>
+            {
+                EconLogger.Log.Error(task.Exception);
+                SetConnectedState(ConnectState.Disconnected);
+                InvokeErrorEvent();
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         #endregion
