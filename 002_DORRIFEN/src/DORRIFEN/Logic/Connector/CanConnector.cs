@@ -750,7 +750,12 @@ namespace DORRIFEN.Logic.Connector
                         }
 
                         StartLoadGobexAsync().Wait();
-                    });
+                    }).ContinueWith(task =>
+                    {
+                        EconLogger.Log.Error(task.Exception);
+                        SetConnectedState(ConnectState.Disconnected);
+                        InvokeErrorEvent();
+                    }, TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception ex)
             {
