@@ -3,8 +3,13 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Threading.Tasks;
+using DORRIFEN.Communication.BluetoothAccess;
 using DORRIFEN.Logic;
+using Jalvetia.Econ.Core.Comm.Bluetooth;
 using Jalvetia.Econ.Core.DataModel;
 using NUnit.Framework;
 
@@ -146,6 +151,63 @@ namespace DORRIFEN.Tests.Comm
 
             Assert.IsEmpty(read);
             Assert.GreaterOrEqual((DateTime.UtcNow - started).TotalMilliseconds, 2500);
+        }
+
+        [Test]
+        public void TwoOverlappingWritesEachReportToTheirCaller()
+        {
+            _sim.Device.SetValue(0x80CD0010, 1);
+            _sim.Device.SetValue(0x80CD0011, 2);
+            var first = new TaskCompletionSource<bool>();
+            var second = new TaskCompletionSource<bool>();
+
+            GobexHandler.GetInstance().DoWriteGobexValue(new Int32Parameter { Guid = 0x80CD0010, DataType = ParameterDataType.Int32, PendingWriteValue = 11 }, (_, ok) => first.TrySetResult(ok));
+            GobexHandler.GetInstance().DoWriteGobexValue(new Int32Parameter { Guid = 0x80CD0011, DataType = ParameterDataType.Int32, PendingWriteValue = 22 }, (_, ok) => second.TrySetResult(ok));
+
+            Assert.IsTrue(first.Task.Wait(15000), "the first caller was not told");
+            Assert.IsTrue(second.Task.Wait(15000), "the second caller was not told");
+            Assert.IsTrue(first.Task.Result && second.Task.Result);
+        }
+
+        [Test]
+        public void EmptyFileIsWrittenWithProgress()
+        {
+            var result = Run(completed => _sim.Accessory.StartWriteFile(new MemoryStream(), "/cfg/empty.bin", (_, __) => { }, completed, CancellationToken.None));
+
+            Assert.IsNull(result.Error);
+            Assert.IsFalse(result.Cancelled);
+            CollectionAssert.IsEmpty(_sim.Device.GetFile("/cfg/empty.bin"));
+        }
+
+        [Test]
+        public void DirectoryCheckWithoutConnectionReturnsFalse()
+        {
+            var accessory = (BluetoothAccessory)RuntimeHelpers.GetUninitializedObject(typeof(BluetoothAccessory));
+
+            var check = Task.Run(() => accessory.DoDirectoryExist("/cfg"));
+
+            Assert.IsTrue(check.Wait(5000), "DoDirectoryExist did not return");
+            Assert.IsFalse(check.Result);
+        }
+
+        [Test]
+        public void BinaryWriteWhoseSendFailsReportsFailure()
+        {
+            var accessory = (BluetoothAccessory)RuntimeHelpers.GetUninitializedObject(typeof(BluetoothAccessory));
+            typeof(BluetoothAccessory).GetProperty("BthStream", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(accessory, new EconStreamWin(new LostLink()));
+
+            Assert.IsFalse(accessory.DoWriteGobexBinary(0x80CD0046, new byte[] { 1, 2, 3 }, null));
+        }
+
+        /// <summary>
+        /// A link whose writes fail and whose reads bring nothing.
+        /// </summary>
+        private sealed class LostLink : MemoryStream
+        {
+            public override void Write(byte[] buffer, int offset, int count) => throw new IOException("The link is lost.");
+
+            public override Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken cancellationToken) => new TaskCompletionSource<int>().Task;
         }
     }
 }

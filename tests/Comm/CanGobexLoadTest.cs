@@ -50,5 +50,19 @@ namespace DORRIFEN.Tests.Comm
             Assert.AreEqual(1034, ((Int32Parameter)block.ParamsByGuid[0x80CD0022]).ActualValue);
             Assert.AreEqual(1039, ((Int32Parameter)inArray.ParamsByGuid[0x80CD0027]).ActualValue);
         }
+
+        [Test]
+        public void RefusedWriteIsReportedAsFailure()
+        {
+            using var sim = new SimCanGobex();
+            // The node holds no value for this guid, so it refuses the write.
+            var parameter = new Int32Parameter { Guid = 0x80CD0099, DataType = ParameterDataType.Int32, PendingWriteValue = 5 };
+            var written = new System.Threading.Tasks.TaskCompletionSource<bool>();
+
+            GobexHandler.GetInstance().DoWriteGobexValue(parameter, (_, ok) => written.TrySetResult(ok));
+
+            Assert.IsTrue(written.Task.Wait(10000), "write did not complete");
+            Assert.IsFalse(written.Task.Result);
+        }
     }
 }

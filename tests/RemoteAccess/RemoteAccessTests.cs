@@ -121,6 +121,11 @@ namespace DORRIFEN.Tests.RemoteAccess
                     Assert.IsTrue(bulk.Task.Wait(5000));
                     CollectionAssert.AreEqual(BitConverter.GetBytes(77), bulk.Task.Result[0x80CD0001]);
                     CollectionAssert.AreEqual(BitConverter.GetBytes(-5), bulk.Task.Result[0x80CD0002]);
+                    param.PendingWriteValue = 78;
+                    Assert.IsTrue(gobex.DoWriteGobexValueAsync(param).Wait(5000));
+                    // The task ends only when the remote write is done.
+                    Assert.IsTrue(chair.Device.TryGetValue(0x80CD0001, out value));
+                    Assert.AreEqual(78u, value);
 
                     var statistics = new BatteryStatisticData { maxLimitBatteryVoltage = 28.5f };
                     Assert.AreEqual(SystemWritingResponse.SUCCESS, gobex.DoResetBatteryStatisticConfigAsync(statistics).Result);
