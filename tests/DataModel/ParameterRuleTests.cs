@@ -51,5 +51,17 @@ namespace DORRIFEN.Tests.DataModel
             param.ActualValue = 17;
             Assert.IsTrue(param.StepSized());
         }
+
+        [Test]
+        public void CopiedBlocksKeepTheirBlockTypes()
+        {
+            var blockType = new FunctionalBlockType { Guid = 0x10 };
+            var block = new FunctionalBlock { Guid = 1, FbtRef = blockType, ParamsByGuid = new System.Collections.Generic.Dictionary<uint, BaseParameter>() };
+            var array = new FunctionalBlockArray { Guid = 2, BaseFbtRef = blockType, FnBlocksByGuid = new System.Collections.Generic.Dictionary<uint, FunctionalBlock>() };
+
+            Assert.AreSame(blockType, new FunctionalBlock(block).FbtRef);
+            Assert.AreSame(blockType, new FunctionalBlockArray(array).BaseFbtRef);
+            Assert.AreEqual(5u, new BinParameterType(new BinParameterType { Unit = 5 }).Unit);
+        }
     }
 }

@@ -49,5 +49,14 @@ namespace DORRIFEN.Tests.Monitoring
             Assert.AreEqual(1234, speed.ActualValue);
             Assert.AreEqual(-15, current.ActualValue);
         }
+
+        [Test]
+        public void ANegativeInt8ReadingShowsWithItsSign()
+        {
+            var decoder = MonitorValueProvider.Create(ParameterDataType.Float);
+
+            Assert.AreEqual("-1.000", decoder.GetValue(jalvetia.x1meta.MonitorDataType.Data_Type_Int8, 0, new byte[] { 0xFF }, 1));
+            Assert.AreEqual("-64.000", decoder.GetValue(jalvetia.x1meta.MonitorDataType.Data_Type_Int8, 0.5f, new byte[] { 0x80 }, 1));
+        }
     }
 }

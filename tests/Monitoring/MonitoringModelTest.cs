@@ -115,5 +115,36 @@ namespace DORRIFEN.Tests.Monitoring
             Assert.AreEqual(new uint[] { 0x72 }, model.MonitoredParameterList.Select(p => p.Guid).ToArray());
             Assert.AreEqual(new[] { true, false }, model.MonitoringParameterList.Select(p => p.Assigned).ToArray());
         }
+
+        [Test]
+        public void SystemChangeCleanupWithNothingMonitoredLeavesTheModelEmpty()
+        {
+            var model = OpenOffline(Value(0x71));
+
+            Assert.DoesNotThrow(() => model.DeleteAllUnavailableMonitoredParameters());
+            Assert.IsEmpty(model.MonitoredParameterList);
+        }
+
+        [Test]
+        public void MonitorValuesGiveTheirRawValueAndPassTheConsistencyCheck()
+        {
+            var level = new Int32MonitorValue { Guid = 5, DataType = ParameterDataType.INT32_TYPE, Int32ParamTypeRef = new Int32MonitorType(), ActualValue = -1 };
+            var voltage = new Float32MonitorValue { Guid = 6, DataType = ParameterDataType.Float, Float32ParamTypeRef = new Float32MonitorType(), ActualValue = 1f };
+            var block = new FunctionalBlock { Guid = 1, ParamsByGuid = new Dictionary<uint, BaseParameter> { { 5, level }, { 6, voltage } } };
+            var root = new MonitorRoot { FuncBlocksAndArraysByGuid = new Dictionary<uint, EntityBase> { { 1, block } } };
+
+            Assert.AreEqual(uint.MaxValue, root.GetSimpleParametersValue(5));
+            Assert.AreEqual(0x3F800000u, root.GetSimpleParametersValue(6));
+            Assert.IsTrue(root.IsConsistent(out var deviations));
+            Assert.IsEmpty(deviations);
+        }
+
+        [Test]
+        public void AMonitoredValueWithoutAnEnumListShowsItsText()
+        {
+            var value = new MonitoredParameter { Name = "Speed", Value = "7" };
+
+            Assert.AreEqual("7", value.Value);
+        }
     }
 }

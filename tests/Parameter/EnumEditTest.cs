@@ -45,5 +45,15 @@ namespace DORRIFEN.Tests.Parameter
             Assert.IsTrue(mode.WasModified);
             Assert.AreEqual(2, data.SelectedIndex);
         }
+
+        [Test]
+        public void AnEnumWithoutItsTypeShowsTheFirstEntryAndOff()
+        {
+            var plain = new EnumParameter { Guid = 0x61, ActualValue = 3u, ConnectValue = 3u };
+            var data = new EnumParameterDataContext { Parameter = plain };
+
+            Assert.AreEqual(0, data.SelectedIndex);
+            Assert.IsFalse(data.IsOnButtonActive);
+        }
     }
 }

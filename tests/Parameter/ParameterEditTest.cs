@@ -32,5 +32,31 @@ namespace DORRIFEN.Tests.Parameter
             Assert.IsFalse(speed.WasModified);
             Assert.AreEqual(ValueModifiedState.UnModified, data.Modified);
         }
+
+        [Test]
+        public void TypedTextReachesAStringParameter()
+        {
+            var name = new StringParameter { Guid = 8, ActualValue = "old" };
+            var data = new ParameterDataContext { Parameter = name };
+
+            data.StringValue = "new";
+
+            Assert.AreEqual("new", name.ActualValue);
+        }
+
+        [Test]
+        public void AParameterAssignedAgainStillReportsOutsideChanges()
+        {
+            var type = new Float32ParameterType { AbsoluteMinimum = 0, AbsoluteMaximum = 100, StepSize = 0.5f, Float32Kind = Float32Kind.OneDecimal };
+            var level = new Float32Parameter { Guid = 9, DataType = ParameterDataType.DT_FLOAT32, Float32ParamTypeRef = type, ActualValue = 10, ConnectValue = 10 };
+            var data = new ParameterDataContext { Parameter = level };
+            data.Parameter = level;
+            var raised = new System.Collections.Generic.List<string>();
+            data.PropertyChanged += (sender, args) => raised.Add(args.PropertyName);
+
+            level.ActualValue = 20;
+
+            CollectionAssert.Contains(raised, "StringValue");
+        }
     }
 }

@@ -71,5 +71,17 @@ namespace DORRIFEN.Tests.Parameter
 
             Assert.AreEqual(100, speed.ActualValue);
         }
+
+        [Test]
+        public void ACopiedByteArrayParameterKeepsItsType()
+        {
+            var source = new ByteArrayParameter();
+            source.ParameterType.AccessMode = EAccessMode.EE_ACCESS_MODE_CONFIGURABLE;
+
+            var copy = new ByteArrayParameter(source);
+
+            Assert.AreSame(source.ParameterType, copy.ParameterType);
+            Assert.AreEqual(EAccessMode.EE_ACCESS_MODE_CONFIGURABLE, ModelRoot.GetParametersAccLevel(copy));
+        }
     }
 }

@@ -66,5 +66,28 @@ namespace DORRIFEN.Tests.Search
             Assert.AreEqual(0, found[0].MainMonitorLevel);
             Assert.AreEqual(0, found[0].SubMenuLevel);
         }
+
+        [Test]
+        public void AHiddenLeafWithoutParameterDoesNotEndThePathSearch()
+        {
+            var forward = new Int32Parameter { Guid = 7 };
+            var hidden = new MenuModelNode { Name = "Hidden", Leafs = new List<MenuModelParam> { new MenuModelParam(new X1MenuLeaf()) { Name = "Label" } } };
+            var limits = new MenuModelNode { Name = "Limits", HiddenNodes = new List<MenuModelNode> { hidden }, Leafs = new List<MenuModelParam> { new MenuModelParam(new X1MenuLeaf()) { Name = "Max forward", Param = forward } } };
+            var tree = new List<MenuModelNode> { new MenuModelNode { Name = "Drive", SubEntries = new ObservableCollection<MenuModelEntry> { limits } } };
+
+            Assert.AreEqual("Drive/Limits", DORRIFEN.Extensions.Parameter.EntityBaseExtensions.GetParameterPath(forward, tree));
+        }
+
+        [Test]
+        public void APatternSearchKeepsItsCharacterClasses()
+        {
+            var texts = new SystemLanguageStorage();
+            texts.SetDispTextDict("ENU", new Dictionary<uint, string> { { 0x20, "Seating" }, { 0x30, "Drive 2" } });
+            var tree = new List<X1MenuNode> { new X1MenuNode { textguid = 0x20 }, new X1MenuNode { textguid = 0x30 } };
+
+            var found = MenuItemSearchHandler.FilterMenuItemsBySearchString(tree, @"\d", new ModelRoot(), texts, false, true, false).ToList();
+
+            Assert.AreEqual(0x30u, found.Single().textguid);
+        }
     }
 }

@@ -162,5 +162,53 @@ namespace DORRIFEN.Tests.Xpa
             Assert.AreEqual("Gain", handler.GetDefaultTextData[TextGuid]);
             CollectionAssert.IsEmpty(handler.GetDefaultHelpData);
         }
+
+        /// <summary>
+        /// A handler that opens a file with texts and help in the current language and then one
+        /// whose only extra language is another takes the second file's default texts and help.
+        /// </summary>
+        [Test]
+        public void ActiveTextsAreThoseOfTheFileOpenedLast()
+        {
+            const ELanguage german = ELanguage.EE_LANGUAGE_DEUTSCH;
+            const ELanguage french = ELanguage.EE_LANGUAGE_FRANCAIS;
+            // Saved as the program saves with English as its language.
+            string withGerman = SaveWithLanguage("with_german.xpa", "Gain", german, "GER", "Verstaerkung");
+            string withFrench = SaveWithLanguage("with_french.xpa", "Gain 2", french, "FRA", "Gain (FRA)");
+            ELanguage current = ProtoApplicationContext.CurrentLanguage;
+            ProtoApplicationContext.CurrentLanguage = german;
+            try
+            {
+                var handler = new ParameterHandler("test");
+
+                Assert.IsTrue(handler.LoadXpaFile(withGerman, out _));
+                Assert.AreEqual("Verstaerkung", handler.GetActiveTextData[TextGuid]);
+                Assert.IsTrue(handler.LoadXpaFile(withFrench, out _));
+
+                Assert.AreEqual("Gain 2", handler.GetActiveTextData[TextGuid]);
+                Assert.AreEqual("Gain 2 (help)", handler.GetActiveHelpData[TextGuid]);
+            }
+            finally
+            {
+                ProtoApplicationContext.CurrentLanguage = current;
+            }
+        }
+
+        private string SaveWithLanguage(string name, string text, ELanguage language, string code, string translated)
+        {
+            DropLanguages();
+            XpaContainerItem item = Open(WriteFile("defaults_" + name, () =>
+            {
+                FilePreloadContentProvider.GetGuidTextData(TextFile("ENU", text), true);
+                FilePreloadContentProvider.GetHelptextData(TextFile("ENU", text + " (help)"), true);
+            }));
+            item.FilePreloadContentContainer.AdditionalLanguages = FilePreloadContentProvider.AdditionalLanguages;
+            item.FilePreloadContentContainer.AdditionalTextStreams = FilePreloadContentProvider.AdditionalTextStreams;
+            item.FilePreloadContentContainer.AdditionalHelpStreams = FilePreloadContentProvider.AdditionalHelpStreams;
+            item.AdditionalText[language] = FilePreloadContentProvider.GetGuidTextData(TextFile(code, translated), language);
+            item.AdditionalHelp[language] = FilePreloadContentProvider.GetHelptextData(TextFile(code, translated + " (help)"), language);
+            Assert.IsTrue(XpaDataContainer.getInstance().Save(item, TempFile(name), false));
+            return TempFile(name);
+        }
     }
 }

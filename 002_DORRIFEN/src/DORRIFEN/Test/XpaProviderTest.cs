@@ -71,6 +71,24 @@ namespace DORRIFEN.Test
             }
         }
 
+        [Test]
+        public void ExtractingAFileThatCannotBeReadWritesNothing()
+        {
+            string source = Path.Combine(Path.GetTempPath(), "extract_source.txt");
+            File.WriteAllText(source, "earlier");
+            string packed = Path.Combine(Path.GetTempPath(), "extract_earlier.xpa");
+            var provider = new XpaProvider();
+            provider.AddFilesAsDataBlocks(new List<string> { source });
+            Assert.IsTrue(provider.XpaFileCreate(packed));
+            Assert.IsTrue(provider.LoadDataFromFile(packed));
+            string destination = Path.Combine(Path.GetTempPath(), "extract_" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(destination);
+
+            provider.ExtractFiles(Path.Combine(destination, "missing.xpa"), destination);
+
+            CollectionAssert.IsEmpty(Directory.GetFiles(destination));
+        }
+
         static string GetTestResultPath()
         {
             return
