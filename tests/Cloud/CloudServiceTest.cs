@@ -172,5 +172,21 @@ namespace DORRIFEN.Tests.Cloud
             Assert.IsTrue(_cloud.HasOfflineTime);
             Assert.AreEqual(42, new UsersStorageWrapper().OfflineUsers().Single().UserId);
         }
+
+        [Test]
+        public void AGmtTimeIsTakenAsUniversalTime()
+        {
+            var local = Jalvetia.Econ.Core.Utilities.CloudClientTools.TextToDateTime("Sat Jul 01 12:00:00 GMT 2023", new System.Globalization.CultureInfo("en-US"));
+
+            Assert.AreEqual(TimeZoneInfo.ConvertTimeFromUtc(new DateTime(2023, 7, 1, 12, 0, 0), TimeZoneInfo.Local), local);
+        }
+
+        [Test]
+        public void AnEdtTimeGetsNoExtraHour()
+        {
+            var local = Jalvetia.Econ.Core.Utilities.CloudClientTools.TextToDateTime("Sat Jul 01 12:00:00 EDT 2023", new System.Globalization.CultureInfo("en-US"));
+
+            Assert.AreEqual(TimeZoneInfo.ConvertTimeFromUtc(new DateTime(2023, 7, 1, 16, 0, 0), TimeZoneInfo.Local), local);
+        }
     }
 }

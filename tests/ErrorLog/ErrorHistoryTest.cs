@@ -68,5 +68,14 @@ namespace DORRIFEN.Tests.ErrorLog
             Assert.AreEqual(new uint[] { 7 }, errors.Select(e => e.ID).ToArray());
             Assert.AreEqual(new[] { X1ErrorMessageHandler.ERROR_FILEMAGIC }, reported.ToArray());
         }
+
+        [Test]
+        public void TheWildcardIsRemovedWhateverItsCase()
+        {
+            var names = new ErrorHistoryHandler().GenerateErrorHandlerPreloadList("/mnt/User/SysExc*.xl")
+                .Select(entry => entry.Filename);
+
+            CollectionAssert.AreEquivalent(Enumerable.Range(1, 10).Select(i => $"/mnt/User/SYSEXC{i:00}.XL"), names);
+        }
     }
 }

@@ -66,5 +66,13 @@ namespace DORRIFEN.Tests.Screens
 
             Assert.AreEqual(new DateTime(2024, 2, 29, 23, 59, 58), AccessLogData.TimestampConverter(entry.timestamp));
         }
+
+        [Test]
+        public void AStringParameterShowsItsTextValue()
+        {
+            var param = new Jalvetia.Econ.Core.DataModel.StringParameter { DataType = Jalvetia.Econ.Core.DataModel.ParameterDataType.String };
+
+            Assert.AreEqual("abc", AccessAndChangeLogViewModel.GetParameterValue(param, "abc"));
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using DORRIFEN.Data;
 using DORRIFEN.Dialogs.Input;
@@ -94,6 +95,30 @@ namespace DORRIFEN.Tests.Screens
 
             Assert.IsEmpty(room.Entries);
             Assert.AreEqual(1, data.MenuEntries.Count);
+        }
+
+        [Test]
+        public void MoveLevelDownBehindAScreenWithCodeAtTheNodeLimitLeavesTheTreeAsItWas()
+        {
+            var presenter = new InfraredDialogPresenter(null, false, null);
+            var data = presenter.DataContext;
+            var room = new Entry("Living room", 9);
+            var keys = new Entry("Keys", 20, "", room);
+            var function = new Function { Label = "On" };
+            function.Codes.Add(new Code(2, 3600, 30000, new List<Frame> { new Frame(1, new List<uint> { 889, 889, 1778 }) }) { Type = CodeType.RC5 });
+            keys.Functions.Add(function);
+            var tv = new Entry("TV", 9, "", room);
+            room.Entries.Add(keys);
+            room.Entries.Add(tv);
+            data.MenuEntries.Add(room);
+            data.MaxNodes = 3;
+            data.SelectedItem = tv;
+
+            data.InfraredConfiguratorControlCommandParameter.ControlCommand.Execute(InfraredConfiguratorControlCommandTypes.MoveLevelDown);
+
+            CollectionAssert.AreEqual(new[] { keys, tv }, room.Entries);
+            Assert.IsEmpty(tv.Entries);
+            Assert.AreSame(tv, data.SelectedItem);
         }
     }
 }

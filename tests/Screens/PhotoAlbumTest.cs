@@ -1,6 +1,14 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using belviVel;
+using DORRIFEN.DataTypes.Enums.Dialogs;
+using DORRIFEN.Dialogs;
+using DORRIFEN.Logic;
+using DORRIFEN.ViewModels.Main;
+using Prism.Services.Dialogs;
 using DORRIFEN.Models.PhotoAlbum;
 using DORRIFEN.Tests.Comm;
 using Jalvetia.Econ.Core.Logic;
@@ -98,6 +106,60 @@ namespace DORRIFEN.Tests.Screens
             _device.Node.Files.AddFile("PHOTOS/1.jpg", new byte[50]);
 
             Assert.AreEqual(0, ReadBack().Count);
+        }
+
+        /// <summary>
+        /// The user answers every question with Yes.
+        /// </summary>
+        private sealed class AnswerYes : INotificationDialogService
+        {
+            public bool ShowDisclaimerDialog(bool confirmable) => true;
+            public bool ShowRemoteConnectionDialog(out string channelName, out string sharedSecret) { channelName = sharedSecret = string.Empty; return false; }
+            public void ShowWebUpdateDialog() { }
+            public void ShowUserDetailsDialog() { }
+            public void ShowSystemClockDialog() { }
+            public void ShowNotificationDialog(NotificationType type, string message, NotificationDialogButton buttons, Action<IDialogResult> callBack) => callBack?.Invoke(new DialogResult(ButtonResult.Yes));
+            public void ShowNotificationDialog(NotificationType type, string message, NotificationDialogButton buttons) { }
+            public void ShowNotificationDialog(NotificationType type, string message) { }
+            public void ShowNotificationDialog(NotificationType type, Dictionary<NotificationDialogParameter, object> parameters, NotificationDialogButton buttons) { }
+            public void ShowNotificationDialog(NotificationType type, Dictionary<NotificationDialogParameter, object> parameters, NotificationDialogButton buttons, Action<IDialogResult> callBack) => callBack?.Invoke(new DialogResult(ButtonResult.Yes));
+            public void ShowNotification(NotificationType type, string message) { }
+            public void ShowNotification(NotificationType type, Dictionary<NotificationDialogParameter, object> parameters) { }
+            public void CloseNotification() { }
+        }
+
+        [Test]
+        public void SynchronizingAfterOneImageIsRemovedAndAnotherAddedUploadsTheNewOne()
+        {
+            var device = NewHandler();
+            device.Init().Wait();
+            device.AddPictures(new List<ImageData> { new ImageData { ImageName = "A", RawData = new byte[8] }, new ImageData { ImageName = "B", RawData = new byte[8] } }).Wait();
+
+            var stateMachine = ProgrammerStateMachineHandler.CreateHandler(_device.Proxy);
+            try
+            {
+                var mainWindow = (MainWindowViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MainWindowViewModel));
+                typeof(MainWindowViewModel).GetField("_photoAlbumPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mainWindow, "\\PHOTOS\\");
+                var model = new PhotoAlbumManagerModel(mainWindow, new AnswerYes());
+                // As after ReadPhotoAlbumFromDevice, whose picture display needs WPF imaging: the list
+                // of the card is read and the album counts as synchronized.
+                var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                ((PhotoDownloadHandler)typeof(PhotoAlbumManagerModel).GetField("_downloadHandler", flags).GetValue(model)).Init().Wait();
+                typeof(PhotoAlbumManagerModel).GetField("_hasSynchronized", flags).SetValue(model, true);
+
+                // The album as the screen shows it: 1.jpg kept, 2.jpg removed, a new picture added.
+                model.Data.ImageDataList.Add(new EconImageData { ImageName = "A", RawData = new byte[8], InternalFileName = "1.jpg", IsSelected = true });
+                model.RemoveImage(new EconImageData { ImageName = "B", InternalFileName = "2.jpg" });
+                model.Data.ImageDataList.Add(new EconImageData { ImageName = "C", RawData = Enumerable.Range(0, 40).Select(i => (byte)i).ToArray(), IsSelected = true, IsEnabled = true });
+
+                model.SynchronizeDataOnDevice().Wait();
+
+                CollectionAssert.AreEquivalent(new[] { "A", "C" }, ReadBack().Select(i => i.ImageName));
+            }
+            finally
+            {
+                stateMachine.Dispose();
+            }
         }
     }
 }

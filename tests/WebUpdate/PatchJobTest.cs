@@ -99,5 +99,47 @@ namespace DORRIFEN.Tests.WebUpdate
             _powerBase.HwVersion.MajorVer = 2;
             Assert.IsFalse(_updater.IsPatchApplicable());
         }
+
+        [Test]
+        public void AFittingJobCountsEvenWhenALaterJobDoesNotFit()
+        {
+            var fits = new PatchJob
+            {
+                PatchedDevices = new List<string> { "X1-PB" },
+                HwVersion = new VersionsInfoContext { MajorVersion = 2, MinorVersion = 0 },
+                HwVersionRelation = "<",
+                StMgrSwVersion = new VersionsInfoContext { MajorVersion = 1, MinorVersion = 2, ReleaseVersion = 3 },
+                StMgrVersionRelation = "=",
+                FwFiles = new List<string> { "pb.xfw" }
+            };
+            var other = new PatchJob
+            {
+                PatchedDevices = new List<string> { "X1-JS" },
+                HwVersion = new VersionsInfoContext { MajorVersion = 2, MinorVersion = 0 },
+                HwVersionRelation = "<",
+                StMgrSwVersion = new VersionsInfoContext { MajorVersion = 1, MinorVersion = 2, ReleaseVersion = 3 },
+                StMgrVersionRelation = "=",
+                FwFiles = new List<string> { "js.xfw" }
+            };
+            new EmFwUpload().StorePatchJobs(new PatchJobs { AllPatchJobs = new List<PatchJob> { fits, other } });
+
+            Assert.IsTrue(_updater.IsPatchApplicable());
+        }
+
+        [Test]
+        public void AnUpdateWithoutADeviceListDoesNotThrow()
+        {
+            new EmFwUpload().StorePatchJobs(new PatchJobs { AllPatchJobs = new List<PatchJob> { new PatchJob { PatchedDevices = new List<string> { "X1-PB" } } } });
+            XpaDataContainer.getInstance().Add(new XpaContainerItem { Identifier = "PatchJobTestNoDevices", DeviceList = null });
+            XpaDataContainerBase.ActiveContainerName = "PatchJobTestNoDevices";
+            try
+            {
+                Assert.IsTrue(_updater.UpdateFirmware(string.Empty).Result);
+            }
+            finally
+            {
+                XpaDataContainer.getInstance().Remove("PatchJobTestNoDevices");
+            }
+        }
     }
 }
