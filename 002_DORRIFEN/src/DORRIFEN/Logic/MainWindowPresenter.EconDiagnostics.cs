@@ -361,7 +361,7 @@ public partial class MainWindowPresenter
     private void DisplayErrorList(List<Exception> exceptionData)
     {
         _exceptionData = exceptionData;
-        //// added a priority DispatcherPriority.ApplicationIdle to rectify the issue E-WAY-404 where we were not been able to handle Servcie Added/Removed items      
+        // ApplicationIdle lets pending data updates finish before the error list is shown.
         this._mainWindowDialog.ApplicationDispatcher.Invoke(DispatcherPriority.ApplicationIdle, new Action(DisplayErrorList));
         OnStopTransfer(this, EventArgs.Empty);
     }

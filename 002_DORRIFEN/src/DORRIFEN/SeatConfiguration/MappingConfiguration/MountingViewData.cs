@@ -52,13 +52,11 @@ namespace DORRIFEN.SeatConfiguration.MappingConfiguration
 
         /// <summary>
         /// This property is used by the UI to according to the bit depth of the declaration and direction param type set the header row of the 'Tilt Angle Definition' description. 
-        /// See DORRIFEN-4642 for reference
         /// </summary>
         public string DefinitionText => !IsLegacy ? "Connectors facing direction" : this.Mounting.DefinitionParameter.ActLangDisplayName;
 
         /// <summary>
         /// This property is used by the UI to according to the bit depth of the declaration and direction param type set the header row of the 'Tilt Angle Direction' description. 
-        /// See DORRIFEN-4642 for reference
         /// </summary>
         public string DirectionText => !IsLegacy ? "Base plate facing direction" : this.Mounting.DirectionParameter.ActLangDisplayName;
 
