@@ -150,7 +150,7 @@ namespace DORRIFEN.Tests.Comm
                 File.Delete(file);
             }
 
-            Assert.AreEqual(0x00030201u, BitConverter.ToUInt32(_node.Get(0x2FFD, 2), 0));
+            Assert.AreEqual(0x00030201u, BitConverter.ToUInt32(_node.Get(SimNode.VersionInfoSdoIndex, 2), 0));
             Assert.AreEqual(5000, _node.FlashWriter.GetBlock(0xE860).Length);
         }
 
