@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Jalvetia.Econ.Core.DataModel;
+using X1FlashWriterLib.Core;
 
 namespace GalviTix.CanOpen
 {
@@ -18,7 +19,6 @@ namespace GalviTix.CanOpen
 
         private const uint RequestSubIndex = 1;
         private const uint ResponseSubIndex = 2;
-        private const uint IdentitySdoIndex = 0x1018;
         private const int Timeout = 4000;
         private const int MaxAnswerSize = 4096;
 
@@ -76,7 +76,7 @@ namespace GalviTix.CanOpen
         /// </summary>
         public bool Poll()
         {
-            PingOk = _session.Ping(IdentitySdoIndex, 0);
+            PingOk = _session.Ping(SdoIndexes.IdentitySdoIndex, 0);
             if (!PingOk)
             {
                 return false;
