@@ -66,7 +66,7 @@ namespace DORRIFEN.Tests.Monitoring
             // The file's monitor values, as loading it puts them into the monitor model.
             var stored = new ParameterValueDataContainer();
             stored.DataBlockInt32Container.Add(new DataBlockInt32 { Guid = 0x71, ActualValue = 3725 });
-            MonitorValueHandler.InitMonitorValues((MonitorRoot)XpaDataContainerBase.Current().Monitorroot, stored);
+            MonitorValueHandler.InitMonitorValues(XpaDataContainerBase.Current().Monitorroot, stored);
 
             model.AddParameterToMonitoredParameterList(new MonitorModelParam { ChildGuid = 0x71, Param = operatingTime });
             model.UpdateMonitoredParameterList();
@@ -88,7 +88,7 @@ namespace DORRIFEN.Tests.Monitoring
             var model = OpenOffline(new XpaHeaderDataBlock { Programmertype = ProgrammerType.XCL, Major = 2, Minor = 23 }, voltage);
             var stored = new ParameterValueDataContainer();
             stored.DataBlockInt32Container.Add(new DataBlockInt32 { Guid = 0x74, ActualValue = 49 });
-            MonitorValueHandler.InitMonitorValues((MonitorRoot)XpaDataContainerBase.Current().Monitorroot, stored);
+            MonitorValueHandler.InitMonitorValues(XpaDataContainerBase.Current().Monitorroot, stored);
 
             model.AddParameterToMonitoredParameterList(new MonitorModelParam { ChildGuid = 0x74, Param = voltage });
             model.UpdateMonitoredParameterList();

@@ -106,7 +106,7 @@ namespace Jalvetia.Econ.Core.Utilities
             object value = monitor is Int32MonitorValue int32Monitor ? int32Monitor.ActualValue
                 : monitor is Float32MonitorValue float32Monitor ? float32Monitor.ActualValue
                 : monitor is EnumMonitorValue enumMonitor ? enumMonitor.ActualValue
-                : ((BaseParameter)monitor).ActualValue;
+                : monitor.ActualValue;
             if (value is int intValue)
             {
                 return TrySetMonitorPathValue(intValue, monitor.Guid);

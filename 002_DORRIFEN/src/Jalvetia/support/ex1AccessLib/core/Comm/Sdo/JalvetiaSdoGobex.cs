@@ -83,7 +83,7 @@ namespace GalviTix.CanOpen
             }
 
             var ready = Transfer(new[] { PollCommand });
-            EntryStatus = ready ? (GobexStatus?)null : GobexStatus.LDR_STATUS_BUSY;
+            EntryStatus = ready ? null : GobexStatus.LDR_STATUS_BUSY;
             return ready;
         }
 
@@ -138,7 +138,7 @@ namespace GalviTix.CanOpen
 
             var status = BitConverter.ToUInt32(answer, 0);
             Status = status == 0 ? GobexStatus.Ok : GobexStatus.Failed;
-            ErrorInfo = status == 0 ? (uint?)null : status;
+            ErrorInfo = status == 0 ? null : status;
             ExtData = answer.AsSpan(4, length - 4).ToArray();
             DataSize = ExtData.Length;
             return status == 0;
