@@ -80,9 +80,8 @@ public class MetaTestData
 
     private static void WriteXpa(string path, float floatValue)
     {
-        X1MetaStore store;
         ModelRoot model = FilePreloadContentProvider.GetMetaData(
-            NewGenFile((uint)Magic.MetaMagic.MetaMagicV1, (uint)Magic.ProtoMetaMagic.ProtoMetaMagicV1, 1, Proto(ParameterMeta())), out store);
+            NewGenFile((uint)Magic.MetaMagic.MetaMagicV1, (uint)Magic.ProtoMetaMagic.ProtoMetaMagicV1, 1, Proto(ParameterMeta())), out _);
         ((Float32Parameter)model.GetParameterRef(0x30)).ActualValue = floatValue;
         ((Int32Parameter)model.GetParameterRef(0x31)).ActualValue = 7;
         ParameterValueDataContainer values;

@@ -46,8 +46,7 @@ namespace Jalvetia.Econ.Core.Logic.MetaImport.Pb0v00
                 throw new ArgumentException(string.Format("Monitor file magic does not match! \r\n Expected:{0} Incoming:{1}", fileMagic, magic));
             }
 
-            uint updateNo;
-            byte[] data = LoadProtoBufFile.DoLoadNewGenFile(memStream, out magic, out updateNo);
+            byte[] data = LoadProtoBufFile.DoLoadNewGenFile(memStream, out magic, out _);
             if (magic != protoMagic)
             {
                 throw new ArgumentException(string.Format("Monitor file magic (proto-magic) does not match! \r\n Expected:{0} Incoming:{1}", protoMagic, magic));
