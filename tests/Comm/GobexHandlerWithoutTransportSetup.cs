@@ -7,7 +7,7 @@ namespace DORRIFEN.Tests.Comm
     /// a handler with no transport. Its constructor asks the WPF App for services, so here that handler is made without it.
     /// </summary>
     [TestClass]
-    public class FirstCommitGobexHandler
+    public class GobexHandlerWithoutTransportSetup
     {
         [AssemblyInitialize]
         public static void HandlerWithoutTransport(TestContext context)
