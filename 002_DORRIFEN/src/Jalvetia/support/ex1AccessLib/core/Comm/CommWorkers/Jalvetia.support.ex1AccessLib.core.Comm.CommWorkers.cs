@@ -97,16 +97,16 @@ namespace Jalvetia.support.ex1AccessLib.core.Comm.CommWorkers
                 return false;
 
             // if size is greaker than 2 we should use sector
-            var k = (uint)Executor.SizeValue;
+            var fileSize = (uint)Executor.SizeValue;
             // Upper bound on the accepted file size in bytes. With a size of 2 or less, or above
             // this bound, no buffer is allocated and no sector read runs, so only CloseFile
             // decides the result.
-            const uint gmss = 5688320;
-            if ((k > 2) && (k <= gmss)) //Econ Max File Size
+            const uint maxFileSize = 5688320;
+            if ((fileSize > 2) && (fileSize <= maxFileSize)) //Econ Max File Size
             {
                 // The buffer is sized exactly to the reported file size before the sector read
                 // fills it.
-                Executor.FileContentData = new byte[k];
+                Executor.FileContentData = new byte[fileSize];
 
                 // Then Read File By Sector
                 Executor.SplitMode = DataTransferSplitMode.SplitAllSectors;
