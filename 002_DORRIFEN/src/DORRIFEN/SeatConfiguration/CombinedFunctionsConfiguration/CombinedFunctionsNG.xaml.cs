@@ -16,18 +16,18 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
 
             // ItemsControl has no ItemsSource-changed event, so a property descriptor is used to
             // hear about new bindings on ValueTable.
-            var fooDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.ItemsControl.ItemsSourceProperty, typeof(System.Windows.Controls.ListBox));
+            var itemsSourceDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.ItemsControl.ItemsSourceProperty, typeof(System.Windows.Controls.ListBox));
             
             // The descriptor keeps a strong reference to this handler, so it is removed on unload
             // and added again on load.
-            fooDescriptor?.AddValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);  
+            itemsSourceDescriptor?.AddValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);  
             Unloaded += CombinedFunctionsNG_Unloaded;
         }
 
         private void CombinedFunctionsNG_Unloaded(object sender, RoutedEventArgs e)
         {
-            var fooDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.ItemsControl.ItemsSourceProperty, typeof(System.Windows.Controls.ListBox));
-            fooDescriptor?.RemoveValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
+            var itemsSourceDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.ItemsControl.ItemsSourceProperty, typeof(System.Windows.Controls.ListBox));
+            itemsSourceDescriptor?.RemoveValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
         }
 
         private void ThisIsCalledWhenPropertyIsChanged(object sender, EventArgs e)
@@ -171,9 +171,9 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
         /// </summary>
         private void CombinedFunctionsNG_Loaded(object sender, RoutedEventArgs e)
         {
-           var fooDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.ItemsControl.ItemsSourceProperty, typeof(System.Windows.Controls.ListBox));
-           fooDescriptor?.RemoveValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
-           fooDescriptor?.AddValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
+           var itemsSourceDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.ItemsControl.ItemsSourceProperty, typeof(System.Windows.Controls.ListBox));
+           itemsSourceDescriptor?.RemoveValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
+           itemsSourceDescriptor?.AddValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
            CheckPlusButtonVisibility();
         }
 
