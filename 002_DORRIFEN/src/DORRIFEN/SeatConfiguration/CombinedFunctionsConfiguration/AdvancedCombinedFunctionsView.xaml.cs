@@ -42,13 +42,13 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
         public AdvancedCombinedFunctionsView()
         {
             InitializeComponent();
-            var observableCollection = DependencyPropertyDescriptor.FromProperty(
+            var itemsSourceDescriptor = DependencyPropertyDescriptor.FromProperty(
                 ItemsControl.ItemsSourceProperty,
                 typeof(ListBox));
 
             // Re-checks the add button whenever ValueTable gets a new ItemsSource. A null
             // descriptor simply skips the hook.
-            observableCollection?.AddValueChanged(
+            itemsSourceDescriptor?.AddValueChanged(
                 this.ValueTable,
                 ThisIsCalledWhenPropertyIsChanged);
 

@@ -46,13 +46,13 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
             // Hooks the ItemsSource value of ReferenceTable so that every time a new collection is
             // bound, the selection and collection wiring below are set up again.
             InitializeComponent();
-            var observableCollection = DependencyPropertyDescriptor.FromProperty(
+            var itemsSourceDescriptor = DependencyPropertyDescriptor.FromProperty(
                 ItemsControl.ItemsSourceProperty,
                 typeof(DataGrid));
 
             // FromProperty can return null. The null-conditional skips the hook instead of
             // throwing during construction.
-            observableCollection?.AddValueChanged(
+            itemsSourceDescriptor?.AddValueChanged(
                 this.ReferenceTable,
                 ThisIsCalledWhenPropertyIsChanged);
 
