@@ -50,19 +50,19 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
             // descriptor simply skips the hook.
             itemsSourceDescriptor?.AddValueChanged(
                 this.ValueTable,
-                ThisIsCalledWhenPropertyIsChanged);
+                OnItemsSourceChanged);
 
             // The descriptor keeps a strong reference to the handler, so it is removed on unload
             // and added again on load.
             this.Loaded += (sender, e) =>
             {
-                observableCollection?.RemoveValueChanged(this.ValueTable, ThisIsCalledWhenPropertyIsChanged);
-                observableCollection?.AddValueChanged(this.ValueTable, ThisIsCalledWhenPropertyIsChanged);
+                itemsSourceDescriptor?.RemoveValueChanged(this.ValueTable, OnItemsSourceChanged);
+                itemsSourceDescriptor?.AddValueChanged(this.ValueTable, OnItemsSourceChanged);
             };
-            this.Unloaded += (sender, e) => observableCollection?.RemoveValueChanged(this.ValueTable, ThisIsCalledWhenPropertyIsChanged);
+            this.Unloaded += (sender, e) => itemsSourceDescriptor?.RemoveValueChanged(this.ValueTable, OnItemsSourceChanged);
         }
 
-        private void ThisIsCalledWhenPropertyIsChanged(object sender, EventArgs e)
+        private void OnItemsSourceChanged(object sender, EventArgs e)
         {
             CheckPlusButtonVisibility();
         }

@@ -54,16 +54,16 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
             // throwing during construction.
             itemsSourceDescriptor?.AddValueChanged(
                 this.ReferenceTable,
-                ThisIsCalledWhenPropertyIsChanged);
+                OnItemsSourceChanged);
 
             // The descriptor keeps a strong reference to the handler, so it is removed on unload
             // and added again on load.
             this.Loaded += (sender, e) =>
             {
-                observableCollection?.RemoveValueChanged(this.ReferenceTable, ThisIsCalledWhenPropertyIsChanged);
-                observableCollection?.AddValueChanged(this.ReferenceTable, ThisIsCalledWhenPropertyIsChanged);
+                itemsSourceDescriptor?.RemoveValueChanged(this.ReferenceTable, OnItemsSourceChanged);
+                itemsSourceDescriptor?.AddValueChanged(this.ReferenceTable, OnItemsSourceChanged);
             };
-            this.Unloaded += (sender, e) => observableCollection?.RemoveValueChanged(this.ReferenceTable, ThisIsCalledWhenPropertyIsChanged);
+            this.Unloaded += (sender, e) => itemsSourceDescriptor?.RemoveValueChanged(this.ReferenceTable, OnItemsSourceChanged);
         }
 
         private void AddCombFunction(object sender, RoutedEventArgs e)
@@ -199,7 +199,7 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
         /// Runs each time ReferenceTable.ItemsSource changes. Nothing happens until the grid has a
         /// DataContext.
         /// </summary>
-        private void ThisIsCalledWhenPropertyIsChanged(object sender, EventArgs e)
+        private void OnItemsSourceChanged(object sender, EventArgs e)
         {
             if (sender is DataGrid dataGrid && dataGrid.DataContext != null)
             {

@@ -20,17 +20,17 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
             
             // The descriptor keeps a strong reference to this handler, so it is removed on unload
             // and added again on load.
-            itemsSourceDescriptor?.AddValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);  
+            itemsSourceDescriptor?.AddValueChanged(ValueTable, OnItemsSourceChanged);  
             Unloaded += CombinedFunctionsNG_Unloaded;
         }
 
         private void CombinedFunctionsNG_Unloaded(object sender, RoutedEventArgs e)
         {
             var itemsSourceDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.ItemsControl.ItemsSourceProperty, typeof(System.Windows.Controls.ListBox));
-            itemsSourceDescriptor?.RemoveValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
+            itemsSourceDescriptor?.RemoveValueChanged(ValueTable, OnItemsSourceChanged);
         }
 
-        private void ThisIsCalledWhenPropertyIsChanged(object sender, EventArgs e)
+        private void OnItemsSourceChanged(object sender, EventArgs e)
         {
             CheckPlusButtonVisibility();
         }
@@ -172,8 +172,8 @@ namespace DORRIFEN.SeatConfiguration.CombinedFunctionsConfiguration
         private void CombinedFunctionsNG_Loaded(object sender, RoutedEventArgs e)
         {
            var itemsSourceDescriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.ItemsControl.ItemsSourceProperty, typeof(System.Windows.Controls.ListBox));
-           itemsSourceDescriptor?.RemoveValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
-           itemsSourceDescriptor?.AddValueChanged(ValueTable, ThisIsCalledWhenPropertyIsChanged);
+           itemsSourceDescriptor?.RemoveValueChanged(ValueTable, OnItemsSourceChanged);
+           itemsSourceDescriptor?.AddValueChanged(ValueTable, OnItemsSourceChanged);
            CheckPlusButtonVisibility();
         }
 

@@ -23,7 +23,7 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
             // is not refreshed on ItemsSource changes.
             if (descriptor != null)
             {
-                descriptor.AddValueChanged(RestrictionsTableTable, ThisIsCalledWhenPropertyIsChanged);
+                descriptor.AddValueChanged(RestrictionsTableTable, OnItemsSourceChanged);
             }
             Unloaded += RestrictionsViewNG_OnUnloaded;
         }
@@ -32,7 +32,7 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
         {
             if (descriptor != null)
             {
-                descriptor.RemoveValueChanged(RestrictionsTableTable, ThisIsCalledWhenPropertyIsChanged);
+                descriptor.RemoveValueChanged(RestrictionsTableTable, OnItemsSourceChanged);
             }
         }
 
@@ -43,7 +43,7 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
 
         public event EventHandler<RestrictionData> AddCondition;
 
-        private void ThisIsCalledWhenPropertyIsChanged(object sender, EventArgs e)
+        private void OnItemsSourceChanged(object sender, EventArgs e)
         {
             CheckPlusButtonVisibility();
         }
@@ -187,8 +187,8 @@ namespace DORRIFEN.SeatConfiguration.Restrictions
         {
             if (descriptor != null)
             {
-                descriptor.RemoveValueChanged(RestrictionsTableTable, ThisIsCalledWhenPropertyIsChanged);
-                descriptor.AddValueChanged(RestrictionsTableTable, ThisIsCalledWhenPropertyIsChanged);
+                descriptor.RemoveValueChanged(RestrictionsTableTable, OnItemsSourceChanged);
+                descriptor.AddValueChanged(RestrictionsTableTable, OnItemsSourceChanged);
             }
             CheckPlusButtonVisibility();
         }
