@@ -627,15 +627,15 @@ namespace DORRIFEN.Communication.BluetoothAccess
                 _checkTimer?.Dispose();
                 _checkTimer = null;
 
-                var tmp = BthStream;
+                var bthStream = BthStream;
                 // Clears the field before closing, so new operations see no stream instead of one
                 // that is being closed.
                 BthStream = null;
-                var btrdr = tmp?.ClientStream;
-                if (btrdr != null)
+                var clientStream = bthStream?.ClientStream;
+                if (clientStream != null)
                 {
-                    btrdr.Close();
-                    btrdr.Dispose();
+                    clientStream.Close();
+                    clientStream.Dispose();
                 }
             }
             catch (Exception ex)
