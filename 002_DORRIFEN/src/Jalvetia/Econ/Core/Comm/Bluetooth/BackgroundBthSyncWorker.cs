@@ -266,26 +266,25 @@ namespace Jalvetia.Econ.Core.Comm.Bluetooth
                     break;
                 case ParameterDataType.Enum:
                 {
-                    var eparm = (EnumParameter)bpar;
-                    uint rtc = gobexVal;
-                    eparm.ConnectValue = rtc;
-                    eparm.ActualValue = rtc;
-                    eparm.ConnectValid = true;
+                    var enumParameter = (EnumParameter)bpar;
+                    enumParameter.ConnectValue = gobexVal;
+                    enumParameter.ActualValue = gobexVal;
+                    enumParameter.ConnectValid = true;
                 }
                     break;
                 case ParameterDataType.Float:
                 {
-                    var af = (Float32Parameter)bpar;
+                    var floatParameter = (Float32Parameter)bpar;
                     // The uint bits are reinterpreted as an IEEE single-precision float, not
                     // converted numerically.
-                    var af2 = BitConverter.ToSingle(BitConverter.GetBytes(gobexVal), 0);
-                    if (af.Float32ParamTypeRef.TargetScale != 0.0 || af.Float32ParamTypeRef.TargetScale == 1.0)
+                    var value = BitConverter.ToSingle(BitConverter.GetBytes(gobexVal), 0);
+                    if (floatParameter.Float32ParamTypeRef.TargetScale != 0.0 || floatParameter.Float32ParamTypeRef.TargetScale == 1.0)
                     {
-                        af2 *= af.Float32ParamTypeRef.TargetScale;
+                        value *= floatParameter.Float32ParamTypeRef.TargetScale;
                     }
-                    af.ConnectValue = af2;
-                    af.ActualValue = af2;
-                    af.ConnectValid = true;
+                    floatParameter.ConnectValue = value;
+                    floatParameter.ActualValue = value;
+                    floatParameter.ConnectValid = true;
                 }
                     break;
             }
