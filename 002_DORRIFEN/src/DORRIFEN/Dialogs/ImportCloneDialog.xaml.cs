@@ -120,10 +120,9 @@ namespace DORRIFEN.Dialogs
         /// </summary>
         private void WindowLoaded(object sender, RoutedEventArgs e)
         {
-            var foo = new WindowInteropHelper(this);
-            IntPtr hwnd2 = foo.Handle;
-            var nIndex = GetWindowLong(hwnd2, GwlStyle);
-            SetWindowLong(hwnd2, GwlStyle, nIndex & ~WsSysmenu);
+            var hwnd = new WindowInteropHelper(this).Handle;
+            var nIndex = GetWindowLong(hwnd, GwlStyle);
+            SetWindowLong(hwnd, GwlStyle, nIndex & ~WsSysmenu);
 
             // The log is reset before the write starts, so each run's log holds only that run's
             // entries.
