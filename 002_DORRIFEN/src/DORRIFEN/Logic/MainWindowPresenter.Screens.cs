@@ -103,68 +103,68 @@ namespace DORRIFEN.Logic
 
             try
             {
-            List<X1TopoDevice> deviceList = new List<X1TopoDevice>();
-            bool readOk = true;
+                List<X1TopoDevice> deviceList = new List<X1TopoDevice>();
+                bool readOk = true;
 
-            string user = EconEnvironment.GetUserName();
+                string user = EconEnvironment.GetUserName();
 
-            // Offline, diagnostics come from a chosen file; online, from the devices already read
-            // from the connected system.
-            if (!GetDataContext.ApplicationFunctionParams.IsConnected)
-            {
-                FileData fileData = GetFileName();
-
-                if (fileData.Aborted)
+                // Offline, diagnostics come from a chosen file; online, from the devices already read
+                // from the connected system.
+                if (!GetDataContext.ApplicationFunctionParams.IsConnected)
                 {
-                    dialog.Close();
-                    return;
-                }
+                    FileData fileData = GetFileName();
 
-                // The chosen file becomes the active container, which later calls rely on.
-                XpaDataContainerBase.ActiveContainerName = fileData.FileName;
+                    if (fileData.Aborted)
+                    {
+                        dialog.Close();
+                        return;
+                    }
 
-                ParameterHandler parameterHandler = new ParameterHandler(user);
-                parameterHandler.OnParameterHandlerError += XpaError;
+                    // The chosen file becomes the active container, which later calls rely on.
+                    XpaDataContainerBase.ActiveContainerName = fileData.FileName;
 
-                readOk = LoadAndCheckXpaFile(
-                    fileData.FileName, parameterHandler);
+                    ParameterHandler parameterHandler = new ParameterHandler(user);
+                    parameterHandler.OnParameterHandlerError += XpaError;
 
-                Core.Logic.XPAHandler.ParameterValueHandler.InitParameterValues(
-                    parameterHandler.GetMetaData,
-                    parameterHandler.GetParameterValueData);
+                    readOk = LoadAndCheckXpaFile(
+                        fileData.FileName, parameterHandler);
 
-                Core.Logic.XPAHandler.ParameterValueHandler.ParameterValueData = parameterHandler.GetParameterValueData;
+                    Core.Logic.XPAHandler.ParameterValueHandler.InitParameterValues(
+                        parameterHandler.GetMetaData,
+                        parameterHandler.GetParameterValueData);
 
-                _exceptionData = parameterHandler.Exceptions.exception;
-                deviceList = parameterHandler.GetDeviceList;
+                    Core.Logic.XPAHandler.ParameterValueHandler.ParameterValueData = parameterHandler.GetParameterValueData;
 
-                List<X1TopoDevice> powerBase = deviceList.GetPowerBases();
-                // The serial stays zero when no power base is found.
-                if (powerBase.Any())
-                {
-                    power_base_serial = powerBase.First().HwVersion.SerialNumber;
-                }
-            }
-            else
-            {
-                if (_netTopoDevs.Any())
-                {
-                    _netTopoDevs.ForEach(delegate (X1NetTopoDevice device) { deviceList.Add(device); });
+                    _exceptionData = parameterHandler.Exceptions.exception;
+                    deviceList = parameterHandler.GetDeviceList;
 
-                    List<X1NetTopoDevice> powerBase = _netTopoDevs.GetPowerBases();
+                    List<X1TopoDevice> powerBase = deviceList.GetPowerBases();
+                    // The serial stays zero when no power base is found.
                     if (powerBase.Any())
                     {
                         power_base_serial = powerBase.First().HwVersion.SerialNumber;
                     }
                 }
-            }
+                else
+                {
+                    if (_netTopoDevs.Any())
+                    {
+                        _netTopoDevs.ForEach(delegate (X1NetTopoDevice device) { deviceList.Add(device); });
 
-            // Diagnostics are sent only if the file loaded and checked correctly; the online path
-            // always sends.
-            if (readOk)
-            {
-                await _cloudProvider.SendDiagnostics(deviceList, _exceptionData, power_base_serial);
-            }
+                        List<X1NetTopoDevice> powerBase = _netTopoDevs.GetPowerBases();
+                        if (powerBase.Any())
+                        {
+                            power_base_serial = powerBase.First().HwVersion.SerialNumber;
+                        }
+                    }
+                }
+
+                // Diagnostics are sent only if the file loaded and checked correctly; the online path
+                // always sends.
+                if (readOk)
+                {
+                    await _cloudProvider.SendDiagnostics(deviceList, _exceptionData, power_base_serial);
+                }
             }
             catch (Exception ex)
             {

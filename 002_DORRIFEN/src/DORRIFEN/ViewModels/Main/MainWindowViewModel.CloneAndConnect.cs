@@ -431,28 +431,28 @@ namespace DORRIFEN.ViewModels.Main
             {
                 try
                 {
-                if (RemoteConnected && !turnedOff)
-                {
-                    SwitchToNormalMode();
-                }
-
-                if (RemoteConnected && !turnedOff)
-                {
-                    // Trigger End of the session here
-                    var entry = new ConnectionLogSessionEnd();
-                    entry.SessionID = _remoteProxy.Interface.SessionId;
-                    entry.ConnectionTermination = "Disconnected by ECON-W user";
-
-
-                    if (_cloudServiceProvider != null)
+                    if (RemoteConnected && !turnedOff)
                     {
-                        // Waits on the log call so the session end is sent before SessionId is
-                        // cleared below.
-                        Task.Run(async () => await _cloudServiceProvider.EndConnectionLogSessionAsync(entry)).Wait();
+                        SwitchToNormalMode();
                     }
 
-                    _remoteProxy.Interface.SessionId = null;
-                }
+                    if (RemoteConnected && !turnedOff)
+                    {
+                        // Trigger End of the session here
+                        var entry = new ConnectionLogSessionEnd();
+                        entry.SessionID = _remoteProxy.Interface.SessionId;
+                        entry.ConnectionTermination = "Disconnected by ECON-W user";
+
+
+                        if (_cloudServiceProvider != null)
+                        {
+                            // Waits on the log call so the session end is sent before SessionId is
+                            // cleared below.
+                            Task.Run(async () => await _cloudServiceProvider.EndConnectionLogSessionAsync(entry)).Wait();
+                        }
+
+                        _remoteProxy.Interface.SessionId = null;
+                    }
                 }
                 catch (Exception e)
                 {
