@@ -238,7 +238,8 @@ namespace DORRIFEN.Logic
         /// <param name="aActiveErrorList">List of Active Errors</param>
         private void CreateErrorDataContext(List<Exception> aExceptionData, bool aActiveErrorList)
         {
-            _ErrorMessageDataContext.ErrorHistoryDataContext = new ObservableCollection<ErrorHistoryDataContext>();
+            if (!aActiveErrorList)
+                _ErrorMessageDataContext.ErrorHistoryDataContext = new ObservableCollection<ErrorHistoryDataContext>();
 
             if (aExceptionData != null)
             {
@@ -425,8 +426,7 @@ namespace DORRIFEN.Logic
             }
 
             // The active list is cleared first so a refresh replaces entries rather than appending
-            // to them. The history list is rebuilt too, as a side effect of
-            // CreateErrorDataContext.
+            // to them. The history list is left as it is.
             _ErrorMessageDataContext.ActiveErrorHistoryDataContext.Clear();
             this.CreateErrorDataContext(exceptionDataList, true);
         }
