@@ -128,9 +128,7 @@ namespace DORRIFEN.Logic
 				return;
 			}
 
-			// The flag is true for every state except E_CONNECTED, so it does not mean
-			// "connected".
-			_programmerstateOK = stateInfo.TriggeredState != State.E_CONNECTED;
+			_programmerstateOK = stateInfo.TriggeredState == State.E_CONNECTED;
 			
 			foreach (var netDevice in _netTopoDevs)
 			{
