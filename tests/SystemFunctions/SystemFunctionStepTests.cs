@@ -1,3 +1,9 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using Jalvetia.Econ.Core.DataModel;
+using Jalvetia.Econ.Core.Logic.SystemFunctions;
+using jalvetia.ex1.logicalMaster.csrf;
 using jalvetia.systemfunctions;
 using NUnit.Framework;
 
@@ -24,6 +30,66 @@ namespace DORRIFEN.Tests.SystemFunctions
             function.CurrentStep.TriggerStep2();
             Assert.IsNull(function.CurrentStep);
             Assert.AreEqual(2, lastState);
+        }
+
+        private static SystemFunctionStep AdjustOnButtonTwo(BaseParameter parameter)
+        {
+            var step = new SystemFunctionStep { Button2Type = (uint)SelectorTypes.Adjust };
+            step.ParameterAdjustRefList.Add(parameter);
+            return step;
+        }
+
+        [Test]
+        public void ButtonTwoOfAdjustTypeWritesTheAdjustParameters()
+        {
+            var speed = new Int32Parameter { Int32ParamTypeRef = new Int32ParameterType { AbsoluteMaximum = 10 }, ActualValue = 5 };
+            var executor = new EconFunctionExecutor { CurrentStep = AdjustOnButtonTwo(speed) };
+
+            executor.TriggerStep2();
+
+            Assert.AreEqual(5, ((BaseParameter)speed).PendingWriteValue);
+        }
+
+        /// <summary>
+        /// Runs what an async void method posts (its exception) at once, and keeps the exception.
+        /// </summary>
+        private class CatchingContext : SynchronizationContext
+        {
+            public Exception Thrown;
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                try
+                {
+                    callback(state);
+                }
+                catch (Exception e)
+                {
+                    Thrown = e;
+                }
+            }
+        }
+
+        [Test]
+        public void ButtonTwoIsTakenAgainAfterAFailedWrite()
+        {
+            var executor = new EconFunctionExecutor { CurrentStep = AdjustOnButtonTwo(new Int32Parameter()) };
+            var previous = SynchronizationContext.Current;
+            var context = new CatchingContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                // The parameter has no type, so its range check throws.
+                executor.TriggerStep2();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+            Assert.IsNotNull(context.Thrown);
+
+            executor.CurrentStep = new SystemFunctionStep();
+            Assert.IsTrue(Task.Run(() => executor.TriggerStep2()).Wait(2000));
         }
     }
 }

@@ -72,19 +72,24 @@ namespace Jalvetia.Econ.Core.Logic.SystemFunctions
         }
         public async void TriggerStep2()
         {
-            // Only one TriggerStep2 runs at a time; if anything below throws, Release is never
-            // reached and later calls block.
+            // Only one TriggerStep2 runs at a time; Release runs even when a write or the step
+            // throws.
             _UserInputProtection.WaitOne();
-            // The check uses Button1TypeSpecified, while the type compared is Button2Type.
-            if (CurrentStep.Button1TypeSpecified)
+            try
             {
-                if (CurrentStep.Button2Type == (uint)SelectorTypes.Select || CurrentStep.Button2Type == (uint)SelectorTypes.Adjust)
+                if (CurrentStep.Button2TypeSpecified)
                 {
-                    await WriteCurentStepAdjustparams();
+                    if (CurrentStep.Button2Type == (uint)SelectorTypes.Select || CurrentStep.Button2Type == (uint)SelectorTypes.Adjust)
+                    {
+                        await WriteCurentStepAdjustparams();
+                    }
                 }
+                await Task.Run(() => { CurrentStep.TriggerStep2(); });
             }
-            await Task.Run(() => { CurrentStep.TriggerStep2(); });
-            _UserInputProtection.Release();
+            finally
+            {
+                _UserInputProtection.Release();
+            }
         }
 
         /// <summary>
