@@ -72,13 +72,13 @@ namespace DORRIFEN.Utilities
 
             EAccessLevel accessLevel = _brandAccessLevelService.CurrentAccessLevel;
 
-            if ((_menuTrees == null) || (_topoDevices == null))
+            // Without a tree for the current access level (dealer and subsidiary are not always
+            // given in the XPA) there is nothing to export, as the parameter screen shows nothing.
+            if ((_menuTrees == null) || (_topoDevices == null) || !_menuTrees.ContainsKey((uint)accessLevel))
             {
                 return;
             }
 
-            // Requires a tree for the current access level. A missing key throws
-            // KeyNotFoundException before any dialog appears.
             List<MenuModelNode> menuNodes = ParameterValueTree.BuildSubNodesList(_menuTrees[(uint)accessLevel], XpaDataContainerBase.Current().TextContainer);
 
             // Checking the ProgID first lets a missing Excel installation be reported before the
