@@ -127,7 +127,7 @@ namespace CloudServer
 
                     var bytes = Encoding.UTF8.GetBytes(answer.ToJsonString());
                     context.Response.StatusCode = status;
-                    context.Response.ContentType = "application/json; charset=utf-8";
+                    context.Response.ContentType = "application/json";
                     await context.Response.OutputStream.WriteAsync(bytes);
                 }
                 catch (Exception ex)

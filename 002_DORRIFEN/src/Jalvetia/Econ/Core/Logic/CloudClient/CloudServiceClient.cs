@@ -82,12 +82,11 @@ namespace Jalvetia.Econ.Core.Logic.CloudClient
                     ret = await cloudClient.UploadDataTaskAsync(new Uri(Url + uri),
                         memStream.ToArray());
                     //if character set is encoded in Json response as UTF-8, overwrite encoding
-                    ContentType ct = new ContentType(cloudClient.ResponseHeaders["Content-Type"]);
+                    ContentType ct = new ContentType(cloudClient.ResponseHeaders["Content-Type"] ?? "application/json");
                     // The reply is decoded with the charset the server declares and then encoded
-                    // again as UTF-8, because the JSON reader expects UTF-8. If the header has no
-                    // charset, GetEncoding throws, and the catch turns that into a plain
-                    // Exception.
-                    ret = Encoding.UTF8.GetBytes(Encoding.GetEncoding(ct.CharSet).GetString(ret));
+                    // again as UTF-8, because the JSON reader expects UTF-8. A reply that names no
+                    // charset is JSON's own UTF-8.
+                    ret = Encoding.UTF8.GetBytes(Encoding.GetEncoding(ct.CharSet ?? "utf-8").GetString(ret));
                 }
                 catch (Exception e)
                 {
