@@ -11,6 +11,7 @@ namespace galvitix.SimpleTimerPortable
   {
     public Timer(TimerCallback callback, object state, int dueTime, int period)
     {
+      _Callback = callback;
       Period = period;
       // OnlyOnRanToCompletion keeps a cancelled delay from ever starting the callback loop.
       Task.Delay(dueTime, Token).ContinueWith((task, sync) => ContinuationAction(task, sync), Tuple.Create(callback, state), Token, TaskContinuationOptions.OnlyOnRanToCompletion | TaskContinuationOptions.PreferFairness, TaskScheduler.Default);

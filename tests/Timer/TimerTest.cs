@@ -36,6 +36,18 @@ namespace DORRIFEN.Tests.Timer
         }
 
         [Test]
+        public void ChangeReschedulesTheCallbackGivenAtConstruction()
+        {
+            int calls = 0;
+            using (var timer = new PortableTimer((sender, state) => Interlocked.Increment(ref calls), null, Timeout.Infinite, 0))
+            {
+                timer.Change(0, 0);
+                Thread.Sleep(300);
+            }
+            Assert.AreEqual(1, calls);
+        }
+
+        [Test]
         public void NoCallbackAfterDispose()
         {
             int calls = 0;
