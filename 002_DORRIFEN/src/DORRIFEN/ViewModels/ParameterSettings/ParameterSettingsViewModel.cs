@@ -166,9 +166,15 @@ namespace DORRIFEN.ViewModels.ParameterSettings
         /// <param name="nodeList"></param>
         private void SetUpOrUpdateSideMenu(System.Collections.Generic.List<MenuModelNode> nodeList)
         {
-            // The mode is decided once per pass: a non-empty menu means every node is matched
-            // against existing controls instead of adding new ones.
-            bool update = SideMenuNodeControls.Count > 0;
+            // The mode is decided once per pass: a menu that shows the same visible groups is
+            // updated, each node matched against its existing control. Otherwise (first build, or a
+            // group shown or hidden since) the menu is built anew.
+            bool update = SideMenuNodeControls.Count > 0 && SideMenuNodeControls.Select(control => ((MenuModelNode)control.NodeModel).Guid)
+                .SequenceEqual(nodeList.Where(node => !ParameterVisibilityHandler.IsHidden(node, _modelRoot)).Select(node => node.Guid));
+            if (!update)
+            {
+                SideMenuNodeControls.Clear();
+            }
 
             foreach (var node in nodeList)
             {
@@ -186,8 +192,7 @@ namespace DORRIFEN.ViewModels.ParameterSettings
             // The node's controlling parameter is registered before the hidden check, so it is
             // re-read later even if the node is hidden right now.
             ParameterVisibilityHandler.AddVisibilityOptionParameterIfExists(node);
-            // Hidden top-level nodes are skipped in both modes. In update mode their existing
-            // control is left as it was and is not removed.
+            // Hidden top-level nodes are skipped in both modes; update mode has no control for one.
             if (ParameterVisibilityHandler.IsHidden(node, _modelRoot))
             {
                 return;
