@@ -179,6 +179,9 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
             {
                 FeaturesModel.ReadModeOnly = mainViewModel.IsReadAccessOnly();
                 SeatConfigurationDataModel.PropertyChanged += OnDataModelPropertyChanged;
+                // The two restriction view models announce their new restriction collections.
+                SeatConfigurationDataModel.RestrictionsViewModel.PropertyChanged += OnDataModelPropertyChanged;
+                SeatConfigurationDataModel.FallbackRestrictionsViewModel.PropertyChanged += OnDataModelPropertyChanged;
                 // This can be null when there is no container instance or no active container. In
                 // that case none of the configurations below are set, and the handlers that read
                 // DisplayedSeatConfiguration depend on it being assigned elsewhere.
@@ -375,11 +378,12 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
         }
 
         /// <summary>
-        /// Rebuilds derived state when the data model replaces one of its members.
+        /// Rebuilds derived state when the data model, or one of its two restriction view models,
+        /// replaces one of its members.
         /// </summary>
         protected void OnDataModelPropertyChanged(object sender, PropertyChangedEventArgs args)
         {
-            if (args.PropertyName == "RestrictionTableSource")
+            if (args.PropertyName == "RestrictionTableSource" && sender == SeatConfigurationDataModel.RestrictionsViewModel)
             {
                 // The handler is attached to each new restriction collection, so later adds and
                 // removes also refresh the threshold tables. The immediate call covers the
@@ -388,7 +392,7 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
 
                 UpdateAngleRestrictions(null, null);
             }
-            else if (args.PropertyName == "RestrictionTableSource")
+            else if (args.PropertyName == "RestrictionTableSource" && sender == SeatConfigurationDataModel.FallbackRestrictionsViewModel)
             {
                 SeatConfigurationDataModel.FallbackRestrictionsViewModel.RestrictionTableSource.CollectionChanged += UpdateAngleFallbackRestrictions;
 
@@ -888,6 +892,8 @@ namespace DORRIFEN.ViewModels.Seat.Configuration
                 // Cleared while handlers may still observe the data model. SetSeatConfigName and
                 // CheckActuators check for null.
                 SeatConfigurationDataModel.PropertyChanged -= OnDataModelPropertyChanged;
+                SeatConfigurationDataModel.RestrictionsViewModel.PropertyChanged -= OnDataModelPropertyChanged;
+                SeatConfigurationDataModel.FallbackRestrictionsViewModel.PropertyChanged -= OnDataModelPropertyChanged;
                 SeatConfigurationDataModel.DisplayedSeatConfiguration = null;
 
                 SeatConfigurationDataModel?.CombinedFunctionsTableSource?.Clear();
