@@ -63,5 +63,18 @@ namespace DORRIFEN.Tests.DataModel
             Assert.AreSame(blockType, new FunctionalBlockArray(array).BaseFbtRef);
             Assert.AreEqual(5u, new BinParameterType(new BinParameterType { Unit = 5 }).Unit);
         }
+
+        [Test]
+        public void EditingACopiedArrayLeavesTheSourceArray()
+        {
+            var voltage = new Int32Parameter { Guid = 0x51, Int32ParamTypeRef = new Int32ParameterType { AbsoluteMaximum = 30 }, ActualValue = 24 };
+            var block = new FunctionalBlock { Guid = 1, ParamsByGuid = new System.Collections.Generic.Dictionary<uint, BaseParameter> { { 0x51, voltage } } };
+            var array = new FunctionalBlockArray { Guid = 2, FnBlocksByGuid = new System.Collections.Generic.Dictionary<uint, FunctionalBlock> { { 1, block } } };
+
+            var copy = new FunctionalBlockArray(array);
+            ((Int32Parameter)copy.FnBlocksByGuid[1].ParamsByGuid[0x51]).ActualValue = 12;
+
+            Assert.AreEqual(24, voltage.ActualValue);
+        }
     }
 }

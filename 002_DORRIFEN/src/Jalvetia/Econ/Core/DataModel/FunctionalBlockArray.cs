@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 
 namespace Jalvetia.Econ.Core.DataModel
@@ -25,9 +26,9 @@ namespace Jalvetia.Econ.Core.DataModel
         public FunctionalBlockArray(FunctionalBlockArray oldFunctionalBlockArray) : 
                 base(oldFunctionalBlockArray)
             {
-            // The dictionary is new, but it holds the same FunctionalBlock instances, so changing
-            // a block also changes it in the source array.
-            this.FnBlocksByGuid = new Dictionary<uint, FunctionalBlock>(oldFunctionalBlockArray.FnBlocksByGuid);
+            // Each block is copied through its copy constructor, so changing a block of the copy
+            // leaves the source array as it is.
+            this.FnBlocksByGuid = oldFunctionalBlockArray.FnBlocksByGuid.ToDictionary(block => block.Key, block => new FunctionalBlock(block.Value));
             this.BaseFbtRef = oldFunctionalBlockArray.BaseFbtRef;
         }
         /// <summary>
