@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Jalvetia.Econ.Core.DataModel;
@@ -90,6 +92,53 @@ namespace DORRIFEN.Tests.SystemFunctions
 
             executor.CurrentStep = new SystemFunctionStep();
             Assert.IsTrue(Task.Run(() => executor.TriggerStep2()).Wait(2000));
+        }
+
+        /// <summary>
+        /// Device access whose reads fail while Failing is set.
+        /// </summary>
+        private class FailingReads : ISystemAccess
+        {
+            public bool Failing = true;
+
+            public Task ReadGobexValue(BaseParameter parameter) => Failing ? Task.FromException(new TimeoutException()) : Task.CompletedTask;
+            public Task WriteGobexAsync(BaseParameter theParam) => Task.CompletedTask;
+            public Task GetMonitorValues(List<BaseMonitorValue> monitorParameter) => Task.CompletedTask;
+            public Task ActivateMonitor(bool activate, uint monitorValueDeviceId, uint monitorValueGuid) => Task.CompletedTask;
+            public Task TriggerSystemState(uint accessMode) => Task.CompletedTask;
+            public void Dispose() { }
+        }
+
+        [Test]
+        public void StepChangesAndPollingGoOnAfterAFailedRead()
+        {
+            var access = new FailingReads();
+            var executor = new EconFunctionExecutor();
+            executor.SetCommInterface(access);
+            var step = new SystemFunctionStep { Guid = 10, NextStep1GuidRef = 20 };
+            step.ParameterValueRefList.Add(new Int32Parameter());
+
+            Assert.ThrowsAsync<TimeoutException>(() => executor.TriggerStepChange(step, null, 1));
+            access.Failing = false;
+            Assert.IsTrue(Task.Run(() => executor.TriggerStepChange(step, null, 1)).Wait(2000));
+
+            // A polling tick (the timer's first one is 400 ms away) whose read fails.
+            var previous = SynchronizationContext.Current;
+            var context = new CatchingContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                access.Failing = true;
+                typeof(EconFunctionExecutor).GetMethod("CheckParamsAndMonitors", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(executor, new object[] { null });
+                access.Failing = false;
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+            Assert.IsNull(context.Thrown);
+            Assert.IsTrue(Task.Run(() => executor.TriggerStepChange(step, null, 1)).Wait(2000));
+            executor.Dispose();
         }
     }
 }

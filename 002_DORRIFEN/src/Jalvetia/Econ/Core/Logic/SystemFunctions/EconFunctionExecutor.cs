@@ -10,6 +10,7 @@ using Jalvetia.Econ.Core.DataModel;
 using Jalvetia.Econ.Core.Logic.ExceptionHandler;
 using Jalvetia.Econ.Core.Logic.RemoteControl;
 using Jalvetia.econ.Core.Utilities;
+using Jalvetia.Econ.Core.Utilities.Logging;
 using jalvetia.ex1.logicalMaster.csrf;
 
 #endregion
@@ -156,115 +157,128 @@ namespace Jalvetia.Econ.Core.Logic.SystemFunctions
         public async Task TriggerStepChange(jalvetia.systemfunctions.SystemFunctionStep executedStep, jalvetia.systemfunctions.SystemFunctionStep oldStep, int stiggeredStepState)
         {
             // Waits without timeout for any running polling tick to finish; the event is set again
-            // only at the end of this method, so an exception in between leaves it unsignalled and
-            // stalls later step changes and polling.
+            // when this method leaves, also by an exception.
             if (_TimerIsWorkingEvent == null || !_TimerIsWorkingEvent.WaitOne() || _Disposed)
                 return;
 
-            if (_WorkerTimer != null)
+            try
             {
-                // Polling is stopped while the step changes and a new timer is created below.
-                _WorkerTimer.Dispose();
-                _WorkerTimer = null;
-            }
-
-            foreach (var param in executedStep.ParameterAdjustRefList)
-            {
-                if (_SystemCommAccess != null)
-                    await _SystemCommAccess.ReadGobexValue(param);
-            }
-            foreach (var param in executedStep.ParameterValueRefList)
-            {
-                if (_SystemCommAccess != null)
-                    await _SystemCommAccess.ReadGobexValue(param);
-            }
-            
-            // A step with no next step in either direction ends the function, so every setting
-            // touched along the way is read back to its normal value and the history is cleared.
-            if (executedStep.NextStep1GuidRef == 0 && executedStep.NextStep2GuidRef == 0)
-            {
-                foreach (var param in _ParameterRefListHistory)
+                if (_WorkerTimer != null)
                 {
-                    // Revert to Normal
+                    // Polling is stopped while the step changes and a new timer is created below.
+                    _WorkerTimer.Dispose();
+                    _WorkerTimer = null;
+                }
+
+                foreach (var param in executedStep.ParameterAdjustRefList)
+                {
                     if (_SystemCommAccess != null)
                         await _SystemCommAccess.ReadGobexValue(param);
                 }
-                _ParameterRefListHistory.Clear();
-            }
-            else
-            {
-                _ParameterRefListHistory.AddRange(executedStep.ParameterAdjustRefList);
-                _ParameterRefListHistory.AddRange(executedStep.ParameterValueRefList);
-            }
-            if (StepRef != null)
-            {
-                lock (StepRef)
+                foreach (var param in executedStep.ParameterValueRefList)
                 {
-                    // Force the Gobex api to update the screen with this G14 value
-                    StepRef.ActualValue = 0;
-                    // Setting zero before the real value makes the value change even when the same
-                    // Data is written twice in a row.
-                    StepRef.Guid = executedStep.Guid;
-                    StepRef.PendingWriteValue = 0;
-                    StepRef.PendingWriteValue = (int)executedStep.Data;
+                    if (_SystemCommAccess != null)
+                        await _SystemCommAccess.ReadGobexValue(param);
                 }
-                if (_SystemCommAccess != null)
+            
+                // A step with no next step in either direction ends the function, so every setting
+                // touched along the way is read back to its normal value and the history is cleared.
+                if (executedStep.NextStep1GuidRef == 0 && executedStep.NextStep2GuidRef == 0)
                 {
-                    // The access state is switched unless the session began in a non-normal state
-                    // and the step asks for access mode 0.
-                    if (InitialProgrammerState == null || executedStep.AccessMode != 0 || InitialProgrammerState == State.Normal)
-                        await _SystemCommAccess.TriggerSystemState(executedStep.AccessMode).ContinueWith(task =>
-                        {
-                            // Data of 100000 or more is also a wait: Data 250000 sleeps 250 ms on
-                            // the continuation thread before StepRef is cleared.
-                            if (executedStep.Data >= 100000)
-                            {
-                                Thread.Sleep((int)executedStep.Data / 1000);
-                                if (StepRef != null)
-                                    StepRef.PendingWriteValue = 0;
-                            }
-                            if (_SystemCommAccess != null && !_Disposed)
-                                _SystemCommAccess.WriteGobexAsync(StepRef);
-                        });
-                    else if (_SystemCommAccess != null && !_Disposed)
-                        await _SystemCommAccess.WriteGobexAsync(StepRef);
-                }
-            }
-
-            if (_Disposed) return;
-            // One-shot timer fired once after 350 ms to read the previous step's adjust parameters
-            // back; state is null here, so the timer is not disposed by its callback.
-            var resetBackTimer = new Timer(
-            async (state) =>
-            {
-                // Reset back the useful settings for Pots mostly
-                if (oldStep != null && !_Disposed)
-                {
-                    foreach (var param in oldStep.ParameterAdjustRefList)
+                    foreach (var param in _ParameterRefListHistory)
                     {
-                        param.CheckRange();
+                        // Revert to Normal
                         if (_SystemCommAccess != null)
                             await _SystemCommAccess.ReadGobexValue(param);
                     }
+                    _ParameterRefListHistory.Clear();
                 }
-                var timer = state as Timer;
-                if (timer != null) timer.Dispose();
-            });
-            resetBackTimer.Change(350, -1);
+                else
+                {
+                    _ParameterRefListHistory.AddRange(executedStep.ParameterAdjustRefList);
+                    _ParameterRefListHistory.AddRange(executedStep.ParameterValueRefList);
+                }
+                if (StepRef != null)
+                {
+                    lock (StepRef)
+                    {
+                        // Force the Gobex api to update the screen with this G14 value
+                        StepRef.ActualValue = 0;
+                        // Setting zero before the real value makes the value change even when the same
+                        // Data is written twice in a row.
+                        StepRef.Guid = executedStep.Guid;
+                        StepRef.PendingWriteValue = 0;
+                        StepRef.PendingWriteValue = (int)executedStep.Data;
+                    }
+                    if (_SystemCommAccess != null)
+                    {
+                        // The access state is switched unless the session began in a non-normal state
+                        // and the step asks for access mode 0.
+                        if (InitialProgrammerState == null || executedStep.AccessMode != 0 || InitialProgrammerState == State.Normal)
+                            await _SystemCommAccess.TriggerSystemState(executedStep.AccessMode).ContinueWith(task =>
+                            {
+                                // Data of 100000 or more is also a wait: Data 250000 sleeps 250 ms on
+                                // the continuation thread before StepRef is cleared.
+                                if (executedStep.Data >= 100000)
+                                {
+                                    Thread.Sleep((int)executedStep.Data / 1000);
+                                    if (StepRef != null)
+                                        StepRef.PendingWriteValue = 0;
+                                }
+                                if (_SystemCommAccess != null && !_Disposed)
+                                    _SystemCommAccess.WriteGobexAsync(StepRef);
+                            });
+                        else if (_SystemCommAccess != null && !_Disposed)
+                            await _SystemCommAccess.WriteGobexAsync(StepRef);
+                    }
+                }
 
-            // Polling starts after 400 ms and repeats every 200 ms, after the reset timer has
-            // fired.
-            _WorkerTimer = new Timer(CheckParamsAndMonitors, null, 400, 200);
-            executedStep.StepState = stiggeredStepState;
-            if(!_Disposed)
-            {
-                // The previous step's monitors are turned off before the new step's monitors are
-                // turned on.
-                if (oldStep != null)
-                    await ActivateMonitors(oldStep.MonitorsReferencesList, false);
-                await ActivateMonitors(executedStep.MonitorsReferencesList, true);
+                if (_Disposed) return;
+                // One-shot timer fired once after 350 ms to read the previous step's adjust parameters
+                // back; this constructor makes the timer its own state, so its callback disposes it.
+                var resetBackTimer = new Timer(
+                async (state) =>
+                {
+                    try
+                    {
+                        // Reset back the useful settings for Pots mostly
+                        if (oldStep != null && !_Disposed)
+                        {
+                            foreach (var param in oldStep.ParameterAdjustRefList)
+                            {
+                                param.CheckRange();
+                                if (_SystemCommAccess != null)
+                                    await _SystemCommAccess.ReadGobexValue(param);
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        // A timer callback has no caller to take the exception.
+                        EconLogger.Log.Error(ex, "Cannot read back the previous step's settings");
+                    }
+                    var timer = state as Timer;
+                    if (timer != null) timer.Dispose();
+                });
+                resetBackTimer.Change(350, -1);
+
+                // Polling starts after 400 ms and repeats every 200 ms, after the reset timer has
+                // fired.
+                _WorkerTimer = new Timer(CheckParamsAndMonitors, null, 400, 200);
+                executedStep.StepState = stiggeredStepState;
+                if(!_Disposed)
+                {
+                    // The previous step's monitors are turned off before the new step's monitors are
+                    // turned on.
+                    if (oldStep != null)
+                        await ActivateMonitors(oldStep.MonitorsReferencesList, false);
+                    await ActivateMonitors(executedStep.MonitorsReferencesList, true);
+                }
             }
-            _TimerIsWorkingEvent.Set();
+            finally
+            {
+                _TimerIsWorkingEvent.Set();
+            }
         }
 
         public void SetCommInterface(ISystemAccess systemAccess)
@@ -279,27 +293,38 @@ namespace Jalvetia.Econ.Core.Logic.SystemFunctions
         private async void CheckParamsAndMonitors(object sender)
         {
             // A tick that cannot get the event within 50 ms is skipped, so ticks never queue
-            // behind a step change.
-            if (StepRef != null && !_Disposed && _TimerIsWorkingEvent != null && _TimerIsWorkingEvent.WaitOne(50))
+            // behind a step change. StepRef is read once, as Dispose may clear it meanwhile.
+            var stepRef = StepRef;
+            if (stepRef != null && !_Disposed && _TimerIsWorkingEvent != null && _TimerIsWorkingEvent.WaitOne(50))
             {
-                lock (StepRef)
+                try
                 {
-                    // Blocks inside the lock, since await is not allowed in a lock block.
-                    if (_SystemCommAccess != null)
-                        _SystemCommAccess.ReadGobexValue(StepRef).Wait();
-                }
-                if (CurrentStep != null)
-                {
-                    if (_SystemCommAccess != null)
-                        await _SystemCommAccess.GetMonitorValues(CurrentStep.MonitorsReferencesList.ToList());
-                    foreach (var paramValue in CurrentStep.ParameterValueRefList)
+                    lock (stepRef)
+                    {
+                        // Blocks inside the lock, since await is not allowed in a lock block.
+                        if (_SystemCommAccess != null)
+                            _SystemCommAccess.ReadGobexValue(stepRef).Wait();
+                    }
+                    if (CurrentStep != null)
                     {
                         if (_SystemCommAccess != null)
-                            await _SystemCommAccess.ReadGobexValue(paramValue);
+                            await _SystemCommAccess.GetMonitorValues(CurrentStep.MonitorsReferencesList.ToList());
+                        foreach (var paramValue in CurrentStep.ParameterValueRefList)
+                        {
+                            if (_SystemCommAccess != null)
+                                await _SystemCommAccess.ReadGobexValue(paramValue);
+                        }
                     }
                 }
-
-                _TimerIsWorkingEvent.Set();
+                catch (Exception ex)
+                {
+                    // A timer callback has no caller to take the exception; the next tick reads again.
+                    EconLogger.Log.Error(ex, "Cannot poll the system function's values");
+                }
+                finally
+                {
+                    _TimerIsWorkingEvent.Set();
+                }
             }
         }
 
