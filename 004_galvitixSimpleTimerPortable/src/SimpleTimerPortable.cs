@@ -14,7 +14,8 @@ namespace galvitix.SimpleTimerPortable
       _Callback = callback;
       Period = period;
       // OnlyOnRanToCompletion keeps a cancelled delay from ever starting the callback loop.
-      Task.Delay(dueTime, Token).ContinueWith((task, sync) => ContinuationAction(task, sync), Tuple.Create(callback, state), Token, TaskContinuationOptions.OnlyOnRanToCompletion | TaskContinuationOptions.PreferFairness, TaskScheduler.Default);
+      var generation = _Generation;
+      Task.Delay(dueTime, Token).ContinueWith((task, sync) => ContinuationAction(task, sync, generation), Tuple.Create(callback, state), Token, TaskContinuationOptions.OnlyOnRanToCompletion | TaskContinuationOptions.PreferFairness, TaskScheduler.Default);
     }
 
     public Timer(TimerCallback callback)
@@ -25,16 +26,18 @@ namespace galvitix.SimpleTimerPortable
     public void Change(int dueTime, int period)
     {
       Period = period;
-      // The state handed to the callback here is the timer itself.
-      Task.Delay(dueTime, Token).ContinueWith((task, sync) => ContinuationAction(task, sync), Tuple.Create<TimerCallback, object>(_Callback, this), Token, TaskContinuationOptions.OnlyOnRanToCompletion | TaskContinuationOptions.PreferFairness, TaskScheduler.Default);
+      // The state handed to the callback here is the timer itself. A new generation ends the
+      // loop that the constructor or an earlier call started.
+      var generation = System.Threading.Interlocked.Increment(ref _Generation);
+      Task.Delay(dueTime, Token).ContinueWith((task, sync) => ContinuationAction(task, sync, generation), Tuple.Create<TimerCallback, object>(_Callback, this), Token, TaskContinuationOptions.OnlyOnRanToCompletion | TaskContinuationOptions.PreferFairness, TaskScheduler.Default);
     }
 
     int Period { get; set; }
 
-    async void ContinuationAction(Task task, object sync)
+    async void ContinuationAction(Task task, object sync, int generation)
     {
       _Tuple = (Tuple<TimerCallback, object>)sync;
-      while (!(IsCancellationRequested || _Disposed))
+      while (!(IsCancellationRequested || _Disposed) && generation == _Generation)
       {
         // The tuple is taken before the task starts, since a period of zero clears the field
         // below before the task may run.
@@ -49,8 +52,9 @@ namespace galvitix.SimpleTimerPortable
         await Task.Delay(Period);
       }
 
-      // Avoid memory leaks.
-      _Tuple = null;
+      // Avoid memory leaks; a newer loop keeps its tuple.
+      if (generation == _Generation)
+        _Tuple = null;
     }
 
     public new void Cancel()
@@ -79,6 +83,7 @@ namespace galvitix.SimpleTimerPortable
     Tuple<TimerCallback, object> _Tuple;
     TimerCallback _Callback;
     bool _Disposed = false;
+    int _Generation;
   }
 
   public delegate void TimerCallback(object sender, object state);

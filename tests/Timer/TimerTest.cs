@@ -48,6 +48,23 @@ namespace DORRIFEN.Tests.Timer
         }
 
         [Test]
+        public void ChangeEndsTheLoopStartedBefore()
+        {
+            int calls = 0;
+            using (var timer = new PortableTimer((sender, state) => Interlocked.Increment(ref calls)))
+            {
+                timer.Change(0, 20);
+                Thread.Sleep(100);
+                timer.Change(5000, 20);
+                Thread.Sleep(60);
+                int afterChange = calls;
+                Thread.Sleep(200);
+                Assert.Greater(afterChange, 0);
+                Assert.AreEqual(afterChange, calls);
+            }
+        }
+
+        [Test]
         public void NoCallbackAfterDispose()
         {
             int calls = 0;
