@@ -117,6 +117,17 @@ namespace DORRIFEN.Tests.Seat
         }
 
         [Test]
+        public void AWordingNotInTheListKeepsTheSelection()
+        {
+            var names = new Jalvetia.Econ.Core.DataModel.EnumTypeDefinition { ActLangs = new[] { "Open", "Closed" } };
+            var state = new X1SeatTypeEnum { Paramtype = new Jalvetia.Econ.Core.DataModel.EnumParameterType { EnumDispTypeRef = names }, ActualValue = 1 };
+
+            state.ActualSelection = "Geschlossen";
+
+            Assert.AreEqual("Closed", state.ActualSelection);
+        }
+
+        [Test]
         public void RemovedActuatorTakesItsFunctionOutOfTheCombinedFunctions()
         {
             var config = new SeatConfig();

@@ -62,9 +62,10 @@ namespace prineNia
                 {
                     EnumParameterType etype = (Paramtype as EnumParameterType);
 
-                    // Wording not found in the list gives IndexOf -1, which casts to uint.MaxValue
-                    // and would make the next read throw.
-                    if (etype != null) _ActualValue = (uint)etype.EnumDispTypeRef.ActLangEtors.ToList().IndexOf(value);
+                    // Wording not found in the list (IndexOf -1) keeps the stored number, so the next
+                    // read still finds its wording.
+                    int index = etype != null ? etype.EnumDispTypeRef.ActLangEtors.ToList().IndexOf(value) : -1;
+                    if (index >= 0) _ActualValue = (uint)index;
 
                     // The change is raised even when Paramtype is not an enum parameter and the
                     // stored number stayed the same.
