@@ -41,5 +41,17 @@ namespace DORRIFEN.Tests.Screens
                 (list[1].FileName, list[1].FileNameDisp, list[1].Comment, list[1].UserId, list[1].DateTime, list[1].Path));
             Assert.AreEqual(10u, reloaded.MaxNumFiles);
         }
+
+        [Test]
+        public void AListThatCannotBeWrittenIsReported()
+        {
+            using var sim = new SimCanGobex();
+            // The list's folder lies in a folder the chair does not have, so it cannot be made.
+            sim.Node.Gobex.SetValue(0x81E20017, Encoding.UTF8.GetBytes("/EXTDATA/DEFSETS/XPALIST.XPB\0"));
+            var handler = new DefaultConfigHandler();
+            handler.Init(false).Wait();
+
+            Assert.IsFalse(handler.WriteFileListAsync(new DefaultConfigData[0]).Result);
+        }
     }
 }

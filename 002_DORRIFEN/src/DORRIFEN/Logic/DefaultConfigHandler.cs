@@ -134,9 +134,10 @@ namespace DORRIFEN.Logic
 
         /// <summary>
         /// Writes the whole list file again from the given entries; the factory entry and entries
-        /// with no physical file name are left out because they are not stored in the file.
+        /// with no physical file name are left out because they are not stored in the file. Returns
+        /// false when the list could not be written.
         /// </summary>
-        public async Task WriteFileListAsync(DefaultConfigData[] list)
+        public async Task<bool> WriteFileListAsync(DefaultConfigData[] list)
         {
             var fList = new List<XpaFileInfo>();
             foreach (var item in list)
@@ -170,10 +171,10 @@ namespace DORRIFEN.Logic
             {
                 // If serialization fails nothing is written and the file on the controller stays
                 // as it was.
-                return;
+                return false;
             }
 
-            await WriteListFile(ms);
+            return await WriteListFile(ms);
         }
 
         /// <summary>
@@ -433,7 +434,7 @@ namespace DORRIFEN.Logic
             return ms;
         }
 
-        private async Task WriteListFile(MemoryStream ms)
+        private async Task<bool> WriteListFile(MemoryStream ms)
         {
             try
             {
@@ -441,15 +442,16 @@ namespace DORRIFEN.Logic
                 {
                     if (!await GobexHandler.GetInstance().MakeDirectory(DefaultConfigPath))
                     {
-                        return;
+                        return false;
                     }
                 }
 
                 var fileName = Path.Combine(DefaultConfigPath, ListFileName);
-                await GobexHandler.GetInstance().WriteFileAsync(fileName, ms.ToArray(), null);
+                return await GobexHandler.GetInstance().WriteFileAsync(fileName, ms.ToArray(), null);
             }
             catch (Exception)
             {
+                return false;
             }
         }
 

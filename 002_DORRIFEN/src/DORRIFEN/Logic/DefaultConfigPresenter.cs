@@ -151,8 +151,11 @@ namespace DORRIFEN.Logic
                 {
                     _dataContext.DefaultConfigurationsData.Add(newFile);
                     _dataContext.SelIndex = _dataContext.DefaultConfigurationsData.Count - 1;
-                    await _handler.WriteFileListAsync(_dataContext.DefaultConfigurationsData.ToArray());
-                    return;
+                    // A list that could not be written is reported like a failed upload.
+                    if (await _handler.WriteFileListAsync(_dataContext.DefaultConfigurationsData.ToArray()))
+                    {
+                        return;
+                    }
                 }
 
                 EconEnvironment.EconMessage(MessageHandler.MessageType.ERROR, Jalvetia.Econ.Resource.Localization.AppResources.DefSet_MsgUploadFailed);
@@ -215,8 +218,11 @@ namespace DORRIFEN.Logic
                 {
                     _dataContext.DefaultConfigurationsData.Add(newFile);
                     _dataContext.SelIndex = _dataContext.DefaultConfigurationsData.Count - 1;
-                    await _handler.WriteFileListAsync(_dataContext.DefaultConfigurationsData.ToArray());
-                    return;
+                    // A list that could not be written is reported like a failed upload.
+                    if (await _handler.WriteFileListAsync(_dataContext.DefaultConfigurationsData.ToArray()))
+                    {
+                        return;
+                    }
                 }
 
                 EconEnvironment.EconMessage(MessageHandler.MessageType.ERROR, Jalvetia.Econ.Resource.Localization.AppResources.DefSet_MsgUploadFailed);

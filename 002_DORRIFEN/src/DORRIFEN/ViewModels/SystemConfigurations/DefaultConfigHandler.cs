@@ -172,9 +172,10 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
 
         /// <summary>
         /// Writes the whole list again on every call. The factory entry and entries without a
-        /// physical file name are dropped, so only real DEF files reach the device.
+        /// physical file name are dropped, so only real DEF files reach the device. Returns false
+        /// when the list could not be written.
         /// </summary>
-        public async Task WriteFileListAsync(DefaultConfigData[] list)
+        public async Task<bool> WriteFileListAsync(DefaultConfigData[] list)
         {
             var defs = new List<XpaFileInfo>();
             foreach (var item in list)
@@ -211,10 +212,10 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
             catch (Exception ex)
             {
                 EconLogger.Log.Error(ex, "Cannot serialize XPA list file!");
-                return;
+                return false;
             }
 
-            await WriteListFile(ms);
+            return await WriteListFile(ms);
         }
 
         /// <summary>
@@ -480,7 +481,7 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
         /// <summary>
         ///     Writes the list file to the device
         /// </summary>
-        private async Task WriteListFile(MemoryStream ms)
+        private async Task<bool> WriteListFile(MemoryStream ms)
         {
             try
             {
@@ -490,7 +491,7 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
                     if (!await GobexHandler.GetInstance().MakeDirectory(DefaultConfigPath))
                     {
                         EconLogger.Log.Warn("Cannot create destination directory: " + DefaultConfigPath);
-                        return;
+                        return false;
                     }
                 }
 
@@ -499,11 +500,15 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
                 if (!await GobexHandler.GetInstance().WriteFileAsync(path, ms.ToArray()))
                 {
                     EconLogger.Log.Warn("Cannot write XPA list file: " + path);
+                    return false;
                 }
+
+                return true;
             }
             catch (Exception ex)
             {
                 EconLogger.Log.Error(ex, "Cannot write XPA list file!");
+                return false;
             }
         }
 

@@ -283,7 +283,10 @@ namespace DORRIFEN.ViewModels.SystemConfigurations
                 DataModel.DefaultConfigurationsData.Add(data);
                 // The newly added entry is selected.
                 DataModel.SelIndex = DataModel.DefaultConfigurationsData.Count - 1;
-                await _handler.WriteFileListAsync(DataModel.DefaultConfigurationsData.ToArray());
+                if (!await _handler.WriteFileListAsync(DataModel.DefaultConfigurationsData.ToArray()))
+                {
+                    throw new Exception("WriteFileListAsync function failed");
+                }
             }
             else
             {
